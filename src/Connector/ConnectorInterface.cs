@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+
+namespace Designer.Connector
+{
+    /// <summary>
+    /// Static entry point for messages to the host. Keys are encoded as one Map and values as a
+    /// List of Maps. setInstance must run first; until then every call fails through the catch and
+    /// returns false.
+    /// </summary>
+    public sealed class ConnectorInterface
+    {
+        public static IObject instance()
+        {
+            return m_connector;
+        }
+
+        /// <summary>
+        /// 要求を送信する
+        /// </summary>
+        /// <param name="reqUID">応答者は要求発行者にユニークな識別子(※)</param>
+        /// <param name="command">相手方に送信するメッセージ</param>
+        /// <param name="key">keyの情報を記述したMapベースの辞書型情報</param>
+        /// <param name="vals">値の情報を記述したMapベースの辞書型情報のリスト</param>
+        /// <returns>成否</returns>
+        public static bool request(string reqUID, string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                // A full garbage collection is forced before every send, so each call pays for it.
+                GC.Collect();
+                return m_connector.request(reqUID, command, key_, val_ );
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 応答を送信する
+        /// </summary>
+        /// <param name="reqUID">	応答者は受領した要求の識別子(※)</param>
+        /// <param name="command">相手方に送信するメッセージ</param>
+        /// <param name="key">keyの情報を記述したMapベースの辞書型情報</param>
+        /// <param name="vals">値の情報を記述したMapベースの辞書型情報のリスト</param>
+        ///  <param name="result">結果情報</param>
+        ///  <param name="progress">進捗パーセンテージ</param>
+        /// <returns>成否</returns>
+        public static bool reply(string reqUID, string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals, UInt32 result, Int32 progress)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                GC.Collect();
+                return m_connector.reply(reqUID, command, key_, val_, result, progress );
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// HMからHMへ通知を発行する
+        /// </summary>
+        /// <param name="command">相手方に送信するメッセージ</param>
+        /// <param name="key">keyの情報を記述したMapベースの辞書型情報</param>
+        /// <param name="vals">値の情報を記述したMapベースの辞書型情報のリスト</param>
+        /// <returns>成否</returns>
+        public static bool notify(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                GC.Collect();
+                // Returns true once notify has been called, whatever the connector did with the
+                // message.
+                m_connector.notify(command, key_, val_);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public static bool add(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                GC.Collect();
+                return m_connector.add(command, key_, val_ );
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public static bool del(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                GC.Collect();
+                return m_connector.del(command, key_, val_ );
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public static bool set(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+                GC.Collect();
+                return m_connector.set(command, key_, val_ );
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public static bool get(string command, Dictionary<string, object> key, ref List<Dictionary<string, object>> vals)
+        {
+            try
+            {
+                String key_ = "";
+                String val_ = "";
+                if (!Serializer.encode(ref key_, key))
+                {
+                    return false;
+                }
+
+                // vals is sent as input too. Only after a successful get is it cleared and
+                // refilled from the reply; an empty reply leaves it empty. On failure it keeps its
+                // old contents.
+                if (!Serializer.encode(ref val_, vals))
+                {
+                    return false;
+                }
+
+                bool res = m_connector.get(command, key_, ref val_ );
+
+                if (res)
+                {
+                    vals.Clear();
+                    res = Serializer.decode(ref vals, val_);
+                }
+                GC.Collect();
+                return res;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+        
+        /// <summary>
+        /// Replaces any earlier connector and always returns true.
+        /// </summary>
+        public static bool setInstance( IObject io )
+        {
+            m_connector = io;
+            return true;
+        }
+
+        private static IObject m_connector;
+    }
+
+
+}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using System.Xml;
+using System.Runtime.Serialization.Json;
+
+namespace Designer
+{
+    /// <summary>
+    /// Object <=> Json converter
+    /// </summary>
+    class JsonConverter
+    {
+        protected const string ATTRIBUTE_KEY_TYPE = "type";
+        protected const string ATTRIBUTE_VALUE_TYPE_OBJECT = "object";
+        protected const string ATTRIBUTE_VALUE_TYPE_STRING = "string";
+        protected const string ATTRIBUTE_VALUE_TYPE_ARRAY = "array";
+
+        /// <summary>
+        /// Writes a dictionary of whole numbers, strings, nested dictionaries and
+        /// List&lt;object&gt; values as JSON text.
+        /// </summary>
+        public static string toJson( Dictionary<string, object> items)
+        {
+            return JsonConverter.valueToString(items);
+        }
+
+        /// <summary>
+        /// Reads JSON whose root is an object into nested dictionaries; list items are always
+        /// dictionaries.
+        /// </summary>
+        public static Dictionary<string, object> fromJson( string json)
+        {
+            return JsonConverter.stringToDictionary(json);
+        }
+
+        protected static string valueToString( object item )
+        {
+            // A null value yields empty text, so a null member is written as "key": with no value,
+            // which is not valid JSON.
+            if( null == item)
+            {
+                return string.Empty;
+            }
+
+            string retValue = "";
+            // Only types up to 32 bits are numeric here; Int64, UInt64, floating point and decimal
+            // values fall to the default branch and are written as empty text.
+            switch( Type.GetTypeCode(item.GetType()))
+            {
+                case TypeCode.SByte:
+                case TypeCode.Byte:
+                case TypeCode.Int16:
+                case TypeCode.UInt16:
+                case TypeCode.Int32:
+                case TypeCode.UInt32:
+                    retValue = encodeNumeric( item );
+                    break;
+                case TypeCode.String:
+                    retValue = encodeString( item );
+                    break;
+                default:
+                    if (item is Dictionary<string, object>)
+                    {
+                        retValue = encodeDictionary(item);
+                    }
+                    else if (item is List<object>)
+                    {
+                        retValue = encodeList(item);
+                    }
+                    else
+                    {
+                        // Unsupported types are dropped to empty text, like null.
+                        retValue = "";
+                    }
+                    break;
+            }
+            return retValue;
+        }
+
+        protected static string encodeNumeric( object item )
+        {
+            return item.ToString();
+        }
+
+        protected static string encodeString( object item )
+        {
+            // Quotes, backslashes and control characters inside the text are not escaped.
+            string reVal = "\"";
+            reVal += item.ToString();
+            reVal += "\"";
+
+            return reVal;
+        }
+
+        protected static string encodeDictionary( object item )
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("{");
+            int index = 0;
+            Dictionary<string, object> origDictionary = item as Dictionary<string, object>;
+            // Members are written in the dictionary's enumeration order, separated by ", ".
+            foreach (string key in origDictionary.Keys)
+            {
+                if (0 != index)
+                {
+                    sb.Append(", ");
+                }
+                sb.AppendFormat("{0}:{1}", encodeString(key), JsonConverter.valueToString(origDictionary[key]));
+                index++;
+            }
+            sb.Append("}");
+
+            return sb.ToString();
+        }
+
+        protected static string encodeList( object item )
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("[");
+
+            List<object> origList = item as List<object>;
+            for (int index = 0; index < origList.Count; index++)
+            {
+                if (0 != index)
+                {
+                    sb.Append(", ");
+                }
+                sb.Append(JsonConverter.valueToString(origList[index]));
+            }
+
+            sb.Append("]");
+
+            // A list with no items makes "[]" (length 2); it is rewritten to "[{}]", so an empty
+            // list is written as a list holding one empty object.
+            if (2 == sb.Length)
+            {
+                sb.Insert(1, '{');
+                sb.Insert(2, '}');
+            }
+
+            return sb.ToString();
+        }
+
+        protected static Dictionary<string, object> stringToDictionary(string json)
+        {
+            Dictionary<string, object> retValue = new Dictionary<string, object>();
+
+            // The system JSON reader maps the text to XML: each member becomes an element named
+            // after its key, with a "type" attribute of object, string, array, number, boolean or
+            // null.
+            XElement rootXml = XElement.Load(JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(json), XmlDictionaryReaderQuotas.Max));
+            JsonConverter.decodeDictionary(ref retValue, rootXml);
+
+            return retValue;
+        }
+
+        protected static bool decodeDictionary( ref Dictionary<string, object> resultDict, XElement element)
+        {
+            bool bRetValue = true;
+
+            foreach (var item in element.Elements())
+            {
+                // Every element the JSON reader produces carries a "type" attribute, so this
+                // lookup expects that XML shape.
+                string valueType = item.Attribute(ATTRIBUTE_KEY_TYPE).Value;
+                string keyName = item.Name.ToString();
+                string value = item.Value;
+
+                switch( valueType )
+                {
+                    case ATTRIBUTE_VALUE_TYPE_OBJECT:
+                        {
+                            Dictionary<string, object> dict = null;
+                            // An object under an existing key is merged into the stored dictionary
+                            // when that value is a dictionary; otherwise it is replaced by a new
+                            // one.
+                            if (resultDict.ContainsKey(keyName))
+                            {
+                                dict = resultDict[keyName] as Dictionary<string, object>;
+                            }
+                            if (null == dict)
+                            {
+                                dict = new Dictionary<string, object>();
+                            }
+                            JsonConverter.decodeDictionary( ref dict, item );
+                            if (resultDict.ContainsKey(keyName))
+                            {
+                                resultDict[keyName] = dict;
+                            }
+                            else
+                            {
+                                resultDict.Add(keyName, dict);
+                            }
+                        }
+                        break;
+                    case ATTRIBUTE_VALUE_TYPE_STRING:
+                        // For a repeated key the first string value is kept and later ones are
+                        // skipped.
+                        if( resultDict.ContainsKey( keyName ) )
+                        {
+                            continue;
+                        }
+                        resultDict.Add(keyName, value);
+                        break;
+                    case ATTRIBUTE_VALUE_TYPE_ARRAY:
+                        {
+                            List<object> resultList = null;
+                            // Items are appended to a list already stored under the same key
+                            // rather than replacing it.
+                            if (resultDict.ContainsKey(keyName))
+                            {
+                                resultList = resultDict[keyName] as List<object>;
+                            }
+                            if( null == resultList )
+                            {
+                                resultList = new List<object>();
+                            }
+                            // Each array item is decoded as an object, so items that are plain
+                            // strings or numbers become empty dictionaries.
+                            foreach( var array_item in item.Elements() )
+                            {
+                                Dictionary<string, object> dict = new Dictionary<string, object>();
+                                JsonConverter.decodeDictionary(ref dict, array_item);
+                                resultList.Add(dict);
+                            }
+
+                            if( resultDict.ContainsKey(keyName))
+                            {
+                                resultDict[keyName] = resultList;
+                            }
+                            else
+                            {
+                                resultDict.Add(keyName, resultList);
+                            }
+                        }
+                        break;
+                    // Numbers, booleans and nulls are not stored; the method only reports false,
+                    // and callers of fromJson never see that result.
+                    default:
+                        bRetValue = false;
+                        break;
+                }
+            }
+            return bRetValue;
+        }
+    }
+}
