@@ -6,7 +6,6 @@ using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Designer.UI;
 using Designer.Widget.PropertyGrid;
-using Designer.UI.UndoManagement.Commands;
 using System.Linq.Expressions;
 
 

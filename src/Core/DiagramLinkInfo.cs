@@ -11,9 +11,6 @@ using System.Linq;
 using Designer.Widget.PropertyGrid;
 using Northwoods.Go;
 using Designer.Utilities;
-using Designer.Commands;
-using Designer.Frames;
-using Designer.Forms;
 
 namespace Designer.Core
 {

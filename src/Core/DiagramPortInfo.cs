@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Northwoods.Go;
-using Designer.Collection;
 using Designer.Memory;
-using Designer.Components;
 using Designer.UI;
 using Designer.Widget.PropertyGrid;
 

@@ -6,7 +6,6 @@ using Designer.Widget.PropertyGrid;
 using Northwoods.Go;
 
 using System.Xml.Serialization;
-using Designer.Serializer;
 using System.Windows.Forms;
 using Designer.Memory;
 

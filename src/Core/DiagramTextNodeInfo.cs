@@ -13,7 +13,7 @@ using Designer.Memory;
 using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 
-using Designer.Memory.Text;
+using static Designer.Memory.Text;
 
 namespace Designer.Core
 {

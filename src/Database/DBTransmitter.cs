@@ -4,8 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
-using Designer.Common.Interface;
-using Designer.Device;
 using System.Linq;
 
 namespace Designer.Database

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Northwoods.Go;
 using Designer.Database;
 using Designer.UI;
-using Designer.UI.Dialog;
 using Designer.Diagram;
 using Designer.Common;
 using Designer.Connector;

@@ -1,5 +1,4 @@
 using Designer.Common;
-using Designer.CustomControl;
 using Designer.Database;
 using Northwoods.Go;
 

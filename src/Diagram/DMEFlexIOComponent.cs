@@ -5,7 +5,6 @@ using System.Linq;
 using Northwoods.Go;
 
 using Designer.Database;
-using Designer.Xml;
 using Designer.Common;
 
 namespace Designer.Diagram

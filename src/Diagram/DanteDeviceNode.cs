@@ -3,7 +3,6 @@ using Designer.Connector;
 using Designer.Database;
 using System.Linq;
 using Designer.UI;
-using Designer.Figure;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,6 @@ using Database = Designer.Database;
 using Common = Designer.Common;
 using Connector = Designer.Connector;
 using UI = Designer.UI;
-using Resource = Designer.Resource;
 using System;
 using System.Collections.Generic;
 

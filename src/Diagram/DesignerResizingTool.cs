@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Northwoods.Go;
 using Northwoods.Go.Draw;
-using Designer.ObjectDB;
 
 namespace Designer.Diagram
 {

@@ -3,7 +3,6 @@ using Northwoods.Go;
 using Northwoods.Go.Xml;
 using Designer.Common;
 using Designer.Sequence;
-using Designer.Common.Language;
 
 
 namespace Designer.Diagram

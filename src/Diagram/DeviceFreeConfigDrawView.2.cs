@@ -783,7 +783,7 @@ namespace Designer.Diagram
                         {
                             //PVDのデータで返す。ただし、情報の取得先共通機能なので、外側に置いていく関数で判断した内容なので
                             //解除する場合は、外に置いてからドラッグ・・・ドロップはできなくなるが、そういう方向に追いやるしかないかも
-                            string retStr = PVDDragStringConverter.toDragString(5, infoList);
+                            string retStr = PVCDragStringConverter.toDragString(5, infoList);
                             if (string.Empty != retStr)
                             {
                                 evt.Data.SetData(retStr);
@@ -1198,7 +1198,7 @@ namespace Designer.Diagram
             bool canDrop = true;
 
             // Data that cannot be parsed is ignored and the effect is left as it is.
-            if (false == PVDDragStringConverter.fromDragString(ref pattern, ref infoList, ref canDrop, dString))
+            if (false == PVCDragStringConverter.fromDragString(ref pattern, ref infoList, ref canDrop, dString))
             {
                 return;
             }
@@ -1245,7 +1245,7 @@ namespace Designer.Diagram
             List<Dictionary<string, object>> infoList = new List<Dictionary<string, object>>();
             bool canDrop = true;
 
-            if (false == PVDDragStringConverter.fromDragString(ref pattern, ref infoList, ref canDrop, dString))
+            if (false == PVCDragStringConverter.fromDragString(ref pattern, ref infoList, ref canDrop, dString))
             {
                 return;
             }

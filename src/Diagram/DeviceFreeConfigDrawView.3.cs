@@ -4,19 +4,14 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using Designer.AudioFile;
 using Designer.Common;
 using Designer.Connector;
 using Designer.Database;
-using Designer.DeviceDescription;
-using Designer.Device;
 using Designer.Dialog;
-using Designer.Drawing;
 using Designer.Properties;
 using Designer.Sequence;
 using Northwoods.Go;
 using Northwoods.Go.Xml;
-using Resource;
 
 namespace Designer.Diagram
 {

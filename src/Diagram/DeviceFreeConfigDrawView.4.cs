@@ -1,10 +1,4 @@
 using Designer.Common;
-using Designer.Settings.Component;
-using Designer.Settings.Group;
-using Designer.Settings.Multiblock;
-using Designer.Settings.Segment;
-using Designer.Settings.Tag;
-using Designer.Settings.Group.LRB;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,7 +10,6 @@ using Northwoods.Go;
 using Northwoods.Go.Xml;
 using Designer.Diagram;
 using System.IO;
-using Designer.Server;
 
 namespace Designer.Diagram
 {

@@ -11,7 +11,6 @@ using Designer.Common;
 using Designer.Database;
 using Designer.Report;
 using Designer.Sequence;
-using DesignerSystem = Designer.System;
 
 namespace Designer.Diagram
 {

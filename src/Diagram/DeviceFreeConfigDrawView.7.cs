@@ -147,7 +147,6 @@ namespace Designer.Diagram
         /// Tag that marks the posted request for opening the component editor. The request handler
         /// must use the same string.
         /// </summary>
-        const string POST_REQ_TAG_OPEN_CPT_EDITOR = "open_cpt_editor";
 
         /// <summary>
         /// True for the "SLOT IN" and "SLOT OUT" components and for any component with more than

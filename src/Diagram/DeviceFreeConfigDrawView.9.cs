@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Designer.Connecter;
 using Designer.Database;
-using Designer.ProcessorComponent;
 using Northwoods.Go;
 
 namespace Designer.Diagram

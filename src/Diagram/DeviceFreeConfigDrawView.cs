@@ -13,7 +13,7 @@ namespace Designer.Diagram
     /// its components monitor, and it turns edit commands into sequencer requests that carry each
     /// component's address and the links between components.
     /// </summary>
-    internal abstract class DeviceFreeConfigDrawView : DeviceDrawView
+    internal abstract partial class DeviceFreeConfigDrawView : DeviceDrawView
     {
         // 파라메터 수집
         private List<string> m_componentPrmList = new List<string>();

@@ -7,8 +7,7 @@ using System.Xml.Serialization;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Northwoods.Go.Xml;
-using Designer.Database.Query;
-using Designer.Utility;
+using static Designer.Utility;
 
 using Designer.Database;
 

@@ -10,10 +10,8 @@ using Northwoods.Go.Draw;
 using Northwoods.Go.Xml;
 
 using Designer.Common;
-using Designer.ObjectDB;
 using Designer.Sequence;
 using Designer.Connector;
-using Designer.View;
 
 namespace Designer.Diagram
 {

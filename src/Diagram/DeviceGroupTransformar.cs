@@ -108,7 +108,7 @@ namespace Designer.Diagram {
             if (dboobj_group.FontItalic) style |= System.Drawing.FontStyle.Italic;
             if (dboobj_group.FontStrikeout) style |= System.Drawing.FontStyle.Strikeout;
             if (dboobj_group.FontUnderline) style |= System.Drawing.FontStyle.Underline;
-            font = new System.Drawing.Font(dboobj_group.FontName, dboobj_group.FontSize, style, Designer.Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.Unit, Designer.Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiCharSet, Designer.Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiVerticalFont);
+            font = new System.Drawing.Font(dboobj_group.FontName, dboobj_group.FontSize, style, Designer.DNVAL.OBJECT_DEFAULT_LABEL_FONT.Unit, Designer.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiCharSet, Designer.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiVerticalFont);
 
             base.WriteAttrVal(ATTR_POS, group.Icon.Location);
             base.WriteAttrVal(ATTR_SIZE, group.Icon.Size);

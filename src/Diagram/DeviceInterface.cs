@@ -269,7 +269,7 @@ namespace Designer.Diagram {
             if (dbobj.FontUnderline) style |= FontStyle.Underline;
             // The unit, character set and vertical setting come from the default label font; only
             // the name, size and style come from the database.
-            Font font = new Font(dbobj.FontName, dbobj.FontSize, style, Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.Unit, Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiCharSet, Common.DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiVerticalFont);
+            Font font = new Font(dbobj.FontName, dbobj.FontSize, style, DNVAL.OBJECT_DEFAULT_LABEL_FONT.Unit, DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiCharSet, DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiVerticalFont);
             Font pixfont;
             Common.FontConvertion.ConvertUnitPt2Pix(font, out pixfont);
             label.PointFont = font;
@@ -382,7 +382,7 @@ namespace Designer.Diagram {
             if (range.IsEmpty)
             {
                 range.Location = this.Location;
-                range.Size =  Common.DNVAL.TR_OBJECT_MIN_SIZE;
+                range.Size =  DNVAL.TR_OBJECT_MIN_SIZE;
             }
 
             return range;
@@ -394,7 +394,7 @@ namespace Designer.Diagram {
         {
             DesignerDrawView doc = view as DesignerDrawView;
             if (doc == null) return null;
-            DesignerContextMenu ctxmenu = new DesignerContextMenu(view) { Tag = this, Font = Common.DNVAL.CONOBJECT_DEFAULT_LABEL_FONT };
+            DesignerContextMenu ctxmenu = new DesignerContextMenu(view) { Tag = this, Font = DNVAL.CONOBJECT_DEFAULT_LABEL_FONT };
 
             ctxmenu.Items.Add(new ToolStripMenuItem("Bring to Front", null, doc.OnClickBringToFront) { Enabled = true });
             ctxmenu.Items.Add(new ToolStripMenuItem("Send to Back", null, doc.OnClickSendToBack) { Enabled = true });

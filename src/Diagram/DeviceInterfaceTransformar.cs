@@ -6,7 +6,6 @@ using Northwoods.Go;
 using Northwoods.Go.Xml;
 using Designer.Database;
 using Designer.Common;
-using Designer.UI.Dialog;
 
 namespace Designer.Diagram
 {

@@ -13,8 +13,6 @@ using Northwoods.Go.Draw;
 
 using Designer.Common;
 using Designer.Database;
-using Designer.Manager;
-using Designer.Network;
 using Designer.UI;
 
 namespace Designer.Diagram

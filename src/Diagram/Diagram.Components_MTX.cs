@@ -7,7 +7,6 @@ using Northwoods.Go.Xml;
 
 using Designer.Common;
 using Designer.Database;
-using Designer.Manager;
 using Designer.UI;
 
 namespace Designer.Diagram

@@ -6,7 +6,6 @@ using System.Drawing;
 using Northwoods.Go;
 
 using Designer.Database;
-using Designer.Xml;
 using Designer.Common;
 
 namespace Designer.Diagram

@@ -2,7 +2,6 @@ using System;
 
 using Northwoods.Go.Xml;
 
-using Designer.Xml;
 using Designer.Common;
 
 namespace Designer.Diagram

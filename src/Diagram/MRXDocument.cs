@@ -8,7 +8,6 @@ using Designer.Common;
 using Designer.Sequence;
 using Designer.Database;
 using Designer.Connector;
-using Designer.Setting;
 
 // このソースコードで使う名前空間
 using TranslatorValues = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>;

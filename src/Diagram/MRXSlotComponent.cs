@@ -7,7 +7,6 @@ using Northwoods.Go.Xml;
 using Designer.Diagram;
 using Designer.Common;
 using Designer.Database;
-using Designer.Document;
 using Designer.UI;
 using WinForms = System.Windows.Forms;
 

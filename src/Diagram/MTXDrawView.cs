@@ -1,7 +1,6 @@
 using Designer.Common;
 using Designer.Connector;
 using Designer.Database;
-using Designer.Layout;
 using Designer.Sequence;
 using Northwoods.Go;
 using System;

@@ -753,7 +753,7 @@ namespace Designer.Diagram
 
             // The drag string must parse and carry the in-drag flag, or the effect is left
             // untouched.
-            if (!PVDDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isInDrag, dataobj))
+            if (!PVCDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isInDrag, dataobj))
             {
                 return;
             }
@@ -787,7 +787,7 @@ namespace Designer.Diagram
             List<Dictionary<string, object>> infoList = new List<Dictionary<string, object>>();
             bool isInDrop = true;
 
-            if (!PVDDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isInDrop, data))
+            if (!PVCDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isInDrop, data))
             {
                 return;
             }
@@ -801,16 +801,16 @@ namespace Designer.Diagram
         private bool ExecDrag(int dragPattern, List<Dictionary<string, object>> infoList, Point cursorPoint)
         {
             bool retB = true;
-            if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
+            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
             {
                 retB = ExecDragAddObjects(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
             {
                 // This always returns true, so the parameters-zone drag is always allowed.
                 retB = ExecDragAddYDIFDevices(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
             {
                 retB = ExecDragAddNetworkDevices(infoList, cursorPoint);
 
@@ -929,15 +929,15 @@ namespace Designer.Diagram
         private bool ExecDrop(int dragPattern, List<Dictionary<string, object>> infoList, Point cursorPoint)
         {
             bool retB = true;
-            if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
+            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
             {
                 retB = ExecDropAddObjects(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
             {
                 retB = ExecDropAddYDIFDevices(cursorPoint);
             }
-            else if (dragPattern == (int)PVDDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
             {
                 retB = ExecDropAddNetworkDevices(infoList, cursorPoint);
             }

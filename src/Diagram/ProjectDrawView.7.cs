@@ -10,8 +10,6 @@ using Designer.Database;
 using System.Drawing;
 using System.ComponentModel;
 
-using DNVAL = Designer.Common.ValueConstant;
-using DNMSG = Designer.Common.MessageConstant;
 
 namespace Designer.Diagram
 {

@@ -7,12 +7,7 @@ using Northwoods.Go;
 using System.Drawing.Printing;
 using Designer.Database;
 using Designer.Common;
-using Designer.Reader;
-using Designer.CollectOut;
-using Designer.Route;
-using Designer.Converter;
 using Designer.Connector;
-using Designer.UserObject;
 
 namespace Designer.Diagram
 {

@@ -8,18 +8,16 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using Northwoods.Go;
 
-using Designer.Runtime;
 using Designer.Common;
 using Designer.Database;
 using Designer.Connector;
-using Designer.Message;
 using Designer.Sequence;
 using Designer.UI;
 using Designer.Properties;
 
 namespace Designer.Diagram
 {
-    class ProjectDrawView : DesignerDrawView
+    partial class ProjectDrawView : DesignerDrawView
     {
         private const string POST_REQ_TAG_SHOW_DEVICE_SHEET = "show_device_sheet";
 

@@ -1,6 +1,5 @@
 using Designer.Database;
 using Designer.UI;
-using Designer.Document;
 using Northwoods.Go.Xml;
 using Northwoods.Go;
 

@@ -152,7 +152,7 @@ namespace Designer.Diagram {
             int dragPattern = 0;
             List<Dictionary<string, object>> infoList = new List<Dictionary<string, object>>();
             bool isDevice = true;
-            if(PVDDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isDevice, drag_data) == false) {
+            if(PVCDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isDevice, drag_data) == false) {
                 return;
             }
             if(isDevice == false) {
@@ -182,7 +182,7 @@ namespace Designer.Diagram {
             int dragPattern = 0;
             List<Dictionary<string, object>> infoList = new List<Dictionary<string, object>>();
             bool isDevice = true;
-            if (PVDDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isDevice, drag_data) == false) {
+            if (PVCDragStringConverter.fromDragString(ref dragPattern, ref infoList, ref isDevice, drag_data) == false) {
                 return;
             }
             if (isDevice == false) {

@@ -23,7 +23,7 @@ namespace Designer.Diagram
         /// threads, while OnTimedEvent drains the list on the UI thread.
         /// </summary>
         private System.Threading.Mutex m_mutex = new System.Threading.Mutex();
-        private List<Common.CommandInfo> m_reservedCommands = new List<Common.CommandInfo>();
+        private List<Designer.CommandInfo> m_reservedCommands = new List<Designer.CommandInfo>();
 
         /// <summary>
         /// The four managers are created before the timer starts, so the first tick can never see a
@@ -1240,7 +1240,7 @@ namespace Designer.Diagram
             // The queue is copied into a local list so that the mutex is held only while copying.
             // Handlers then run unlocked, so a handler that calls RegistNotify or RegistReply does
             // not block. Any command it queues is handled on a later tick.
-            List<Common.CommandInfo> commandList = new List<Common.CommandInfo>();
+            List<Designer.CommandInfo> commandList = new List<Designer.CommandInfo>();
             m_mutex.WaitOne();
             if (0 < m_reservedCommands.Count)
             {
@@ -1275,7 +1275,7 @@ namespace Designer.Diagram
             // WaitOne and ReleaseMutex must stay paired. An exception between them would leave the
             // mutex owned by this thread, and the timer could then never drain the queue.
             m_mutex.WaitOne();
-            var newInfo = new Common.CommandInfo();
+            var newInfo = new Designer.CommandInfo();
             newInfo.Type = "notify";
             newInfo.Cmd = cmd;
             // The key and vals references are stored as given, not copied. If the caller changes
@@ -1294,7 +1294,7 @@ namespace Designer.Diagram
         public bool RegistReply(string reqUID, string cmd, Dictionary<string, object> key, List<Dictionary<string, object>> vals, uint reqResult, int progress, string msg)
         {
             m_mutex.WaitOne();
-            var newInfo = new Common.CommandInfo();
+            var newInfo = new Designer.CommandInfo();
             newInfo.Type = "reply";
             newInfo.RequestID = reqUID;
             newInfo.Cmd = cmd;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Xml;
-using RoomCombineCtrl;
 using Northwoods.Go;
 using Designer.Core;
 using Designer.UI;

@@ -1,7 +1,6 @@
 using Designer.Connector;
 using System.Collections.Generic;
 using System.Linq;
-using static Designer.Sequence.Sequence;
 
 namespace Designer.Sequence
 {

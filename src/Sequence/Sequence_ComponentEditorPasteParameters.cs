@@ -3,7 +3,6 @@ using Designer.Connector;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static Designer.Sequence.Sequence;
 
 namespace Designer.Sequence
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Designer.Utility;
+using static Designer.Utility;
 using Designer.Core;
 using Designer.Memory;
 using Designer.UI;

@@ -12,9 +12,7 @@ using Designer.Sequence;
 using Designer.Diagram;
 using Designer.Dialog;
 using Designer.Common;
-using Designer.Config;
 using Designer.Connector;
-using Designer.TypesPublic;
 using Designer.Database;
 
 namespace Designer.Sequence

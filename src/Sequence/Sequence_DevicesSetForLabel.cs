@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Designer.Actionemitter;
-using static Designer.SequenceMgr;
 using Designer.Connector;
 
 namespace Designer.Sequence

@@ -78,7 +78,7 @@ namespace Designer.Sequence
                     if (tree != null)
                     {
                         // 表示の更新停止を実施
-                        GUIUtility.BeginUpdate(tree);
+                        ControllUpdater.BeginUpdate(tree);
                     }
                 }
 
@@ -108,7 +108,7 @@ namespace Designer.Sequence
                     if (tree != null)
                     {
                         // 表示の更新停止を復帰
-                        GUIUtility.EndUpdate(tree);
+                        ControllUpdater.EndUpdate(tree);
                     }
                 }
             }

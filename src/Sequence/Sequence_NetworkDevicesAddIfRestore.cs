@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Designer.Connector;
 using Designer.Common;
 using Designer.Diagram;
-using Designer.Undo;
 
 namespace Designer.Sequence
 {

@@ -8,7 +8,6 @@ using Northwoods.Go;
 using Designer.UI;
 using Designer.Memory;
 using Designer.Properties;
-using Designer.Memory.ObjectList.Setting;
 
 
 namespace Designer.Sequence

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Designer.Common;
-using Designer.Undo;
 
 namespace Designer.Sequence
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using ServerModule;
-using Interface;
 using Designer.UI;
 using Northwoods.Go;
-using Designer.Util;
 
 namespace Designer.Sequence
 {

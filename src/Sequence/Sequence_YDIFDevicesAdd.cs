@@ -6,7 +6,6 @@ using System.Linq;
 using Localizer                         = Designer.Common.localizer;
 using GuidCreator                       = Designer.Common.GuidCreator;
 using ObjectNumCounter                  = Designer.Common.ObjectNumCounter;
-using DevDescReaderInstance             = Designer.Common.DevDescReaderInstance;
 
 using ConnectorInterface                = Designer.Connector.ConnectorInterface;
 

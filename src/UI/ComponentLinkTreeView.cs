@@ -961,9 +961,9 @@ namespace Designer.UI
                     return;
                 }
 
-                // Items added while this view is inside a GUIUtility update block are not added
+                // Items added while this view is inside a ControllUpdater update block are not added
                 // through this path.
-                if (GUIUtility.IsUpdate(this) == false)
+                if (ControllUpdater.IsUpdate(this) == false)
                 {
                     CptLinkGroupItem cptLinkItem = e.Info as CptLinkGroupItem;
 
@@ -3270,7 +3270,7 @@ namespace Designer.UI
 
         /// <summary>
         /// Must be called in pairs. Every method that passes true has a finally that passes false.
-        /// Wait cursor, BeginUpdate and GUIUtility.BeginUpdate are undone together, and the catch
+        /// Wait cursor, BeginUpdate and ControllUpdater.BeginUpdate are undone together, and the catch
         /// also undoes them so a failure does not leave the control frozen.
         /// </summary>
         private bool UpdateControl(bool updating)
@@ -3283,7 +3283,7 @@ namespace Designer.UI
                 {
                     System.Windows.Forms.Application.UseWaitCursor = true;
                     Cursor.Current = Cursors.WaitCursor;
-                    GUIUtility.BeginUpdate(this);
+                    ControllUpdater.BeginUpdate(this);
                     BeginUpdate();
                     this.PerformLayout();
                 }
@@ -3293,7 +3293,7 @@ namespace Designer.UI
                     System.Windows.Forms.Application.UseWaitCursor = false;
                     this.ResumeLayout();
                     EndUpdate();
-                    GUIUtility.EndUpdate(this);
+                    ControllUpdater.EndUpdate(this);
                 }
             }
             catch (Exception e)
@@ -3305,7 +3305,7 @@ namespace Designer.UI
                 System.Windows.Forms.Application.UseWaitCursor = false;
                 this.ResumeLayout();
                 EndUpdate();
-                GUIUtility.EndUpdate(this);
+                ControllUpdater.EndUpdate(this);
             }
 
             return rtc;

@@ -242,7 +242,7 @@ namespace Designer.UI
                 m_centerPanel.Controls.Remove(uc);
 
                 // 重建布局
-                GUIUtility.BeginUpdate(this);
+                ControllUpdater.BeginUpdate(this);
 
                 m_buttonPanel.ColumnStyles.Clear();
                 m_buttonPanel.Controls.Clear();
@@ -255,7 +255,7 @@ namespace Designer.UI
                     i++;
                 }
 
-                GUIUtility.EndUpdate(this);
+                ControllUpdater.EndUpdate(this);
 
                 // 选择
                 SelectTab();
@@ -311,12 +311,12 @@ namespace Designer.UI
         public bool SelectTab()
         {
             bool result = true;
-            GUIUtility.BeginUpdate(this);
+            ControllUpdater.BeginUpdate(this);
             if ((0 < m_tabs.Count) && !m_tabs[0].Checked)
             {
                 m_tabs[0].Checked = true;
             }
-            GUIUtility.EndUpdate(this);
+            ControllUpdater.EndUpdate(this);
 
             return result;
         }
@@ -324,7 +324,7 @@ namespace Designer.UI
         public bool SelectTab(string name)
         {        	
             bool result = true;
-            GUIUtility.BeginUpdate(this);
+            ControllUpdater.BeginUpdate(this);
 
             DesignerTabButton tabBtn = GetTabButton(name);
             // Setting Checked on an unchecked button raises CheckedChanged, which swaps the page.
@@ -333,7 +333,7 @@ namespace Designer.UI
             {
                 tabBtn.Checked = true;
             }  
-            GUIUtility.EndUpdate(this);
+            ControllUpdater.EndUpdate(this);
             
 
             return result;
@@ -475,7 +475,7 @@ namespace Designer.UI
                     }
 
                     // 移除
-                    GUIUtility.BeginUpdate(this);
+                    ControllUpdater.BeginUpdate(this);
                     foreach (Control ctr in ctrlsToRemove)
                     {
                         m_centerPanel.Controls.Remove(ctr);
@@ -490,7 +490,7 @@ namespace Designer.UI
                     {
                         m_centerPanel.Controls.Add(ctrl, 0, 0);
                     }
-                    GUIUtility.EndUpdate(this);
+                    ControllUpdater.EndUpdate(this);
                     ctrl.Focus();
                     // Subscribers hear about the change only after the new page is in place and
                     // focused. The virtual hook runs after them.

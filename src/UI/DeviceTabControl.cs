@@ -459,7 +459,7 @@ namespace Designer.UI
 
             // BeginUpdate/EndUpdate bracket the full teardown and rebuild to avoid repainting each
             // step.
-            Common.GUIUtility.BeginUpdate( this );
+            Common.ControllUpdater.BeginUpdate( this );
             // Removes tabs by deleting the selected one until GetSelectTab reports an empty
             // string, which ends the loop once no tab remains.
             while( true )
@@ -500,7 +500,7 @@ namespace Designer.UI
                     }
                 }
             }
-            Common.GUIUtility.EndUpdate( this );
+            Common.ControllUpdater.EndUpdate( this );
 
             return result;
         }

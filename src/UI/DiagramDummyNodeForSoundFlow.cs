@@ -1,6 +1,5 @@
 using System;
 using Northwoods.Go;
-using Designer.Property;
 using Designer.Memory;
 
 namespace Designer.UI

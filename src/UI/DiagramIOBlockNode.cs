@@ -29,7 +29,7 @@ namespace Designer.UI
         SizeF m_gridSize = SizeF.Empty;
 
         // メニュー
-        DiagramContextMenu m_menu;
+        DesignerContextMenu m_menu;
         #endregion
 
         #region プロパティ
@@ -826,7 +826,7 @@ namespace Designer.UI
             if (m_menu == null ||
                 m_menu.IsDisposed)
             {
-                m_menu = new DiagramContextMenu(view);
+                m_menu = new DesignerContextMenu(view);
                 m_menu.Tag = this;
 
                 var bringMenu = new ToolStripMenuItem("Bring to Front", null, this.EvtBringToFrontObj);    // 最前面
@@ -889,7 +889,7 @@ namespace Designer.UI
         // 最前面メソッド
         private void EvtBringToFrontObj(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }
@@ -900,7 +900,7 @@ namespace Designer.UI
         // 最背面メソッド
         private void EvtSendToBackObj(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }
@@ -911,7 +911,7 @@ namespace Designer.UI
         // ワイヤを束ねた状態を解除
         private void UnbundleWires(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }
@@ -922,7 +922,7 @@ namespace Designer.UI
         // ワイヤを束ね直す
         void BundleWires(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }
@@ -933,7 +933,7 @@ namespace Designer.UI
         // ポート先まで名称表示
         private void LabelDownPorts(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }
@@ -981,7 +981,7 @@ namespace Designer.UI
         // ポート名称遡りチェック
         private void LabelUpPorts(object sender, EventArgs e)
         {
-            var view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            var view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null) { return; }
             var doc = view as DiagramView;
             if (doc == null) { return; }

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using Northwoods.Go.Xml;
 using Northwoods.Go.Draw;
 using Northwoods.Go;
-using Designer.UI.UndoManagement.Commands;
 using Designer.Core;
 using Designer.Widget.PropertyGrid;
 using Px = Designer.UI.DiagramPort.PortType;

@@ -29,7 +29,7 @@ namespace Designer.UI
             get { return m_copyInfo; }
             set { this.m_copyInfo = value; }
         }
-        private DiagramContextMenu m_menu;
+        private DesignerContextMenu m_menu;
 
         private Timer m_flashingTimer;
         private bool  m_alphaValueUp;
@@ -61,7 +61,7 @@ namespace Designer.UI
             Font fontPix;
             // The font is kept in points in PointFont and replaced by its pixel form only when
             // conversion succeeds.
-            if ( Designer.UI.Utility.ConvertFontUnitPt2Pix( midLabel.Font, out fontPix ) )
+            if ( Designer.Utility.ConvertFontUnitPt2Pix( midLabel.Font, out fontPix ) )
             {
                 midLabel.Font  = fontPix; // Ptで設定したFontをPixに変換する
             }
@@ -140,7 +140,7 @@ namespace Designer.UI
             // state.
             if( ( this.m_menu == null ) || this.m_menu.IsDisposed )
             {
-                this.m_menu = new DiagramContextMenu( diaView );
+                this.m_menu = new DesignerContextMenu( diaView );
                 this.m_menu.Tag = this;
                 ToolStripMenuItem delete = new ToolStripMenuItem( "Delete", null, this.Delete );
                 delete.Enabled = diaView.JudgementEnableDelete();
@@ -257,7 +257,7 @@ namespace Designer.UI
         /// </summary>
         private void Delete( object sender, EventArgs e )
         {
-            Northwoods.Go.GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+            Northwoods.Go.GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
             if( view == null )
             {
                 return;
@@ -276,7 +276,7 @@ namespace Designer.UI
         /// </summary>
         private void BringToFrontObj( object sender, EventArgs e )
         {
-            Northwoods.Go.GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+            Northwoods.Go.GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
             if( view == null )
             {
                 return;
@@ -295,7 +295,7 @@ namespace Designer.UI
         /// </summary>
         private void SendToBackObj( object sender, EventArgs e )
         {
-            Northwoods.Go.GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+            Northwoods.Go.GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
             if( view == null )
             {
                 return;
@@ -314,7 +314,7 @@ namespace Designer.UI
         /// </summary>
         private void AddTransmitterReceiver( object sender, EventArgs e )
         {
-            Northwoods.Go.GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+            Northwoods.Go.GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
             if( view == null )
             {
                 return;

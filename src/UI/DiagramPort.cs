@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Northwoods.Go;
 using Designer.Core;
-using Designer.UI.DeviceTreeView;
 using Designer.Memory;
 using Designer.Widget.PropertyGrid;
 using Designer.Widget;
@@ -20,7 +19,7 @@ namespace Designer.UI
 		private const int FLASHING_TIMER_INTERVAL = 100;
 		private const int FLASHING_TIMER_INC_DEC_VAL = 30;
 
-		private DiagramContextMenu m_menu;
+		private DesignerContextMenu m_menu;
 		private Timer m_flashingTimer;
 		private bool m_alphaValueUp;
 		private byte m_alphaValue;
@@ -257,7 +256,7 @@ namespace Designer.UI
 			// on later calls.
 			if(m_menu == null || m_menu.IsDisposed)
 			{
-				m_menu = new DiagramContextMenu( view );
+				m_menu = new DesignerContextMenu( view );
 				m_menu.Tag = this;
 				
 				ToolStripMenuItem LabelDownPortsCtrl = new ToolStripMenuItem("Duplicate Port Label - to the right", null, LabelDownPorts);
@@ -371,7 +370,7 @@ namespace Designer.UI
 
 		private void LabelDownPorts(object sender, EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+			GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
 			
 			if( view == null ) { return; }
 			
@@ -390,7 +389,7 @@ namespace Designer.UI
 		
 		private void LabelUpPorts(object sender, EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView( sender as ToolStripMenuItem );
+			GoView view = DesignerContextMenu.FindView( sender as ToolStripMenuItem );
 			
 			if( view == null ) { return; }
 			

@@ -856,7 +856,7 @@ namespace Designer.UI
         }
 
 
-        DiagramContextMenu m_menu = null;
+        DesignerContextMenu m_menu = null;
         
         /// <summary>
         /// The menu is built once and cached. On later calls only the Enabled states are refreshed,
@@ -869,7 +869,7 @@ namespace Designer.UI
 
             if (m_menu == null || m_menu.IsDisposed)
             {
-                m_menu = new DiagramContextMenu(view);
+                m_menu = new DesignerContextMenu(view);
                 m_menu.Tag = this;
 
                 ToolStripMenuItem miFindPair = new ToolStripMenuItem("Find Pair", null, FindPair);
@@ -986,7 +986,7 @@ namespace Designer.UI
 
         void FindPair(object sender, EventArgs e)
         {
-            DiagramView pDiagramView = DiagramContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
+            DiagramView pDiagramView = DesignerContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
             if (pDiagramView == null)
                 return;
 
@@ -994,7 +994,7 @@ namespace Designer.UI
         }
         void Cut(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1006,7 +1006,7 @@ namespace Designer.UI
         }
         void Copy(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1018,7 +1018,7 @@ namespace Designer.UI
         }
         void Paste(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1032,7 +1032,7 @@ namespace Designer.UI
         }
         void Duplicate(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1044,7 +1044,7 @@ namespace Designer.UI
         }
         void Delete(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1056,7 +1056,7 @@ namespace Designer.UI
         }
         void EvtBringToFrontObj(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1068,7 +1068,7 @@ namespace Designer.UI
         }
         void EvtSendToBackObj(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1080,7 +1080,7 @@ namespace Designer.UI
         }
         void UnbundleWires(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1092,7 +1092,7 @@ namespace Designer.UI
         }
         void BundleWires(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1108,7 +1108,7 @@ namespace Designer.UI
         /// </summary>
         void LabelDownPorts(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1144,7 +1144,7 @@ namespace Designer.UI
         }
         void LabelUpPorts(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
                 return;
 
@@ -1181,7 +1181,7 @@ namespace Designer.UI
 
         void CreateUserBlock(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view != null && view is DiagramView)
             {
                 DiagramView pDiagramView = view as DiagramView;

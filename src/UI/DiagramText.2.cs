@@ -3,10 +3,7 @@ using Northwoods.Go;
 using System.Drawing;
 using System.ComponentModel;
 using Northwoods.Go.Xml;
-using Designer.Util;
 using System.Windows.Forms;
-using DataManager;
-using Designer.UndoRedo;
 
 namespace Designer.UI
 {

@@ -351,7 +351,7 @@ namespace Designer.UI
 		/// </summary>
 		private readonly SizeF m_maxSize = new SizeF(1000f,1000f);
 		
-		private DiagramContextMenu m_menu = null;
+		private DesignerContextMenu m_menu = null;
 		
 		public Guid UID
 		{
@@ -750,7 +750,7 @@ namespace Designer.UI
 			// The menu is built once. Later calls only refresh enabled states by matching item
 			// captions, so a caption changed in one place must be changed in both.
 			if(m_menu == null || m_menu.IsDisposed){
-				m_menu = new DiagramContextMenu(dView);
+				m_menu = new DesignerContextMenu(dView);
 				m_menu.Tag = this;
 				
 				ToolStripMenuItem cut = new ToolStripMenuItem("Cut",Designer.Properties.Resources.TOOLBAR_CUT,new EventHandler(this.Cut));
@@ -834,7 +834,7 @@ namespace Designer.UI
 		#region コンテキストメニュー操作
 		private void Cut(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -846,7 +846,7 @@ namespace Designer.UI
 
 		private void Copy(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -858,7 +858,7 @@ namespace Designer.UI
 
 		private void Paste(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -871,7 +871,7 @@ namespace Designer.UI
 
 		private void Duplicate(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -882,7 +882,7 @@ namespace Designer.UI
 
 		private void Delete(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -893,7 +893,7 @@ namespace Designer.UI
 
 		private void BringToFrontObj(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -904,7 +904,7 @@ namespace Designer.UI
 
 		private void SendToBackObj(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view == null){
 				return;
 			}
@@ -915,7 +915,7 @@ namespace Designer.UI
 
 		private void CreateUserBlock(object sender, System.EventArgs e)
 		{
-			GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+			GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
 			if(view != null){
 				if(view is DiagramView)
 				{

@@ -3,7 +3,7 @@ using System.Drawing;
 
 using Designer.Core;
 using Designer.Memory;
-using Designer.Memory.Text;
+using static Designer.Memory.Text;
 
 using Northwoods.Go;
 using Northwoods.Go.Xml;

@@ -106,7 +106,7 @@ namespace Designer.UI
         /// <summary>
         /// メニュー
         /// </summary>
-        private DiagramContextMenu m_menu = null;
+        private DesignerContextMenu m_menu = null;
 
         #endregion
 
@@ -2143,7 +2143,7 @@ namespace Designer.UI
             }
             else
             {
-                m_menu = new DiagramContextMenu(view);
+                m_menu = new DesignerContextMenu(view);
                 m_menu.Tag = this;
                 ToolStripMenuItem UserBlockOpenMenu = new ToolStripMenuItem("Open User Defined Block", null, EvtOpenUserBlock);
                 // The Open entry is disabled only for a protected block under the Protect lock
@@ -2389,7 +2389,7 @@ namespace Designer.UI
         private bool AssignRemoteControlSetupList(int useType, ToolStripMenuItem menuItem)
         {
             bool ret = true;
-            GoView view = DiagramContextMenu.FindView(menuItem);
+            GoView view = DesignerContextMenu.FindView(menuItem);
             if (view.Selection.Count <= 0)
             {
                 return false;
@@ -2538,7 +2538,7 @@ namespace Designer.UI
         private bool AssignRemoteControlSetupListSolmevan(ToolStripMenuItem menuItem)
         {
             bool ret = true;
-            DiagramView view = DiagramContextMenu.FindView(menuItem) as DiagramView;
+            DiagramView view = DesignerContextMenu.FindView(menuItem) as DiagramView;
             if (view.Selection.Count <= 0)
             {
                 return false;
@@ -2670,7 +2670,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtOpenUserBlock(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2691,7 +2691,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtCut(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2709,7 +2709,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtCopy(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2727,7 +2727,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtPaste(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2747,7 +2747,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtPasteParameters(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2766,7 +2766,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtPasteToUserBlock(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2788,7 +2788,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtDuplicate(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2806,7 +2806,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtDelete(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2824,7 +2824,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtAddNewCptLink(object sender, EventArgs e)
         {
-            DiagramView dv = DiagramContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
+            DiagramView dv = DesignerContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
             LocalDatabase localDB = dv.Device.Parent as LocalDatabase;
 
             // シーンチェンジ値グループ最大数を超えていたら厳禁
@@ -2888,7 +2888,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtAddNewPrmGroup(object sender, EventArgs e)
         {
-            DiagramView v = DiagramContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
+            DiagramView v = DesignerContextMenu.FindView(sender as ToolStripMenuItem) as DiagramView;
             Device device = v.Device;
             LocalDatabase localDB = v.Device.Parent as LocalDatabase;
             DiagramDoc doc = Document as DiagramDoc;
@@ -2924,7 +2924,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtBringToFrontObj(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2942,7 +2942,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtSendToBackObj(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2960,7 +2960,7 @@ namespace Designer.UI
         /// </summary>
         private void UnbundleWires(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2978,7 +2978,7 @@ namespace Designer.UI
         /// </summary>
         private void BundleWires(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -2996,7 +2996,7 @@ namespace Designer.UI
         /// </summary>
         private void LabelDownPorts(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -3029,7 +3029,7 @@ namespace Designer.UI
         /// </summary>
         private void LabelUpPorts(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -3062,7 +3062,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtUnpackUserBlock(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -3087,7 +3087,7 @@ namespace Designer.UI
                 return;
             }
 
-            GoView view = DiagramContextMenu.FindView(menu);
+            GoView view = DesignerContextMenu.FindView(menu);
             if (view == null)
             {
                 return;
@@ -3262,7 +3262,7 @@ namespace Designer.UI
                 return;
             }
 
-            GoView view = DiagramContextMenu.FindView(menu);
+            GoView view = DesignerContextMenu.FindView(menu);
             if (view == null)
             {
                 return;
@@ -3385,7 +3385,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtSelectAllObject(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;
@@ -3406,7 +3406,7 @@ namespace Designer.UI
         /// </summary>
         private void EvtSelectAllObjectWires(object sender, EventArgs e)
         {
-            GoView view = DiagramContextMenu.FindView(sender as ToolStripMenuItem);
+            GoView view = DesignerContextMenu.FindView(sender as ToolStripMenuItem);
             if (view == null)
             {
                 return;

@@ -61,7 +61,7 @@ namespace Designer.UI
                 bool tmpPrint = m_print;
                 if (tmpPrint)
                 {
-                    GUIUtility.BeginUpdate(this);
+                    ControllUpdater.BeginUpdate(this);
 
                 }
                 base.OnPaint(evt);
@@ -77,7 +77,7 @@ namespace Designer.UI
                     }
 
                     m_print = false;
-                    GUIUtility.EndUpdate(this);
+                    ControllUpdater.EndUpdate(this);
                 }
             }
             catch (Exception)

@@ -11,10 +11,7 @@ using Designer.Core;
 using Designer.Report;
 using Designer.Memory;
 using System.Xml.Linq;
-using Designer.Common.Exception;
-using Designer.Security;
 using Designer.Properties;
-using MCM_TMP.MCM_CONFIG;
 using System.Diagnostics.CodeAnalysis;
 using Designer.ObjectInsert;
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.IO.Compression;
 
-using RoomCombineCtrl;
 
 using Northwoods.Go;
 using Northwoods.Go.Draw;

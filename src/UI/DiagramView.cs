@@ -7,10 +7,10 @@ using System.Windows.Forms;
 using System.Xml;
 using System.IO;
 
+using Designer.Dialog.Print;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Designer.Common;
-using Designer.Common.Properties;
 using Designer.Core;
 using Designer.Memory;
 using Designer.Sequence;
@@ -51,7 +51,7 @@ namespace Designer.UI {
         private MultiLinkTool     m_multiLinkTool = null;
         private GoObject          m_selectionDropRejectOver = null;
         private bool              m_selectionDropRejectOverValid = true;
-        private DiagramContextMenu m_menu = null;
+        private DesignerContextMenu m_menu = null;
         private PrintSetupDialog    m_printSetupDialog = null;
         private GoLayer             m_soundFlowLayer = null;
         private string              m_SoundFlowResult = string.Empty;

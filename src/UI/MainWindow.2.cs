@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Northwoods.Go;
 using Northwoods.Go.Xml;
-using RoomCombineCtrl;
 using Designer.Common;
 using Designer.Memory;
 using Designer.Core;
@@ -110,7 +109,7 @@ namespace Designer.UI
             bool result = true;
             // Begin and end updates bracket the whole rebuild so the split container is not
             // redrawn after each single add or remove.
-            GUIUtility.BeginUpdate(this.splitContainerMain);
+            ControllUpdater.BeginUpdate(this.splitContainerMain);
 
             bool statusOnline = Utility.isOnlineSystem(m_localDB);
             GlobalDatabase gdb = GlobalDatabaseInstance.instance();
@@ -228,7 +227,7 @@ namespace Designer.UI
             // The side's width is reevaluated after the tab set changes, because an empty side may
             // need to collapse.
             showLeftSideJudgement();
-            GUIUtility.EndUpdate(this.splitContainerMain);
+            ControllUpdater.EndUpdate(this.splitContainerMain);
 
             return result;
         }
@@ -238,7 +237,7 @@ namespace Designer.UI
         private bool buildAllRightSideWindow(MainWindowInfo.WINDOW_STATE state)
         {
             bool result = true;
-            GUIUtility.BeginUpdate(this.splitContainerSub);
+            ControllUpdater.BeginUpdate(this.splitContainerSub);
 
             bool statusOnline = Utility.isOnlineSystem(m_localDB);
             GlobalDatabase gdb = GlobalDatabaseInstance.instance();
@@ -317,7 +316,7 @@ namespace Designer.UI
             }
 
             showRightSideJudgement();
-            GUIUtility.EndUpdate(this.splitContainerSub);
+            ControllUpdater.EndUpdate(this.splitContainerSub);
 
             return result;
         }
@@ -483,7 +482,7 @@ namespace Designer.UI
         {
             bool result = true;
 
-            GUIUtility.BeginUpdate(this.splitContainerRightSide);
+            ControllUpdater.BeginUpdate(this.splitContainerRightSide);
 
             if (state == MainWindowInfo.BIRD_EYE_VIEW_STATE.Docking)
             {
@@ -508,7 +507,7 @@ namespace Designer.UI
                 }
             }
 
-            GUIUtility.EndUpdate(this.splitContainerRightSide);
+            ControllUpdater.EndUpdate(this.splitContainerRightSide);
 
             return result;
         }

@@ -1,14 +1,11 @@
 using Designer.Core;
-using Designer.Editor;
 using Designer.Memory;
 using Designer.Sequence;
-using Designer.UI.Component;
 using Designer.UI.Component.Editor;
 
 using Northwoods.Go;
 using Northwoods.GoXml;
 
-using RoomCombineCtrl;
 
 using System;
 using System.Collections.Generic;

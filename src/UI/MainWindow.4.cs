@@ -31,7 +31,7 @@ namespace Designer.UI
 		{
 			// Layout is suspended across all the show and hide calls below, so the splitter is
 			// redrawn once rather than after each step.
-			GUIUtility.BeginUpdate(splitContainerSub);
+			ControllUpdater.BeginUpdate(splitContainerSub);
 			//サイドツールバーの数を数えてサブウィンドウ部の表示を判定する。
 			if(0 < rightSideToolBox.BoxCount)
 			{
@@ -59,7 +59,7 @@ namespace Designer.UI
 			{
 				showRightSideAll();
 			}
-			GUIUtility.EndUpdate(splitContainerSub);
+			ControllUpdater.EndUpdate(splitContainerSub);
 		}
 
         #endregion    //-- Shown Event

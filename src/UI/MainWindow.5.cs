@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using Northwoods.Go;
 using Northwoods.Go.Xml;
 using Northwoods.Go.Draw;
-using Designer.Forms;
-using Designer.Data;
 using Designer.Widget;
 using Designer.Core;
 using Designer.Memory;

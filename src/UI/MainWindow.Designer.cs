@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Designer.Core;
-using Designer.Drawing;
 using Designer.Properties;
-using Designer.Sys;
 using Designer.Widget;
-using Designer.Widget.Ruler;
 
 using Northwoods.Go;
 

@@ -1318,7 +1318,7 @@ namespace Designer.UI
         private void showLeftSideJudgement()
         {
             // ★表示更新バッチ開始★
-            GUIUtility.BeginUpdate(this.splitContainerMain);
+            ControllUpdater.BeginUpdate(this.splitContainerMain);
 
             // ボタンあるか判定
             if (0 < leftSideButtonControl.ButtonCount)
@@ -1358,7 +1358,7 @@ namespace Designer.UI
             }
 
             // ★表示更新バッチ終了★
-            GUIUtility.EndUpdate(this.splitContainerMain);
+            ControllUpdater.EndUpdate(this.splitContainerMain);
         }
     }
 }

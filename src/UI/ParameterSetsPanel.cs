@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Designer.Memory;
 using Designer.Widget;
 using Designer.Core;
-using Designer.Scene;
 
 namespace Designer.UI
 {

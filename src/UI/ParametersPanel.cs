@@ -8,7 +8,6 @@ using System.Drawing.Design;
 using Designer.Core;
 using Designer.Memory;
 using Microsoft.Win32.SafeHandles;
-using Designer.Actions;
 using Northwoods.Go;
 using Northwoods.Go.Xml;
 

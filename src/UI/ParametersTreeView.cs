@@ -12,7 +12,6 @@ using Designer.Common;
 using Designer.Sequence;
 using Designer.Widget;
 using Designer.Properties;
-using RoomCombineCtrl;
 
 namespace Designer.UI
 {
@@ -2317,7 +2316,7 @@ namespace Designer.UI
                 if (bProtectStateChanged)
                 {
                     //更新許容時とその他とで処理分ける
-                    if (Designer.Common.GUIUtility.UpdatePermit)
+                    if (Designer.Common.ControllUpdater.UpdatePermit)
                     {
                         // Locking a block empties its child list. The removed nodes also leave the
                         // selection so that menu checks and drag data never see hidden nodes. They

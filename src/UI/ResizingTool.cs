@@ -1,7 +1,6 @@
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using System.Drawing;
-using Designer.CommandOperation;
 using Designer.Memory;
 
 namespace Designer.UI

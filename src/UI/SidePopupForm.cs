@@ -12,7 +12,6 @@ using Designer.Resource.View.Diagram;
 using Designer.Resource.View.Chart;
 using Designer.Widget;
 using Designer.Widget.PropertyGrid;
-using Designer.Resource;
 using Designer.Memory;
 using Designer.Properties;
 

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Designer.Memory;
 using Designer.Core;
 using Designer.Widget;
-using Designer.Util;
 using Designer.Properties;
 
 namespace Designer.UI

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DNX.SystemEx;
-using DNX.WindowsFormsControl;
 
 
 namespace Designer.Widget

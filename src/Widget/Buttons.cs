@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using DNX.SystemEx;
-using DNX.WindowsFormsControl;
-using Razor;
 
 
 namespace Designer.Widget

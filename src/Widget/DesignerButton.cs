@@ -3,9 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using DNX.SystemEx;
-using DNX.WindowsFormsControl;
-using Razor;
 using Designer.Core;
 
 

@@ -148,7 +148,7 @@ namespace Designer.Widget
         public bool SelectBox()
         {
             bool rc = true;
-            GUIUtility.BeginUpdate(this);
+            ControllUpdater.BeginUpdate(this);
             foreach (DesignerToolBoxPanel panel in m_panels)
             {
                 panel.Checked = false;
@@ -158,7 +158,7 @@ namespace Designer.Widget
                 m_panels[0].Checked = true;
                 BuildBoxPanel();
             }
-            GUIUtility.EndUpdate(this);
+            ControllUpdater.EndUpdate(this);
             return rc;
         }
 
@@ -171,7 +171,7 @@ namespace Designer.Widget
             DesignerToolBoxPanel dstPanel = GetBoxPanel(name);
             if (dstPanel != null)
             {
-                GUIUtility.BeginUpdate(this);
+                ControllUpdater.BeginUpdate(this);
                 foreach (DesignerToolBoxPanel panel in m_panels)
                 {
                     if (panel != dstPanel)
@@ -184,7 +184,7 @@ namespace Designer.Widget
                     }
                 }
                 BuildBoxPanel();
-                GUIUtility.EndUpdate(this);
+                ControllUpdater.EndUpdate(this);
             }
             return rc;
         }
@@ -275,7 +275,7 @@ namespace Designer.Widget
                 // other keys go on to this box's SetNotify listeners.
                 if (e.Key == "checked")
                 {
-                    GUIUtility.BeginUpdate(this);
+                    ControllUpdater.BeginUpdate(this);
 
                     foreach (DesignerToolBoxPanel o in m_panels)
                     {
@@ -289,7 +289,7 @@ namespace Designer.Widget
                         }
                     }
                     BuildBoxPanel();
-                    GUIUtility.EndUpdate(this);
+                    ControllUpdater.EndUpdate(this);
                 }
                 else
                 {
@@ -325,7 +325,7 @@ namespace Designer.Widget
         {
             bool rc = true;
 
-            GUIUtility.BeginUpdate(this);
+            ControllUpdater.BeginUpdate(this);
 
             RowStyles.Clear();
             Controls.Clear();
@@ -345,7 +345,7 @@ namespace Designer.Widget
             }
 
 
-            GUIUtility.EndUpdate(this);
+            ControllUpdater.EndUpdate(this);
 
             return rc;
         }

@@ -264,7 +264,7 @@ namespace Designer.Widget {
 		/// <return>処理結果 : true 成功, : false 失敗</return>
 		private bool BuildCheckedChanged( bool on ) {
 			bool ret = true;
-			GUIUtility.BeginUpdate( this );
+			ControllUpdater.BeginUpdate( this );
 			// The PictureBox gets a clone, so disposing its current image never touches the stored
 			// on/off icons.
 			object icon = null;
@@ -291,7 +291,7 @@ namespace Designer.Widget {
 			}
 			m_pinBtn.Visible = on;
 			m_closeBtn.Visible = on;
-			GUIUtility.EndUpdate( this );
+			ControllUpdater.EndUpdate( this );
 			return ret;
 		}
 		/// <summary>

@@ -153,7 +153,7 @@ namespace Designer.Widget {
 			bool ret = true;
 			// BeginUpdate and EndUpdate bracket every branch, so an early return added between
 			// them would leave drawing suspended.
-			GUIUtility.BeginUpdate( this );
+			ControllUpdater.BeginUpdate( this );
 			if( on ){
 				//　行線ウィジェットを保護し、非表示とする
 				m_linePanel.Visible = false;
@@ -210,7 +210,7 @@ namespace Designer.Widget {
 					}
 				}
 			}
-			GUIUtility.EndUpdate( this );
+			ControllUpdater.EndUpdate( this );
 			return ret;
 		}
 		#endregion ---------- ローカルメソッド

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using DNX.SystemEx;
-using DNX.WindowsFormsControl;
 
 namespace Designer.Widget
 {

@@ -88,14 +88,14 @@ namespace Designer.Widget
             // release happens inside the update pair.
             if (m_splitterMoving == true)
             {
-                GUIUtility.BeginUpdate(this);
+                ControllUpdater.BeginUpdate(this);
             }
 
             base.OnMouseUp(e);
 
             if (m_splitterMoving == true)
             {
-                GUIUtility.EndUpdate(this);
+                ControllUpdater.EndUpdate(this);
 
                 // Reset happens only after a drag, so a plain click leaves the cursor as it is.
                 m_splitterMoving = false;
