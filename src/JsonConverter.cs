@@ -46,8 +46,8 @@ namespace Designer
             }
 
             string retValue = "";
-            // Only types up to 32 bits are numeric here; Int64, UInt64, floating point and decimal
-            // values fall to the default branch and are written as empty text.
+            // Only types up to 32 bits are numeric here; other values (Int64, floating point,
+            // bool, Guid ...) fall to the default branch and are written as their text.
             switch( Type.GetTypeCode(item.GetType()))
             {
                 case TypeCode.SByte:
@@ -72,8 +72,7 @@ namespace Designer
                     }
                     else
                     {
-                        // Unsupported types are dropped to empty text, like null.
-                        retValue = "";
+                        retValue = encodeString(item);
                     }
                     break;
             }

@@ -1,18 +1,26 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+
+// The host stand-in (stubs/Host) reads and writes the host link's strings with Serializer.
+[assembly: InternalsVisibleTo("Host")]
 
 namespace Designer
 {
-    static class Program
+    static partial class Program
     {
         /// <summary>
-        /// The start of the designer UI.
+        /// The start of the designer UI. Start (Program.Start.cs) connects it to the host and runs
+        /// the message loop.
         /// </summary>
         [STAThread]
         static void Main()
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Start();
         }
+
+        static partial void Start();
     }
 }

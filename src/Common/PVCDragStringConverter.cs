@@ -6,8 +6,8 @@ using Designer.Common;
 namespace Designer.Common
 {
     /// <summary>
-    /// Turns drag information into drag text; an empty string stands for both an unsupported
-    /// pattern and any failed step.
+    /// Turns drag information into drag text (an empty string stands for both an unsupported
+    /// pattern and any failed step) and reads the host's drag texts back (fromDragString).
     /// </summary>
     internal class PVCDragStringConverter
     {
@@ -55,6 +55,7 @@ namespace Designer.Common
         protected const string KEY_PRMSET_UNIQ_ID       = "prmset_uniq_id";
         protected const string KEY_SNAPSHOT_INDEX       = "snapshot_index";
         protected const string KEY_TYPE                 = "type";
+        protected const string KEY_ENABLE               = "enable";
 
         #endregion
 
@@ -79,6 +80,69 @@ namespace Designer.Common
                 case (int)DRAG_PATTERN.DRAG_PATTERN_ASSIGN_COMPONENT: return toDragStringForAssignComponent(infoList);
                 default: return "";
             }
+        }
+
+        /// <summary>
+        /// Reads a drag text the host made for its lists:
+        ///   &lt;pvd_drag process="objects" enable="true"&gt;&lt;item object_db_key="Device:MTX" .../&gt;...&lt;/pvd_drag&gt;
+        /// process names the pattern (the DRAG_* names, in DRAG_PATTERN order), enable says whether
+        /// the items may be dropped (true when absent), and each child element gives one info
+        /// entry of its attributes. Text that is not such a drag text gives false.
+        /// </summary>
+        public static bool fromDragString(ref int pattern, ref List<Dictionary<string, object>> infoList, ref bool enable, string dragString)
+        {
+            if (string.IsNullOrEmpty(dragString))
+            {
+                return false;
+            }
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            try
+            {
+                doc.LoadXml(dragString);
+            }
+            catch (System.Xml.XmlException)
+            {
+                return false;
+            }
+            System.Xml.XmlElement root = doc.DocumentElement;
+            if (root == null || root.Name != ROOT)
+            {
+                return false;
+            }
+            string[] processes = { DRAG_OBJECTS, DRAG_YDIF_DEVICES, DRAG_NETWORK_DEVICES, DRAG_DANTE_DEVICES,
+                DRAG_ZONE_CHANNEL_ASSIGNS, DRAG_COMPONENT_ASSIGNS, DRAG_PARAMETER_ASSIGNS,
+                DRAG_PARAMETER_SET_ASSIGNS, DRAG_SNAPSHOT_ASSIGNS };
+            int index = Array.IndexOf(processes, root.GetAttribute(PROCESS));
+            if (index < 0)
+            {
+                return false;
+            }
+            bool canDrop = true;
+            if (root.HasAttribute(KEY_ENABLE) && !bool.TryParse(root.GetAttribute(KEY_ENABLE), out canDrop))
+            {
+                return false;
+            }
+
+            List<Dictionary<string, object>> infos = new List<Dictionary<string, object>>();
+            foreach (System.Xml.XmlNode node in root.ChildNodes)
+            {
+                System.Xml.XmlElement item = node as System.Xml.XmlElement;
+                if (item == null)
+                {
+                    continue;
+                }
+                Dictionary<string, object> info = new Dictionary<string, object>();
+                foreach (System.Xml.XmlAttribute attr in item.Attributes)
+                {
+                    info[attr.Name] = attr.Value;
+                }
+                infos.Add(info);
+            }
+
+            pattern = index;
+            enable = canDrop;
+            infoList = infos;
+            return true;
         }
 
         /// <summary>

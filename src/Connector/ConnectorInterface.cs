@@ -10,6 +10,23 @@ namespace Designer.Connector
     /// </summary>
     public sealed class ConnectorInterface
     {
+        /// <summary>Command names some sequences send through these constants.</summary>
+        public const string CMD_ADD_NETWORK_DEVICES = "asc_cmd:add_network_device";
+        public const string CMD_SET_NETWORK_DEVICES_FOR_MATCH_INFO = "asc_cmd:set_network_device_match_info";
+        public const string CMD_SETDATA_PRM_VAL = "setData_prm_val";
+
+        /// <summary>Values of the "operation" and "object_type" keys.</summary>
+        public const string VAL_ACTION_ADD = "add";
+        public const string VAL_ACTION_DEL = "del";
+        public const string VAL_OBJ_TYPE_COMPONENT = "component";
+
+        /// <summary>Reply results: still running (1) and failed (0x80000000); anything else is done.</summary>
+        public static class ResultCode
+        {
+            public const uint RESULT_INITIALIZED = 1u;
+            public const uint RESULT_OTHER_FAILED = 0x80000000u;
+        }
+
         public static IObject instance()
         {
             return m_connector;

@@ -144,6 +144,47 @@ namespace Designer.Core
         /// <summary>
         /// CPT Editor action.
         /// </summary>
+        public enum CPT_ACTION_OPERATION : int
+        {
+            /// <summary>
+            /// Same values as CPT_EDITOR_ACTION: zero closes the component editor.
+            /// </summary>
+            CLOSE = 0,
+        }
+
+        /// <summary>
+        /// Port label use / direction values of a user block port (a channel's SfsLblUse and
+        /// SfsLblDirection): IN and OUT name the side whose label the port uses, DOWN and UP are
+        /// the direction bits (both together allow both ways).
+        /// </summary>
+        public enum SFSLBLPARAM : int
+        {
+            DOWN = 0x01,
+            UP = 0x02,
+            IN = 0x01,
+            OUT = 0x02,
+        }
+
+        /// <summary>
+        /// Sound flow command kinds of a user block.
+        /// </summary>
+        public enum CMD_KIND_SOUNDFLOW : ushort
+        {
+            SETPORTLABEL = 0x0010,
+        }
+
+        /// <summary>
+        /// Protect parameter type of a component address ("512/No") sent with a protect request;
+        /// same value as PRMGORUP_TYPE_CPT.
+        /// </summary>
+        public enum PROTPARM_TYPE : int
+        {
+            PARAM_GROUP = 3,
+        }
+
+        /// <summary>
+        /// CPT Editor action.
+        /// </summary>
         public enum CPT_EDITOR_ACTION : int
         {
             /// <summary>

@@ -147,6 +147,26 @@ namespace Designer.Core
             CMP_ADD_CMD                     = 14000,
             CMP_DEL_CMD                     = 14001,
         }
+
+        /// <summary>
+        /// Check state of a toggle setting such as MainWindowInfo.TraceSignalPath; UNCHECK is the
+        /// zero (off) state.
+        /// </summary>
+        public enum BUTTON_CHECK : ushort
+        {
+            UNCHECK = 0,
+        }
+
+        /// <summary>
+        /// Sound flow commands handed to DiagramDoc.SetSoundFlowCommand.
+        /// </summary>
+        public static class SOUNDFLOW_COMMAND
+        {
+            /// <summary>
+            /// Run the signal path simulation again on the current diagram.
+            /// </summary>
+            public const ushort REFRESH = 2;
+        }
         #endregion
 
         #region [Const]

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Linq;
 using Designer.Widget.PropertyGrid;
 using Northwoods.Go;
-using Designer.Utilities;
 
 namespace Designer.Core
 {

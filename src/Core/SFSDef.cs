@@ -49,6 +49,58 @@ namespace Designer.Core
         }
 
         /// <summary>
+        /// Port label use of an I/O block port (a channel's SfsLblUse): INPUT takes the name of
+        /// its left-side counterpart, OUTPUT that of its right-side one.
+        /// </summary>
+        public enum SFS_PORT_IO_TYPE
+        {
+            INPUT = 0x01,
+            OUTPUT = 0x02,
+        }
+
+        /// <summary>
+        /// Sides a port label may be handed to (a channel's SfsLblDirection bits); both bits
+        /// together allow both ways.
+        /// </summary>
+        [Flags]
+        public enum SFS_PORT_USE_FLAG
+        {
+            LEFT_OK = 0x01,
+            RIGHT_OK = 0x02,
+        }
+
+        /// <summary>
+        /// Port label direction bits tested on a channel's SfsLblDirection: DOWN hands the label
+        /// downstream (to the right), UP upstream (to the left).
+        /// </summary>
+        [Flags]
+        public enum SFS_PORT_SHOW_NAME_MODE
+        {
+            DOWN = 0x01,
+            UP = 0x02,
+        }
+
+        /// <summary>
+        /// Default port label use of an I/O block port without channel data: a left port uses
+        /// its own (left) name, a right port its own (right) name.
+        /// </summary>
+        public enum DB_SFS_PORT_USE_FLAG
+        {
+            LEFT_OK = 0x01,
+            RIGHT_OK = 0x02,
+        }
+
+        /// <summary>
+        /// Flow of a port label simulation: TO_EXPORT runs downstream, FROM_EXPORT upstream (the
+        /// same bits as SFS_TYPE.DOWNSTREAM / UPSTREAM).
+        /// </summary>
+        public enum SFS_DIRECTION : ushort
+        {
+            TO_EXPORT = 0x0001,
+            FROM_EXPORT = 0x0002,
+        }
+
+        /// <summary>
         /// The low bits are single flags that may be combined. The compound codes put the mode in
         /// the top digit (1 simple, 2 detailed, 3 labeling), then the direction (0x100 down, 0x200
         /// up), then 0x10. For example, UP_DETAILED is 0x20210.

@@ -322,6 +322,29 @@ namespace Designer.Database
 		}
 
 		/// <summary>
+		/// Reads an XML file. A missing or unreadable file gives false and a null document.
+		/// </summary>
+		protected bool LoadXmlDocument(string path, out XmlDocument doc)
+		{
+			doc = null;
+			if (!System.IO.File.Exists(path))
+			{
+				return false;
+			}
+			try
+			{
+				XmlDocument loaded = new XmlDocument();
+				loaded.Load(path);
+				doc = loaded;
+				return true;
+			}
+			catch (System.Exception)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>
 		/// Returns the first entry whose key matches. An empty key or a null list gives null.
 		/// </summary>
 		public DBObject FindDBObject(string dbKey, List<DBObject> dbObjs)

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Drawing;
 using System.Globalization;
 
-using MSystem.Utility;
 using Designer.Common;
 
 namespace Designer.Database

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
 using System.Windows.Forms;
 using Northwoods.Go;
 using Designer.Common;
@@ -192,7 +191,7 @@ namespace Designer.Diagram
             else if (port.Direction == DesignerPortDirection.Right)
             {
                 // 受信ポートへの切り替えをシフトキーで判断
-                if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+                if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Shift) == System.Windows.Forms.Keys.Shift)
                 {
                     if (port.OverImageType == "monitor1")
                     {

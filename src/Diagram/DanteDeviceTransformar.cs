@@ -195,7 +195,7 @@ namespace Designer.Diagram
       string fon = StringAttr(ATTR_FONT, fc.ConvertToInvariantString(node.TopLabel.PointFont));
       Font size = fc.ConvertFromInvariantString(fon) as Font;
       Font newsize;
-      DesignerUtil.Convert2System(size,out newsize);
+      Common.FontConvertion.ConvertUnitPt2Pix(size, out newsize);
       PointF pos = PointFAttr(ATTR_POS, new PointF());
       // Positions are stored as written and shifted by the reader's offset on load, so a diagram
       // imported at an offset lands relative to that point.
@@ -203,7 +203,7 @@ namespace Designer.Diagram
       node.Icon.Size = SizeFAttr(ATTR_SIZE, new SizeF());
       node.TopLabel.TextColor = ColorAttr(ATTR_FONT_COLOR, node.TopLabel.TextColor);
       // The label's font is read back through the invariant string form. PointFont takes the
-      // parsed font and Font takes its converted counterpart from DesignerUtil.Convert2System.
+      // parsed font and Font takes its converted counterpart from FontConvertion.ConvertUnitPt2Pix.
       node.TopLabel.PointFont = size;
       //フォントも入れる
       node.TopLabel.Font = newsize;

@@ -9,10 +9,10 @@ using Northwoods.Go.Draw;
 using Northwoods.Go.Layout;
 using Northwoods.Go.Xml;
 using Application = System.Windows.Forms.Application;
-using Clipboard = System.Windows.Clipboard;
-using DataObject = System.Windows.DataObject;
+using Clipboard = System.Windows.Forms.Clipboard;
+using DataObject = System.Windows.Forms.DataObject;
 using DialogResult = System.Windows.Forms.DialogResult;
-using IDataObject = System.Windows.IDataObject;
+using IDataObject = System.Windows.Forms.IDataObject;
 using Point = System.Drawing.Point;
 
 namespace Designer.Diagram {

@@ -32,6 +32,10 @@ namespace Designer.Diagram
         public static readonly Color BACK_ON_MOUSE_DOWN_COLOR = Color.FromArgb(0, 169, 157);
         public static readonly Color BACK_OFF_MOUSE_DOWN_COLOR = Color.FromArgb(81, 81, 81);
         public static readonly Color BACK_OFF_FLAT_MOUSE_DOWN_COLOR = Color.FromArgb(61, 61, 61);
+        /// <summary>
+        /// Labels sit on the bar itself, so they take the bar's colour.
+        /// </summary>
+        public static readonly Color BACK_LABEL_COLOR = BACK_BAR_COLOR;
 
         public static readonly Color TEXT_DISABLE_COLOR = Color.FromArgb(88, 88, 88);
         public static readonly Color TEXT_ON_COLOR = Color.FromArgb(242, 242, 242);
@@ -42,5 +46,9 @@ namespace Designer.Diagram
         /// font.
         /// </summary>
         public static readonly Font TEXT_FONT = new Font("Noto Sans", 8);
+        /// <summary>
+        /// For the captions of toggle button groups, one point below TEXT_FONT.
+        /// </summary>
+        public static readonly Font TEXT_SMALL_FONT = new Font("Noto Sans", 7);
     }
 }

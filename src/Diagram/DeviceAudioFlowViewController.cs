@@ -225,7 +225,7 @@ namespace Designer.Diagram
 
             // The type is a bit set, and only the SimpleAudioFlow bit is acted on. A type that
             // cannot be parsed stays 0 and is skipped.
-            if((type & (uint)TraceSignalPathType.SimpleAudioFlow) == (uint)TraceSignalPathType.SimpleAudioFlow)
+            if((type & (uint)Memory.TraceSignalPathType.SimpleAudioFlow) == (uint)Memory.TraceSignalPathType.SimpleAudioFlow)
             {
                 //シンプルの通知
                 NotifyTraceSignalPathForSimple(key, vals);
@@ -482,7 +482,7 @@ namespace Designer.Diagram
 
             // The SimpleAudioFlow bit is combined with 0x3. ReplySetTraceSignalPath tests only the
             // SimpleAudioFlow bit.
-            uint type = (uint)TraceSignalPathType.SimpleAudioFlow | 0x3u;
+            uint type = (uint)Memory.TraceSignalPathType.SimpleAudioFlow | 0x3u;
 
             Dictionary<string, object> filterKey = new Dictionary<string, object>();
             filterKey.Add("deviceGUID", deview.DeviceUID);

@@ -801,16 +801,16 @@ namespace Designer.Diagram
         private bool ExecDrag(int dragPattern, List<Dictionary<string, object>> infoList, Point cursorPoint)
         {
             bool retB = true;
-            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
+            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS)
             {
                 retB = ExecDragAddObjects(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_YDIF_DEVICES)
             {
                 // This always returns true, so the parameters-zone drag is always allowed.
                 retB = ExecDragAddYDIFDevices(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_NETWORK_DEVICES)
             {
                 retB = ExecDragAddNetworkDevices(infoList, cursorPoint);
 
@@ -929,15 +929,15 @@ namespace Designer.Diagram
         private bool ExecDrop(int dragPattern, List<Dictionary<string, object>> infoList, Point cursorPoint)
         {
             bool retB = true;
-            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_OBJECTS)
+            if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS)
             {
                 retB = ExecDropAddObjects(infoList, cursorPoint);
             }
-            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_PARAMETERSZONE)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_YDIF_DEVICES)
             {
                 retB = ExecDropAddYDIFDevices(cursorPoint);
             }
-            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.ADD_NETWORK_DEVICES)
+            else if (dragPattern == (int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_NETWORK_DEVICES)
             {
                 retB = ExecDropAddNetworkDevices(infoList, cursorPoint);
             }

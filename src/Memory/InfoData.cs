@@ -30,6 +30,7 @@ namespace Designer.Memory
             None = 0,
             Window,
             Docking,
+            Hide = None,
         };
 
 		public enum TRACE_SIGNAL_PATH_STATE
@@ -38,8 +39,22 @@ namespace Designer.Memory
 			Both,
 			Downstream,
 			Upstream,
-			Num
+			Num,
+			None = Off,
+			UnChecked = Off,
 		};
+
+		/// <summary>
+		/// The states the window menu and the diagram test against: a panel is displayed when it
+		/// is fixed, and tracing is off when TraceSignalPath is Off.
+		/// </summary>
+		public static class COMPONENTS_WINDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class PRM_GROUP_WINDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class LINK_GROUP_WINDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class CPTLINK_GROUP_WINDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class PROPERTIES_WINDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class PARAMETERS_WNDOW_STATE { public const WINDOW_STATE Display = WINDOW_STATE.Fix; }
+		public static class VIEW_TYPE { public const TRACE_SIGNAL_PATH_STATE OFF = TRACE_SIGNAL_PATH_STATE.Off; }
 
         private WINDOW_STATE m_leftAllWndState = WINDOW_STATE.Fix;
         public WINDOW_STATE LeftAllWindowState

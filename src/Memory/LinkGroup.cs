@@ -348,6 +348,7 @@ namespace Designer.Memory
 		public enum DIFF_STATE
 		{
 			NoDifference = 0x0000, // 変更なし
+			CPL_SAME     = NoDifference,
 			DiffLabel    = 0x0001, // ラベル相違あり
 			DiffEnable   = 0x0002, // 有効状態相違あり
 			DiffType     = 0x0004, // 動作タイプ相違あり

@@ -27,7 +27,7 @@ namespace Designer.Memory
             set
             {
                 m_grid_size = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.Grid), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.Grid), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -40,7 +40,7 @@ namespace Designer.Memory
             set
             {
                 m_bg_color = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.BackgroundColor), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.BackgroundColor), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -53,7 +53,7 @@ namespace Designer.Memory
             set
             {
                 m_snap_to_grid = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.SnapToGrid), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.SnapToGrid), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -69,7 +69,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_enable = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperEnable), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperEnable), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -82,7 +82,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_name = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperName), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperName), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -95,7 +95,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_width = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperWidth), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperWidth), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -108,7 +108,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_height = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperHeight), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperHeight), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -121,7 +121,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_kind = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperKind), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperKind), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -134,7 +134,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_landscape = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperLandscape), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperLandscape), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -147,7 +147,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_margins = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperMargins), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperMargins), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -160,7 +160,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_color = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperColor), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperColor), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -182,7 +182,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_marginunit = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperMarginUnit), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperMarginUnit), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -195,7 +195,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_fit = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperFit), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperFit), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -208,7 +208,7 @@ namespace Designer.Memory
             set
             {
                 m_paper_update = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PaperUpdate), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PaperUpdate), null, true);    // 設定変更によるコールバック関数の実行
                 // Resets to false right after the notification, so PaperUpdate acts as a one-shot
                 // trigger: listeners see true only during the callback, and the getter reads false
                 // afterwards.
@@ -225,7 +225,7 @@ namespace Designer.Memory
             set
             {
                 m_printer_name = value;
-                this.CallSetNotify(Memory.Utility.GetPropName(() => this.PrinterName), null, true);    // 設定変更によるコールバック関数の実行
+                this.CallSetNotify(Utility.GetPropName(() => this.PrinterName), null, true);    // 設定変更によるコールバック関数の実行
             }
         }
 
@@ -359,7 +359,7 @@ namespace Designer.Memory
             PageSettings pageSettings = new PageSettings();
 
             // 用紙サイズを検索
-            foreach (PaperSize s in pageSettings.PrinterSettings.PaperSizes)
+            foreach (PaperSize s in PrinterPaperSizes(pageSettings))
             {
                 if (s.Kind == System.Drawing.Printing.PaperKind.A3)
                 {
@@ -405,6 +405,21 @@ namespace Designer.Memory
         /// プリンタのページ設定を取得する
         /// </summary>
         /// <returns>ページ設定</returns>
+        /// <summary>
+        /// The printer's paper sizes. Without an installed printer there is no paper list (asking
+        /// for it throws), so only the A3 paper the sheet looks for is offered.
+        /// </summary>
+        private static System.Collections.IEnumerable PrinterPaperSizes(PageSettings pageSettings)
+        {
+            if (pageSettings.PrinterSettings.IsValid)
+            {
+                return pageSettings.PrinterSettings.PaperSizes;
+            }
+            PaperSize a3 = new PaperSize("A3", 1169, 1654); // 297 x 420 mm in 1/100 inch
+            a3.RawKind = (int)System.Drawing.Printing.PaperKind.A3;
+            return new PaperSize[] { a3 };
+        }
+
         public System.Drawing.Printing.PageSettings GetPrintPageSetting()
         {
             PageSettings pageSettings = new PageSettings();
@@ -567,7 +582,7 @@ namespace Designer.Memory
                 bool bFindA3Paper = false;
 
                 // 用紙サイズを検索
-                foreach (PaperSize s in pageSettings.PrinterSettings.PaperSizes)
+                foreach (PaperSize s in PrinterPaperSizes(pageSettings))
                 {
                     if (s.Kind == System.Drawing.Printing.PaperKind.A3)
                     {

@@ -265,8 +265,8 @@ namespace Designer.Sequence
                     continue;
                 }
                 // Only a result that is not 0x00000001 is handled; 0x80000006 is shown as an
-                // incompatibility message when the reply's first row is a component type, and
-                // every other such code also fails.
+                // incompatibility message when the reply's first row is a component type,
+                // 0x80000000 fails, any other code succeeds.
                 if (cmdInfo.Result != 0x00000001u)
                 {
                     // 異常応答
@@ -295,7 +295,7 @@ namespace Designer.Sequence
                         }
                         result = false;
                     }
-                    else
+                    else if (cmdInfo.Result == 0x80000000u)
                     {
                         // その他の不正異常
                         result = false;

@@ -680,7 +680,7 @@ namespace Designer.Sequence
 					if (goObj is DiagramUserBlockNode)
 					{
 						DiagramUserBlockNode node = goObj as DiagramUserBlockNode;
-						if (node.LockMode != LockedMosaicView.LockMode.LockModeType.None)
+						if (node.LockMode != DiagramUserBlockNode.LOCK_MODE.OFF)
 						{
 							ShowMessageBox(Designer.Properties.Resources.USERBLOCK_PROTECT_COPY, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 							return false;

@@ -1007,10 +1007,10 @@ namespace Designer.Sequence
                     return false;
                 }
 
-                Designer.Common.UnitIDSearcher.AvailableRet ret2 =
+                Designer.Common.UnitIDSearcher.SearchResult ret2 =
                     Designer.Common.UnitIDSearcher.GetAvailableUnitIDs(
                         devModel, rangeStart, addNum, out unitIDs, addUnitIDs);
-                if (ret2 != Designer.Common.UnitIDSearcher.AvailableRet.SUCCESS)
+                if (ret2 != Designer.Common.UnitIDSearcher.SearchResult.SUCCESS)
                 {
                     // ユニットIDの空きが無い/不明エラー
                     string message = Designer.Common.localizer.GetMessage(

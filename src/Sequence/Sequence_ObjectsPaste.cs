@@ -665,7 +665,7 @@ namespace Designer.Sequence
 				// at the model's minimum and asks for addNums IDs while excluding those already
 				// reserved. Later devices of that model take from the cached list.
 				if(!UnitIDSearcher.GetUnitIDRange(devModel, out unitIDMin, out unitIDMax)) return false;
-				if(UnitIDSearcher.GetAvailableUnitIDs(devModel, unitIDMin, addNums, out toolUnitIDs, addUnitIDs) != UnitIDSearcher.Result.Success) {
+				if(UnitIDSearcher.GetAvailableUnitIDs(devModel, unitIDMin, addNums, out toolUnitIDs, addUnitIDs) != UnitIDSearcher.SearchResult.SUCCESS) {
 					var message = Common.localizer.GetMessage(Common.localizer.TR_KEY_ADD_DEVICE_NOT_EXIST_FREE_UNIT_ID, null);
 					ShowMessageBox("warning", message);
 					return false;

@@ -291,7 +291,7 @@ namespace Designer.Sequence
                     }
                     ret = false;
                 }
-                else {
+                else if (waitCmdInfo.Result == 0x80000000u) {
                     ret = false;
                 }
                 // 次の状態へ

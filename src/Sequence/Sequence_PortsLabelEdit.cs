@@ -33,7 +33,7 @@ namespace Designer.Sequence
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Sequence_PortsLabelEdit(Sequencer.SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
+        public Sequence_PortsLabelEdit(SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
         {
         }
 
@@ -196,7 +196,7 @@ namespace Designer.Sequence
                 // 受信がなければ処理しない
                 return (true);
             }
-            foreach (Sequencer.SequenceCommandInfo cmdInfo in cmdInfoList) {
+            foreach (SequenceCommandInfo cmdInfo in cmdInfoList) {
                 // 各コマンド情報で受信したコマンド受信応答を判定
                 if (cmdInfo.RequestID != RequestID || cmdInfo.Cmd != "setData_prm_val") {
                     // 自分宛然るべきコマンドでなければ処理しない

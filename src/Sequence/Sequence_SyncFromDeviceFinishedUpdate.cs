@@ -29,12 +29,12 @@ namespace Designer.Sequence
         /// A copy of the original command that results are sent against. The reply Vals are
         /// extended here, so Key and Vals are not used for replies.
         /// </summary>
-        private Sequencer.SequenceCommandInfo m_replyCmdInfo;
+        private SequenceCommandInfo m_replyCmdInfo;
 
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Sequence_SyncFromDeviceFinishedUpdate(Sequencer.SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
+        public Sequence_SyncFromDeviceFinishedUpdate(SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
         {
             // ロールバック等で初期化パラメーターが変更される可能性があるので メンバーに保存してローカルでは使わないようにします。
             m_replyCmdInfo = cmdInfo.Copy();
@@ -175,7 +175,7 @@ namespace Designer.Sequence
                 // 受信がなければ処理しない
                 return (true);
             }
-            foreach (Sequencer.SequenceCommandInfo cmdInfo in cmdInfoList) {
+            foreach (SequenceCommandInfo cmdInfo in cmdInfoList) {
                 // 各コマンド情報で受信したコマンド受信応答を判定
                 if (!WaitRequestIDList.Contains(cmdInfo.RequestID)) {
                     // 待ち要求でなければ処理しない

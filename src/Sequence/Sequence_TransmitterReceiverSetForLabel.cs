@@ -28,7 +28,7 @@ namespace Designer.Sequence
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Sequence_TransmitterReceiverSetForLabel(Sequencer.SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
+        public Sequence_TransmitterReceiverSetForLabel(SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
         {
         }
 
@@ -118,7 +118,7 @@ namespace Designer.Sequence
             bool ret = true;
 
             // 言語連携リンク
-            Sequencer.SequenceCommandInfo cptLinkRelinkCmd = SeqCmd.Copy();
+            SequenceCommandInfo cptLinkRelinkCmd = SeqCmd.Copy();
             // The command name is cleared on the copied command, so the child gets this task's Key
             // and Vals without this task's command name.
             cptLinkRelinkCmd.Cmd = string.Empty;

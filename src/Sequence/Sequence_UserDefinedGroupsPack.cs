@@ -29,7 +29,7 @@ namespace Designer.Sequence
         /// Null when the selected objects sit directly on the view and not inside a DeviceGroup.
         /// </summary>
         DeviceGroup m_parentGroup = null;       // 削除前の親グループ
-        private Sequencer.SequenceCommandInfo m_replyCmdInfo;
+        private SequenceCommandInfo m_replyCmdInfo;
         /// <summary>
         /// Filled in by CanExecSequence. Running that check again would add the same objects twice.
         /// </summary>
@@ -38,7 +38,7 @@ namespace Designer.Sequence
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Sequence_UserDefinedGroupsPack(Sequencer.SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
+        public Sequence_UserDefinedGroupsPack(SequenceCommandInfo cmdInfo, Sequence seq = null, bool waitCursor = false) : base(cmdInfo, seq, waitCursor)
         {
             // ロールバック等で初期化パラメーターが変更される可能性があるので メンバーに保存してローカルでは使わないようにします。
             m_replyCmdInfo = cmdInfo.Copy();
@@ -196,7 +196,7 @@ namespace Designer.Sequence
             seqCmdInfo.Vals = objVals;
             // A request is also sent to the Sequencer with this task as the requester, in addition
             // to the child created below.
-            Sequencer.SequencerInstance.instance().Request(Common.GuidCreator.NewGuid(), "seqcmd_user_defined_group_pack", objKey, objVals, this);
+            SequencerInstance.instance().Request(Common.GuidCreator.NewGuid(), "seqcmd_user_defined_group_pack", objKey, objVals, this);
             // The child works on a copy of the command whose Key and Vals point to the new group
             // data.
             m_seqCptAdd = new Sequence_ObjectsAdd(seqCmdInfo, this, false);

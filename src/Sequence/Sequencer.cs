@@ -386,15 +386,15 @@ namespace Designer.Sequence
                         }
                         else if (seqCmd.Cmd == "seqcmd_component_editor_paste_prms_fixed")
                         {
-                            m_execSeq = new Sequence_ComponentEditorPasteParametersForFixed(seqCmd, null, true);
+                            m_execSeq = new Sequence_ParameterPaste(seqCmd, null, true);
                         }
                         else if (seqCmd.Cmd == "seqcmd_component_editor_copy_free")
                         {
-                            m_execSeq = new Sequence_ComponentEditorCopyForFree(seqCmd, null, true);
+                            m_execSeq = new Sequence_ComponentEditorCopy(seqCmd, null, true);
                         }
                         else if (seqCmd.Cmd == "seqcmd_component_editor_paste_prms_free")
                         {
-                            m_execSeq = new Sequence_ComponentEditorPasteParametersForFree(seqCmd, null, true);
+                            m_execSeq = new Sequence_ComponentEditorPasteParameters(seqCmd, null, true);
                         }
                         else if (seqCmd.Cmd == "seqcmd_local_parameter_copy")
                         {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Northwoods.Go;
 using Designer.Core;
+using Designer.Common;
 using Designer.Memory;
 using Designer.Sequence;
 using Designer.Widget.PropertyGrid;
@@ -2434,7 +2435,7 @@ namespace Designer.UI
                 selectMode = (int)Constants.CmdSeqRmtCtrl.selectMode.CHILD;
 
                 DiagramNode cpt = dnodes[0];
-                CategoryInformation info = cpt.GetCategory();
+                Category info = cpt.GetCategory();
 
                 #region OR
                 // For a single node the category bits decide what is assigned: both bits let the
@@ -2500,7 +2501,7 @@ namespace Designer.UI
                 setList = new List<object>();
                 foreach (var dnd in dnodes)
                 {
-                    CategoryInformation comInfo = dnd.GetCategory();
+                    Category comInfo = dnd.GetCategory();
                     if ((comInfo.RmtBit & (int)DeviceAssign.REMOTE_BIT.RMTCONV) == (int)DeviceAssign.REMOTE_BIT.RMTCONV)
                     {
                         appendMeter(ref setList, dnd);

@@ -16,7 +16,7 @@ using Designer.Memory;
 using Designer.Sequence;
 
 namespace Designer.UI {
-    public partial class DiagramView : GoDrawView {
+    public partial class DiagramView : GoDrawView, IDiagramView {
         // MacroSys Layout setting definition
         private const string PRM_ADDRESS_ROOM_LAYOUT = "RoomCombiner__Layout_RoomNo_{0}_{1}";
         private const string PRM_ADDRESS_ROOM_AUTOMIX_LAYOUT = "AutoMixerRCombiner__Layout_RoomNo_{0}_{1}";

@@ -7,6 +7,7 @@ using System.ComponentModel;
 
 using Designer.Memory;
 using Designer.Core;
+using Designer.Common;
 using Designer.Properties;
 using Designer.Widget;
 

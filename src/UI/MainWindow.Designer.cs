@@ -1217,6 +1217,11 @@ namespace Designer.UI {
             // leftSideTableLayoutPanel
             // 
             resources.ApplyResources(this.leftSideTableLayoutPanel, "leftSideTableLayoutPanel");
+            this.leftSideTableLayoutPanel.ColumnCount = 2;
+            this.leftSideTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 24F));
+            this.leftSideTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.leftSideTableLayoutPanel.RowCount = 1;
+            this.leftSideTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.leftSideTableLayoutPanel.Controls.Add(this.leftSideToolBox, 1, 0);
             this.leftSideTableLayoutPanel.Controls.Add(this.leftSideButtonControl, 0, 0);
             this.leftSideTableLayoutPanel.Name = "leftSideTableLayoutPanel";
@@ -1260,6 +1265,11 @@ namespace Designer.UI {
             // 
             this.rightSideTableLayoutPanel.BackColor = System.Drawing.Color.Black;
             resources.ApplyResources(this.rightSideTableLayoutPanel, "rightSideTableLayoutPanel");
+            this.rightSideTableLayoutPanel.ColumnCount = 2;
+            this.rightSideTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.rightSideTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 24F));
+            this.rightSideTableLayoutPanel.RowCount = 1;
+            this.rightSideTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.rightSideTableLayoutPanel.Controls.Add(this.splitContainerRightSide, 0, 0);
             this.rightSideTableLayoutPanel.Controls.Add(this.rightSideButtonControl, 1, 0);
             this.rightSideTableLayoutPanel.Name = "rightSideTableLayoutPanel";

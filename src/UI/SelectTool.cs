@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Designer.Memory;
+using Designer.Properties;
 namespace Designer.UI
 {
 	[Serializable]

@@ -9,7 +9,7 @@ namespace Designer.Tests
     public class HostLinkTests
     {
         /// <summary>Keeps what the UI sent and answers a get with what it was given.</summary>
-        class Recorder : IObject
+        class Recorder : Designer.Connector.IObject
         {
             public string Command, Key, Vals, Answer;
             public bool request(string reqUID, string command, string key, string vals) { Command = command; Key = key; Vals = vals; return true; }

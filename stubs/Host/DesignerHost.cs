@@ -1,0 +1,366 @@
+// Stand-in of the native host program (not the product's host): loads nothing, answers the
+// designer's commands from a small in-memory store.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Designer;
+
+namespace Host
+{
+    /// <summary>
+    /// The host end of both designer links. The hosted sheets talk through
+    /// Designer.Connector.IObject (key and vals written by Designer.Serializer), the main window
+    /// through Designer.IObject (JSON text). Store commands are answered from the HostStore and
+    /// the designer's own values; requests are answered later on the UI thread, as the host
+    /// would; host dialogs answer as cancelled; every component licence query answers
+    /// unlicensed (valid 0). Its frame window shows the sheets the designer hands over.
+    /// </summary>
+    public class DesignerHost : Designer.Connector.IObject, Designer.IObject
+    {
+        private readonly Designer.Connector.IObject m_designer;
+        private readonly Designer.IObject m_mainWindow;
+        private readonly Queue<Action> m_later = new Queue<Action>();
+        private readonly Timer m_timer = new Timer();
+
+        public HostStore Store { get; private set; }
+        public HostFrame Frame { get; private set; }
+
+        /// <param name="designer">the designer's receiver for the sheets' link</param>
+        /// <param name="mainWindow">the designer's receiver for the main window's link</param>
+        public DesignerHost(Designer.Connector.IObject designer, Designer.IObject mainWindow)
+        {
+            m_designer = designer;
+            m_mainWindow = mainWindow;
+            Store = new HostStore();
+            // The project the host starts with: a device of the main window and a DME.
+            Store.Set("dev", new List<Dictionary<string, object>>
+            {
+                Device("MRX-A", "MRX-A", 1),
+                Device("DME-M1", "DME", 2),
+            });
+            Frame = new HostFrame(this);
+            m_timer.Interval = 10;
+            m_timer.Tick += (s, e) => { while (m_later.Count > 0) m_later.Dequeue()(); };
+            m_timer.Start();
+            Frame.Show();
+        }
+
+        private static Dictionary<string, object> Device(string model, string label, int unitId)
+        {
+            return new Dictionary<string, object>
+            {
+                { "dev_uniq_id", Guid.NewGuid().ToString("B") },
+                { "dev_model", model },
+                { "dev_label", label },
+                { "dev_unit_id", unitId.ToString() },
+                { "dev_last_component_id", "0" },
+            };
+        }
+
+        /// <summary>Runs on a later tick of the UI thread.</summary>
+        private void Later(Action action)
+        {
+            m_later.Enqueue(action);
+        }
+
+        /// <summary>
+        /// A designer_* command of the host's menus, sent to the given sheet: as a set, or as a
+        /// get when the designer does not take it as a set. The answer of a get comes back as text.
+        /// </summary>
+        public bool SendCommand(string command, string sheetUid, out string answer)
+        {
+            string key = Encode(new Dictionary<string, object> { { "sheet_uniq_id", sheetUid ?? string.Empty } });
+            string vals = Encode(new List<Dictionary<string, object>>());
+            answer = string.Empty;
+            if (m_designer.set(command, key, vals))
+            {
+                return true;
+            }
+            answer = vals;
+            return m_designer.get(command, key, ref answer);
+        }
+
+        #region hosted sheets' link
+
+        public bool request(string reqUID, string command, string key, string vals)
+        {
+            Dictionary<string, object> k = DecodeKey(key);
+            List<Dictionary<string, object>> v = DecodeVals(vals);
+            List<Dictionary<string, object>> answer = v;
+            string device = k.ContainsKey("deviceGUID") ? k["deviceGUID"].ToString() : string.Empty;
+            switch (command)
+            {
+                case "add_cpt_info":
+                    foreach (Dictionary<string, object> val in v.Where(x => x.ContainsKey("prmAddr")))
+                    {
+                        Store.AddComponent(device, val["prmAddr"].ToString());
+                    }
+                    break;
+                case "del_cpt_info":
+                    foreach (Dictionary<string, object> val in v.Where(x => x.ContainsKey("prmAddr")))
+                    {
+                        Store.DelComponent(device, val["prmAddr"].ToString());
+                    }
+                    break;
+                case "getData_cpt_licence":
+                    answer = Licences(device, v);
+                    break;
+                case "asc_cmd:add_object":
+                case "asc_cmd:del_object":
+                    foreach (Dictionary<string, object> val in v.Where(x => x.ContainsKey("object_type")))
+                    {
+                        string table;
+                        if (HostStore.ObjectTables.TryGetValue(val["object_type"].ToString(), out table))
+                        {
+                            if (command == "asc_cmd:add_object")
+                            {
+                                Store.Set(table, new List<Dictionary<string, object>> { val });
+                            }
+                            else
+                            {
+                                Store.Del(table, new Dictionary<string, object>(), new List<Dictionary<string, object>> { val });
+                            }
+                        }
+                    }
+                    break;
+            }
+            string answerText = Encode(answer);
+            Later(() => m_designer.reply(reqUID, command, key, answerText, 0, 100));
+            return true;
+        }
+
+        /// <summary>
+        /// Unlicensed: one row {prmAddr, valid 0} for each address asked for and each component
+        /// the device was given.
+        /// </summary>
+        private List<Dictionary<string, object>> Licences(string device, List<Dictionary<string, object>> asked)
+        {
+            List<string> addresses = asked.Where(x => x.ContainsKey("prmAddr")).Select(x => x["prmAddr"].ToString()).ToList();
+            addresses.AddRange(Store.Components(device).Where(a => !addresses.Contains(a)));
+            return addresses.Select(a => new Dictionary<string, object> { { "prmAddr", a }, { "valid", 0 } }).ToList();
+        }
+
+        public bool reply(string reqUID, string command, string key, string vals, uint resilt, int progress)
+        {
+            return true;
+        }
+
+        public bool notify(string command, string key, string vals)
+        {
+            List<Dictionary<string, object>> v = DecodeVals(vals);
+            switch (command)
+            {
+                case "designer_notify_add_sheet":
+                    v.ForEach(Frame.AddSheet);
+                    break;
+                case "designer_notify_del_sheet":
+                    v.ForEach(Frame.RemoveSheet);
+                    break;
+                case "designer_notify_set_sheet_label":
+                    v.ForEach(Frame.UpdateSheet);
+                    break;
+            }
+            return true;
+        }
+
+        public bool add(string command, string key, string vals)
+        {
+            if (command.StartsWith("sc_cmd:"))
+            {
+                Store.Set(command.Substring(7), DecodeVals(vals));
+            }
+            return true;
+        }
+
+        public bool del(string command, string key, string vals)
+        {
+            if (command.StartsWith("sc_cmd:"))
+            {
+                Store.Del(command.Substring(7), DecodeKey(key), DecodeVals(vals));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Store updates, and the host's windows: editors and setting dialogs are not shown
+        /// (as cancelled); main_window_current_sheet brings the sheet to the front.
+        /// </summary>
+        public bool set(string command, string key, string vals)
+        {
+            Dictionary<string, object> k = DecodeKey(key);
+            List<Dictionary<string, object>> v = DecodeVals(vals);
+            if (command == "main_window_current_sheet")
+            {
+                Frame.SelectSheet(k);
+            }
+            else if (command.StartsWith("sc_cmd:"))
+            {
+                string table = command.Substring(7);
+                Store.Set(table, v);
+                if (table == "preference")
+                {
+                    string all = Encode(Store.Get("preference", new Dictionary<string, object>(), new List<Dictionary<string, object>>()));
+                    Later(() => m_designer.notify("ntf_cmd:set_preference", Encode(new Dictionary<string, object>()), all));
+                }
+            }
+            return true;
+        }
+
+        public bool get(string command, string key, ref string vals)
+        {
+            Dictionary<string, object> k = DecodeKey(key);
+            List<Dictionary<string, object>> v = DecodeVals(vals);
+            List<Dictionary<string, object>> answer;
+            switch (command)
+            {
+                case "sc_cmd:working_folder":
+                    answer = Row("work_project_dir_path", Store.WorkingFolder);
+                    break;
+                case "sc_cmd:system":
+                case "sc_cmd:project_file":
+                    answer = Row("project_new_format", "true");
+                    break;
+                case "sc_cmd:copy_compatible":
+                    answer = Row("compatible_copy_enable", "false");
+                    break;
+                case "sc_cmd:sheet_data_list":
+                    answer = Store.Get("sheet_data", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
+                    break;
+                case "view_get_message":
+                    // The host has no message texts of its own: the key is the text.
+                    answer = Row("message_text", k.ContainsKey("message_key") ? k["message_key"].ToString() : string.Empty);
+                    break;
+                case "main_window_show_message_box":
+                    answer = Row("message_result", 0);
+                    answer[0]["message_show_again"] = false;
+                    break;
+                default:
+                    if (command.StartsWith("sc_cmd:"))
+                    {
+                        answer = Store.Get(command.Substring(7), k, v);
+                    }
+                    else if (command.StartsWith("main_window_show_"))
+                    {
+                        answer = Row("dialog_result", 0);
+                    }
+                    else
+                    {
+                        return false;
+                    }
+                    break;
+            }
+            vals = Encode(answer);
+            return true;
+        }
+
+        private static List<Dictionary<string, object>> Row(string name, object value)
+        {
+            return new List<Dictionary<string, object>> { new Dictionary<string, object> { { name, value } } };
+        }
+
+        #endregion
+
+        #region main window's link
+
+        /// <summary>
+        /// A get answers with the window's own values (cmd_Venue adds the peak hold state, off).
+        /// Sets, adds, dels and gets are then replied to later (rep_X, repSeq_X), as each
+        /// main-window sequence waits for.
+        /// </summary>
+        public bool get(string command, ref string info)
+        {
+            Dictionary<string, object> values = JsonConverter.fromJson(info);
+            if (command == "cmd_Venue" && !values.ContainsKey("venuePeakHold"))
+            {
+                values["venuePeakHold"] = "0";
+                info = JsonConverter.toJson(values);
+            }
+            ReplyLater("Get", command, values);
+            return true;
+        }
+
+        public bool set(string command, string info)
+        {
+            ReplyLater("Set", command, JsonConverter.fromJson(info));
+            return true;
+        }
+
+        public bool add(string command, string info)
+        {
+            ReplyLater("Add", command, JsonConverter.fromJson(info));
+            return true;
+        }
+
+        public bool del(string command, string info)
+        {
+            ReplyLater("Del", command, JsonConverter.fromJson(info));
+            return true;
+        }
+
+        public bool notify(string command, string info)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// The reply a main-window command waits for: reply_command when the command names it,
+        /// repSeq_X for cmdSeq_X, ntf_AddCptLinkItem for an added link item, else rep_VerbX.
+        /// </summary>
+        private void ReplyLater(string verb, string command, Dictionary<string, object> values)
+        {
+            string name;
+            if (values.ContainsKey("reply_command"))
+            {
+                name = values["reply_command"].ToString();
+            }
+            else if (command.StartsWith("cmdSeq_"))
+            {
+                name = "repSeq_" + command.Substring(7);
+            }
+            else if (command == "cmd_CptLinkItem" && verb == "Add")
+            {
+                name = "ntf_AddCptLinkItem";
+            }
+            else
+            {
+                string what = command.StartsWith("cmd_") ? command.Substring(4) : command;
+                name = "rep_" + verb + (what == "ZoneGroup" ? "ZoneGroups" : what);
+            }
+            values["result"] = "true";
+            values["seqResult"] = "0";
+            string text = JsonConverter.toJson(values);
+            Later(() => m_mainWindow.notify(name, text));
+        }
+
+        #endregion
+
+        internal static string Encode(Dictionary<string, object> key)
+        {
+            string text = string.Empty;
+            Serializer.encode(ref text, key);
+            return text;
+        }
+
+        internal static string Encode(List<Dictionary<string, object>> vals)
+        {
+            string text = string.Empty;
+            Serializer.encode(ref text, vals);
+            return text;
+        }
+
+        internal static Dictionary<string, object> DecodeKey(string text)
+        {
+            Dictionary<string, object> key = new Dictionary<string, object>();
+            Serializer.decode(ref key, text ?? string.Empty);
+            return key;
+        }
+
+        internal static List<Dictionary<string, object>> DecodeVals(string text)
+        {
+            List<Dictionary<string, object>> vals = new List<Dictionary<string, object>>();
+            Serializer.decode(ref vals, text ?? string.Empty);
+            return vals;
+        }
+    }
+}

@@ -1,0 +1,167 @@
+// Stand-in of the native host program (not the product's host): its frame window.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Designer;
+
+namespace Host
+{
+    /// <summary>
+    /// The host's frame: one tab per sheet the designer hands over (designer_notify_add_sheet,
+    /// the sheet's own control found by its window handle), the current sheet's bird's-eye view,
+    /// and the list of designer_* commands the host's menus send to the current sheet. Closing it
+    /// ends the application.
+    /// </summary>
+    public class HostFrame : Form
+    {
+        private readonly DesignerHost m_host;
+        private readonly TabControl m_sheets = new TabControl();
+        private readonly Panel m_birdsEye = new Panel();
+        private readonly ListBox m_commands = new ListBox();
+        private readonly TextBox m_answer = new TextBox();
+        private readonly Dictionary<string, Control> m_overviews = new Dictionary<string, Control>();
+
+        public HostFrame(DesignerHost host)
+        {
+            m_host = host;
+            Text = "Designer Host (stand-in)";
+            Size = new Size(1200, 800);
+
+            m_sheets.Dock = DockStyle.Fill;
+            m_sheets.SelectedIndexChanged += (s, e) => ShowBirdsEye();
+
+            m_birdsEye.Dock = DockStyle.Top;
+            m_birdsEye.Height = 180;
+            m_commands.Dock = DockStyle.Fill;
+            m_commands.Items.AddRange(Commands().ToArray());
+            m_commands.DoubleClick += (s, e) => Send();
+            Button send = new Button { Text = "Send to current sheet", Dock = DockStyle.Bottom };
+            send.Click += (s, e) => Send();
+            m_answer.Dock = DockStyle.Bottom;
+            m_answer.Multiline = true;
+            m_answer.ReadOnly = true;
+            m_answer.Height = 120;
+            Panel side = new Panel { Dock = DockStyle.Right, Width = 320 };
+            side.Controls.Add(m_commands);
+            side.Controls.Add(send);
+            side.Controls.Add(m_answer);
+            side.Controls.Add(m_birdsEye);
+
+            Controls.Add(m_sheets);
+            Controls.Add(side);
+            FormClosed += (s, e) => System.Windows.Forms.Application.Exit();
+        }
+
+        /// <summary>The sheets shown, by sheet_uniq_id.</summary>
+        public IEnumerable<Control> Sheets
+        {
+            get { return m_sheets.TabPages.Cast<TabPage>().SelectMany(p => p.Controls.Cast<Control>()); }
+        }
+
+        /// <summary>The sheet_uniq_id of the sheet in front.</summary>
+        public string CurrentSheet
+        {
+            get { return m_sheets.SelectedTab != null ? m_sheets.SelectedTab.Name : null; }
+        }
+
+        /// <summary>The designer_* commands the designer takes (MACMD), without its own notifies.</summary>
+        private static IEnumerable<string> Commands()
+        {
+            return typeof(MACMD).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Select(f => f.GetValue(null) as string)
+                .Where(v => v != null && v.StartsWith("designer_") && !v.StartsWith("designer_notify_"))
+                .Distinct();
+        }
+
+        private void Send()
+        {
+            string command = m_commands.SelectedItem as string;
+            if (command == null)
+            {
+                return;
+            }
+            string answer;
+            bool ok = m_host.SendCommand(command, CurrentSheet, out answer);
+            m_answer.Text = command + ": " + (ok ? "done" : "refused") + Environment.NewLine + answer;
+        }
+
+        public void AddSheet(Dictionary<string, object> info)
+        {
+            string uid = info["sheet_uniq_id"].ToString();
+            Control sheet = Control.FromHandle(WindowOf(info, "sheet_window_handle"));
+            if (sheet == null || m_sheets.TabPages.ContainsKey(uid))
+            {
+                return;
+            }
+            TabPage page = new TabPage(Label(info)) { Name = uid };
+            sheet.Dock = DockStyle.Fill;
+            page.Controls.Add(sheet);
+            m_sheets.TabPages.Add(page);
+            Control overview = Control.FromHandle(WindowOf(info, "sheet_birds_eye_window_handle"));
+            if (overview != null)
+            {
+                m_overviews[uid] = overview;
+            }
+            ShowBirdsEye();
+        }
+
+        public void RemoveSheet(Dictionary<string, object> info)
+        {
+            string uid = info["sheet_uniq_id"].ToString();
+            if (m_sheets.TabPages.ContainsKey(uid))
+            {
+                TabPage page = m_sheets.TabPages[uid];
+                page.Controls.Clear();
+                m_sheets.TabPages.Remove(page);
+            }
+            if (m_overviews.ContainsKey(uid))
+            {
+                m_birdsEye.Controls.Remove(m_overviews[uid]);
+                m_overviews.Remove(uid);
+            }
+        }
+
+        public void UpdateSheet(Dictionary<string, object> info)
+        {
+            string uid = info["sheet_uniq_id"].ToString();
+            if (m_sheets.TabPages.ContainsKey(uid))
+            {
+                m_sheets.TabPages[uid].Text = Label(info);
+            }
+        }
+
+        public void SelectSheet(Dictionary<string, object> info)
+        {
+            if (info.ContainsKey("sheet_uniq_id") && m_sheets.TabPages.ContainsKey(info["sheet_uniq_id"].ToString()))
+            {
+                m_sheets.SelectedTab = m_sheets.TabPages[info["sheet_uniq_id"].ToString()];
+            }
+        }
+
+        private void ShowBirdsEye()
+        {
+            m_birdsEye.Controls.Clear();
+            Control overview;
+            if (CurrentSheet != null && m_overviews.TryGetValue(CurrentSheet, out overview))
+            {
+                overview.Dock = DockStyle.Fill;
+                m_birdsEye.Controls.Add(overview);
+            }
+        }
+
+        private static IntPtr WindowOf(Dictionary<string, object> info, string name)
+        {
+            long value;
+            return info.ContainsKey(name) && long.TryParse(info[name].ToString(), out value) ? new IntPtr(value) : IntPtr.Zero;
+        }
+
+        private static string Label(Dictionary<string, object> info)
+        {
+            return info.ContainsKey("label") ? info["label"].ToString()
+                 : info.ContainsKey("sheet_name") ? info["sheet_name"].ToString() : info["sheet_uniq_id"].ToString();
+        }
+    }
+}

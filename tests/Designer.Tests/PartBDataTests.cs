@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Drawing;
+using Designer.Common;
+using Designer.Database;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// The hosted sheets' definition data as the program reads it from DesignerData beside the
+    /// assembly: sheets, device descriptions with their ports and components, and SVG images.
+    /// </summary>
+    public class PartBDataTests
+    {
+        // One shipped model of each series the sheet managers switch on.
+        public static IEnumerable<object[]> Models()
+        {
+            yield return new object[] { "PC-D-M1", "PC-D", true };
+            yield return new object[] { "XMV8140", "XMV", true };
+            yield return new object[] { "MTX5-D", "MTX", true };
+            yield return new object[] { "RM-M1", "RM", true };
+            yield return new object[] { "GEN-M1", "Generic", true };
+            yield return new object[] { "DME-M1", "DME", false };
+            yield return new object[] { "MRX-M1", "MRX", false };
+        }
+
+        [Fact]
+        public void DatabaseGivesTheProjectAndTuningSheetsWithTheirObjects()
+        {
+            DesignerDatabase db = DesignerDatabaseInstance.instance();
+
+            DBSheet project = db.GetSupportedSheet("Project");
+            DBSheet tuning = db.GetSupportedSheet("Tuning");
+
+            Assert.Equal("ProjectSheet", project.Type);
+            Assert.Equal("TuningSheet", tuning.Type);
+            Assert.IsType<DBDevice>(project.GetSupportedObjectDatabase("Device:MTX"));
+            Assert.IsType<DBTransmitter>(project.GetSupportedObjectDatabase("Transmitter"));
+            Assert.IsType<DBZone>(tuning.GetSupportedObjectDatabase("Zone"));
+            Assert.Null(db.GetSupportedSheet("NoSuchSeries"));
+        }
+
+        [Theory]
+        [MemberData(nameof(Models))]
+        public void EachSeriesHasASheetAndAFixedOneAConfigSheetFile(string model, string series, bool fixedConfig)
+        {
+            string seriesOfModel = string.Empty;
+            string config = string.Empty;
+            Assert.True(DevDescReaderInstance.instance().GetDevDescForSeries(ref seriesOfModel, model));
+            Assert.True(DevDescReaderInstance.instance().GetDevDescForConfig(ref config, model));
+            Assert.Equal(series, seriesOfModel);
+            Assert.Equal(fixedConfig ? "Fixed" : "Free", config);
+
+            DBSheet sheet = DesignerDatabaseInstance.instance().GetSupportedSheet(series);
+            Assert.NotNull(sheet);
+            string configSheet = sheet.GetConfigSheet(model);
+            if (fixedConfig)
+            {
+                Assert.True(System.IO.File.Exists(configSheet), configSheet);
+            }
+            else
+            {
+                Assert.Equal(string.Empty, configSheet);
+            }
+        }
+
+        [Fact]
+        public void DeviceDescriptionLeadsToTheDevicesPortsAndComponents()
+        {
+            string series = string.Empty;
+            Assert.True(DevDescReaderInstance.instance().GetDevDescForSeries(ref series, "MTX5-D"));
+            DBDevice device = DesignerDatabaseInstance.instance().GetSupportedObject("Device:" + series) as DBDevice;
+
+            DeviceTypeInfo type = device.GetDeviceTypeInfo("MTX5-D");
+            Assert.Equal(8, type.LeftPorts.Count);
+            Assert.Equal(8, type.RightPorts.Count);
+            Assert.Contains("Dante", type.SupportedInterface);
+            DBComponent input = device.GetComponent("MTX5-D", "MTX:Component:Input");
+            Assert.Equal(8, input.RightPorts.Count);
+            Assert.Contains(input.Memories, m => m.Uses.Contains("copy"));
+
+            DBDevice dme = DesignerDatabaseInstance.instance().GetSupportedObject("Device:DME") as DBDevice;
+            DBProcessorComponent mixer = dme.GetProcessorComponent("DME-M1", "DME:Component:Mixer");
+            ComponentTypeInfo mixerType = mixer.GetFirstComponentTypeInfo();
+            Assert.Equal(4, mixerType.GetLeftPorts("audio").Count);
+            Assert.Equal(2, mixerType.GetRightPorts("audio").Count);
+        }
+
+        [Fact]
+        public void DeviceDescriptionAnswersFalseForWhatItDoesNotDescribe()
+        {
+            string text = "unchanged";
+            int a = 0, b = 0, c = 0;
+            Assert.False(DevDescReaderInstance.instance().GetDevDescForSeries(ref text, "NO-SUCH-MODEL"));
+            Assert.Equal("unchanged", text);
+            // Only the free-config devices hold parameter sets.
+            Assert.False(DevDescReaderInstance.instance().GetDevDescForParameterSets(ref a, ref b, ref c, "MTX5-D"));
+            Assert.True(DevDescReaderInstance.instance().GetDevDescForParameterSets(ref a, ref b, ref c, "DME-M1"));
+            Assert.True(a > 0 && b <= c);
+        }
+
+        [Fact]
+        public void DragTextFromTheHostGivesPatternFlagAndItems()
+        {
+            int pattern = -1;
+            var infos = new List<Dictionary<string, object>>();
+            bool enable = true;
+
+            Assert.True(PVCDragStringConverter.fromDragString(ref pattern, ref infos, ref enable,
+                "<pvd_drag process=\"network_devices\" enable=\"false\"><item dev_model=\"MTX5-D\" dev_unit_id=\"3\"/></pvd_drag>"));
+            Assert.Equal((int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_NETWORK_DEVICES, pattern);
+            Assert.False(enable);
+            Assert.Equal("MTX5-D", Assert.Single(infos)["dev_model"]);
+            Assert.False(PVCDragStringConverter.fromDragString(ref pattern, ref infos, ref enable, "<pvd_drag process=\"unknown\"/>"));
+        }
+
+        [Fact]
+        public void SvgImageRendersAtTheAskedSizeWithItsShapesPainted()
+        {
+            Bitmap fallback = new Bitmap(1, 1);
+
+            Bitmap image = (Bitmap)SvgReaderInstance.instance().FromSVG("probe_monitor1", fallback, 40, 30);
+
+            Assert.NotSame(fallback, image);
+            Assert.Equal(new Size(40, 30), image.Size);
+            // The image is a filled circle: painted in the middle, transparent in the corner.
+            Assert.Equal(255, image.GetPixel(20, 15).A);
+            Assert.Equal(0, image.GetPixel(0, 0).A);
+            Assert.Same(fallback, SvgReaderInstance.instance().FromSVG("no_such_image", fallback, 40, 30));
+        }
+    }
+}
