@@ -124,6 +124,10 @@ namespace Designer
         ////V1.2.2新規
         public static readonly string PORT_TYPE_PGM1 = "pgm1";
         public static readonly string PORT_TYPE_MCP1 = "mcp1";
+        public static readonly string PORT_TYPE_PARALLEL = "parallel";
+
+        // Separator of the levels of an object directory path (e.g. "group/device").
+        public static readonly string TOPO_PATH_DELIMITER = "/";
 
         public const GoStrokeStyle LINK_DEFAULT_ORTHOGONAL_LINE_STYLE = GoStrokeStyle.RoundedLineWithJumpOvers ;
         public const bool LINK_DEFAULT_ORTHOGONAL = true;

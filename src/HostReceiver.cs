@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Designer.Diagram;
 using Designer.Sequence;
+using Designer.UI;
 
 namespace Designer
 {
@@ -12,23 +13,47 @@ namespace Designer
     /// hosted sheets (key and vals encoded by Serializer) and IObject for the main window (JSON
     /// text). Replies and notifies go to both the ViewManager and the Sequencer, each of which
     /// takes what concerns it; the designer_* commands (MACMD) go to the matching ViewManager
-    /// method; the main window's replies and notifies (rep_X, repSeq_X, ntf_X) go to its
-    /// SequenceManager. A command nobody takes is refused (false).
+    /// method; the main window's window commands and peak hold notify go to the MainWindow, its
+    /// other replies and notifies (rep_X, repSeq_X, ntf_X) to its SequenceManager. A command
+    /// nobody takes is refused (false).
     /// </summary>
     internal class HostReceiver : Connector.IObject, IObject
     {
+        /// <summary>
+        /// The property commands (MACMD designer_object_size ... designer_link_orthogonal_wire_style,
+        /// and the component block's lock mode) that ViewManager.SetObjectInfo takes.
+        /// </summary>
+        private static readonly HashSet<string> s_objectInfoCommands = new HashSet<string>
+        {
+            "designer_object_size", "designer_object_location", "designer_object_label", "designer_object_form",
+            "designer_object_font", "designer_object_font_color", "designer_object_background_color",
+            "designer_object_foreground_color", "designer_object_border_color", "designer_object_border_width",
+            "designer_object_brush_style", "designer_object_output_wiring_step", "designer_object_input_wiring_step",
+            "designer_object_port_labels", "designer_line_dashes", "designer_polygon_style",
+            "designer_text_horizontal_alignment", "designer_text_vertical_alignment", "designer_text_message",
+            "designer_device_label", "designer_device_unitid", "designer_device_dcp_config", "designer_zone_label",
+            "designer_speaker_label", "designer_speaker_model", "designer_dante_device_label", "designer_dante_device_form",
+            "designer_udgroup_label", "designer_transmitter_receiver_label", "designer_component_form",
+            "designer_component_card", "designer_component_block_lock_mode", "designer_port_label", "designer_port_color",
+            "designer_link_label", "designer_link_color", "designer_link_width", "designer_link_alignment",
+            "designer_link_routing", "designer_link_auto_block_avoidance", "designer_link_orthogonal_wire",
+            "designer_link_orthogonal_wire_style",
+        };
+
         private ViewManager m_viewManager;
         private Sequencer m_sequencer;
         private SequenceManager m_sequenceManager;
+        private MainWindow m_mainWindow;
 
         /// <summary>
         /// 受信先の登録 (the owners exist only after the host link is set, so they come later)
         /// </summary>
-        public void Connect(ViewManager viewManager, Sequencer sequencer, SequenceManager sequenceManager)
+        public void Connect(ViewManager viewManager, Sequencer sequencer, SequenceManager sequenceManager, MainWindow mainWindow)
         {
             m_viewManager = viewManager;
             m_sequencer = sequencer;
             m_sequenceManager = sequenceManager;
+            m_mainWindow = mainWindow;
         }
 
         #region hosted sheets (Connector.IObject)
@@ -143,9 +168,8 @@ namespace Designer
                 case "designer_show_device_sheet": return vm.ShowDeviceSheet(k, v);
                 case "designer_save_device_sheet": return vm.SaveFreeConfigDeviceSheet(v);
                 default:
-                    // The object and link property commands (designer_object_size ...
-                    // designer_link_orthogonal_wire_style) are told apart by the sheet itself.
-                    return command.StartsWith("designer_") && vm.SetObjectInfo(command, k, v);
+                    // The object and link properties are told apart by the sheet itself.
+                    return s_objectInfoCommands.Contains(command) && vm.SetObjectInfo(command, k, v);
             }
         }
 
@@ -194,15 +218,36 @@ namespace Designer
         #region main window (IObject)
 
         /// <summary>
-        /// The main window's replies and notifies (rep_X, repSeq_X, ntf_X) go to its sequences.
+        /// The peak hold state goes to the window; the other replies and notifies (rep_X,
+        /// repSeq_X, ntf_X) go to the window's sequences.
         /// </summary>
         public bool notify(string key, string info)
         {
-            return m_sequenceManager.ResistReceive(key, JsonConverter.fromJson(info));
+            Dictionary<string, object> values = JsonConverter.fromJson(info);
+            if (key == "ntf_VenuePeakHold")
+            {
+                return m_mainWindow.UpdatePeakHold(values["venuePeakHold"].ToString() != "0");
+            }
+            return m_sequenceManager.ResistReceive(key, values);
         }
 
         /// <summary>
-        /// The main window takes no add, del, set or get from the host.
+        /// What the host's frame tells the main window about its own window.
+        /// </summary>
+        public bool set(string key, string info)
+        {
+            switch (key)
+            {
+                case "cmd_designerWindowActive": return m_mainWindow.WindowActive();
+                case "cmd_designerWindowDeactive": return m_mainWindow.WindowDeactive();
+                case "cmd_designerWindowMove": return m_mainWindow.WindowMove();
+                case "cmd_designerWindowResize": return m_mainWindow.WindowResize();
+                default: return false;
+            }
+        }
+
+        /// <summary>
+        /// The main window takes no add, del or get from the host.
         /// </summary>
         public bool add(string key, string info)
         {
@@ -210,11 +255,6 @@ namespace Designer
         }
 
         public bool del(string key, string info)
-        {
-            return false;
-        }
-
-        public bool set(string key, string info)
         {
             return false;
         }

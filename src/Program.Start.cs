@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Windows.Forms;
 using Designer.Core;
 using Designer.Diagram;
 using Designer.Memory;
@@ -50,7 +49,7 @@ namespace Designer
 
             // Part A: the designer main window's data and sequences
             GlobalDatabase gdb = GlobalDatabaseInstance.instance();
-            gdb.Application.WorkPath = GetWorkingFolder();
+            gdb.Application.WorkPath = GetHostList("sc_cmd:working_folder")[0]["work_project_dir_path"].ToString();
             DescLoader.load();
             gdb.PreferenceLoad(gdb.Application.SettingPath);
             gdb.StyleLoad(gdb.Application.StylePath);
@@ -58,18 +57,22 @@ namespace Designer
             SequenceManager sequenceManager = new SequenceManager(started.LocalDatabase);
             started.LocalDatabase.Controllers.Add(sequenceManager);
 
-            // Part B: the sheets' manager and sequencer. With these the receiver can take what
-            // the host sends from here on.
-            started.ViewManager = new ViewManager();
-            started.Receiver.Connect(started.ViewManager, SequencerInstance.instance(), sequenceManager);
-
-            // Part A: the window; its device tabs follow the devices added after it exists.
+            // The window and the sheets' manager; with these the receiver takes what the host
+            // sends from here on.
             started.MainWindow = new MainWindow(started.LocalDatabase);
+            started.ViewManager = new ViewManager();
+            started.Receiver.Connect(started.ViewManager, SequencerInstance.instance(), sequenceManager, started.MainWindow);
+
+            // Part A: the device tabs follow the devices added after the window exists.
             AddDevices(started.LocalDatabase);
 
-            // Part B: the Project and Tuning sheets, handed to the host as they are made.
+            // Part B: new Project and Tuning sheets, handed to the host as they are made; a
+            // project whose sheets the host holds replaces them.
             started.ViewManager.Init();
-            started.ViewManager.Load();
+            if (GetHostList("sc_cmd:sheet_data_list").Count > 0)
+            {
+                started.ViewManager.Load();
+            }
             return started;
         }
 
@@ -90,11 +93,14 @@ namespace Designer
             throw new TypeLoadException("Host.dll has no host type");
         }
 
-        private static string GetWorkingFolder()
+        /// <summary>
+        /// What the host holds under a store command (sc_cmd:...).
+        /// </summary>
+        private static List<Dictionary<string, object>> GetHostList(string command)
         {
             List<Dictionary<string, object>> vals = new List<Dictionary<string, object>>();
-            Connector.ConnectorInterface.get("sc_cmd:working_folder", new Dictionary<string, object>(), ref vals);
-            return vals[0]["work_project_dir_path"].ToString();
+            Connector.ConnectorInterface.get(command, new Dictionary<string, object>(), ref vals);
+            return vals;
         }
 
         /// <summary>
@@ -102,9 +108,7 @@ namespace Designer
         /// </summary>
         private static void AddDevices(LocalDatabase localDB)
         {
-            List<Dictionary<string, object>> vals = new List<Dictionary<string, object>>();
-            Connector.ConnectorInterface.get("sc_cmd:dev", new Dictionary<string, object>(), ref vals);
-            foreach (Dictionary<string, object> dev in vals)
+            foreach (Dictionary<string, object> dev in GetHostList("sc_cmd:dev"))
             {
                 localDB.Devices.AddInfo(new Device(localDB, new Guid(dev["dev_uniq_id"].ToString()), dev["dev_model"].ToString(),
                     dev["dev_label"].ToString(), int.Parse(dev["dev_unit_id"].ToString()), localDB.Devices.Count));

@@ -1,9 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-
-// The host stand-in (stubs/Host) reads and writes the host link's strings with Serializer.
-[assembly: InternalsVisibleTo("Host")]
 
 namespace Designer
 {

@@ -13,7 +13,7 @@ namespace Designer.Common
     public static class DesignerColor
     {
         /// <summary>The text for a colour; an empty colour gives an empty string.</summary>
-        public static string SimpleString(Color color)
+        public static string SimpleString(this Color color)
         {
             if (color.IsEmpty)
             {
@@ -30,7 +30,7 @@ namespace Designer.Common
         /// The colour a text names: "R, G, B", "A, R, G, B", a web colour ("#RRGGBB") or a colour
         /// name ("Red"). Text that names no colour gives defaultColor.
         /// </summary>
-        public static Color SimpleStringParse(Color defaultColor, string text)
+        public static Color SimpleStringParse(this Color defaultColor, string text)
         {
             if (string.IsNullOrEmpty(text))
             {

@@ -5,6 +5,7 @@ using System.Drawing;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Designer.UI;
+using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 using System.Linq.Expressions;
 

@@ -8,6 +8,7 @@ using Designer.UI;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using System.Linq;
+using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 using Northwoods.Go;
 

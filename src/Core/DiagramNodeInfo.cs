@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Northwoods.Go;
 using Northwoods.Go.Xml;
+using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 using Designer.UI;
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Designer.UI;
+using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 using Northwoods.Go;
 

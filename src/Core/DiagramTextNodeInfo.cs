@@ -38,6 +38,8 @@ namespace Designer.Core
 		private const int SUBHINT_BORDER_WIDTH = 10307;
 		private const int SUBHINT_POSITION = 10308;
 		private const int SUBHINT_SIZE = 10309;
+		// Subhint the text node reports when its label is edited in place.
+		public const int CHANGED_TEXT = SUBHINT_TEXT;
 
 		/// <summary>
 		/// Pending values start as copies of the node, so an unedited property matches the node.

@@ -79,7 +79,7 @@ namespace Designer.Core {
         /// MemberwiseClone is shallow: reference fields and SetNotify subscribers are shared with
         /// the source; only the parent is replaced.
         /// </summary>
-        public virtual T Clone<T>(Info parent) {
+        public virtual T Clone<T>(Info parent = null) {
             T data = (T)MemberwiseClone();
             Info info = data as Info;
             if (info != null) {

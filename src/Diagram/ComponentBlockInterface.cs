@@ -761,7 +761,7 @@ namespace Designer.Diagram
 				return false;
 			}
 
-			int currentPortType = document.GetCurrentPortType();
+			string currentPortType = document.GetCurrentPortType();
 
 			// Ports to remove are collected first because removing them inside the index loop
 			// would shift later indices.

@@ -271,7 +271,7 @@ namespace Designer.Diagram
                 WriteAttrVal(ATTR_PROTECT, componentBlock.Protect);
             }
             // 操作阻害モード
-            if(componentBlock.LockMode != ComponentBlock.LockModeType.None)
+            if(componentBlock.LockMode != ComponentBlock.LockModeType.Off)
             {
                 // LockMode is written as its integer only when it is not None, which is the
                 // default used on load.
@@ -321,7 +321,7 @@ namespace Designer.Diagram
             // オブジェクトラベル
             string objLabel = StringAttr(ATTR_LABEL, string.Empty);
             // 操作阻害モード
-            ComponentBlock.LockModeType lockMode = (ComponentBlock.LockModeType)Int32Attr(ATTR_LOCK_MODE, (int)ComponentBlock.LockModeType.None);
+            ComponentBlock.LockModeType lockMode = (ComponentBlock.LockModeType)Int32Attr(ATTR_LOCK_MODE, (int)ComponentBlock.LockModeType.Off);
 
             // 初期化処理
             componentBlock.Initialize(id, layer, objectTypeName, objLabel, lockMode);

@@ -143,7 +143,7 @@ namespace Designer.Diagram
 				Port port = child as Port;
 				// Any direction other than LEFT goes to the right-hand ports, keyed by the port's
 				// number.
-				if (port.Direction == Port.PortDirection.LEFT)
+				if (port.Direction == DesignerPortDirection.Left)
 				{
 					dg.InsertLeftPort(port.No, port);
 					return;

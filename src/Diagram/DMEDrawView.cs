@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Northwoods.Go;
-using Designer.Control;
 using Designer.Common;
 using Designer.Database;
 using Designer.Sequence;

@@ -33,7 +33,7 @@ namespace Designer.Diagram
         /// <summary>
         /// Rejects any node that is not a DMEFlexIOComponent so that the base load stops for it.
         /// </summary>
-        protected override bool InitializeComponent(ProcessorComponentNode cpt, string uid, string dispMode, string model, string dbKey, string cptTypeName, string label, string cptAddr, string cptID)
+        protected override bool InitializeComponent(ProcessorComponentNode cpt, string uid, string dispMode, string model, string dbKey, string cptTypeName, string label, string cptAddr, string cptID, string cardName = "")
         {
             DMEFlexIOComponent io = cpt as DMEFlexIOComponent;
             if (io == null)

@@ -1,7 +1,6 @@
 using Designer.Common;
 using Designer.Database;
 using Designer.Properties;
-using Designer.Tool;
 using Designer.UI;
 using Northwoods.Go;
 using Northwoods.Go.Draw;

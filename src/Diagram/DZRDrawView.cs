@@ -1,6 +1,5 @@
 using Designer.Database;
 using Designer.Properties;
-using Designer.Tool;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using System;

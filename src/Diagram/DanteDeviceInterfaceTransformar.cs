@@ -202,7 +202,7 @@ namespace Designer.Diagram
             {
                 Port dp = child as Port;
                 // Every direction other than Left is treated as a right-side port.
-                if (dp.Direction == Port.PortDirection.Left)
+                if (dp.Direction == DesignerPortDirection.Left)
                 {
                     // Ports whose number is outside the device type's port list, or whose entry is
                     // null, are skipped and never inserted.

@@ -85,7 +85,7 @@ namespace Designer.Diagram
 
             // An In port is always made the link's destination, whichever end the drag started
             // from.
-            if (from.Direction == DesignerPortDirection.In)
+            if (from.Direction == DesignerPortDirection.Left)
             {
                 newlink = View.CreateLink(toPort, fromPort);
             }

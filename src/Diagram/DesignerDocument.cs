@@ -36,6 +36,20 @@ namespace Designer.Diagram {
     };
 
     /// <summary>
+    /// Change record of a command a sheet carried out (its subhint names the command).
+    /// </summary>
+    public enum ModifyHint {
+      NotifyExecuteCommand = 10509,
+    };
+
+    /// <summary>
+    /// Change record of objects moved into or out of a group on the project sheet.
+    /// </summary>
+    public enum ChangeEventString {
+      CHANGENAME_MOVE_OBJECTS_IN_PROJECT = 10512,
+    };
+
+    /// <summary>
     /// Library change hint values this class reacts to in RaiseChanged.
     /// </summary>
     private const int HINT_FINISHED_TRANSACTION = 105;

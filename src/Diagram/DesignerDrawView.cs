@@ -6574,7 +6574,7 @@ namespace Designer.Diagram
 		}
 
 
-		private void NotifySelectObject()
+		public void NotifySelectObject()
 		{
 			if( ImageNode != null )
 			{

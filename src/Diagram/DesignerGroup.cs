@@ -2378,6 +2378,13 @@ namespace Designer.Diagram {
     /// </summary>
     /// <param name="vals">パラメータ情報</param>
     /// <returns>取得結果</returns>
+    /// <summary>
+    /// The definition values the host keeps for this kind of object; none at this level.
+    /// </summary>
+    public virtual Dictionary<string, object> GetObjectInformation() {
+      return null;
+    }
+
     public virtual bool GetProperties(ref List<Dictionary<string, object>> vals) {
       bool b = true;
       if (null == vals) {

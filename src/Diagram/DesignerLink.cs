@@ -280,6 +280,14 @@ namespace Designer.Diagram
 			return true;
 		}
 
+		/// <summary>
+		/// The definition values the host keeps for this kind of link; none at this level.
+		/// </summary>
+		protected virtual Dictionary<string, object> GetObjectInformation()
+		{
+			return null;
+		}
+
 		public virtual bool GetProperties(ref List<Dictionary<string,object>> vals)
 		{
 			bool result = true;

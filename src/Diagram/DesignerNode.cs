@@ -2529,6 +2529,14 @@ namespace Designer.Diagram {
 		}
 
 		/// <summary>
+		/// The definition values the host keeps for this kind of object; none at this level.
+		/// </summary>
+		public virtual Dictionary<string, object> GetObjectInformation()
+		{
+			return null;
+		}
+
+		/// <summary>
 		/// オブジェクトのプロパティ情報を取得する
 		/// </summary>
 		public virtual bool GetProperties(ref List<Dictionary<string, object>> vals)

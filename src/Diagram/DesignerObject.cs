@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Controls;
 using System.Windows.Forms;
 using Designer.Database;
 using Designer.Sequence;

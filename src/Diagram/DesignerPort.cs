@@ -19,6 +19,10 @@ namespace Designer.Diagram
     [Serializable]
     abstract class DesignerPort : GoPort, IDesignerPort
     {
+        // Port shapes of audio and control ports.
+        public static readonly GoPortStyle STYLE_AUDIO = GoPortStyle.Audio;
+        public static readonly GoPortStyle STYLE_CONTROL = GoPortStyle.Triangle;
+
         public abstract string GetObjectName();
 
         /// <summary>
@@ -84,26 +88,26 @@ namespace Designer.Diagram
                 {
                     case DesignerPortDirection.Left:
                         {
-                            this.FromSpot = GoObject.Left;
-                            this.ToSpot = GoObject.Left;
+                            this.FromSpot = GoObject.MiddleLeft;
+                            this.ToSpot = GoObject.MiddleLeft;
                         }
                         break;
                     case DesignerPortDirection.Top:
                         {
-                            this.FromSpot = GoObject.Top;
-                            this.ToSpot = GoObject.Top;
+                            this.FromSpot = GoObject.MiddleTop;
+                            this.ToSpot = GoObject.MiddleTop;
                         }
                         break;
                     case DesignerPortDirection.Right:
                         {
-                            this.FromSpot = GoObject.Right;
-                            this.ToSpot = GoObject.Right;
+                            this.FromSpot = GoObject.MiddleRight;
+                            this.ToSpot = GoObject.MiddleRight;
                         }
                         break;
                     case DesignerPortDirection.Bottom:
                         {
-                            this.FromSpot = GoObject.Bottom;
-                            this.ToSpot = GoObject.Bottom;
+                            this.FromSpot = GoObject.MiddleBottom;
+                            this.ToSpot = GoObject.MiddleBottom;
                         }
                         break;
                 }
@@ -293,22 +297,22 @@ namespace Designer.Diagram
             {
                 case DesignerPortDirection.Left:
                     {
-                        OverImage.SetSpotLocation(GoObject.Right, parent, GoObject.Left);
+                        OverImage.SetSpotLocation(GoObject.MiddleRight, parent, GoObject.MiddleLeft);
                     }
                     break;
                 case DesignerPortDirection.Top:
                     {
-                        OverImage.SetSpotLocation(GoObject.Bottom, parent, GoObject.Top);
+                        OverImage.SetSpotLocation(GoObject.MiddleBottom, parent, GoObject.MiddleTop);
                     }
                     break;
                 case DesignerPortDirection.Right:
                     {
-                        OverImage.SetSpotLocation(GoObject.Left, parent, GoObject.Right);
+                        OverImage.SetSpotLocation(GoObject.MiddleLeft, parent, GoObject.MiddleRight);
                     }
                     break;
                 case DesignerPortDirection.Bottom:
                     {
-                        this.OverImage.SetSpotLocation(GoObject.Middle, parent, GoObject.Bottom);
+                        this.OverImage.SetSpotLocation(GoObject.Middle, parent, GoObject.MiddleBottom);
                     }
                     break;
             }
@@ -360,6 +364,14 @@ namespace Designer.Diagram
                 else key.Add("port_parent_uniq_id", parent.UniqueID);
             }
             return true;
+        }
+
+        /// <summary>
+        /// The definition values the host keeps for this kind of port; none at this level.
+        /// </summary>
+        public virtual Dictionary<string, Object> GetObjectInformation()
+        {
+            return null;
         }
 
         /// <summary>

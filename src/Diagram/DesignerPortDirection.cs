@@ -15,6 +15,9 @@ namespace Designer.Diagram
 		Right,
 
 		/// <summary>下</summary>
-		Bottom
+		Bottom,
+
+		/// <summary>A port that links either way (its link is drawn from the other end).</summary>
+		Any
 	}
 }

@@ -52,7 +52,7 @@ namespace Designer.Diagram
 
             // Every self-contained designer object except the image is made unselectable. Stop
             // does not restore them, so that must happen elsewhere when leaving this mode.
-            List<GoObject> designerObjectList = document.GetTypeMatchObjects(document, typeof(IDesignerObject));
+            GoCollection designerObjectList = document.GetTypeMatchObjects(document, typeof(IDesignerObject));
             foreach (GoObject item in designerObjectList)
             {
                 IDesignerObject designerObject = item as IDesignerObject;

@@ -1,3 +1,4 @@
+using Northwoods.Go;
 using Northwoods.Go.Xml;
 using System.Xml;
 

@@ -38,6 +38,14 @@ namespace Designer.Diagram
             get { return this.m_viewManager; }
         }
 
+        /// <summary>
+        /// The sheet type of the sheets this manager keeps; empty when it keeps no single type.
+        /// </summary>
+        public virtual string SheetType
+        {
+            get { return string.Empty; }
+        }
+
         #endregion
 
         #region constractor/destractor

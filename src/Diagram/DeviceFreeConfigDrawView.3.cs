@@ -738,7 +738,7 @@ namespace Designer.Diagram
                     continue;
 
                 // Blocks with no lock mode are never touched by the sheet-wide lock.
-                if (block.LockMode == ComponentBlock.LockModeType.None)
+                if (block.LockMode == ComponentBlock.LockModeType.Off)
                     continue;
 
                 block.Protect = enable;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using Northwoods.Go;
 using Designer.Common;
-using Designer.Interface;
 
 namespace Designer.Diagram
 {
@@ -168,7 +167,7 @@ namespace Designer.Diagram
                             Dictionary<string, object> undoKey = new Dictionary<string, object>();
                             undoKey.Add(DesignerDocument.UNDO_DATA_KEY, oldKey);
                             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, newvals);
-                            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectPaste, this, 0, null, RectangleF.Empty, 0, undoKey);
+                            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectPaste, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
                         }
                     }
                     if (false == bResultCode)
@@ -256,7 +255,7 @@ namespace Designer.Diagram
                         Dictionary<string, object> undoKey = new Dictionary<string, object>();
                         undoKey.Add(DesignerDocument.UNDO_DATA_KEY, oldKey);
                         undoKey.Add(DesignerDocument.UNDO_DATA_VALS, newvals);
-                        Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectPaste, this, 0, null, RectangleF.Empty, 0, undoKey);
+                        Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectPaste, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
                     }
                 }
             }
@@ -356,7 +355,7 @@ namespace Designer.Diagram
                 Dictionary<string, object> undoKey = new Dictionary<string, object>();
                 undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
                 undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-                Document.RaiseChanged(DesignerChangedType.ChangeSyntaxLink, (int)UndoRedoActionType.ObjectTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey);
+                Document.RaiseChanged(DesignerChangedType.ChangeSyntaxLink, (int)UndoRedoActionType.ObjectTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
                 this.FinishTransaction("set object info");
             }
             else
@@ -506,7 +505,7 @@ namespace Designer.Diagram
                     Dictionary<string, object> undoKey = new Dictionary<string, object>();
                     undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
                     undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-                    Document.RaiseChanged(DesignerChangedType.ChangeComponentProperty, (int)UndoRedoActionType.ComponentTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey);
+                    Document.RaiseChanged(DesignerChangedType.ChangeComponentProperty, (int)UndoRedoActionType.ComponentTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
                     this.FinishTransaction("edit component type");
                     UpdateEnableComponents(editComponents);
                 }
@@ -675,7 +674,7 @@ namespace Designer.Diagram
                 Dictionary<string, object> undoKey = new Dictionary<string, object>();
                 undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
                 undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-                Document.RaiseChanged(DesignerChangedType.ChangeComponentProperty, (int)UndoRedoActionType.ComponentCardChange, this, 0, null, RectangleF.Empty, 0, undoKey);
+                Document.RaiseChanged(DesignerChangedType.ChangeComponentProperty, (int)UndoRedoActionType.ComponentCardChange, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
                 this.FinishTransaction("edit component card");
             }
             else
@@ -771,7 +770,7 @@ namespace Designer.Diagram
             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
             // The relink is recorded under the same change and undo type that is used for object
             // type changes.
-            Document.RaiseChanged(DesignerChangedType.ChangeSyntaxLink, (int)UndoRedoActionType.ObjectTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey);
+            Document.RaiseChanged(DesignerChangedType.ChangeSyntaxLink, (int)UndoRedoActionType.ObjectTypeChange, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
             this.FinishTransaction("relink link");
             return true;
         }
@@ -886,7 +885,7 @@ namespace Designer.Diagram
             Dictionary<string, object> undoKey = new Dictionary<string, object>();
             undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey);
+            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
             this.FinishTransaction("pack component block");
             SelectObject(createGroup, false);
             return true;
@@ -975,7 +974,7 @@ namespace Designer.Diagram
             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
             // The undo record is raised before the success check, so it is recorded even when the
             // transaction is then aborted.
-            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey);
+            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
             if (ret)
             {
                 this.FinishTransaction("object move to group");
@@ -1067,7 +1066,7 @@ namespace Designer.Diagram
             Dictionary<string, object> undoKey = new Dictionary<string, object>();
             undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey);
+            Document.RaiseChanged(DesignerChangedType.ChangeComponent, (int)UndoRedoActionType.ObjectCadGroup, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
             // ret is never set to false in this method, so the move to the sheet always commits.
             if (ret)
             {
@@ -1137,7 +1136,7 @@ namespace Designer.Diagram
             Dictionary<string, object> undoKey = new Dictionary<string, object>();
             undoKey.Add(DesignerDocument.UNDO_DATA_KEY, key);
             undoKey.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-            Document.RaiseChanged(DesignerChangedType.ChangePortLabel, (int)UndoRedoActionType.PortLabelEdit, this, 0, null, RectangleF.Empty, 0, undoKey);
+            Document.RaiseChanged(DesignerChangedType.ChangePortLabel, (int)UndoRedoActionType.PortLabelEdit, this, 0, null, RectangleF.Empty, 0, undoKey, RectangleF.Empty);
             this.FinishTransaction("edit port label");
             return true;
         }

@@ -9,7 +9,6 @@ using Northwoods.Go.Xml;
 
 using Designer.Common;
 using Designer.Database;
-using Designer.Report;
 using Designer.Sequence;
 
 namespace Designer.Diagram

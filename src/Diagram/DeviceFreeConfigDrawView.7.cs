@@ -512,7 +512,7 @@ namespace Designer.Diagram
                         // ウィンドウ版ではコンポーネントブロックからでも開くことができるが
                         // ファイル版では不可能なので暫定的にプロテクトを掛ける
                         var block = node.Parent as ComponentBlock;
-                        if (block != null && block.Protect && block.LockMode != ComponentBlock.LockModeType.NoProtect)
+                        if (block != null && block.Protect && block.LockMode != ComponentBlock.LockModeType.Off)
                             protect = true;
                         // END
                     }

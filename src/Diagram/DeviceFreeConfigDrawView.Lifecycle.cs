@@ -36,6 +36,19 @@ namespace Designer.Diagram
 		/// </summary>
 		private Dictionary<string, Dictionary<string, object>> m_prmSets = new Dictionary<string, Dictionary<string, object>>();
 
+		/// <summary>
+		/// The sheet and the cached parameter sets, for the device-specific controllers.
+		/// </summary>
+		protected DeviceFreeConfigDrawView View
+		{
+			get { return m_view; }
+		}
+
+		protected Dictionary<string, Dictionary<string, object>> PrmSets
+		{
+			get { return m_prmSets; }
+		}
+
 		#endregion
 
 		#region 実装
@@ -320,7 +333,7 @@ namespace Designer.Diagram
         /// <param name="key"></param>
         /// <param name="vals"></param>
         /// <returns></returns>
-        public bool NotifyAddParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        public virtual bool NotifyAddParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 
 			if ((key == null) || (vals == null)) {
@@ -351,7 +364,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool NotifyDelParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool NotifyDelParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 
 			if ((key == null) || (vals == null)) {
@@ -379,7 +392,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool NotifySetParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool NotifySetParameterSet(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 			if ((key == null) || (vals == null)) {
 				return false;
@@ -414,7 +427,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool NotifyUpdateSnapshot(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool NotifyUpdateSnapshot(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 			if ((key == null) || (vals == null)) {
 				return false;
@@ -457,7 +470,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool NotifyClearSnapshot(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool NotifyClearSnapshot(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 			if ((key == null) || (vals == null)) {
 				return false;
@@ -498,7 +511,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool ReplyGetDataParameterSet(string reqUID, uint resultCode, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool ReplyGetDataParameterSet(string reqUID, uint resultCode, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 
 		    if ((vals == null) || (key == null)) {
@@ -543,7 +556,7 @@ namespace Designer.Diagram
 		/// <param name="key"></param>
 		/// <param name="vals"></param>
 		/// <returns></returns>
-		public bool ReplyGetDataSnapshot(string reqUID, uint resultCode, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+		public virtual bool ReplyGetDataSnapshot(string reqUID, uint resultCode, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
 		{
 		    if ((vals == null) || (key == null)) {
 				return false;

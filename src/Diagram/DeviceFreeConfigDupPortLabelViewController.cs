@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Northwoods.Go.Xml;
-using static Designer.Utility;
 
 using Designer.Database;
 

@@ -134,7 +134,7 @@ namespace Designer.Diagram {
                 Port linkToPort = null;
                 // Links always run from output to input, so a drag started on an input port is
                 // swapped before it is stored.
-                if (fromPort.Direction == PortDirection.Input) {
+                if (fromPort.Direction == DesignerPortDirection.Left) {
                     linkFromPort = toPort;
                     linkToPort = fromPort;
                 }
@@ -178,7 +178,7 @@ namespace Designer.Diagram {
                             // ポートラベル名検索
                             if (fromPort.Parent is ProcessorComponentNode) {
                                 ProcessorComponentNode processorComponentNode = fromPort.Parent as ProcessorComponentNode;
-                                if (fromPort.Direction == PortDirection.Input) {
+                                if (fromPort.Direction == DesignerPortDirection.Left) {
                                     drawView.DuplicatePortLabelViewController.GetPortsFromDuplicatePortLabelToLeft(processorComponentNode, ref searchLabel, fromPort);
                                 }
                                 else {
@@ -190,7 +190,7 @@ namespace Designer.Diagram {
                             }
 
                             // ポートラベル取得
-                            if (fromPort.Direction == PortDirection.Input) {
+                            if (fromPort.Direction == DesignerPortDirection.Left) {
                                 drawView.DuplicatePortLabelViewController.GetDuplicatePortLabelToLeftForAddLink(toPort, searchLabel, ref duplicatePortMap);
                             }
                             else {

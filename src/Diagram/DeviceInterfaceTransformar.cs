@@ -258,7 +258,7 @@ namespace Designer.Diagram
             {
                 Port port = child as Port;
                 // Every direction other than Left is treated as the right side.
-                if (port.Direction == DesignerPort.Side.Left)
+                if (port.Direction == DesignerPortDirection.Left)
                 {
                     if (port.No < info.LeftPorts.Count)
                     {

@@ -74,7 +74,7 @@ namespace Designer.Diagram
 			m_cardName = cardName;
 			// An empty card name restores the default label from the database.
 			if (m_cardName == string.Empty)
-				Label.Text = database.Label;
+				TopLabel.Text = database.Label;
 			else
 			{
 				string label = m_cardName;
@@ -86,7 +86,7 @@ namespace Designer.Diagram
 					label += "(Out)";
 				else
 					return false;
-				Label.Text = label;
+				TopLabel.Text = label;
 			}
 
 			return true;

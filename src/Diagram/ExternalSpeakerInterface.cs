@@ -808,7 +808,7 @@ namespace Designer.Diagram
                 Port port = child as Port;
                 // Only left ports whose number indexes the current model's port list are accepted.
                 // Saved ports beyond the catalogue's count are dropped, not added.
-                if (Port.DirectionType.LEFT == port.Direction && port.No < infos.Count)
+                if (DesignerPortDirection.Left == port.Direction && port.No < infos.Count)
                 {
                     PortInfo dbInfo = infos[port.No];
                     if (null != dbInfo)

@@ -37,6 +37,8 @@ namespace Designer.Diagram
     /// object name returned by GetObjectName.
     /// </summary>
     public static readonly string DatabaseKey = "ExternalSpeaker";
+    // The name the host keeps the speakers' definitions under (view_doc_get_speakers_info).
+    public static readonly string ObjectName = DatabaseKey;
     #endregion
     #region "Fields"
     string m_deviceUID = string.Empty;
@@ -146,7 +148,7 @@ namespace Designer.Diagram
       {
         return false;
       }
-      List<DesignerNode> intfs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface));
+      List<DesignerNode> intfs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface)).OfType<DesignerNode>().ToList();
       foreach (DesignerNode intf in intfs)
       {
         ExternalSpeakerInterface speakerIntf = intf as ExternalSpeakerInterface;
@@ -354,7 +356,7 @@ namespace Designer.Diagram
     {
       if (!Collapsible) { return; }
       if (IsExpanded) { return; }
-      List<DesignerNode> nodes = GetTypeMatchObjects(this, typeof(DesignerNode));
+      List<DesignerNode> nodes = GetTypeMatchObjects(this, typeof(DesignerNode)).OfType<DesignerNode>().ToList();
       foreach (DesignerNode node in nodes)
       {
         DesignerNode d = node as DesignerNode;
@@ -412,7 +414,7 @@ namespace Designer.Diagram
         return;
       }
 
-      List<DesignerNode> intfs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface));
+      List<DesignerNode> intfs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface)).OfType<DesignerNode>().ToList();
       foreach (DesignerNode intf in intfs)
       {
         ExternalSpeakerInterface speakerIntf = intf as ExternalSpeakerInterface;
@@ -615,7 +617,7 @@ namespace Designer.Diagram
         // ChangedValueForSpeakerModel splits on ':' to restore them.
         Changed((int)SpeakerSubHint.SPEAKER_MODEL, 0, oldModel + ":" + oldCategory + ":" + oldWay.ToString(), RectangleF.Empty, 0, newModel + ":" + newCategory + ":" + newWay.ToString(), RectangleF.Empty);
 
-        List<DesignerNode> objs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface));
+        List<DesignerNode> objs = GetTypeMatchObjects(this, typeof(ExternalSpeakerInterface)).OfType<DesignerNode>().ToList();
         foreach (DesignerNode obj in objs)
         {
           ExternalSpeakerInterface intf = obj as ExternalSpeakerInterface;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
-using System.Windows.Media;
 using System.Xml.Linq;
 
 using Northwoods.Go;

@@ -44,7 +44,7 @@ namespace Designer.Diagram
         /// <summary>
         /// Missing attributes load as an empty model and unit 0.
         /// </summary>
-        protected override bool InitializeComponent(ProcessorComponentNode cpt, string uid, string dispMode, string mdoel, string dbKey, string cptTypeName, string label, string cptAddr, string cptID)
+        protected override bool InitializeComponent(ProcessorComponentNode cpt, string uid, string dispMode, string mdoel, string dbKey, string cptTypeName, string label, string cptAddr, string cptID, string cardName = "")
         {
             MRXDCPComponent cmp = cpt as MRXDCPComponent;
             if (cmp == null)

@@ -7,6 +7,9 @@ namespace Designer.Diagram
 {
     class PCDDrawView : DeviceFixedConfigDrawView
     {
+        // The series whose device sheets this view shows.
+        public static readonly string SHEET_NAME = "PC-D";
+
         // パラメータアドレス
         static readonly string PRM_ADDR_SPPROCESSOR_SETTING_BRIDGE = "AMP:Ch/Bridge";       // ブリッジモード
         static readonly string PRM_ADDR_AMP_SETTING_INPUT_SOURCE_DANTE = "PCD:InRedundancy/Second/On";     // 入力切替

@@ -344,7 +344,7 @@ namespace Designer.Diagram
         {
             // The default style is control here, but Initialize switches it to audio, so ports
             // built through Initialize start as audio.
-            this.Style = Designer.DesignerPort.STYLE_CONTROL;
+            this.Style = DesignerPort.STYLE_CONTROL;
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace Designer.Diagram
             base.Initialize(uid);
 
             // Set port style
-            this.Style = Designer.DesignerPort.STYLE_AUDIO;
+            this.Style = DesignerPort.STYLE_AUDIO;
 
             // Set default port size, color and label color
             Database.DBPort portDefaultDBInfo = this.DatabaseInfo as Database.DBPort;

@@ -38,7 +38,7 @@ namespace Designer.Diagram
         private float m_resource = 0;
         private GoImage m_invalidMark = null;
 
-        private Color DisablePortColor = Color.FromArgb(Convert.ToInt32("0xFF333333", 16));        // (グレー系)
+        protected Color DisablePortColor = Color.FromArgb(Convert.ToInt32("0xFF333333", 16));        // (グレー系)
 
         //--------------------------------------------------
         // メンバ変数

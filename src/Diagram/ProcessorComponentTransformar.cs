@@ -326,7 +326,7 @@ namespace Designer.Diagram
             if (child is Port)
             {
                 Port portRect = child as Port;
-                if (portRect.Direction == PortDirection.IN)
+                if (portRect.Direction == DesignerPortDirection.Left)
                 {
                     // 実データのポートにポート No をより配線グループを作成
                     int indexDspport = 0;

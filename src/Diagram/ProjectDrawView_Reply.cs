@@ -159,8 +159,8 @@ namespace Designer.Diagram
                 if (success == true && 0 < childvals.Count)
                 {   //元に戻す(redo)データの設定. -> 'P/L'にGo.Newを行った場合.
                     Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
-                    addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-                    addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, childvals);
+                    addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+                    addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
                     Document.RaiseChanged(10504,
                         10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                 }
@@ -322,8 +322,8 @@ namespace Designer.Diagram
                     if (success == true && 0 < childvals.Count)
                     {   //元に戻す(redo)データの設定. -> 'P/L'にGo.Newを行った場合.
                         Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
-                        addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-                        addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, childvals);
+                        addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+                        addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
                         Document.RaiseChanged(10504,
                             10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                     }
@@ -499,8 +499,8 @@ namespace Designer.Diagram
                 if (success == true && 0 < childvals.Count)
                 {   //元に戻す(redo)データの設定. -> 'P/L'にGo.Newを行った場合.
                     Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
-                    addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-                    addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, childvals);
+                    addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+                    addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
                     Document.RaiseChanged(10504,
                         10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                 }
@@ -637,8 +637,8 @@ namespace Designer.Diagram
                         if (success == true && 0 < childvals.Count)
                         {   //元に戻す(redo)データの設定. -> 'P/L'にGo.Newを行った場合.
                             Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
-                            addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-                            addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, childvals);
+                            addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+                            addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
                             Document.RaiseChanged(10504,
                                 10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                         }
@@ -732,8 +732,8 @@ namespace Designer.Diagram
                     if (success == true && 0 < childvals.Count)
                     {   //元に戻す(redo)データの設定. -> 'P/L'にGo.Newを行った場合.
                         Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
-                        addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-                        addedresultdata.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, childvals);
+                        addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+                        addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
                         Document.RaiseChanged(10504,
                             10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                     }
@@ -878,12 +878,12 @@ namespace Designer.Diagram
             }
 
             var undokey = new Dictionary<string, object>();
-            undokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-            undokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, undoData);
+            undokey.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+            undokey.Add(DesignerDocument.UNDO_DATA_VALS, undoData);
 
             var redokey = new Dictionary<string, object>();
-            redokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-            redokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, redoData);
+            redokey.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+            redokey.Add(DesignerDocument.UNDO_DATA_VALS, redoData);
 
             // This change is raised even when no device matched, in which case both lists are
             // empty.
@@ -1028,12 +1028,12 @@ namespace Designer.Diagram
             }
 
             var undokey = new Dictionary<string, object>();
-            undokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-            undokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, undoData);
+            undokey.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+            undokey.Add(DesignerDocument.UNDO_DATA_VALS, undoData);
 
             var redokey = new Dictionary<string, object>();
-            redokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_KEY, added_val);
-            redokey.Add(Designer.Common.DesignerDocument.UNDO_DATA_VALS, redoData);
+            redokey.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
+            redokey.Add(DesignerDocument.UNDO_DATA_VALS, redoData);
 
 
             // This change is raised even when no device matched, and the transaction is then

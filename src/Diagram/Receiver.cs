@@ -491,7 +491,7 @@ namespace Designer.Diagram
         return;
       }
 
-      TopLabel.SetSpotLocation( GoObject.Middle, Icon, GoObject.Top );
+      TopLabel.SetSpotLocation( GoObject.Middle, Icon, GoObject.MiddleTop );
     }
 
     protected virtual void LayoutImage()
@@ -504,7 +504,7 @@ namespace Designer.Diagram
       }
 
       // The image is placed on the icon's left edge and then moved 3 units right and 3 units down.
-      m_image.SetSpotLocation( GoObject.Left, Icon, GoObject.Left );
+      m_image.SetSpotLocation( GoObject.MiddleLeft, Icon, GoObject.MiddleLeft );
 
       {
         PointF pos = m_image.Location;
@@ -640,7 +640,7 @@ namespace Designer.Diagram
       }
 
       Designer.Diagram.Transmitter connectedTrans = null;
-      List<GoObject> objects = doc.GetTypeMatchObjects( doc, typeof(Designer.Diagram.Transmitter) );
+      GoCollection objects = doc.GetTypeMatchObjects( doc, typeof(Designer.Diagram.Transmitter) );
       foreach(GoObject obj in objects){
         Designer.Diagram.Transmitter transmitter = obj as Designer.Diagram.Transmitter;
         if(null == transmitter){

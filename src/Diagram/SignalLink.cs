@@ -492,7 +492,7 @@ namespace Designer.Diagram
         /// </summary>
         protected override Dictionary<string, object> GetObjectInformation()
         {
-            Database db = DatabaseInstance.instance();
+            Common.Database db = DatabaseInstance.instance();
             Dictionary<string, object> srcData = db.GetData(GetObjectName());
             if (srcData == null)
             {

@@ -11,6 +11,8 @@ namespace Designer.Diagram
     internal class SignalLinkTransformar : DesignerTransformer
     {
         private static string ELM_KEY = "SignalLink";
+        // Separator of the monitor addresses in ATTR_MONITOR_PRMADDRS (as SignalPortTransformar writes them).
+        private const string ALIAS_SEP = "/";
         private static string ATTR_LINK_FROM = "from";
         private static string ATTR_LINK_TO = "to";
         private static string ATTR_LINK_LABEL = "label";

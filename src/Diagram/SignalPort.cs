@@ -61,7 +61,7 @@ namespace Designer.Diagram
 
         public override Dictionary<string, object> GetObjectInformation()
         {
-            Database database = DatabaseInstance.instance();
+            Common.Database database = DatabaseInstance.instance();
             Dictionary<string, object> portInfo = database.GetData(GetObjectName());
             if (portInfo == null)
             {
@@ -91,14 +91,14 @@ namespace Designer.Diagram
         public override bool CanLinkFrom()
         {
             // An Up port accepts at most one link, in either direction.
-            if (Direction == DesignerPortDirection.Up && 0 < LinksCount) return false;
+            if (Direction == DesignerPortDirection.Top && 0 < LinksCount) return false;
 
             return base.CanLinkFrom();
         }
 
         public override bool CanLinkTo()
         {
-            if (Direction == DesignerPortDirection.Up && 0 < LinksCount) return false;
+            if (Direction == DesignerPortDirection.Top && 0 < LinksCount) return false;
 
             return base.CanLinkTo();
         }

@@ -11,6 +11,8 @@ namespace Designer.Diagram
     internal class SignalPortTransformar : DesignerTransformer
     {
         private static string ELM_KEY = "SignalPort";
+        // Separator of the monitor addresses in ATTR_MONITOR_PRMADDRS.
+        private const string ALIAS_SEP = "/";
         private static string ATTR_PORT_NO = "no";
         private static string ATTR_PORT_POS = "pos";
         private static string ATTR_PORT_SIZE = "size";

@@ -100,7 +100,7 @@ namespace Designer.Diagram {
     /// nothing is available.
     /// </summary>
     public override Dictionary<string, object> GetObjectInformation() {
-      Database db = DatabaseInstance.instance();
+      Common.Database db = DatabaseInstance.instance();
       Dictionary<string, object> info = db.GetData(UserDefinedGroup.ObjectName);
       if (null == info) {
         Dictionary<string, object> val = new Dictionary<string, object>();

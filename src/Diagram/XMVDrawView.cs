@@ -11,6 +11,9 @@ namespace Designer.Diagram
 	/// </summary>
 	class XMVDrawView : DeviceFixedConfigDrawView
 	{
+		// The series whose device sheets this view shows.
+		public static readonly string SHEET_NAME = "XMV";
+
 		/// <summary>
 		/// Matched with Contains, so any address holding this text, such as one with a channel
 		/// suffix, counts as a channel name.

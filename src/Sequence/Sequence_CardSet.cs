@@ -377,7 +377,7 @@ namespace Designer.Sequence
             {
                 // Places the new node two node widths to the right, in view units, of the first
                 // node of the fixed category; if none is found it keeps its default place.
-                if (info.Type == (int)DiagramObject.TYPE.NODE)
+                if (info.Type == DiagramObject.TYPE_COMPONENT)
                 {
                     DiagramNodeInfo node_info = info.NodeInfo as DiagramNodeInfo;
                     if (string.Compare(node_info.Node.Category.ID.ToString("B"), "{6DDB911A-6BF7-4B39-89D8-35106DBFC239}", true) == 0)
@@ -425,7 +425,7 @@ namespace Designer.Sequence
             Device device = LocalDB.Devices.FindInfo(devUID);
             foreach (DiagramObject info in device.Objects)
             {
-                if (info.Type == (int)DiagramObject.TYPE.NODE)
+                if (info.Type == DiagramObject.TYPE_COMPONENT)
                 {
                     DiagramNodeInfo node_info = info.NodeInfo as DiagramNodeInfo;
                     // Removes only the first node whose UID matches the component's guid.

@@ -62,7 +62,7 @@ namespace Designer.UI
                 // The new component number replaces the second '/'-separated field of each
                 // "prmAddr", e.g. "a/7/b" becomes "a/12/b" for number 12. The shared PrmList is
                 // modified in place, so every click rewrites the same dictionaries.
-                doc.GetNextComponentNo(out newIdnumber);
+                doc.GetNextComponentNo(ref newIdnumber);
                 
                 foreach (Dictionary<string, object> prop in this.PrmList)
                 {

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Designer.Common;
 using Designer.Core;
-using Designer.ExceptionManager;
 using Designer.Memory;
 using Designer.Properties;
 using Designer.Sequence;

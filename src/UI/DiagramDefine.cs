@@ -83,7 +83,6 @@ namespace Designer.UI
     /// </summary>
     public enum DIAGRAM_TLV_COMMAND_CODE_TYPE : ushort
     {
-        PREPARATION = 0,
         START = 1,
         REFRESH = 2,
         RELINK = 3,
@@ -93,6 +92,7 @@ namespace Designer.UI
         EDIT_NAME = 7,
         PROPERTY_SETTING = 8,
         TO_SIMULATOR = 9,
+        PREPARATION = 10,
     }
 
     /// <summary>
@@ -116,6 +116,38 @@ namespace Designer.UI
             Self = 0,
             Left = (short)SFSDef.DB_SFS_PORT_USE_FLAG.LEFT_OK,
             Right = (short)SFSDef.DB_SFS_PORT_USE_FLAG.RIGHT_OK,
+        }
+    }
+
+    /// <summary>
+    /// The trace signal path setting (MainWindowInfo.TraceSignalPath) as the linking tool tests
+    /// it: NONE is tracing switched off.
+    /// </summary>
+    public static class DIAGRAM_SIGNAL_PATH_SELECTION
+    {
+        public const Memory.MainWindowInfo.TRACE_SIGNAL_PATH_STATE NONE = Memory.MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Off;
+    }
+
+    /// <summary>
+    /// Values of the remote control list request (cmdSeq_RmtCtrl) the diagram sends for a Solmevan
+    /// component, the same numbers ParametersTreeView sends for it: a parameter (fader) entry is
+    /// rmtctrolType 1, the Solmevan list is type 2, selected alone is selectMode 0.
+    /// </summary>
+    public static class DEF
+    {
+        public enum ControllType
+        {
+            fader = 1,
+        }
+
+        public enum ColSetType
+        {
+            revoObj = 2,
+        }
+
+        public enum ControllSelctMode
+        {
+            singleSelect = 0,
         }
     }
 

@@ -524,11 +524,11 @@ namespace Designer.UI
             {
                 if (obj is DiagramNode && (obj as DiagramNode).UID == id)
                 {
-                    return obj.UserObject;
+                    return (obj as DiagramNode).UserObject;
                 }
                 if (obj is DiagramUserBlockNode && (obj as DiagramUserBlockNode).UID == id)
                 {
-                    return obj.UserObject;
+                    return (obj as DiagramUserBlockNode).UserObject;
                 }
             }
             return null;

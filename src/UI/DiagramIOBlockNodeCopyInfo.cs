@@ -6,8 +6,6 @@ using Northwoods.Go.Draw;
 using Northwoods.Go;
 using Designer.Core;
 using Designer.Widget.PropertyGrid;
-using Px = Designer.UI.DiagramPort.PortType;
-using Ln = Designer.UI.DiagramLink.LinkType;
 
 namespace Designer.UI
 {

@@ -18,7 +18,7 @@ namespace Designer.UI
 {
     [Serializable()]
     public class DiagramUserBlockNode
-          : DiagramUserBlockNodeBase, IDiagramNode, IDisposable
+          : DiagramUserBlockNodeBase, IDiagramNode, IGoCollapsible, IDisposable
     {
         #region メンバ定数定義
         private const int EXPANDBTN_MARGIN = 5;
@@ -2593,7 +2593,7 @@ namespace Designer.UI
             List<object> setList = new List<object>();
             foreach (var cpt in dnodes)
             {
-                Component info = cpt.GetComponent();
+                Memory.Component info = cpt.GetComponent();
                 foreach (var prm in info.Parameters)
                 {
                     // Only parameters with an X position are assigned. Each slot is the

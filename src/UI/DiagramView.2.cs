@@ -4,9 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Designer.Core.ObservableExpansion;
 using Designer.Memory;
-using Designer.Observer;
 using Designer.Sequence;
 using Northwoods.Go;
 using Northwoods.Go.Draw;
@@ -18,6 +16,22 @@ namespace Designer.UI
     /// </summary>
     public partial class DiagramView : GoDrawView
     {
+        protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs evt)
+        {
+            m_mouseDown = true;
+            m_mouseDownPoint = evt.Location;
+            base.OnMouseDown(evt);
+        }
+
+        protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs evt)
+        {
+            if (m_mouseDown && evt.Location != m_mouseDownPoint)
+            {
+                m_mouseMove = true;
+            }
+            base.OnMouseMove(evt);
+        }
+
         protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs evt)
         {
             m_mouseDown = false;

@@ -8,7 +8,6 @@ using Northwoods.Go;
 using Northwoods.Go.Draw;
 using Northwoods.Go.Xml;
 using Designer.Core;
-using Designer.Report;
 using Designer.Memory;
 using System.Xml.Linq;
 using Designer.Properties;

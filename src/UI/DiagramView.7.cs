@@ -562,7 +562,7 @@ namespace Designer.UI
         /// Sets clearOriginalPen to true to also drop the saved pens, so a new trace must call
         /// PreparationTraceSignalPath again before anything can be shown.
         /// </summary>
-        public void HideSoundFlow(bool clearOriginalPen)
+        public void HideSoundFlow(bool clearOriginalPen = false)
         {
             DiagramDoc.SetSoundFlowCommand((byte)GlobalDefine.TransferAction.StopSoundFlow);
 

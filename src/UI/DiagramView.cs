@@ -183,7 +183,7 @@ namespace Designer.UI {
             foreach (GoObject obj in (this.Document as DiagramDoc).GetAllDiagramObjects()) {
                 if (obj is DiagramUserBlockNode) {
                     DiagramUserBlockNode node = obj as DiagramUserBlockNode;
-                    if (node.LockMode != DiagramUserBlockNode.LOCK_MODE.Unlock) {
+                    if (node.LockMode != DiagramUserBlockNode.LOCK_MODE.OFF) {
                         // Only blocks whose state actually differs are touched, so unchanged
                         // blocks raise no InfoValueChanged notification.
                         if (node.Info.Protect != this.UserBlockLock) {

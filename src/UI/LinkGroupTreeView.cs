@@ -10,6 +10,7 @@ using Designer.Core;
 using Designer.Common;
 using Designer.Properties;
 using Designer.Widget;
+using Application = System.Windows.Forms.Application;
 
 namespace Designer.UI
 {

@@ -1,7 +1,6 @@
 using Designer.Core;
 using Designer.Memory;
 using Designer.Sequence;
-using Designer.UI.Component.Editor;
 
 using Northwoods.Go;
 using Northwoods.GoXml;

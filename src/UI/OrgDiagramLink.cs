@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Security.Permissions;
 using Northwoods.Go;
-using Designer.Utilities;
 using System.Xml.Serialization;
 
 namespace Designer.UI

@@ -275,7 +275,7 @@ namespace Designer.UI
         {
             DiagramObject diagramObject = e.Info as DiagramObject;
             //名称またはUserBlock状態が変更された場合のみ
-            if ((null != diagramObject) && (e.Key == Designer.Common.Utility.GetPropName(() => diagramObject.NodeInfo)))
+            if ((null != diagramObject) && (e.Key == Utility.GetPropName(() => diagramObject.NodeInfo)))
             {
                 setComponentTreeNode(diagramObject);
             }
@@ -3411,7 +3411,7 @@ namespace Designer.UI
                     param.Add("cptLabel", cptInfo.Label);
                     param.Add("prmAddr", prmaddr);
                     param.Add("strAddr", prm.StringAddr);
-                    param.Add("lockMode", Designer.Common.Utility.GetLockModeForSystemEditor(cptInfo.Node));
+                    param.Add("lockMode", Utility.GetLockModeForSystemEditor(cptInfo.Node));
                     ConnecterInterface.set("cmd_CptEditor", param);
                 }
             }
@@ -3671,7 +3671,7 @@ namespace Designer.UI
             Dictionary<string, object> param = new Dictionary<string, object>();
             // This request formats the device ID with Utility.ToString instead of ToString("B")
             // used elsewhere.
-            param.Add("devUID", Designer.Common.Utility.ToString(m_Device.ID));
+            param.Add("devUID", Utility.ToString(m_Device.ID));
             // Type 2 marks this Solmevan list, next to 0 and 1 for the generic entries.
             param.Add("type", 2);
             param.Add("selectMode", 0);

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 
 
 using Designer.Core;
-using Designer.Resource.View.Diagram;
-using Designer.Resource.View.Chart;
 using Designer.Widget;
 using Designer.Widget.PropertyGrid;
 using Designer.Memory;

@@ -22,6 +22,9 @@ namespace Host
         private readonly Designer.IObject m_mainWindow;
         private readonly Queue<Action> m_later = new Queue<Action>();
         private readonly Timer m_timer = new Timer();
+        /// <summary>The main window's venue: peak hold ("1" on) and the card in each device slot (devUID/no).</summary>
+        private string m_peakHold = "0";
+        private readonly Dictionary<string, string> m_slots = new Dictionary<string, string>();
 
         public HostStore Store { get; private set; }
         public HostFrame Frame { get; private set; }
@@ -36,10 +39,11 @@ namespace Host
             // The project the host starts with: a device of the main window and a DME.
             Store.Set("dev", new List<Dictionary<string, object>>
             {
-                Device("MRX-A", "MRX-A", 1),
+                Device("MRX-M1", "MRX", 1),
                 Device("DME-M1", "DME", 2),
             });
             Frame = new HostFrame(this);
+            Frame.FormClosed += (s, e) => System.IO.Directory.Delete(Store.Root, true);
             m_timer.Interval = 10;
             m_timer.Tick += (s, e) => { while (m_later.Count > 0) m_later.Dequeue()(); };
             m_timer.Start();
@@ -79,6 +83,13 @@ namespace Host
             }
             answer = vals;
             return m_designer.get(command, key, ref answer);
+        }
+
+        /// <summary>A window command of the frame (cmd_designerWindowMove ...) to the designer's main window, on a later tick.</summary>
+        public void TellMainWindow(string command)
+        {
+            string info = JsonConverter.toJson(new Dictionary<string, object>());
+            Later(() => m_mainWindow.set(command, info));
         }
 
         #region hosted sheets' link
@@ -264,16 +275,24 @@ namespace Host
         #region main window's link
 
         /// <summary>
-        /// A get answers with the window's own values (cmd_Venue adds the peak hold state, off).
+        /// A get answers with the window's own values and what the host holds: the venue's peak
+        /// hold (off), the screen scale (1), no style in the project, the card in a device slot.
         /// Sets, adds, dels and gets are then replied to later (rep_X, repSeq_X), as each
         /// main-window sequence waits for.
         /// </summary>
         public bool get(string command, ref string info)
         {
             Dictionary<string, object> values = JsonConverter.fromJson(info);
-            if (command == "cmd_Venue" && !values.ContainsKey("venuePeakHold"))
+            string answer = null;
+            switch (command)
             {
-                values["venuePeakHold"] = "0";
+                case "cmd_Venue": answer = "venuePeakHold"; values[answer] = m_peakHold; break;
+                case "cmd_worldScale": answer = "worldScale"; values[answer] = "1"; break;
+                case "cmd_existStyle": answer = "enabled"; values[answer] = "False"; break;
+                case "cmd_DevSlot": answer = "name"; values[answer] = Slot(values); break;
+            }
+            if (answer != null)
+            {
                 info = JsonConverter.toJson(values);
             }
             ReplyLater("Get", command, values);
@@ -282,8 +301,28 @@ namespace Host
 
         public bool set(string command, string info)
         {
-            ReplyLater("Set", command, JsonConverter.fromJson(info));
+            Dictionary<string, object> values = JsonConverter.fromJson(info);
+            if (command == "cmd_DevSlot" && values.ContainsKey("name"))
+            {
+                m_slots[SlotKey(values)] = values["name"].ToString();
+            }
+            else if (command == "cmd_VenuePeakHold" && values.ContainsKey("venuePeakHold"))
+            {
+                m_peakHold = values["venuePeakHold"].ToString() == "True" ? "1" : "0";
+            }
+            ReplyLater("Set", command, values);
             return true;
+        }
+
+        private string Slot(Dictionary<string, object> values)
+        {
+            string name;
+            return m_slots.TryGetValue(SlotKey(values), out name) ? name : string.Empty;
+        }
+
+        private static string SlotKey(Dictionary<string, object> values)
+        {
+            return (values.ContainsKey("devUID") ? values["devUID"] : "") + "/" + (values.ContainsKey("no") ? values["no"] : "0");
         }
 
         public bool add(string command, string info)

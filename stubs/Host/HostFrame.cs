@@ -12,8 +12,8 @@ namespace Host
     /// <summary>
     /// The host's frame: one tab per sheet the designer hands over (designer_notify_add_sheet,
     /// the sheet's own control found by its window handle), the current sheet's bird's-eye view,
-    /// and the list of designer_* commands the host's menus send to the current sheet. Closing it
-    /// ends the application.
+    /// and the list of designer_* commands the host's menus send to the current sheet. Its moves
+    /// and resizes are told to the designer's main window. Closing it ends the application.
     /// </summary>
     public class HostFrame : Form
     {
@@ -53,6 +53,11 @@ namespace Host
             Controls.Add(m_sheets);
             Controls.Add(side);
             FormClosed += (s, e) => System.Windows.Forms.Application.Exit();
+            // The designer's main window follows the frame: its side pop-ups close when it moves.
+            // (Activation is not passed on: the main window is a window of its own here, and
+            // would take the focus from the frame.)
+            Move += (s, e) => m_host.TellMainWindow("cmd_designerWindowMove");
+            Resize += (s, e) => m_host.TellMainWindow("cmd_designerWindowResize");
         }
 
         /// <summary>The sheets shown, by sheet_uniq_id.</summary>

@@ -34,7 +34,7 @@ namespace Northwoods.Go
             Initializing = true;
             Icon = CreateIcon(res, iconname);
             TopLabel = CreateLabel(true, toplabel);
-            Label = CreateLabel(false, bottomlabel);
+            ReplaceChild(ref myBottomLabel, CreateLabel(false, bottomlabel));
             for (int i = 0; i < numinports; i++) AddLeftPort(CreatePort(true));
             for (int i = 0; i < numoutports; i++) AddRightPort(CreatePort(false));
             Initializing = false;
@@ -79,10 +79,15 @@ namespace Northwoods.Go
             set { ReplaceChild(ref myTopLabel, value); }
         }
 
+        // The label of the node: the top label when there is one, else the bottom one.
         public GoText Label
         {
-            get { return myBottomLabel; }
-            set { ReplaceChild(ref myBottomLabel, value); }
+            get { return myTopLabel ?? myBottomLabel; }
+            set
+            {
+                if (myTopLabel != null) ReplaceChild(ref myTopLabel, value);
+                else ReplaceChild(ref myBottomLabel, value);
+            }
         }
 
         internal override GoText LabelText

@@ -52,6 +52,12 @@ namespace Northwoods.Go
             }
         }
 
+        // Selecting the link selects its stroke, whose handles relink and reshape it.
+        public override GoObject SelectionObject
+        {
+            get { return myRealLink != null ? (GoObject)myRealLink : this; }
+        }
+
         public object UserObject
         {
             get { return myRealLink != null ? myRealLink.UserObject : null; }
