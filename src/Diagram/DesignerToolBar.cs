@@ -397,6 +397,11 @@ namespace Designer.Diagram
         {
         }
 
+        public DesignerToolBarToggleButton(string text, Font font) : base(text)
+        {
+            this.Font = font;
+        }
+
         public DesignerToolBarToggleButton(Image offImage, Image onImage, Image disableImage)
             : base(offImage, disableImage)
         {

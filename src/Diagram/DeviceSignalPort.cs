@@ -38,7 +38,7 @@ namespace Designer.Diagram
 
             if (res == true)
             {
-                DesignerNode node = GetNode();
+                DesignerGroup node = GetNode();
                 if (node != null)
                 {
                     if (node is DeviceNode)
@@ -216,11 +216,11 @@ namespace Designer.Diagram
         /// <summary>
         /// The port sits in an intermediate group, so the node is its grandparent.
         /// </summary>
-        DesignerNode GetNode()
+        DesignerGroup GetNode()
         {
             if (Parent == null) return null;
             var parent = Parent.Parent;
-            return parent as DesignerNode;
+            return parent as DesignerGroup;
         }
     }
 

@@ -75,6 +75,18 @@ namespace Designer.Diagram
 			if (1 < strs.Count()) return strs[1];
 			return "";
 		}
+
+		/// <summary>
+		/// サンプリングレートスイッチ実行メニュー(スロット部品のコンテキストメニュー)
+		/// </summary>
+		public	virtual	void	OnClickSamplingRateConverter(Object sender, EventArgs e)
+		{
+			Dictionary<string, object>	key	= new Dictionary<string, object>();
+			key.Add("type", "sampling_rate_converter");
+			key.Add("dev_uniq_id", DeviceUID);
+			key.Add("dev_model", ModelName);
+			ConnectorInterface.set("main_window_show_setting_dialog", key, new List<Dictionary<string, object>>());
+		}
 		#endregion
 	}
 }

@@ -17,7 +17,7 @@ namespace Designer.Diagram
         public UserDefinedGroupTool(GoView v)
             : base(v)
         {
-            UserDefinedGroup node = new UserDefinedGroup();
+            DeviceGroup node = new DeviceGroup();
             node.Initialize(string.Empty, "Group");
 
             if (node.Icon is GoShape)
@@ -67,7 +67,7 @@ namespace Designer.Diagram
             PointF cusorPoint = view.ConvertViewToDoc(view.PointToClient(Cursor.Position));
 
             // 커서하단에 있는 개체를 확인
-            UserDefinedGroup tempGroup = view.PickObjectDesignerObject(cusorPoint, false) as UserDefinedGroup;
+            DeviceGroup tempGroup = view.PickObjectDesignerObject(cusorPoint, false) as DeviceGroup;
 
             // tempGroup may be null here, so CanPackGroup receives a collection holding a null
             // entry.

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using Northwoods.Go;
 
 using Designer;
-using Designer.Control;
 using Designer.Sequence;
 using Designer.Diagram;
 using Designer.Dialog;

@@ -8,7 +8,6 @@ using Designer.Common;
 using Designer.Connector;
 using Designer.Database;
 using Designer.Diagram;
-using Designer.Control;
 
 namespace Designer.Sequence
 {

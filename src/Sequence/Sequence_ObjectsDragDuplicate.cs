@@ -1370,7 +1370,7 @@ namespace Designer.Sequence
                     return false;
                 }
 
-                List<GoObject> fromReceiverObjs = view.SearchTransmitterConnectedReceiver(recv);
+                GoCollection fromReceiverObjs = view.SearchTransmitterConnectedReceiver(recv);
                 foreach (GoObject fromReceiverObj in fromReceiverObjs)
                 {
                     Transmitter trans = fromReceiverObj as Transmitter;

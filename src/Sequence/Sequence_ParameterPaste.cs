@@ -60,7 +60,7 @@ namespace Designer.Sequence
 
             // コピー情報取得
             GoCollection goFocus = new GoCollection();
-            Dictionary<string, object> copyObjs = GlobalTemporaryInstance.instance().CopyData.Objects;
+            GoCollection copyObjs = GlobalTemporaryInstance.instance().CopyData.Objects;
             // Copy data comes from the global copy buffer, so a paste without a prior copy stops
             // here.
             m_copyVals = GlobalTemporaryInstance.instance().CopyData.CopyInfoList;

@@ -8,6 +8,7 @@ using GuidCreator                       = Designer.Common.GuidCreator;
 using ObjectNumCounter                  = Designer.Common.ObjectNumCounter;
 
 using ConnectorInterface                = Designer.Connector.ConnectorInterface;
+using DevDescReaderInstance             = Designer.Common.DevDescReaderInstance;
 
 namespace Designer.Sequence {
     /// <summary>

@@ -784,7 +784,7 @@ namespace Designer.UI
             GlobalDatabase database = GlobalDatabaseInstance.instance();
             if (null == database.Application.CopyData)
             {
-                IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
+                IDataObject data = System.Windows.Forms.Clipboard.GetDataObject() ?? new DataObject();
 
                 // Read the datastream in the clipboard.
                 if (true == IsXMLPaste(data))
@@ -838,7 +838,7 @@ namespace Designer.UI
             GlobalDatabase database = GlobalDatabaseInstance.instance();
             if(null == database.Application.CopyData)
             {
-                IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
+                IDataObject data = System.Windows.Forms.Clipboard.GetDataObject() ?? new DataObject();
                 result = IsCompatibleOfPaste(data);
                 if (false == result) {
                     DiagramDoc doc = data.GetData(typeof(DiagramDoc)) as DiagramDoc;
@@ -850,7 +850,7 @@ namespace Designer.UI
 
         public bool IsCompatibleOfPaste()
         {
-            return IsCompatibleOfPaste(System.Windows.Forms.Clipboard.GetDataObject());
+            return IsCompatibleOfPaste(System.Windows.Forms.Clipboard.GetDataObject() ?? new DataObject());
         }
 
         private bool IsCompatibleOfPaste(IDataObject data)
@@ -886,7 +886,7 @@ namespace Designer.UI
 
         public bool IsXMLPaste()
         {
-            return IsXMLPaste(System.Windows.Forms.Clipboard.GetDataObject());
+            return IsXMLPaste(System.Windows.Forms.Clipboard.GetDataObject() ?? new DataObject());
         }
 
         private bool IsXMLPaste(IDataObject data)

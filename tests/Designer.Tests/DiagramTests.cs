@@ -1,6 +1,3 @@
-// Needs the device diagram (UI/DiagramView*, DiagramDoc, DiagramNode) in the build, which waits for
-// the other part-A classes it uses (issue 7). Remove this #if once they compile.
-#if PART_A_DIAGRAM_IN_BUILD
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -169,4 +166,3 @@ namespace Designer.Tests
         }
     }
 }
-#endif

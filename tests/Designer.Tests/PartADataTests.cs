@@ -1,6 +1,3 @@
-// Needs the part-A data layer in the build (Memory/*, Core/DescLoader.cs: issue 6), which waits for the
-// UI classes they use (DiagramView, DiagramDoc, PropertyColor ...). Remove this #if once they compile.
-#if PART_A_MEMORY_IN_BUILD
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -243,4 +240,3 @@ namespace Designer.Tests
         }
     }
 }
-#endif

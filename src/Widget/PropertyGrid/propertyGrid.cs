@@ -57,6 +57,30 @@ namespace Designer.Widget.PropertyGrid
             GlobalDatabaseInstance.instance().Application.SetNotify += Application_SetNotify;
         }
 
+        // Look settings the panel's designer code sets that Mono's PropertyGrid does not have: they
+        // go to the runtime's own property where it has one, and are only kept otherwise.
+        public new bool CanShowVisualStyleGlyphs { get { return (bool)GetBaseLook("CanShowVisualStyleGlyphs", true); } set { SetBaseLook("CanShowVisualStyleGlyphs", value); } }
+        public new Color CategorySplitterColor { get { return (Color)GetBaseLook("CategorySplitterColor", SystemColors.Control); } set { SetBaseLook("CategorySplitterColor", value); } }
+        public new Color DisabledItemForeColor { get { return (Color)GetBaseLook("DisabledItemForeColor", SystemColors.GrayText); } set { SetBaseLook("DisabledItemForeColor", value); } }
+        public new Color HelpBorderColor { get { return (Color)GetBaseLook("HelpBorderColor", SystemColors.ControlDark); } set { SetBaseLook("HelpBorderColor", value); } }
+        public new Color ViewBorderColor { get { return (Color)GetBaseLook("ViewBorderColor", SystemColors.ControlDark); } set { SetBaseLook("ViewBorderColor", value); } }
+
+        private readonly Dictionary<string, object> m_look = new Dictionary<string, object>();
+
+        private object GetBaseLook(string name, object unset)
+        {
+            PropertyInfo p = typeof(System.Windows.Forms.PropertyGrid).GetProperty(name);
+            if (p != null) return p.GetValue(this, null);
+            return m_look.ContainsKey(name) ? m_look[name] : unset;
+        }
+
+        private void SetBaseLook(string name, object value)
+        {
+            PropertyInfo p = typeof(System.Windows.Forms.PropertyGrid).GetProperty(name);
+            if (p != null) p.SetValue(this, value, null);
+            else m_look[name] = value;
+        }
+
         /// <summary>
         /// The grid's inner editor is found through the runtime type names of its child controls.
         /// If neither name is found, the result is null and callers skip their setup.

@@ -17,6 +17,10 @@ namespace Northwoods.Go
             Document = doc;
             View = view;
             myDefault = new GoLayer(this);
+            // the project takes the empty identifier for a document's default layer (it finds it
+            // by "", writes the layer of a saved object only when it is neither "" nor "0", and
+            // reads every layer's Identifier.ToString())
+            if (doc != null) myDefault.Identifier = "";
             myLayers.Add(myDefault);
         }
 
@@ -106,6 +110,13 @@ namespace Northwoods.Go
             foreach (GoLayer l in myLayers)
             {
                 if (Equals(l.Identifier, identifier)) return l;
+            }
+            // the project compares identifiers by their text (0 and "0" name the same layer)
+            if (identifier == null) return null;
+            string text = identifier.ToString();
+            foreach (GoLayer l in myLayers)
+            {
+                if (l.Identifier != null && l.Identifier.ToString() == text) return l;
             }
             return null;
         }
