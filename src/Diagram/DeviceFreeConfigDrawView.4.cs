@@ -204,6 +204,10 @@ namespace Designer.Diagram
                 return true;
             }
             // 正常終了以外の場合：何もしない
+            else if ((uint)ResultCode.SEQUENCE_NORMAL_END != resultCode)
+            {
+                return true;
+            }
             else if (0 >= vals.Count)
             {
                 // An empty vals list after the result checks means nothing to place, and it counts

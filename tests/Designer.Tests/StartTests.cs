@@ -17,8 +17,15 @@ namespace Designer.Tests
     /// The start: both parts created by Program's wiring, connected to the host stand-in, driven
     /// through the receiver the host calls.
     /// </summary>
-    public class StartTests
+    public class StartTests : IDisposable
     {
+        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
+        public void Dispose()
+        {
+            Connector.ConnectorInterface.setInstance(null);
+            Core.ConnecterInterface.setInstance(null);
+        }
+
         private static Program.Started Start()
         {
             PartADescriptors.Load();
@@ -73,7 +80,7 @@ namespace Designer.Tests
             Assert.True(sheet.DocScale > before);
         }
 
-        [Fact(Skip = "being mended")]
+        [Fact]
         public void PlacedDmeComponentsAreAnsweredUnlicensedAndMarked()
         {
             Program.Started started = Start();

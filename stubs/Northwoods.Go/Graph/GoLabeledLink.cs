@@ -44,6 +44,8 @@ namespace Northwoods.Go
                 myRealLink = value;
                 if (value != null)
                 {
+                    // a click on the stroke selects the whole link (the stroke gives its handles)
+                    value.Selectable = false;
                     // the ports know the stroke by this link from now on
                     InsertBefore(null, value);
                     value.RegisterAtPorts();

@@ -89,7 +89,10 @@ namespace Northwoods.Go.Xml
 
         public object Consume(Stream source)
         {
-            using (XmlReader r = XmlReader.Create(source, mySettings))
+            // An empty stream (a sheet never saved) is read as a document with nothing in it.
+            XmlReaderSettings settings = mySettings.Clone();
+            if (source.CanSeek && source.Position >= source.Length) settings.ConformanceLevel = ConformanceLevel.Fragment;
+            using (XmlReader r = XmlReader.Create(source, settings))
             {
                 return Consume(r);
             }
