@@ -116,6 +116,7 @@ namespace Designer.Sequence
             switch (cmd)
             {
                 case "cmd_CaedSet":
+                case "cmd_Compile":
                 case "cmd_ComponentsAdd":
                 case "cmd_ComponentsDel":
                 case "cmd_CptLinkItemsAdd":
@@ -146,6 +147,12 @@ namespace Designer.Sequence
             switch (cmd)
             {
                 case "cmd_CaedSet": return new Sequence_CardSet(info, m_localDB, null, true);
+                case "cmd_Compile":
+                    // The host compiles: one set of the command, answered by its reply.
+                    info[Sequence_SingleCommander.SeqCmdAttrKey.SEND_CMD] = Core.CmdName.COMMAND_COMPILE;
+                    info[Sequence_SingleCommander.SeqCmdAttrKey.REPLY_CMD] = Core.CmdName.REPLY_COMPILE;
+                    info["type"] = (int)Sequence_SingleCommander.CMD_TYPE.CMD_TYPE_SET;
+                    return new Sequence_SingleCommander(info, m_localDB, null, true);
                 case "cmd_ComponentsAdd": return new Sequence_ComponentsAdd(info, m_localDB, null, true);
                 case "cmd_ComponentsDel": return new Sequence_ComponentsDel(info, m_localDB, null, true);
                 case "cmd_CptLinkItemsAdd": return new Sequence_GlobalComponentLinkItemsAdd(info, m_localDB, null, true);

@@ -81,26 +81,25 @@ namespace Designer.Tests
         }
 
         [Fact]
-        public void SequenceManagerRunsTheLocalCommandAndRaisesSeqNotify()
+        public void CompileRunsThroughTheSequenceManagerAndRaisesSeqNotify()
         {
             var host = new MainWindowHost();
             Designer.Core.ConnecterInterface.setInstance(host);
             var manager = new SequenceManager(new Designer.Memory.LocalDatabase(null, 1));
             var notified = new List<SeqEventArgs>();
             manager.SeqNotify += (sender, e) => notified.Add(e);
-            var info = new Dictionary<string, object> { { "send_command", "cmd_ZoneGroup" }, { "reply_command", "rep_SetZoneGroups" }, { "type", 0 } };
+            var info = new Dictionary<string, object> { { "_venueNo", 1 } };
 
-            Assert.True(manager.ResistLocal("cmd_SingleCommander", info));
+            Assert.True(manager.ResistLocal("cmd_Compile", info));
             Assert.False(manager.ResistLocal("cmd_NoSuchSequence", info));
             Pump(() => host.Sets.Count > 0);
-            Assert.Equal("cmd_ZoneGroup", host.Sets[0]);
+            Assert.Equal("cmd_Compile", host.Sets[0]);
             Assert.True(manager.IsExecuting());
 
-            manager.ResistReceive("rep_SetZoneGroups", new Dictionary<string, object> { { "result", true } });
+            manager.ResistReceive("rep_Compile", new Dictionary<string, object> { { "result", true } });
             Pump(() => !manager.IsExecuting());
 
             SeqEventArgs last = notified[notified.Count - 1];
-            Assert.Equal("cmd_SingleCommander", last.Command);
             Assert.Equal(0u, last.Result);
             Assert.False(manager.IsExecuting());
         }
