@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Designer.Memory;
+using Designer.UI;
 
 namespace Designer.ObjectInsert
 {
@@ -81,25 +82,9 @@ namespace Designer.ObjectInsert
             this.listBox_card.TabIndex = 0;
             this.listBox_card.DoubleClick += new System.EventHandler(this.listBox_card_DoubleClick);
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(86, 178);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 1;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(165, 178);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 2;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(86, 178), new System.Drawing.Point(165, 178), 1, System.Windows.Forms.DialogResult.OK);
             // 
             // ObjectInsertSlot
             // 
@@ -110,12 +95,8 @@ namespace Designer.ObjectInsert
             this.Controls.Add(this.listBox_card);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "ObjectInsertSlot";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Slot";
             this.ResumeLayout(false);
             this.PerformLayout();

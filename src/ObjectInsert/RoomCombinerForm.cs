@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Designer;
 using Designer.Memory;
+using Designer.UI;
 
 namespace RoomCombineCtrl
 {
@@ -245,25 +246,9 @@ namespace RoomCombineCtrl
             this.panel_mic.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel_mic.Name = "panel_mic";
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(404, 252);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 3;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(485, 252);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 4;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(404, 252), new System.Drawing.Point(485, 252), 3, System.Windows.Forms.DialogResult.OK);
             // 
             // RoomCombinerForm
             // 
@@ -276,12 +261,8 @@ namespace RoomCombineCtrl
             this.Controls.Add(this.groupBox_mic);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "RoomCombinerForm";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Room Combiner";
             this.groupBox_layout.ResumeLayout(false);
             this.groupBox_mic.ResumeLayout(false);

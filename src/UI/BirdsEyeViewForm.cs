@@ -27,16 +27,7 @@ namespace Designer.UI
         {
             InitializeComponent();
 
-            BirdWindowInfo info = GlobalDatabaseInstance.instance().BirdWindowInfo;
-            this.StartPosition = info.WindowStart;
-            if (info.WindowStart == FormStartPosition.Manual)
-            {
-                this.Location = info.WindowPosition;
-            }
-            if (info.WindowSize.Width > 0 && info.WindowSize.Height > 0)
-            {
-                this.Size = info.WindowSize;
-            }
+            DialogHelper.RestorePlace(this, GlobalDatabaseInstance.instance().BirdWindowInfo);
             m_loaded = true;
         }
 
@@ -51,20 +42,18 @@ namespace Designer.UI
         protected override void OnMove(EventArgs e)
         {
             base.OnMove(e);
-            if (m_loaded && this.Visible && this.WindowState == FormWindowState.Normal)
+            if (m_loaded && DialogHelper.IsPlaceToKeep(this))
             {
-                BirdWindowInfo info = GlobalDatabaseInstance.instance().BirdWindowInfo;
-                if (info.WindowPosition != this.Location) info.WindowPosition = this.Location;
+                DialogHelper.KeepLocation(this, GlobalDatabaseInstance.instance().BirdWindowInfo);
             }
         }
 
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            if (m_loaded && this.Visible && this.WindowState == FormWindowState.Normal)
+            if (m_loaded && DialogHelper.IsPlaceToKeep(this))
             {
-                BirdWindowInfo info = GlobalDatabaseInstance.instance().BirdWindowInfo;
-                if (info.WindowSize != this.Size) info.WindowSize = this.Size;
+                DialogHelper.KeepSize(this, GlobalDatabaseInstance.instance().BirdWindowInfo);
             }
         }
 

@@ -88,12 +88,8 @@ namespace Designer.UI
             this.Controls.Add(this.label_message);
             this.Controls.Add(this.checkBox_noShow);
             this.Controls.Add(this.button_ok);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "InformationDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Information";
             this.ResumeLayout(false);
             this.PerformLayout();

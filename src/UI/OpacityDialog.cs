@@ -102,25 +102,9 @@ namespace Designer.UI
             this.panel_sample.Size = new System.Drawing.Size(266, 30);
             this.panel_sample.Paint += new System.Windows.Forms.PaintEventHandler(this.panel_sample_Paint);
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(122, 100);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 2;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(203, 100);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 3;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(122, 100), new System.Drawing.Point(203, 100), 2, System.Windows.Forms.DialogResult.OK);
             // 
             // OpacityDialog
             // 
@@ -132,12 +116,8 @@ namespace Designer.UI
             this.Controls.Add(this.panel_sample);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "OpacityDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Opacity";
             ((System.ComponentModel.ISupportInitialize)(this.trackBar_opacity)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown_opacity)).EndInit();

@@ -56,25 +56,9 @@ namespace Designer.UI
             this.textBox_pin.UseSystemPasswordChar = true;
             this.textBox_pin.TextChanged += new System.EventHandler(this.textBox_pin_TextChanged);
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(84, 48);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 1;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(165, 48);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 2;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(84, 48), new System.Drawing.Point(165, 48), 1, System.Windows.Forms.DialogResult.OK);
             // 
             // PincodeInputDialog
             // 
@@ -85,12 +69,8 @@ namespace Designer.UI
             this.Controls.Add(this.textBox_pin);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "PincodeInputDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "PIN Code";
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -108,27 +108,11 @@ namespace Designer.UI
             this.button_clear.UseVisualStyleBackColor = true;
             this.button_clear.Click += new System.EventHandler(this.button_clear_Click);
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.button_ok.Location = new System.Drawing.Point(236, 8);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 3;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(236, 8), new System.Drawing.Point(317, 8), 3, System.Windows.Forms.DialogResult.None,
+                ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right))));
             this.button_ok.Click += new System.EventHandler(this.button_ok_Click);
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(317, 8);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 4;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
             // 
             // PortLabelEditDialog
             // 
@@ -136,12 +120,8 @@ namespace Designer.UI
             this.ClientSize = new System.Drawing.Size(400, 300);
             this.Controls.Add(this.grid);
             this.Controls.Add(this.panel_buttons);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "PortLabelEditDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Port Name";
             this.panel_buttons.ResumeLayout(false);
             this.ResumeLayout(false);

@@ -19,36 +19,25 @@ namespace Designer.UI
         {
             InitializeComponent();
 
-            ShortcutKeysWindowInfo info = GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo;
-            this.StartPosition = info.WindowStart;
-            if (info.WindowStart == FormStartPosition.Manual)
-            {
-                this.Location = info.WindowPosition;
-            }
-            if (info.WindowSize.Width > 0 && info.WindowSize.Height > 0)
-            {
-                this.Size = info.WindowSize;
-            }
+            DialogHelper.RestorePlace(this, GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo);
             m_loaded = true;
         }
 
         protected override void OnMove(EventArgs e)
         {
             base.OnMove(e);
-            if (m_loaded && this.Visible && this.WindowState == FormWindowState.Normal)
+            if (m_loaded && DialogHelper.IsPlaceToKeep(this))
             {
-                ShortcutKeysWindowInfo info = GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo;
-                if (info.WindowPosition != this.Location) info.WindowPosition = this.Location;
+                DialogHelper.KeepLocation(this, GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo);
             }
         }
 
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            if (m_loaded && this.Visible && this.WindowState == FormWindowState.Normal)
+            if (m_loaded && DialogHelper.IsPlaceToKeep(this))
             {
-                ShortcutKeysWindowInfo info = GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo;
-                if (info.WindowSize != this.Size) info.WindowSize = this.Size;
+                DialogHelper.KeepSize(this, GlobalDatabaseInstance.instance().ShortcutKeysWindowInfo);
             }
         }
 

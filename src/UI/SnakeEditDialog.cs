@@ -114,9 +114,7 @@ namespace Designer.UI
             {
                 reason = Properties.Resources.SAME_NAME_USED;
             }
-            label_message.Text = (reason != null) ? reason : "";
-            button_ok.Enabled = (reason == null);
-            return reason == null;
+            return DialogHelper.ShowCheck(reason, this.label_message, this.button_ok);
         }
 
         private void comboBox_name_TextChanged(object sender, EventArgs e)
@@ -126,12 +124,7 @@ namespace Designer.UI
 
         private void button_ok_Click(object sender, EventArgs e)
         {
-            if (!UpdateCheck())
-            {
-                return;
-            }
-            this.DialogResult = DialogResult.OK;
-            this.Close();
+            DialogHelper.CloseIfValid(this, UpdateCheck());
         }
 
         private void InitializeComponent()
@@ -182,25 +175,10 @@ namespace Designer.UI
             this.label_message.Name = "label_message";
             this.label_message.Size = new System.Drawing.Size(258, 30);
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.Location = new System.Drawing.Point(114, 108);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 2;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(114, 108), new System.Drawing.Point(195, 108), 2, System.Windows.Forms.DialogResult.None);
             this.button_ok.Click += new System.EventHandler(this.button_ok_Click);
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(195, 108);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 3;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
             // 
             // SnakeEditDialog
             // 
@@ -214,12 +192,8 @@ namespace Designer.UI
             this.Controls.Add(this.label_message);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "SnakeEditDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "SnakeEditDialog";
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown_channel)).EndInit();
             this.ResumeLayout(false);

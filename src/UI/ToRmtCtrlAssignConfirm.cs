@@ -76,25 +76,9 @@ namespace Designer.UI
             this.radio_parameter.Text = "Parameters";
             this.radio_parameter.UseVisualStyleBackColor = true;
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(116, 94);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 2;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(197, 94);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 3;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(116, 94), new System.Drawing.Point(197, 94), 2, System.Windows.Forms.DialogResult.OK);
             // 
             // ToRmtCtrlAssignConfirm
             // 
@@ -106,12 +90,8 @@ namespace Designer.UI
             this.Controls.Add(this.radio_parameter);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "ToRmtCtrlAssignConfirm";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "Remote Control List";
             this.ResumeLayout(false);
             this.PerformLayout();

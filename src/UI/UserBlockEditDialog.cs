@@ -85,25 +85,9 @@ namespace Designer.UI
             this.numericUpDown_output.Size = new System.Drawing.Size(80, 23);
             this.numericUpDown_output.TabIndex = 1;
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Location = new System.Drawing.Point(43, 80);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 2;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(124, 80);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 3;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(43, 80), new System.Drawing.Point(124, 80), 2, System.Windows.Forms.DialogResult.OK);
             // 
             // UserBlockEditDialog
             // 
@@ -116,12 +100,8 @@ namespace Designer.UI
             this.Controls.Add(this.numericUpDown_output);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "UserBlockEditDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.Text = "User Defined Block";
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown_input)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown_output)).EndInit();

@@ -84,9 +84,7 @@ namespace Designer.UI
         private bool UpdateCheck()
         {
             string reason = CheckName(textValue());
-            this.label_message.Text = (reason != null) ? reason : "";
-            this.button_ok.Enabled = (reason == null);
-            return reason == null;
+            return DialogHelper.ShowCheck(reason, this.label_message, this.button_ok);
         }
 
         private void textBox_value_TextChanged(object sender, EventArgs e)
@@ -96,12 +94,7 @@ namespace Designer.UI
 
         private void button_ok_Click(object sender, EventArgs e)
         {
-            if (!UpdateCheck())
-            {
-                return;
-            }
-            this.DialogResult = DialogResult.OK;
-            this.Close();
+            DialogHelper.CloseIfValid(this, UpdateCheck());
         }
 
         private void InitializeComponent()
@@ -149,27 +142,11 @@ namespace Designer.UI
             this.checkBox_snapshot.Text = "Duplicate snapshots";
             this.checkBox_snapshot.UseVisualStyleBackColor = true;
             // 
-            // button_ok
+            // button_ok, button_cancel
             // 
-            this.button_ok.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.button_ok.Location = new System.Drawing.Point(134, 100);
-            this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new System.Drawing.Size(75, 23);
-            this.button_ok.TabIndex = 4;
-            this.button_ok.Text = "OK";
-            this.button_ok.UseVisualStyleBackColor = true;
+            DialogHelper.SetupOkCancel(this.button_ok, this.button_cancel, new System.Drawing.Point(134, 100), new System.Drawing.Point(215, 100), 4, System.Windows.Forms.DialogResult.None,
+                ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right))));
             this.button_ok.Click += new System.EventHandler(this.button_ok_Click);
-            // 
-            // button_cancel
-            // 
-            this.button_cancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Location = new System.Drawing.Point(215, 100);
-            this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new System.Drawing.Size(75, 23);
-            this.button_cancel.TabIndex = 5;
-            this.button_cancel.Text = "Cancel";
-            this.button_cancel.UseVisualStyleBackColor = true;
             // 
             // textInputDialog
             // 
@@ -184,12 +161,8 @@ namespace Designer.UI
             this.Controls.Add(this.checkBox_snapshot);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.button_cancel);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
+            DialogHelper.SetupFixedDialog(this);
             this.Name = "textInputDialog";
-            this.ShowIcon = false;
-            this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "textInputDialog";
             this.ResumeLayout(false);

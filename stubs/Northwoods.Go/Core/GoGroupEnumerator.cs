@@ -1,6 +1,5 @@
 // Stand-in of the Northwoods.Go diagram library, written from the project's use of it
 // (not the maker's code): enumerates the children of a group, forwards or backwards.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,24 +7,16 @@ namespace Northwoods.Go
 {
     public partial struct GoGroupEnumerator : IEnumerator<GoObject>, IEnumerable<GoObject>
     {
-        private readonly GoObject[] myItems;
-        private readonly bool myForward;
-        private int myIndex;
+        private GoArrayCursor<GoObject> myCursor;
 
         internal GoGroupEnumerator(List<GoObject> list, bool forward)
         {
-            myItems = list.ToArray();
-            myForward = forward;
-            myIndex = forward ? -1 : myItems.Length;
+            myCursor = new GoArrayCursor<GoObject>(list.ToArray(), forward);
         }
 
         public GoObject Current
         {
-            get
-            {
-                if (myItems == null || myIndex < 0 || myIndex >= myItems.Length) throw new InvalidOperationException();
-                return myItems[myIndex];
-            }
+            get { return myCursor.Current; }
         }
 
         object IEnumerator.Current
@@ -35,21 +26,12 @@ namespace Northwoods.Go
 
         public bool MoveNext()
         {
-            if (myItems == null) return false;
-            if (myForward)
-            {
-                if (myIndex + 1 >= myItems.Length) { myIndex = myItems.Length; return false; }
-                myIndex++;
-                return true;
-            }
-            if (myIndex - 1 < 0) { myIndex = -1; return false; }
-            myIndex--;
-            return true;
+            return myCursor.MoveNext();
         }
 
         public void Reset()
         {
-            myIndex = myForward ? -1 : (myItems == null ? 0 : myItems.Length);
+            myCursor.Reset();
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 // Stand-in of the Northwoods.Go diagram library, written from the project's use of it
 // (not the maker's code): enumerates the top-level objects of all layers, back to front.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,8 +7,7 @@ namespace Northwoods.Go
 {
     public partial struct GoLayerCollectionObjectEnumerator : IEnumerator<GoObject>, IEnumerable<GoObject>
     {
-        private readonly GoObject[] myItems;
-        private int myIndex;
+        private GoArrayCursor<GoObject> myCursor;
 
         internal GoLayerCollectionObjectEnumerator(GoLayerCollection layers)
         {
@@ -18,17 +16,12 @@ namespace Northwoods.Go
             {
                 foreach (GoLayer l in layers) all.AddRange(l.myObjects);
             }
-            myItems = all.ToArray();
-            myIndex = -1;
+            myCursor = new GoArrayCursor<GoObject>(all.ToArray(), true);
         }
 
         public GoObject Current
         {
-            get
-            {
-                if (myItems == null || myIndex < 0 || myIndex >= myItems.Length) throw new InvalidOperationException();
-                return myItems[myIndex];
-            }
+            get { return myCursor.Current; }
         }
 
         object IEnumerator.Current
@@ -38,15 +31,12 @@ namespace Northwoods.Go
 
         public bool MoveNext()
         {
-            if (myItems == null) return false;
-            if (myIndex + 1 >= myItems.Length) { myIndex = myItems.Length; return false; }
-            myIndex++;
-            return true;
+            return myCursor.MoveNext();
         }
 
         public void Reset()
         {
-            myIndex = -1;
+            myCursor.Reset();
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 // Stand-in of the Northwoods.Go diagram library, written from the project's use of it
 // (not the maker's code): enumerates the links connected to a port.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,32 +7,26 @@ namespace Northwoods.Go
 {
     public partial struct GoPortLinkEnumerator : IEnumerator<IGoLink>, IEnumerable<IGoLink>
     {
-        private readonly IGoLink[] myItems;
-        private int myIndex;
+        private GoArrayCursor<IGoLink> myCursor;
 
         internal GoPortLinkEnumerator(IEnumerable<IGoLink> links)
         {
-            myItems = links != null ? new List<IGoLink>(links).ToArray() : new IGoLink[0];
-            myIndex = -1;
+            myCursor = new GoArrayCursor<IGoLink>(links != null ? new List<IGoLink>(links).ToArray() : new IGoLink[0], true);
         }
 
         public IGoLink First
         {
-            get { return myItems != null && myItems.Length > 0 ? myItems[0] : null; }
+            get { return myCursor.Items != null && myCursor.Items.Length > 0 ? myCursor.Items[0] : null; }
         }
 
         public int Count
         {
-            get { return myItems != null ? myItems.Length : 0; }
+            get { return myCursor.Items != null ? myCursor.Items.Length : 0; }
         }
 
         public IGoLink Current
         {
-            get
-            {
-                if (myItems == null || myIndex < 0 || myIndex >= myItems.Length) throw new InvalidOperationException();
-                return myItems[myIndex];
-            }
+            get { return myCursor.Current; }
         }
 
         object IEnumerator.Current
@@ -43,15 +36,12 @@ namespace Northwoods.Go
 
         public bool MoveNext()
         {
-            if (myItems == null) return false;
-            if (myIndex + 1 >= myItems.Length) { myIndex = myItems.Length; return false; }
-            myIndex++;
-            return true;
+            return myCursor.MoveNext();
         }
 
         public void Reset()
         {
-            myIndex = -1;
+            myCursor.Reset();
         }
 
         public void Dispose()

@@ -79,15 +79,7 @@ namespace Northwoods.Go
         private void UpdateBoundsFromPoints()
         {
             if (myPoints.Count == 0) return;
-            float minx = float.MaxValue, miny = float.MaxValue, maxx = float.MinValue, maxy = float.MinValue;
-            foreach (PointF p in myPoints)
-            {
-                if (p.X < minx) minx = p.X;
-                if (p.Y < miny) miny = p.Y;
-                if (p.X > maxx) maxx = p.X;
-                if (p.Y > maxy) maxy = p.Y;
-            }
-            SetBoundsInternal(new RectangleF(minx, miny, maxx - minx, maxy - miny));
+            SetBoundsInternal(PointsBounds(myPoints));
         }
 
         protected override void OnBoundsChanged(RectangleF old)
@@ -96,13 +88,7 @@ namespace Northwoods.Go
             if (myPoints.Count > 0)
             {
                 PointF[] oldPts = myPoints.ToArray();
-                float sx = old.Width > 0 ? now.Width / old.Width : 1;
-                float sy = old.Height > 0 ? now.Height / old.Height : 1;
-                for (int i = 0; i < myPoints.Count; i++)
-                {
-                    PointF p = myPoints[i];
-                    myPoints[i] = new PointF(now.X + (p.X - old.X) * sx, now.Y + (p.Y - old.Y) * sy);
-                }
+                MapPoints(myPoints, old, now);
                 Changed(ChangedPoints, 0, oldPts, NullRect, 0, myPoints.ToArray(), NullRect);
             }
             base.OnBoundsChanged(old);
@@ -144,11 +130,7 @@ namespace Northwoods.Go
 
         public override bool ContainedByRectangle(RectangleF r)
         {
-            foreach (PointF p in myPoints)
-            {
-                if (p.X < r.X || p.X > r.Right || p.Y < r.Y || p.Y > r.Bottom) return false;
-            }
-            return true;
+            return PointsInRectangle(myPoints, r);
         }
 
         public override bool GetNearestIntersectionPoint(PointF p1, PointF p2, out PointF result)

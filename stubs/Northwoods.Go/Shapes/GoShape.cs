@@ -2,6 +2,7 @@
 // (not the maker's code): an object drawn with a pen and a brush, plus static GDI+ drawing
 // helpers that accept a null pen or brush.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
@@ -167,10 +168,7 @@ namespace Northwoods.Go
             set
             {
                 if (myBrushStyle == value) return;
-                BrushState old = SaveBrush();
-                myBrushStyle = value;
-                myBrush = null;
-                BrushChanged(old);
+                ChangeBrush(() => myBrushStyle = value);
             }
         }
 
@@ -182,11 +180,11 @@ namespace Northwoods.Go
             set
             {
                 if (myBrushColor == value && myBrushStyle != GoBrushStyle.None) return;
-                BrushState old = SaveBrush();
-                myBrushColor = value;
-                if (myBrushStyle == GoBrushStyle.None && !value.IsEmpty) myBrushStyle = GoBrushStyle.Solid;
-                myBrush = null;
-                BrushChanged(old);
+                ChangeBrush(() =>
+                {
+                    myBrushColor = value;
+                    if (myBrushStyle == GoBrushStyle.None && !value.IsEmpty) myBrushStyle = GoBrushStyle.Solid;
+                });
             }
         }
 
@@ -197,10 +195,7 @@ namespace Northwoods.Go
             set
             {
                 if (myBrushForeColor == value) return;
-                BrushState old = SaveBrush();
-                myBrushForeColor = value;
-                myBrush = null;
-                BrushChanged(old);
+                ChangeBrush(() => myBrushForeColor = value);
             }
         }
 
@@ -211,10 +206,7 @@ namespace Northwoods.Go
             set
             {
                 if (myBrushMidColor == value) return;
-                BrushState old = SaveBrush();
-                myBrushMidColor = value;
-                myBrush = null;
-                BrushChanged(old);
+                ChangeBrush(() => myBrushMidColor = value);
             }
         }
 
@@ -227,14 +219,14 @@ namespace Northwoods.Go
         // A linear gradient from c1 at the given spot to c2 at the opposite side.
         public virtual void FillSimpleGradient(Color c1, Color c2, int spot)
         {
-            BrushState old = SaveBrush();
-            myBrushStyle = GoBrushStyle.Linear;
-            myBrushColor = c1;
-            myBrushForeColor = c2;
-            myBrushMidColor = Color.Empty;
-            myGradientSpot = spot;
-            myBrush = null;
-            BrushChanged(old);
+            ChangeBrush(() =>
+            {
+                myBrushStyle = GoBrushStyle.Linear;
+                myBrushColor = c1;
+                myBrushForeColor = c2;
+                myBrushMidColor = Color.Empty;
+                myGradientSpot = spot;
+            });
         }
 
         private Brush MakeBrush()
@@ -355,6 +347,15 @@ namespace Northwoods.Go
             Changed(ChangedBrush, 0, old, NullRect, 0, SaveBrush(), NullRect);
         }
 
+        // Applies a change of the brush settings: the brush is made anew and the change is undoable.
+        private void ChangeBrush(Action change)
+        {
+            BrushState old = SaveBrush();
+            change();
+            myBrush = null;
+            BrushChanged(old);
+        }
+
         public override GoObject CopyObject(GoCopyDictionary env)
         {
             GoShape copy = (GoShape)base.CopyObject(env);
@@ -429,6 +430,44 @@ namespace Northwoods.Go
             if (path == null) return;
             if (brush != null) g.FillPath(brush, path);
             if (pen != null) g.DrawPath(pen, path);
+        }
+
+        // ---- point helpers of the shapes through points (GoStroke, GoPolygon) -------------------
+
+        // The rectangle around the points (at least one point).
+        internal static RectangleF PointsBounds(List<PointF> points)
+        {
+            float minx = float.MaxValue, miny = float.MaxValue, maxx = float.MinValue, maxy = float.MinValue;
+            foreach (PointF p in points)
+            {
+                if (p.X < minx) minx = p.X;
+                if (p.Y < miny) miny = p.Y;
+                if (p.X > maxx) maxx = p.X;
+                if (p.Y > maxy) maxy = p.Y;
+            }
+            return new RectangleF(minx, miny, maxx - minx, maxy - miny);
+        }
+
+        // Moves and scales the points from the old bounds to the new ones.
+        internal static void MapPoints(List<PointF> points, RectangleF old, RectangleF now)
+        {
+            float sx = old.Width > 0 ? now.Width / old.Width : 1;
+            float sy = old.Height > 0 ? now.Height / old.Height : 1;
+            for (int i = 0; i < points.Count; i++)
+            {
+                PointF p = points[i];
+                points[i] = new PointF(now.X + (p.X - old.X) * sx, now.Y + (p.Y - old.Y) * sy);
+            }
+        }
+
+        // Whether all the points lie inside r.
+        internal static bool PointsInRectangle(List<PointF> points, RectangleF r)
+        {
+            foreach (PointF p in points)
+            {
+                if (p.X < r.X || p.X > r.Right || p.Y < r.Y || p.Y > r.Bottom) return false;
+            }
+            return true;
         }
 
         // Half the pen width: how far the drawing reaches outside the geometry.
