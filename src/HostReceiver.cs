@@ -44,12 +44,14 @@ namespace Designer
         private Sequencer m_sequencer;
         private SequenceManager m_sequenceManager;
         private MainWindow m_mainWindow;
+        private Memory.LocalDatabase m_localDB;
 
         /// <summary>
         /// 受信先の登録 (the owners exist only after the host link is set, so they come later)
         /// </summary>
-        public void Connect(ViewManager viewManager, Sequencer sequencer, SequenceManager sequenceManager, MainWindow mainWindow)
+        public void Connect(ViewManager viewManager, Sequencer sequencer, SequenceManager sequenceManager, MainWindow mainWindow, Memory.LocalDatabase localDB = null)
         {
+            m_localDB = localDB;
             m_viewManager = viewManager;
             m_sequencer = sequencer;
             m_sequenceManager = sequenceManager;
@@ -227,6 +229,34 @@ namespace Designer
             if (key == "ntf_VenuePeakHold")
             {
                 return m_mainWindow.UpdatePeakHold(values["venuePeakHold"].ToString() != "0");
+            }
+            if (key == Core.CmdName.NOTIFY_ADD_CPT)
+            {
+                // Components the system added: the device's objects, each joined to its node's info.
+                Memory.Device device = m_localDB.Devices.FindInfo(values["devUID"].ToString());
+                foreach (Dictionary<string, object> cpt in (List<object>)values["list"])
+                {
+                    Guid id = new Guid(cpt["cptUID"].ToString());
+                    device.Objects.AddInfo(new Memory.DiagramObject(device, id, Memory.DiagramObject.TYPE_COMPONENT, cpt["cptName"].ToString(),
+                        int.Parse(cpt["prmAddr"].ToString().Split('/')[1]), m_localDB.GetControllerDiagramDoc(device.ID).GetNodeInfo(id)));
+                }
+                return true;
+            }
+            if (key == Core.CmdName.NOTIFY_DEL_CPT)
+            {
+                Memory.Device device = m_localDB.Devices.FindInfo(values["devUID"].ToString());
+                foreach (Dictionary<string, object> cpt in (List<object>)values["list"])
+                {
+                    device.Objects.DelInfo(device.Objects.FindInfo(cpt["cptUID"].ToString()));
+                }
+                return true;
+            }
+            if (key == Core.CmdName.NOTIFY_ADD_PRMGROUP)
+            {
+                // A parameter set the system added: the panels follow the database's sets.
+                m_localDB.ParameterGroups.AddInfo(new Memory.SumParameterGroup(m_localDB, new Guid(values["prmGroupID"].ToString()),
+                    values["name"].ToString(), Convert.ToUInt32(values["prmGroupOption"]), 0));
+                return true;
             }
             return m_sequenceManager.ResistReceive(key, values);
         }

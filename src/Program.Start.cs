@@ -61,7 +61,7 @@ namespace Designer
             // sends from here on.
             started.MainWindow = new MainWindow(started.LocalDatabase);
             started.ViewManager = new ViewManager();
-            started.Receiver.Connect(started.ViewManager, SequencerInstance.instance(), sequenceManager, started.MainWindow);
+            started.Receiver.Connect(started.ViewManager, SequencerInstance.instance(), sequenceManager, started.MainWindow, started.LocalDatabase);
 
             // Part A: the device tabs follow the devices added after the window exists.
             AddDevices(started.LocalDatabase);

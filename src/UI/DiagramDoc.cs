@@ -406,6 +406,27 @@ namespace Designer.UI
                 }
                 return;
             }
+            if ((e.Hint == (int)DesignerDefVal.DOC_HINT.CMPADD || e.Hint == (int)DesignerDefVal.DOC_HINT.CMPDEL) && m_device != null && m_device.Parent is LocalDatabase)
+            {
+                // Components the host added (deleted) go (come back) on undo, and the reverse on
+                // redo: the host is told by the undo/redo sequence, with the nodes of the list.
+                List<object> nodes = new List<object>();
+                foreach (GoObject obj in GetComponentObjects(false))
+                {
+                    if (((List<object>)value).Exists(c => ((Dictionary<string, object>)c)["cptUID"].ToString() == (obj as DiagramNode).UID.ToString("B")))
+                    {
+                        nodes.Add(obj);
+                    }
+                }
+                bool add = (e.Hint == (int)DesignerDefVal.DOC_HINT.CMPDEL) == undo;
+                Sequence.SequenceManager manager = (m_device.Parent as LocalDatabase).GetControllerObject(typeof(Sequence.SequenceManager)) as Sequence.SequenceManager;
+                if (manager != null)
+                {
+                    manager.ResistLocal("cmd_UndoRedo", new Dictionary<string, object> { { "devUID", m_device.ID.ToString("B") },
+                        { "addObjects", add ? nodes : new List<object>() }, { "delObjects", add ? new List<object>() : nodes } });
+                }
+                return;
+            }
             if (e.Hint == DiagramDefine.DiagramDoc_UndoActionType.UndoActionModifiedChanged)
             {
                 // The editors record these around commands the host carries out; the values are

@@ -771,11 +771,8 @@ namespace Designer.UI
 
             newdoc.CopyFromCollection(all, true, true, new SizeF(), null);
             DataObject dataObject = CreateDataObject(coll, newdoc);
+            // The stream stays open: Mono's clipboard keeps this very data object for the paste.
             System.Windows.Forms.Clipboard.SetDataObject(dataObject, true, 10, 100);
-
-            // Close the MemoryStream object. 
-            System.IO.MemoryStream memStream = dataObject.GetData(CLIPBOARD_DATA_KEY) as System.IO.MemoryStream;
-            memStream.Close();
         }
 
         public DiagramDoc ReadFromClipboard()

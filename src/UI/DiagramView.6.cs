@@ -220,6 +220,8 @@ namespace Designer.UI
                     stream.Write(serBuffer, 0, serBuffer.Length);
                 }
 
+                // Read back from its start (Mono's clipboard hands the paste this same stream).
+                ms.Position = 0;
                 data.SetData(CLIPBOARD_DATA_KEY, ms);
 
                 // also want a picture

@@ -25,6 +25,11 @@ namespace Host
         /// <summary>The main window's venue: peak hold ("1" on) and the card in each device slot (devUID/no).</summary>
         private string m_peakHold = "0";
         private readonly Dictionary<string, string> m_slots = new Dictionary<string, string>();
+        /// <summary>The host's clipboard: the sheet data and object rows of the last asc_cmd:copy_object (null: nothing copied).</summary>
+        private string m_copyCadData;
+        private List<Dictionary<string, object>> m_copyInfo = new List<Dictionary<string, object>>();
+        /// <summary>The parameter data (hex) of each component (cptUID) as last set; none known is empty.</summary>
+        private readonly Dictionary<string, string> m_cptVals = new Dictionary<string, string>();
 
         public HostStore Store { get; private set; }
         public HostFrame Frame { get; private set; }
@@ -99,6 +104,7 @@ namespace Host
             Dictionary<string, object> k = DecodeKey(key);
             List<Dictionary<string, object>> v = DecodeVals(vals);
             List<Dictionary<string, object>> answer = v;
+            string answerKey = key;
             string device = k.ContainsKey("deviceGUID") ? k["deviceGUID"].ToString() : string.Empty;
             switch (command)
             {
@@ -116,6 +122,16 @@ namespace Host
                     break;
                 case "getData_cpt_licence":
                     answer = Licences(device, v);
+                    break;
+                case "asc_cmd:copy_object":
+                    // Kept on the host's clipboard; the designer re-reads it on the notify.
+                    m_copyCadData = k["object_cad_data"].ToString();
+                    m_copyInfo = v.Select(Held).ToList();
+                    Later(() => m_designer.notify("designer_notify_update_clipboard_data", Encode(new Dictionary<string, object>()), Encode(new List<Dictionary<string, object>>())));
+                    break;
+                case "asc_cmd:paste_object":
+                    k["object_cad_data"] = m_copyCadData;
+                    answerKey = Encode(k);
                     break;
                 case "asc_cmd:add_object":
                 case "asc_cmd:del_object":
@@ -137,8 +153,23 @@ namespace Host
                     break;
             }
             string answerText = Encode(answer);
-            Later(() => m_designer.reply(reqUID, command, key, answerText, 0, 100));
+            Later(() => m_designer.reply(reqUID, command, answerKey, answerText, 0, 100));
             return true;
+        }
+
+        /// <summary>A copied object's row with what the host holds of it (a device's model and unit id).</summary>
+        private Dictionary<string, object> Held(Dictionary<string, object> copied)
+        {
+            Dictionary<string, object> row = new Dictionary<string, object>(copied);
+            string table;
+            if (copied.ContainsKey("object_type") && HostStore.ObjectTables.TryGetValue(copied["object_type"].ToString(), out table))
+            {
+                foreach (KeyValuePair<string, object> field in Store.Get(table, new Dictionary<string, object>(), new List<Dictionary<string, object>> { copied }).SelectMany(r => r).Where(f => !row.ContainsKey(f.Key)))
+                {
+                    row[field.Key] = field.Value;
+                }
+            }
+            return row;
         }
 
         /// <summary>
@@ -233,7 +264,13 @@ namespace Host
                     answer = Row("project_new_format", "true");
                     break;
                 case "sc_cmd:copy_compatible":
-                    answer = Row("compatible_copy_enable", "false");
+                    answer = Row("compatible_copy_enable", (m_copyCadData != null).ToString());
+                    break;
+                case "sc_cmd:copy_object_info":
+                    answer = m_copyInfo;
+                    break;
+                case "sc_cmd:copy_cad_data":
+                    answer = Row("object_cad_data", m_copyCadData);
                     break;
                 case "sc_cmd:sheet_data_list":
                     answer = Store.Get("sheet_data", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
@@ -290,6 +327,7 @@ namespace Host
                 case "cmd_worldScale": answer = "worldScale"; values[answer] = "1"; break;
                 case "cmd_existStyle": answer = "enabled"; values[answer] = "False"; break;
                 case "cmd_DevSlot": answer = "name"; values[answer] = Slot(values); break;
+                case "cmd_CptVals": answer = "list"; CptVals(values, true); break;
             }
             if (answer != null)
             {
@@ -310,8 +348,29 @@ namespace Host
             {
                 m_peakHold = values["venuePeakHold"].ToString() == "True" ? "1" : "0";
             }
+            else if (command == "cmd_CptVals")
+            {
+                CptVals(values, false);
+            }
             ReplyLater("Set", command, values);
             return true;
+        }
+
+        /// <summary>Each component of the list gets its data (get) or keeps its data (set).</summary>
+        private void CptVals(Dictionary<string, object> values, bool get)
+        {
+            foreach (Dictionary<string, object> item in ((IEnumerable<object>)values["list"]).OfType<Dictionary<string, object>>())
+            {
+                string uid = item["cptUID"].ToString(), data;
+                if (get)
+                {
+                    item["data"] = m_cptVals.TryGetValue(uid, out data) ? data : string.Empty;
+                }
+                else if (item.ContainsKey("data"))
+                {
+                    m_cptVals[uid] = item["data"].ToString();
+                }
+            }
         }
 
         private string Slot(Dictionary<string, object> values)
@@ -328,12 +387,31 @@ namespace Host
         public bool add(string command, string info)
         {
             ReplyLater("Add", command, JsonConverter.fromJson(info));
+            if (command == "cmd_Cpts")
+            {
+                // The device reports the components it added.
+                Later(() => m_mainWindow.notify("ntf_AddCpt", info));
+            }
+            else if (command == "cmd_venuePrmGroup")
+            {
+                // The venue reports the set it added, a user set (option 0); its numbers are
+                // written as text, as the designer's JSON reader keeps only text values.
+                Dictionary<string, object> set = JsonConverter.fromJson(info);
+                set["prmGroupOption"] = "0";
+                string text = JsonConverter.toJson(set);
+                Later(() => m_mainWindow.notify("ntf_AddPrmGroup", text));
+            }
             return true;
         }
 
         public bool del(string command, string info)
         {
             ReplyLater("Del", command, JsonConverter.fromJson(info));
+            if (command == "cmd_Cpts")
+            {
+                // The device reports the components it removed.
+                Later(() => m_mainWindow.notify("ntf_DelCpt", info));
+            }
             return true;
         }
 
