@@ -268,10 +268,7 @@ namespace Designer
             pageSettings.Landscape = true;
             pageSettings.Color = true;
             pageSettings.Margins = new Margins( 50, 50, 50, 50);
-            // Without an installed printer there is no paper list (asking for it throws), so only
-            // the A3 paper looked for is offered, as in Memory.Sheet.
-            foreach (PaperSize item in pageSettings.PrinterSettings.IsValid ? (System.Collections.IEnumerable)pageSettings.PrinterSettings.PaperSizes
-                : new PaperSize[] { new PaperSize("A3", 1169, 1654) { RawKind = (int)PaperKind.A3 } })
+            foreach (PaperSize item in Memory.Sheet.PrinterPaperSizes(pageSettings))
             {
                 if (item.Kind == PaperKind.A3)
                 {

@@ -161,10 +161,7 @@ namespace Designer
             // Margins are in hundredths of an inch, so 50 is half an inch on every side.
             pageSetting.Margins = new Margins(50, 50, 50, 50);          // 印刷余白[100 ths of an inch]
             // A3設定
-            // Without an installed printer there is no paper list (asking for it throws), so only
-            // the A3 paper looked for is offered, as in DNVAL and Memory.Sheet.
-            foreach (PaperSize paperSize in pageSetting.PrinterSettings.IsValid ? (System.Collections.IEnumerable)pageSetting.PrinterSettings.PaperSizes
-                : new PaperSize[] { new PaperSize("A3", 1169, 1654) { RawKind = (int)PaperKind.A3 } })
+            foreach (PaperSize paperSize in Memory.Sheet.PrinterPaperSizes(pageSetting))
             {
                 // If no installed paper size is A3, the loop ends without a match and the page
                 // keeps the printer's default paper.

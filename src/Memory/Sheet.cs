@@ -407,9 +407,10 @@ namespace Designer.Memory
         /// <returns>ページ設定</returns>
         /// <summary>
         /// The printer's paper sizes. Without an installed printer there is no paper list (asking
-        /// for it throws), so only the A3 paper the sheet looks for is offered.
+        /// for it throws), so only the A3 paper that the sheet and the default page settings look
+        /// for is offered.
         /// </summary>
-        private static System.Collections.IEnumerable PrinterPaperSizes(PageSettings pageSettings)
+        internal static System.Collections.IEnumerable PrinterPaperSizes(PageSettings pageSettings)
         {
             if (pageSettings.PrinterSettings.IsValid)
             {
