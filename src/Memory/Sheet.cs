@@ -402,10 +402,6 @@ namespace Designer.Memory
         }
 
         /// <summary>
-        /// プリンタのページ設定を取得する
-        /// </summary>
-        /// <returns>ページ設定</returns>
-        /// <summary>
         /// The printer's paper sizes. Without an installed printer there is no paper list (asking
         /// for it throws), so only the A3 paper that the sheet and the default page settings look
         /// for is offered.
@@ -421,6 +417,10 @@ namespace Designer.Memory
             return new PaperSize[] { a3 };
         }
 
+        /// <summary>
+        /// プリンタのページ設定を取得する
+        /// </summary>
+        /// <returns>ページ設定</returns>
         public System.Drawing.Printing.PageSettings GetPrintPageSetting()
         {
             PageSettings pageSettings = new PageSettings();
