@@ -17,7 +17,7 @@ namespace Designer
     /// other replies and notifies (rep_X, repSeq_X, ntf_X) to its SequenceManager. A command
     /// nobody takes is refused (false).
     /// </summary>
-    internal class HostReceiver : Connector.IObject, IObject
+    internal partial class HostReceiver : Connector.IObject, IObject
     {
         /// <summary>
         /// The property commands (MACMD designer_object_size ... designer_link_orthogonal_wire_style,

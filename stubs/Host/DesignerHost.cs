@@ -16,7 +16,7 @@ namespace Host
     /// would; host dialogs answer as cancelled; every component licence query answers
     /// unlicensed (valid 0). Its frame window shows the sheets the designer hands over.
     /// </summary>
-    public class DesignerHost : Designer.Connector.IObject, Designer.IObject
+    public partial class DesignerHost : Designer.Connector.IObject, Designer.IObject
     {
         private readonly Designer.Connector.IObject m_designer;
         private readonly Designer.IObject m_mainWindow;
