@@ -221,7 +221,7 @@ namespace Designer
 
         /// <summary>
         /// The peak hold state goes to the window; the other replies and notifies (rep_X,
-        /// repSeq_X, ntf_X) go to the window's sequences.
+        /// repSeq_X, ntf_X) change the window's database (ApplyNotify) and go to its sequences.
         /// </summary>
         public bool notify(string key, string info)
         {
@@ -258,6 +258,7 @@ namespace Designer
                     values["name"].ToString(), Convert.ToUInt32(values["prmGroupOption"]), 0));
                 return true;
             }
+            ApplyNotify(key, values);
             return m_sequenceManager.ResistReceive(key, values);
         }
 

@@ -55,11 +55,12 @@ namespace Designer.UI
         }
 
         /// <summary>
-        /// スナップショットも複製するか
+        /// スナップショットも複製するか (the box is unticked when not offered; read after the
+        /// dialog has closed, when the box no longer counts as visible)
         /// </summary>
         public bool DuplicateSnapshot
         {
-            get { return this.checkBox_snapshot.Visible && this.checkBox_snapshot.Checked; }
+            get { return this.checkBox_snapshot.Checked; }
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace Host
                 Device("MRX-M1", "MRX", 1),
                 Device("DME-M1", "DME", 2),
             });
+            m_windowDevices = DeviceRows();
             Frame = new HostFrame(this);
             Frame.FormClosed += (s, e) => System.IO.Directory.Delete(Store.Root, true);
             m_timer.Interval = 10;
@@ -150,6 +151,7 @@ namespace Host
                             }
                         }
                     }
+                    TellDevices();
                     break;
             }
             string answerText = Encode(answer);
@@ -211,6 +213,7 @@ namespace Host
             if (command.StartsWith("sc_cmd:"))
             {
                 Store.Set(command.Substring(7), DecodeVals(vals));
+                TellDevices();
             }
             return true;
         }
@@ -220,6 +223,7 @@ namespace Host
             if (command.StartsWith("sc_cmd:"))
             {
                 Store.Del(command.Substring(7), DecodeKey(key), DecodeVals(vals));
+                TellDevices();
             }
             return true;
         }
@@ -240,6 +244,7 @@ namespace Host
             {
                 string table = command.Substring(7);
                 Store.Set(table, v);
+                TellDevices();
                 if (table == "preference")
                 {
                     string all = Encode(Store.Get("preference", new Dictionary<string, object>(), new List<Dictionary<string, object>>()));
@@ -339,7 +344,7 @@ namespace Host
 
         public bool set(string command, string info)
         {
-            Dictionary<string, object> values = JsonConverter.fromJson(info);
+            Dictionary<string, object> values = Values(info);
             if (command == "cmd_DevSlot" && values.ContainsKey("name"))
             {
                 m_slots[SlotKey(values)] = values["name"].ToString();
@@ -352,6 +357,7 @@ namespace Host
             {
                 CptVals(values, false);
             }
+            TellGroups("Set", command, values);
             ReplyLater("Set", command, values);
             return true;
         }
@@ -386,7 +392,8 @@ namespace Host
 
         public bool add(string command, string info)
         {
-            ReplyLater("Add", command, JsonConverter.fromJson(info));
+            TellGroups("Add", command, Values(info));
+            ReplyLater("Add", command, Values(info));
             if (command == "cmd_Cpts")
             {
                 // The device reports the components it added.
@@ -406,7 +413,8 @@ namespace Host
 
         public bool del(string command, string info)
         {
-            ReplyLater("Del", command, JsonConverter.fromJson(info));
+            TellGroups("Del", command, Values(info));
+            ReplyLater("Del", command, Values(info));
             if (command == "cmd_Cpts")
             {
                 // The device reports the components it removed.
@@ -422,7 +430,7 @@ namespace Host
 
         /// <summary>
         /// The reply a main-window command waits for: reply_command when the command names it,
-        /// repSeq_X for cmdSeq_X, ntf_AddCptLinkItem for an added link item, else rep_VerbX.
+        /// repSeq_X for cmdSeq_X, else rep_VerbX.
         /// </summary>
         private void ReplyLater(string verb, string command, Dictionary<string, object> values)
         {
@@ -435,14 +443,10 @@ namespace Host
             {
                 name = "repSeq_" + command.Substring(7);
             }
-            else if (command == "cmd_CptLinkItem" && verb == "Add")
-            {
-                name = "ntf_AddCptLinkItem";
-            }
             else
             {
                 string what = command.StartsWith("cmd_") ? command.Substring(4) : command;
-                name = "rep_" + verb + (what == "ZoneGroup" ? "ZoneGroups" : what);
+                name = "rep_" + verb + (what == "ZoneGroup" ? "ZoneGroups" : char.ToUpper(what[0]) + what.Substring(1));
             }
             values["result"] = "true";
             values["seqResult"] = "0";

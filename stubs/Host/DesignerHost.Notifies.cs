@@ -1,0 +1,223 @@
+// Stand-in of the native host program (not the product's host): the notifies it sends the
+// designer's main window after the window's group commands and after changes of the project's
+// devices, computed from the command's values and the groups and devices the host holds.
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization.Json;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+using Designer;
+
+namespace Host
+{
+    public partial class DesignerHost
+    {
+        /// <summary>
+        /// A group of the venue: its values as last sent, each device's members (devUID → member
+        /// rows by prmAddr) and, for a parameter set, its stored snapshots (by number).
+        /// </summary>
+        private class Group
+        {
+            public Dictionary<string, object> Values;
+            public readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> Members = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
+            public readonly Dictionary<string, Dictionary<string, object>> Snapshots = new Dictionary<string, Dictionary<string, object>>();
+        }
+
+        /// <summary>Parameter sets by prmGroupID, link groups by linkId.</summary>
+        private readonly Dictionary<string, Group> m_sets = new Dictionary<string, Group>(), m_links = new Dictionary<string, Group>();
+        /// <summary>The project's devices as the main window was last told of them (dev_uniq_id → row).</summary>
+        private Dictionary<string, Dictionary<string, object>> m_windowDevices;
+
+        /// <summary>
+        /// The notifies that follow a main-window command (verb Add, Del or Set), sent before its
+        /// reply. A command on a set or link group the host does not hold changes nothing.
+        /// </summary>
+        private void TellGroups(string verb, string command, Dictionary<string, object> v)
+        {
+            Group set, link;
+            m_sets.TryGetValue(Text(v, "prmGroupID"), out set);
+            m_links.TryGetValue(Text(v, "linkId"), out link);
+            switch (verb + ":" + command)
+            {
+                case "Add:cmd_venuePrmGroup":
+                    // Its ntf_AddPrmGroup goes with add().
+                    m_sets[Text(v, "prmGroupID")] = new Group { Values = new Dictionary<string, object>(v) };
+                    break;
+                case "Set:cmd_venuePrmGroup" when set != null:
+                    v.ToList().ForEach(f => set.Values[f.Key] = f.Value);
+                    Tell("ntf_SetPrmGroup", set.Values);
+                    break;
+                case "Del:cmd_venuePrmGroup" when set != null:
+                    set.Members.Keys.ToList().ForEach(dev => Tell("ntf_DelDevPrmGroup", With(set.Values, "devUID", dev)));
+                    m_sets.Remove(Text(v, "prmGroupID"));
+                    Tell("ntf_DelPrmGroup", v);
+                    break;
+                case "Set:cmd_venuePrmGroupCopy" when m_sets.ContainsKey(Text(v, "src")):
+                    // A new set with the source's members and, for type 0, its snapshots.
+                    Group src = m_sets[Text(v, "src")];
+                    Group copy = m_sets[Text(v, "dst")] = new Group { Values = With(With(src.Values, "prmGroupID", v["dst"]), "name", v["name"]) };
+                    Tell("ntf_AddPrmGroup", copy.Values);
+                    foreach (KeyValuePair<string, Dictionary<string, Dictionary<string, object>>> members in src.Members)
+                    {
+                        Members(copy, true, new Dictionary<string, object> { { "devUID", members.Key }, { "prmGroupID", v["dst"] }, { "prmGroupItem", members.Value.Values.Cast<object>().ToList() } }, "prmGroupItem", "PrmGroup");
+                    }
+                    foreach (KeyValuePair<string, Dictionary<string, object>> snapshot in src.Snapshots.Where(s => Text(v, "type") == "0"))
+                    {
+                        Tell("ntf_DevPrmGroupPresetStore", copy.Snapshots[snapshot.Key] = With(snapshot.Value, "prmGroupID", v["dst"]));
+                    }
+                    break;
+                case "Add:cmd_devPrmGroupItems" when set != null:
+                case "Del:cmd_devPrmGroupItems" when set != null:
+                    Members(set, verb == "Add", v, "prmGroupItem", "PrmGroup");
+                    break;
+                case "Set:cmdSeq_SSStore" when set != null:
+                case "Set:cmdSeq_SSEdit" when set != null:
+                    set.Snapshots[Text(v, "prmGroupPresetNo")] = new Dictionary<string, object>(v);
+                    Tell(command == "cmdSeq_SSStore" ? "ntf_DevPrmGroupPresetStore" : "ntf_DevPrmGroupPresetEdit", v);
+                    break;
+                case "Set:cmdSeq_SSRecall" when set != null && set.Snapshots.ContainsKey(Text(v, "prmGroupPresetNo")):
+                    Tell("ntf_DevPrmGroupPresetRecall", set.Snapshots[Text(v, "prmGroupPresetNo")]);
+                    break;
+                case "Set:cmdSeq_SSClear" when set != null:
+                    set.Snapshots.Remove(Text(v, "prmGroupPresetNo"));
+                    Tell("ntf_DevPrmGroupPresetClear", v);
+                    break;
+
+                case "Add:cmd_venueLinkGroup":
+                    m_links[Text(v, "linkId")] = new Group { Values = new Dictionary<string, object>(v) };
+                    Tell("ntf_AddLinkGroup", v);
+                    break;
+                case "Set:cmd_venueLinkGroup" when link != null:
+                    v.ToList().ForEach(f => link.Values[f.Key] = f.Value);
+                    Tell("ntf_SetLinkGroup", link.Values);
+                    link.Members.Keys.ToList().ForEach(dev => Tell("ntf_SetDevLinkGroup", With(link.Values, "devUID", dev)));
+                    break;
+                case "Del:cmd_venueLinkGroup" when link != null:
+                    link.Members.Keys.ToList().ForEach(dev => Tell("ntf_DelDevLinkGroup", With(link.Values, "devUID", dev)));
+                    m_links.Remove(Text(v, "linkId"));
+                    Tell("ntf_DelLinkGroup", v);
+                    break;
+                case "Add:cmd_devLinkGroupItems" when link != null:
+                case "Del:cmd_devLinkGroupItems" when link != null:
+                    Members(link, verb == "Add", v, "list", "LinkGroup");
+                    break;
+
+                case "Add:cmd_CptLink": Tell("ntf_AddCptLink", v); break;
+                case "Set:cmd_CptLink": Tell("ntf_SetCptLink", v); break;
+                case "Del:cmd_CptLink": Tell("ntf_DelCptLink", v); break;
+                case "Add:cmd_CptLinkItem": Tell("ntf_AddCptLinkItem", v); break;
+                case "Del:cmd_CptLinkItem": Tell("ntf_DelCptLinkItem", v); break;
+                case "Set:cmd_ActiveCptLink": Tell("ntf_SetActiveCptLink", v); break;
+                case "Add:cmd_CptLinkExceptionPrms": Tell("ntf_AddCptLinkExceptionPrms", v); break;
+                case "Del:cmd_CptLinkExceptionPrms": Tell("ntf_DelCptLinkExceptionPrms", v); break;
+            }
+        }
+
+        /// <summary>
+        /// A device's members added to or removed from a set or link group (the rows under
+        /// listKey): the device joins the group with its first member (ntf_AddDevX) and leaves it
+        /// with its last (ntf_DelDevX); the members that changed are told as ntf_AddDevXItem /
+        /// ntf_DelDevXItem.
+        /// </summary>
+        private void Members(Group group, bool add, Dictionary<string, object> v, string listKey, string what)
+        {
+            string dev = Text(v, "devUID");
+            Dictionary<string, Dictionary<string, object>> members;
+            if (!group.Members.TryGetValue(dev, out members))
+            {
+                if (!add)
+                {
+                    return;
+                }
+                group.Members[dev] = members = new Dictionary<string, Dictionary<string, object>>();
+                Tell("ntf_AddDev" + what, With(group.Values, "devUID", dev));
+            }
+            List<Dictionary<string, object>> changed = ((v.ContainsKey(listKey) ? v[listKey] : null) as IEnumerable<object> ?? new object[0])
+                .OfType<Dictionary<string, object>>().Where(r => r.ContainsKey("prmAddr") && add != members.ContainsKey(Text(r, "prmAddr"))).ToList();
+            changed.ForEach(r => { if (add) { members[Text(r, "prmAddr")] = r; } else { members.Remove(Text(r, "prmAddr")); } });
+            Tell("ntf_" + (add ? "Add" : "Del") + "Dev" + what + "Item", With(v, listKey, changed.Cast<object>().ToList()));
+            if (members.Count == 0)
+            {
+                group.Members.Remove(dev);
+                Tell("ntf_DelDev" + what, With(group.Values, "devUID", dev));
+            }
+        }
+
+        /// <summary>
+        /// After a change of the project's devices (sc_cmd:dev, or a virtual_device object added
+        /// or deleted on the Project sheet), the main window is told of each device added
+        /// (ntf_AddDev), changed (ntf_DevInfo) or deleted (ntf_ClrDevLinkGroups, ntf_DelDev), so
+        /// its device tabs and panels follow; a deleted device leaves the host's groups too.
+        /// </summary>
+        private void TellDevices()
+        {
+            Dictionary<string, Dictionary<string, object>> now = DeviceRows();
+            foreach (KeyValuePair<string, Dictionary<string, object>> row in now)
+            {
+                Dictionary<string, object> known, told = new Dictionary<string, object>
+                {
+                    { "devUID", row.Key }, { "name", Text(row.Value, "dev_model") }, { "label", Text(row.Value, "dev_label") },
+                    { "no", Text(row.Value, "dev_unit_id").Length > 0 ? Text(row.Value, "dev_unit_id") : "0" },
+                };
+                if (!m_windowDevices.TryGetValue(row.Key, out known))
+                {
+                    Tell("ntf_AddDev", told);
+                }
+                else if (Text(known, "dev_label") != Text(row.Value, "dev_label") || Text(known, "dev_unit_id") != Text(row.Value, "dev_unit_id"))
+                {
+                    Tell("ntf_DevInfo", told);
+                }
+            }
+            foreach (string gone in m_windowDevices.Keys.Except(now.Keys))
+            {
+                m_sets.Values.Concat(m_links.Values).ToList().ForEach(g => g.Members.Remove(gone));
+                Tell("ntf_ClrDevLinkGroups", new Dictionary<string, object> { { "devUID", gone } });
+                Tell("ntf_DelDev", new Dictionary<string, object> { { "devUID", gone } });
+            }
+            m_windowDevices = now;
+        }
+
+        private Dictionary<string, Dictionary<string, object>> DeviceRows()
+        {
+            return Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                .Where(r => r.ContainsKey("dev_uniq_id")).ToDictionary(r => r["dev_uniq_id"].ToString(), r => r);
+        }
+
+        /// <summary>A notify to the main window on a later tick, its values as they are now.</summary>
+        private void Tell(string notify, Dictionary<string, object> values)
+        {
+            string text = JsonConverter.toJson(values);
+            Later(() => m_mainWindow.notify(notify, text));
+        }
+
+        private static Dictionary<string, object> With(Dictionary<string, object> values, string name, object value)
+        {
+            return new Dictionary<string, object>(values) { [name] = value };
+        }
+
+        private static string Text(Dictionary<string, object> values, string name)
+        {
+            return values.ContainsKey(name) ? values[name].ToString() : string.Empty;
+        }
+
+        /// <summary>
+        /// A main-window command's values with every number and flag as text (the designer's own
+        /// JSON reader drops numbers, and so would its sets' ids, snapshot numbers and link ids).
+        /// </summary>
+        internal static Dictionary<string, object> Values(string info)
+        {
+            return (Dictionary<string, object>)Value(XElement.Load(JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(info), XmlDictionaryReaderQuotas.Max)));
+        }
+
+        private static object Value(XElement element)
+        {
+            switch (element.Attribute("type").Value)
+            {
+                case "object": return element.Elements().ToDictionary(e => e.Name.LocalName, e => Value(e));
+                case "array": return element.Elements().Select(Value).ToList();
+                default: return element.Value;
+            }
+        }
+    }
+}
