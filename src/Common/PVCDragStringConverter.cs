@@ -57,6 +57,11 @@ namespace Designer.Common
         protected const string KEY_TYPE                 = "type";
         protected const string KEY_ENABLE               = "enable";
 
+        /// <summary>The process names, in DRAG_PATTERN order.</summary>
+        protected static readonly string[] PROCESSES = { DRAG_OBJECTS, DRAG_YDIF_DEVICES, DRAG_NETWORK_DEVICES, DRAG_DANTE_DEVICES,
+            DRAG_ZONE_CHANNEL_ASSIGNS, DRAG_COMPONENT_ASSIGNS, DRAG_PARAMETER_ASSIGNS,
+            DRAG_PARAMETER_SET_ASSIGNS, DRAG_SNAPSHOT_ASSIGNS };
+
         #endregion
 
 
@@ -75,10 +80,10 @@ namespace Designer.Common
             Dictionary<string, object> paramInfo = new Dictionary<string, object>();
             switch (pattern)
             {
-                // Patterns arrive as int; only component assignment builds text, and every other
-                // pattern gives empty text.
+                // Patterns arrive as int; component assignment asks the core for its text, every
+                // other pattern is written as the text fromDragString reads.
                 case (int)DRAG_PATTERN.DRAG_PATTERN_ASSIGN_COMPONENT: return toDragStringForAssignComponent(infoList);
-                default: return "";
+                default: return toDragStringForItems(pattern, infoList);
             }
         }
 
@@ -109,10 +114,7 @@ namespace Designer.Common
             {
                 return false;
             }
-            string[] processes = { DRAG_OBJECTS, DRAG_YDIF_DEVICES, DRAG_NETWORK_DEVICES, DRAG_DANTE_DEVICES,
-                DRAG_ZONE_CHANNEL_ASSIGNS, DRAG_COMPONENT_ASSIGNS, DRAG_PARAMETER_ASSIGNS,
-                DRAG_PARAMETER_SET_ASSIGNS, DRAG_SNAPSHOT_ASSIGNS };
-            int index = Array.IndexOf(processes, root.GetAttribute(PROCESS));
+            int index = Array.IndexOf(PROCESSES, root.GetAttribute(PROCESS));
             if (index < 0)
             {
                 return false;
@@ -143,6 +145,29 @@ namespace Designer.Common
             enable = canDrop;
             infoList = infos;
             return true;
+        }
+
+        /// <summary>
+        /// The drag text of a pattern fromDragString reads back: one item element of each info
+        /// entry's fields under the pattern's process name (empty text for an unknown pattern).
+        /// </summary>
+        protected static string toDragStringForItems(int pattern, List<Dictionary<string, object>> infoList)
+        {
+            if (pattern < 0 || PROCESSES.Length <= pattern) return "";
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            System.Xml.XmlElement root = doc.CreateElement(ROOT);
+            root.SetAttribute(PROCESS, PROCESSES[pattern]);
+            foreach (Dictionary<string, object> info in infoList)
+            {
+                System.Xml.XmlElement item = doc.CreateElement("item");
+                foreach (KeyValuePair<string, object> field in info)
+                {
+                    item.SetAttribute(field.Key, Convert.ToString(field.Value));
+                }
+                root.AppendChild(item);
+            }
+            doc.AppendChild(root);
+            return doc.OuterXml;
         }
 
         /// <summary>

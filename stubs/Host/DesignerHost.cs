@@ -151,6 +151,7 @@ namespace Host
                         }
                     }
                     break;
+                default: AnswerDeviceRequest(command, k, v, ref answerKey); break;
             }
             string answerText = Encode(answer);
             Later(() => m_designer.reply(reqUID, command, answerKey, answerText, 0, 100));
@@ -225,13 +226,14 @@ namespace Host
         }
 
         /// <summary>
-        /// Store updates, and the host's windows: editors and setting dialogs are not shown
-        /// (as cancelled); main_window_current_sheet brings the sheet to the front.
+        /// Store updates, and the host's windows: editors and setting dialogs open over the frame
+        /// (ShowHostWindow); main_window_current_sheet brings the sheet to the front.
         /// </summary>
         public bool set(string command, string key, string vals)
         {
             Dictionary<string, object> k = DecodeKey(key);
             List<Dictionary<string, object>> v = DecodeVals(vals);
+            if (ShowHostWindow(command, k, v)) { return true; }
             if (command == "main_window_current_sheet")
             {
                 Frame.SelectSheet(k);
@@ -279,6 +281,7 @@ namespace Host
                     // The host has no message texts of its own: the key is the text.
                     answer = Row("message_text", k.ContainsKey("message_key") ? k["message_key"].ToString() : string.Empty);
                     break;
+                case "view_get_prm_drag_string": case "view_get_scale": case "view_get_svg_to_png_image": answer = ViewLookUp(command, k); break;
                 case "main_window_show_message_box":
                     answer = Row("message_result", 0);
                     answer[0]["message_show_again"] = false;

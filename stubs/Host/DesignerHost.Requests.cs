@@ -1,0 +1,224 @@
+// Stand-in of the native host program (not the product's host): the requests of the sheets'
+// context menus and tool bars, and the host windows they open.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Designer.Common;
+
+namespace Host
+{
+    public partial class DesignerHost
+    {
+        /// <summary>The DME's peak hold parameter: set_peak_hold sets it, get_peak_hold reads it.</summary>
+        private const string PeakHoldAddress = "VDLocalSetup/0/Meter/PeakHold/On:0:0";
+
+        /// <summary>What each device was last set to, by deviceGUID/name: its mute and its parameter values (by prmAddr).</summary>
+        private readonly Dictionary<string, string> m_deviceState = new Dictionary<string, string>();
+        /// <summary>The editor windows open, by title.</summary>
+        private readonly Dictionary<string, Form> m_editors = new Dictionary<string, Form>();
+
+        /// <summary>
+        /// The devices' requests: a mute, a parameter (the RM and DME tool bars' buttons) or the
+        /// peak hold set stays set and the device reports it (dev_mute, prm_val); a get answers
+        /// what was set (off when nothing was); an identified device reports it (identify).
+        /// </summary>
+        private void AnswerDeviceRequest(string command, Dictionary<string, object> k, List<Dictionary<string, object>> v, ref string answerKey)
+        {
+            string device = k.ContainsKey("deviceGUID") ? k["deviceGUID"].ToString() : string.Empty;
+            switch (command)
+            {
+                case "set_dev_mute":
+                    m_deviceState[device + "/mute"] = k["mute"].ToString();
+                    Tell("dev_mute", k, new List<Dictionary<string, object>>());
+                    break;
+                case "get_dev_mute":
+                    k["mute"] = State(device, "mute") ?? "0";
+                    answerKey = Encode(k);
+                    break;
+                case "set_peak_hold":
+                    SetParameter(device, PeakHoldAddress, k["on"]);
+                    break;
+                case "get_peak_hold":
+                    k["on"] = State(device, PeakHoldAddress) ?? "0";
+                    answerKey = Encode(k);
+                    break;
+                case "set_prm_val":
+                    SetParameter(device, k["prmAddr"].ToString(), k["prmValue"]);
+                    break;
+                case "getData_prm_val":
+                    foreach (Dictionary<string, object> val in v.Where(x => x.ContainsKey("prmAddr") && State(device, x["prmAddr"].ToString()) != null))
+                    {
+                        val["prmValue"] = State(device, val["prmAddr"].ToString());
+                    }
+                    break;
+                case "set_identify":
+                case "set_ch_identify":
+                    Tell("identify", new Dictionary<string, object> { { "deviceGUID", device } }, new List<Dictionary<string, object>>());
+                    break;
+            }
+        }
+
+        private string State(string device, string name)
+        {
+            string value;
+            return m_deviceState.TryGetValue(device + "/" + name, out value) ? value : null;
+        }
+
+        private void SetParameter(string device, string address, object value)
+        {
+            m_deviceState[device + "/" + address] = value.ToString();
+            Tell("prm_val", new Dictionary<string, object> { { "deviceGUID", device } },
+                new List<Dictionary<string, object>> { new Dictionary<string, object> { { "prmAddr", address }, { "prmValue", value.ToString() } } });
+        }
+
+        /// <summary>A notify of the host to the sheets, on a later tick.</summary>
+        private void Tell(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            string keyText = Encode(key), valsText = Encode(vals);
+            Later(() => m_designer.notify(command, keyText, valsText));
+        }
+
+        /// <summary>
+        /// The host's look-ups for the RM tool bars' drags: a parameter's drag text (made by the
+        /// project's converter), a sheet's scale (its zoom, asked of the sheet), an SVG image drawn
+        /// as PNG (Base64) by the project's SvgReader.
+        /// </summary>
+        private List<Dictionary<string, object>> ViewLookUp(string command, Dictionary<string, object> k)
+        {
+            Dictionary<string, object> answer = new Dictionary<string, object>();
+            if (command == "view_get_prm_drag_string")
+            {
+                List<Dictionary<string, object>> items = new List<Dictionary<string, object>>
+                {
+                    new Dictionary<string, object> { { "device_uniq_id", k["dev_uniq_id"] }, { "address", k["prm_address"] } },
+                };
+                answer["data"] = PVCDragStringConverter.toDragString((int)PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_PARAMETER, items);
+            }
+            else if (command == "view_get_scale")
+            {
+                string zoom;
+                SendCommand("designer_sheet_zoom", k["sheet_uniq_id"].ToString(), out zoom);
+                answer["scale"] = DecodeVals(zoom).Select(r => r["sheet_zoom"]).FirstOrDefault();
+            }
+            else
+            {
+                int width = Convert.ToInt32(k["width"]), height = Convert.ToInt32(k["height"]);
+                using (Image image = SvgReaderInstance.instance().FromSVG(k["image_name"].ToString(), new Bitmap(width, height), width, height))
+                using (MemoryStream png = new MemoryStream())
+                {
+                    image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                    answer["image"] = Convert.ToBase64String(png.ToArray());
+                }
+            }
+            return new List<Dictionary<string, object>> { answer };
+        }
+
+        /// <summary>
+        /// The host's windows the sheets open: editors (shown, hidden, closed, all of them at once)
+        /// and the setting dialogs, recall, linked preset, alert and sync windows, each showing what
+        /// it was opened for. The sync sends the project to the online devices, which report it
+        /// (sync_device). False for any other command.
+        /// </summary>
+        private bool ShowHostWindow(string command, Dictionary<string, object> k, List<Dictionary<string, object>> v)
+        {
+            string type = k.ContainsKey("editor_type") ? k["editor_type"] + " Editor - " : string.Empty;
+            switch (command)
+            {
+                case "editor_show_editor":
+                    foreach (Dictionary<string, object> val in v)
+                    {
+                        Form editor;
+                        string title = type + Label(val);
+                        if (!m_editors.TryGetValue(title, out editor) || editor.IsDisposed)
+                        {
+                            m_editors[title] = editor = HostWindow(title, k, new List<Dictionary<string, object>> { val });
+                        }
+                        editor.Show();
+                        editor.Activate();
+                    }
+                    return true;
+                case "editor_hide_editor":
+                case "editor_close_editor":
+                    foreach (Form editor in v.Select(val => type + Label(val)).Where(m_editors.ContainsKey).Select(t => m_editors[t]))
+                    {
+                        if (command == "editor_hide_editor") editor.Hide(); else editor.Close();
+                    }
+                    return true;
+                case "main_window_show_all_editor":
+                case "main_window_hide_all_editor":
+                case "main_window_close_all_editor":
+                    foreach (Form editor in m_editors.Values.Where(f => !f.IsDisposed).ToList())
+                    {
+                        if (command == "main_window_show_all_editor") editor.Show();
+                        else if (command == "main_window_hide_all_editor") editor.Hide();
+                        else editor.Close();
+                    }
+                    return true;
+                case "main_window_show_setting_dialog":
+                    HostWindow(k["type"] + " - " + DeviceLabel(k), k, v);
+                    return true;
+                case "main_window_show_recall_speaker_presets_dialog":
+                    HostWindow("Recall Speaker Presets - " + string.Join(", ", v.Select(Label)), k, v);
+                    return true;
+                case "main_window_show_udgroup_linked_preset_dialog":
+                    HostWindow("Linked Preset Manager - " + Label(Store.Get("udgroup", k, v).FirstOrDefault() ?? k), k, v);
+                    return true;
+                case "main_window_show_alert_popup":
+                    HostWindow("Alert Information - " + DeviceLabel(k), k, Store.Get("dev", k, new List<Dictionary<string, object>>()));
+                    return true;
+                case "main_window_show_sync_dialog":
+                    List<Dictionary<string, object>> online = Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                        .Where(d => d.ContainsKey("dev_status") && d["dev_status"].ToString() == "online").ToList();
+                    HostWindow("Synchronize - to " + online.Count + " online device(s)", k, online);
+                    foreach (Dictionary<string, object> device in online)
+                    {
+                        Tell("sync_device", new Dictionary<string, object> { { "type", "toDevice" }, { "deviceGUID", device["dev_uniq_id"] } }, new List<Dictionary<string, object>>());
+                    }
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...) or id.</summary>
+        private static string Label(Dictionary<string, object> val)
+        {
+            Dictionary<string, object> editor = val.ContainsKey("editor_info") ? val["editor_info"] as Dictionary<string, object> : null;
+            if (editor != null && editor.ContainsKey("object_label"))
+            {
+                return (val.ContainsKey("dev_unit_id") ? "#" + val["dev_unit_id"] + " " : string.Empty) + editor["object_label"];
+            }
+            string name = new[] { "dev_label", "udgroup_label", "zone_label", "extdev_label", "dev_uniq_id", "udgroup_uniq_id", "udgroup_unique_id" }
+                .FirstOrDefault(val.ContainsKey);
+            return name != null ? val[name].ToString() : string.Empty;
+        }
+
+        private string DeviceLabel(Dictionary<string, object> k)
+        {
+            return Store.Get("dev", k, new List<Dictionary<string, object>>()).Select(Label).FirstOrDefault() ?? string.Empty;
+        }
+
+        /// <summary>A window of the host over its frame: the title and the values it was opened with, a line each.</summary>
+        private Form HostWindow(string title, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            Form form = new Form { Text = title, Size = new Size(420, 260), ShowInTaskbar = false };
+            form.Controls.Add(new TextBox
+            {
+                Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical,
+                Text = string.Join(Environment.NewLine, new[] { key }.Concat(vals).SelectMany(Lines)),
+            });
+            form.Show(Frame);
+            return form;
+        }
+
+        private static IEnumerable<string> Lines(Dictionary<string, object> row)
+        {
+            return row.SelectMany(f => f.Value is Dictionary<string, object>
+                ? Lines((Dictionary<string, object>)f.Value).Select(l => f.Key + "." + l)
+                : new[] { f.Key + " = " + f.Value });
+        }
+    }
+}
