@@ -796,7 +796,8 @@ namespace Designer.Diagram
             {
                 return false;
             }
-            if (ResultCode.COMAND_REJECT == resultCode)
+            // The block is made once, when the sequence ends, not on its progress notifies.
+            if (ResultCode.COMAND_REJECT == resultCode || ResultCode.PROGRESS == resultCode)
             {
                 return true;
             }

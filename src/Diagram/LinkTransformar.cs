@@ -162,9 +162,9 @@ namespace Designer.Diagram {
                     pts[i] = new System.Drawing.PointF(pts[i].X - (this.Reader as DesignerDocumentXmlReader).OffsetPoint.X,
                         pts[i].Y - (this.Reader as DesignerDocumentXmlReader).OffsetPoint.Y);
                 }
+                // Without a points attribute the route worked out when the ports were set stays.
+                link.RealLink.SetPoints(pts);
             }
-            // Called even when pts is null, that is, when the points attribute is missing.
-            link.RealLink.SetPoints(pts);
 
             // Monitor モードで表示されたパラメーターをデータベースから復元する
             //   データベースから取得した文字列にはパラメーターアドレスがカンマで連結されているため、

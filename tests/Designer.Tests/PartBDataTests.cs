@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Designer.Common;
 using Designer.Database;
 using Xunit;
@@ -72,9 +73,12 @@ namespace Designer.Tests
             DBDevice device = DesignerDatabaseInstance.instance().GetSupportedObject("Device:" + series) as DBDevice;
 
             DeviceTypeInfo type = device.GetDeviceTypeInfo("MTX5-D");
-            Assert.Equal(8, type.LeftPorts.Count);
-            Assert.Equal(8, type.RightPorts.Count);
             Assert.Contains("Dante", type.SupportedInterface);
+            // The device's own inputs and outputs are on its Analog interface.
+            Assert.Contains("Analog8", type.SupportedInterface);
+            DeviceTypeInfo analog = device.InterfaceDatabases.Select(i => i.GetDeviceTypeInfo("Analog8")).Single(t => t != null);
+            Assert.Equal(8, analog.LeftPorts.Count);
+            Assert.Equal(8, analog.RightPorts.Count);
             DBComponent input = device.GetComponent("MTX5-D", "MTX:Component:Input");
             Assert.Equal(8, input.RightPorts.Count);
             Assert.Contains(input.Memories, m => m.Uses.Contains("copy"));

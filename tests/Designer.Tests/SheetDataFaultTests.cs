@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Designer.Diagram;
+using Designer.Dialog.AddTuningZone;
+using Host;
+using Northwoods.Go;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// The hosted sheets' jobs that rest on their shipped data: objects dropped on the sheets as
+    /// the host's palette drops them, the host's add dialogs answered OK as the user would.
+    /// </summary>
+    public class SheetDataFaultTests : IDisposable
+    {
+        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
+        public void Dispose()
+        {
+            Connector.ConnectorInterface.setInstance(null);
+            Core.ConnecterInterface.setInstance(null);
+        }
+
+        /// <summary>
+        /// The host stand-in, with the host's dialogs named in Answers answered OK with the given
+        /// values (merged into the dialog's request row), as the user fills them in.
+        /// </summary>
+        class DialogsAnswered : Connector.IObject, IObject
+        {
+            public DesignerHost Host;
+            public Dictionary<string, Dictionary<string, object>> Answers = new Dictionary<string, Dictionary<string, object>>();
+
+            public bool get(string command, string key, ref string vals)
+            {
+                Dictionary<string, object> answer;
+                if (!Answers.TryGetValue(command, out answer))
+                {
+                    return ((Connector.IObject)Host).get(command, key, ref vals);
+                }
+                List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+                Serializer.decode(ref rows, vals);
+                Dictionary<string, object> row = rows.FirstOrDefault() ?? new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> value in answer)
+                {
+                    row[value.Key] = value.Value;
+                }
+                vals = string.Empty;
+                Serializer.encode(ref vals, new List<Dictionary<string, object>> { row });
+                return true;
+            }
+
+            public bool request(string reqUID, string command, string key, string vals) { return ((Connector.IObject)Host).request(reqUID, command, key, vals); }
+            public bool reply(string reqUID, string command, string key, string vals, uint result, int progress) { return ((Connector.IObject)Host).reply(reqUID, command, key, vals, result, progress); }
+            public bool notify(string command, string key, string vals) { return ((Connector.IObject)Host).notify(command, key, vals); }
+            public bool add(string command, string key, string vals) { return ((Connector.IObject)Host).add(command, key, vals); }
+            public bool del(string command, string key, string vals) { return ((Connector.IObject)Host).del(command, key, vals); }
+            public bool set(string command, string key, string vals) { return ((Connector.IObject)Host).set(command, key, vals); }
+            public bool notify(string command, string info) { return ((IObject)Host).notify(command, info); }
+            public bool add(string command, string info) { return ((IObject)Host).add(command, info); }
+            public bool del(string command, string info) { return ((IObject)Host).del(command, info); }
+            public bool set(string command, string info) { return ((IObject)Host).set(command, info); }
+            public bool get(string command, ref string info) { return ((IObject)Host).get(command, ref info); }
+        }
+
+        private static Program.Started Start(out DialogsAnswered host)
+        {
+            PartADescriptors.Load();
+            DialogsAnswered answering = new DialogsAnswered();
+            Program.Started started = Program.Wire(receiver =>
+            {
+                answering.Host = new DesignerHost(receiver, receiver);
+                return answering;
+            });
+            host = answering;
+            return started;
+        }
+
+        /// <summary>A command of the host's menus, as the host sends it to the receiver.</summary>
+        private static bool Send(Program.Started started, string command, string sheetUid)
+        {
+            string key = string.Empty, vals = string.Empty;
+            Serializer.encode(ref key, new Dictionary<string, object> { { "sheet_uniq_id", sheetUid } });
+            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
+            return started.Receiver.set(command, key, vals);
+        }
+
+        /// <summary>Lets the Forms timers tick (host replies, queued notifies, sequences) until done.</summary>
+        private static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        private static List<T> Nodes<T>(DesignerDrawView view)
+        {
+            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
+        }
+
+        /// <summary>The host palette's drag text of one object, dropped at a point of the sheet.</summary>
+        private static void Drop(DesignerDrawView view, string objectDbKey, Point at)
+        {
+            DataObject data = new DataObject(DataFormats.StringFormat, "<pvd_drag process=\"objects\"><item object_db_key=\"" + objectDbKey + "\"/></pvd_drag>");
+            Point screen = view.PointToScreen(at);
+            typeof(GoView).GetMethod("DoExternalDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(view, new object[] { new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
+        }
+
+        /// <summary>A device of the given model the host holds, with the fields the sheets read of it.</summary>
+        private static void HostDevice(DialogsAnswered host, string model, int unitId)
+        {
+            host.Host.Store.Set("dev", new List<Dictionary<string, object>>
+            {
+                new Dictionary<string, object>
+                {
+                    { "dev_uniq_id", Guid.NewGuid().ToString("B") }, { "dev_model", model }, { "dev_label", model },
+                    { "dev_unit_id", unitId.ToString() }, { "dev_last_component_id", "0" }, { "dev_alerted", "0" },
+                },
+            });
+        }
+
+        [Fact]
+        public void ExternalSpeakerDroppedOnTheProjectSheetIsAddedWithTheInputsOfItsWay()
+        {
+            Program.Started started = Start(out DialogsAnswered host);
+            host.Answers["main_window_show_external_devices_dialog"] = new Dictionary<string, object>
+            {
+                { "count", 1 }, { "extdev_model", "Speaker 2-Way" }, { "extdev_speaker_way", 2 },
+            };
+            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+
+            Drop(project, ExternalSpeakerNode.DatabaseKey, new Point(100, 100));
+
+            Assert.True(Until(() => Nodes<ExternalSpeakerNode>(project).Count == 1));
+            ExternalSpeakerInterface inputs = Nodes<ExternalSpeakerInterface>(project).Single();
+            Assert.Equal(new[] { "LF", "HF" }, Enumerable.Range(0, inputs.LeftPortsCount).Select(i => ((Port)inputs.GetLeftPort(i)).ToolTipName));
+        }
+
+        [Fact]
+        public void LinksOfAFixedConfigSheetAreDrawnFromPortToPort()
+        {
+            Program.Started started = Start(out DialogsAnswered host);
+            HostDevice(host, "PC-D-M1", 3);
+
+            Assert.True(Send(started, "designer_show_device_sheet", host.Host.Frame.CurrentSheet));
+
+            PCDDrawView pcd = host.Host.Frame.Sheets.OfType<PCDDrawView>().Single();
+            List<Link> links = pcd.Document.OfType<Link>().ToList();
+            Assert.Equal(2, links.Count);
+            foreach (Link link in links)
+            {
+                PointF[] route = link.RealLink.CopyPointsArray();
+                Assert.True(route.Length >= 2);
+                Assert.Equal(link.FromPort.GoObject.Center.Y, route.First().Y, 0);
+                Assert.Equal(link.ToPort.GoObject.Center.Y, route.Last().Y, 0);
+            }
+        }
+
+        [Fact]
+        public void UserDefinedBlockIsMadeOfTheSelectedComponentsOnADmeSheet()
+        {
+            Program.Started started = Start(out DialogsAnswered host);
+            host.Answers["main_window_show_object_select_dialog"] = new Dictionary<string, object>
+            {
+                { "dialog_result", 1 }, { "object_type_name", "Block_2x2" },
+            };
+            Assert.True(Send(started, "designer_show_device_sheet", host.Host.Frame.CurrentSheet));
+            DMEDrawView dme = host.Host.Frame.Sheets.OfType<DMEDrawView>().Single();
+            Drop(dme, "DME:Component:Delay", new Point(100, 100));
+            Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 1));
+            ProcessorComponentNode delay = Nodes<ProcessorComponentNode>(dme).Single();
+            dme.Selection.Select(delay);
+
+            Assert.True(Send(started, "designer_create_user_defined_group", dme.UniqueID));
+
+            Assert.True(Until(() => Nodes<ComponentBlock>(dme).Count == 1));
+            // One block, made when the pack sequence ends.
+            Assert.True(Until(() => !Sequence.SequencerInstance.instance().IsExecuting()));
+            ComponentBlock block = Nodes<ComponentBlock>(dme).Single();
+            Assert.Same(block, delay.Parent);
+            Assert.Equal(2, block.LeftPortsCount);
+            Assert.Equal(2, block.RightPortsCount);
+        }
+
+        [Fact]
+        public void AddToLinkGroupOffersEachSpeakerOutputAndItsNewGroupMakesAZone()
+        {
+            Program.Started started = Start(out DialogsAnswered host);
+            HostDevice(host, "PC-D-M1", 3);
+            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            TuningDrawView tuning = host.Host.Frame.Sheets.OfType<TuningDrawView>().Single();
+            string key = string.Empty, vals = string.Empty;
+            Serializer.encode(ref key, new Dictionary<string, object>());
+            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
+            Assert.True(started.Receiver.request(Common.GuidCreator.NewGuid(), "view_cmd:add_restore_device", key, vals));
+            Assert.True(Until(() => Nodes<DeviceNode>(project).Any(d => d.ModelName == "PC-D-M1")));
+            DeviceNode amp = Nodes<DeviceNode>(project).Single(d => d.ModelName == "PC-D-M1");
+            project.Selection.Select(amp);
+
+            ToolStripMenuItem linkGroup = amp.GetContextMenuStrip(project).Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Add to Link Group");
+
+            Assert.Equal(new[] { "SP 1", "SP 2", "SP 3", "SP 4", "All" }, linkGroup.DropDownItems.OfType<ToolStripMenuItem>().Select(i => i.Text));
+            EventHandler answer = null;
+            answer = (s, e) =>
+            {
+                AddZoneDialog dlg = Application.OpenForms.OfType<AddZoneDialog>().FirstOrDefault();
+                if (dlg == null || !dlg.Visible) return;
+                Application.Idle -= answer;
+                dlg.Controls.OfType<TextBox>().Single().Text = "Stage";
+                ((Button)dlg.AcceptButton).PerformClick();
+            };
+            Application.Idle += answer;
+            ToolStripMenuItem sp2 = (ToolStripMenuItem)linkGroup.DropDownItems[1];
+            sp2.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "New Group").PerformClick();
+            Assert.True(Until(() => Nodes<ZoneNode>(tuning).Count == 1));
+            Assert.Equal(new[] { 1 }, Nodes<ZoneNode>(tuning).Single().Devices.Single().Channels.Select(c => c.ChannelIndex));
+        }
+
+        [Fact]
+        public void DevicesAddedWithSeveralUnitIdsStandApartOnTheProjectSheet()
+        {
+            Program.Started started = Start(out DialogsAnswered host);
+            host.Answers["main_window_show_object_select_dialog"] = new Dictionary<string, object>
+            {
+                { "dialog_result", 1 }, { "dev_add_unitids", "5,6,7" }, { "dev_label", "AMP" },
+            };
+            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+
+            Drop(project, "Device:XMV/XMV8140", new Point(100, 100));
+
+            Assert.True(Until(() => Nodes<DeviceNode>(project).Count(d => d.ModelName == "XMV8140") == 3));
+            // What each device shows: its icon with the unit id and label above it, and its ports.
+            List<RectangleF> shown = Nodes<DeviceNode>(project).Where(d => d.ModelName == "XMV8140")
+                .Select(d => d.OfType<GoObject>().Where(o => o.Visible).Select(o => o.Bounds).Aggregate(RectangleF.Union)).ToList();
+            for (int i = 1; i < shown.Count; i++)
+            {
+                Assert.False(shown[i - 1].IntersectsWith(shown[i]), shown[i - 1] + " " + shown[i]);
+            }
+        }
+    }
+}
