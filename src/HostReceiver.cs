@@ -69,6 +69,9 @@ namespace Designer
                 case "view_cmd:add_restore_device": return m_viewManager.RequestAddRestoreDevices(reqUID, k, v);
                 case "designer_component_editor_copy": return m_viewManager.RequestComponentCopy(reqUID, k, v);
                 case "designer_component_editor_paste_parameters": return m_viewManager.RequestComponentPasteParameters(reqUID, k, v);
+                case "designer_local_parameter_copy": return m_sequencer.Request(reqUID, "seqcmd_local_parameter_copy", k, v, null);
+                case "designer_parameter_copy": return m_sequencer.Request(reqUID, "seqcmd_parameter_copy", k, v, null);
+                case "designer_parameter_paste": return m_sequencer.Request(reqUID, "seqcmd_parameter_paste", k, v, null);
                 default: return false;
             }
         }
@@ -196,6 +199,7 @@ namespace Designer
                 case "designer_component_links": ret = vm.GetComponentLinks(k, ref v); break;
                 case "designer_component_control_dynamic_ports": ret = vm.GetComponentControlDynamicPorts(k, ref v); break;
                 case "designer_component_block_protect": ret = vm.GetEnableLockComponentBlock(k, ref v); break;
+                case "designer_enable_lock_user_defined_block": ret = vm.GetEnableLockComponentBlock(k, ref v); break;
                 case "designer_transmitter_select_labels": ret = vm.GetTransmitterSelectLabels(k, ref v); break;
                 case "designer_receiver_select_labels": ret = vm.GetReceiverSelectLabels(k, ref v); break;
                 case "designer_device_dcp_config": ret = vm.GetDeviceDCPConfig(k, ref v); break;

@@ -87,7 +87,9 @@ namespace Designer.Common
         ///   &lt;pvd_drag process="objects" enable="true"&gt;&lt;item object_db_key="Device:MTX" .../&gt;...&lt;/pvd_drag&gt;
         /// process names the pattern (the DRAG_* names, in DRAG_PATTERN order), enable says whether
         /// the items may be dropped (true when absent), and each child element gives one info
-        /// entry of its attributes. Text that is not such a drag text gives false.
+        /// entry of its attributes. As in the host link's text (Serializer), a binary value
+        /// d:name is written as the attribute d_name in base64 and read back as bytes
+        /// (e.g. d_prmSetBundle, a parameter set's id). Text that is not such a drag text gives false.
         /// </summary>
         public static bool fromDragString(ref int pattern, ref List<Dictionary<string, object>> infoList, ref bool enable, string dragString)
         {
@@ -134,7 +136,14 @@ namespace Designer.Common
                 Dictionary<string, object> info = new Dictionary<string, object>();
                 foreach (System.Xml.XmlAttribute attr in item.Attributes)
                 {
-                    info[attr.Name] = attr.Value;
+                    if (attr.Name.StartsWith("d_"))
+                    {
+                        info["d:" + attr.Name.Substring(2)] = Convert.FromBase64String(attr.Value);
+                    }
+                    else
+                    {
+                        info[attr.Name] = attr.Value;
+                    }
                 }
                 infos.Add(info);
             }

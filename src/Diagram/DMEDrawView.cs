@@ -398,6 +398,14 @@ namespace Designer.Diagram
 		}
 
 		/// <summary>
+		/// Create the DME's ParamSetViewController.
+		/// </summary>
+		public override DeviceFreeConfigParamSetViewController CreateParamSetViewController()
+		{
+			return new DMEParamSetViewController(this);
+		}
+
+		/// <summary>
 		/// Create a ProbeViewController.
 		/// </summary>
 		/// <returns>created new ProbeViewController.</returns>
@@ -1449,8 +1457,39 @@ namespace Designer.Diagram
 			{
 				return this.GetAddCtrlSnapshotComponentInfo(info, cursorPos, ref addValues, ref addPackValues);
 			}
+			else if (value == DMEDCPComponent.DatabaseKey)
+			{
+				return this.GetAddDCPComponentInfo(info, cursorPos, ref addValues, ref addPackValues);
+			}
 
 			return base.GetAddComponentInfo(info, cursorPos, ref addValues, ref addPackValues);
+		}
+
+		/// <summary>
+		/// Get the information of the DCP component to be added: the unit ID and model of the
+		/// dragged DCP (dev_unit_id, dev_model) go with it.
+		/// </summary>
+		/// <returns>Get a DCP component of information. true : Successful, false : Fail</returns>
+		protected bool GetAddDCPComponentInfo(Dictionary<string, object> info, PointF cursorPos, ref List<Dictionary<string, object>> addValues, ref Dictionary<string, string> addPackValues)
+		{
+			if (info.ContainsKey("dev_unit_id") == false || info.ContainsKey("dev_model") == false)
+			{
+				return false;
+			}
+
+			//  Get the information of the parent (standard).
+			if (base.GetAddComponentInfo(info, cursorPos, ref addValues, ref addPackValues) == false)
+			{
+				return false;
+			}
+
+			foreach (Dictionary<string, object> addValue in addValues.Where(x => x["object_db_key"].ToString() == DMEDCPComponent.DatabaseKey))
+			{
+				addValue["dev_unit_id"] = info["dev_unit_id"];
+				addValue["dev_model"] = info["dev_model"];
+			}
+
+			return true;
 		}
 
 		/// <summary>

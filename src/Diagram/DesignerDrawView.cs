@@ -1048,7 +1048,7 @@ namespace Designer.Diagram
 				}
 				else
 				{
-					SetZoom( zoom );
+					SetZoom( 1.0f );
 				}
 			}
 			else

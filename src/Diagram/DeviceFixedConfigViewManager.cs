@@ -70,6 +70,22 @@ namespace Designer.Diagram {
             }
             return true;
         }
+
+        // コンポーネントエディターのコピーリクエスト
+        public bool RequestComponentCopy(string reqUID, Dictionary<string, object> key, List<Dictionary<string, object>> vals) {
+            var view = FindView(key) as DeviceFixedConfigDrawView;
+            if (view == null) { return false; }
+            key.Add("view", view);
+            return Sequence.SequencerInstance.instance().Request(reqUID, "seqcmd_component_editor_copy_fixed", key, vals, this);
+        }
+
+        // コンポーネントエディターのペーストリクエスト
+        public bool RequestComponentPasteParameters(string reqUID, Dictionary<string, object> key, List<Dictionary<string, object>> vals) {
+            var view = FindView(key) as DeviceFixedConfigDrawView;
+            if (view == null) { return false; }
+            key.Add("view", view);
+            return Sequence.SequencerInstance.instance().Request(reqUID, "seqcmd_component_editor_paste_prms_fixed", key, vals, this);
+        }
     }
 
 }

@@ -39,6 +39,14 @@ namespace Designer.Diagram
 
 		#region パブリックメソッド
 		/// <summary>
+		/// MRXのパラメータセットコントローラを作成
+		/// </summary>
+		public	override	DeviceFreeConfigParamSetViewController	CreateParamSetViewController()
+		{
+			return new MRXParamSetViewController(this);
+		}
+
+		/// <summary>
 		/// 部品の貼り付けができるか
 		/// </summary>
 		/// <param name="copyCpt"></param>

@@ -1663,12 +1663,12 @@ namespace Designer.Diagram
 
         public bool RequestComponentCopy(string reqUID, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
         {
-            return m_devFreeConfigViewManager.RequestComponentCopy(reqUID, key, vals);
+            return m_devFreeConfigViewManager.RequestComponentCopy(reqUID, key, vals) || m_devFixedConfigViewManager.RequestComponentCopy(reqUID, key, vals);
         }
 
         public bool RequestComponentPasteParameters(string reqUID, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
         {
-            return m_devFreeConfigViewManager.RequestComponentPasteParameters(reqUID, key, vals);
+            return m_devFreeConfigViewManager.RequestComponentPasteParameters(reqUID, key, vals) || m_devFixedConfigViewManager.RequestComponentPasteParameters(reqUID, key, vals);
         }
     }
 }

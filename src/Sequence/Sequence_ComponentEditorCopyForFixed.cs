@@ -230,11 +230,11 @@ namespace Designer.Sequence
                     // 処理関係しないコマンド
                     continue;
                 }
-                // A success reply is skipped here, so it never reaches the NextState call below;
-                // only a reply with some other result moves the state to INIT.
-                if (info.Result == SEQ_RESULT_FLAG_SUCCEEDED)
+                // A reply still in progress is skipped; a final reply other than a failure moves
+                // the state to INIT.
+                if (info.Result == SEQ_RESULT_FLAG_EXCUTEING)
                 {
-                    //コマンド成功、次へ
+                    //処理中、次の応答を待つ
                     continue;
 
                 }

@@ -342,6 +342,10 @@ namespace Designer.Sequence
                         {
                             m_execSeq = new Sequence_ParameterSetWithAssignsAdd(seqCmd, null, true);
                         }
+                        else if (seqCmd.Cmd == "seqcmd_dme_parameter_set_with_assign_add")
+                        {
+                            m_execSeq = new Sequence_DMEParameterSetWithAssignsAdd(seqCmd, null, true);
+                        }
                         else if (seqCmd.Cmd == "seqcmd_component_blocks_pack")
                         {
                             m_execSeq = new Sequence_ComponentBlocksPack(seqCmd, null, true);
@@ -386,7 +390,7 @@ namespace Designer.Sequence
                         }
                         else if (seqCmd.Cmd == "seqcmd_component_editor_paste_prms_fixed")
                         {
-                            m_execSeq = new Sequence_ParameterPaste(seqCmd, null, true);
+                            m_execSeq = new Sequence_ComponentEditorPasteParametersForFixed(seqCmd, null, true);
                         }
                         else if (seqCmd.Cmd == "seqcmd_component_editor_copy_free")
                         {

@@ -124,8 +124,8 @@ namespace Host
                     answer = Licences(device, v);
                     break;
                 case "asc_cmd:copy_object":
-                    // Kept on the host's clipboard; the designer re-reads it on the notify.
-                    m_copyCadData = k["object_cad_data"].ToString();
+                    // Kept on the host's clipboard (a parameter copy has no sheet data); the designer re-reads it on the notify.
+                    m_copyCadData = k.ContainsKey("object_cad_data") ? k["object_cad_data"].ToString() : null;
                     m_copyInfo = v.Select(Held).ToList();
                     Later(() => m_designer.notify("designer_notify_update_clipboard_data", Encode(new Dictionary<string, object>()), Encode(new List<Dictionary<string, object>>())));
                     break;

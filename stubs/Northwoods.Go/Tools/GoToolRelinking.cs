@@ -1,7 +1,8 @@
 // Stand-in of the Northwoods.Go diagram library, written from the project's use of it
 // (not the maker's code): moves one end of a selected link to another port by dragging the
-// link's end handle. While dragging, a temporary link shows the new route; on release near a
-// valid port DoRelink reconnects the link, otherwise DoNoRelink leaves it as it was.
+// link's end handle. While dragging, a temporary link shows the new route; the tool's Link is
+// the link being relinked; on release near a valid port DoRelink reconnects it, otherwise
+// DoNoRelink leaves it as it was.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -17,6 +18,8 @@ namespace Northwoods.Go
 
         [NonSerialized]
         private IGoLink myOldLink;
+        [NonSerialized]
+        private IGoLink myPreview;
 
         public GoToolRelinking(GoView view) : base(view)
         {
@@ -80,7 +83,8 @@ namespace Northwoods.Go
             OriginalEndPort = movingPort;
             StartPort = CreateTemporaryPort(fixedPort, fixedPort != null && fixedPort.GoObject != null ? fixedPort.GoObject.Center : dc, !forwards, false);
             EndPort = CreateTemporaryPort(movingPort, dc, forwards, true);
-            Link = forwards ? CreateTemporaryLink(StartPort, EndPort) : CreateTemporaryLink(EndPort, StartPort);
+            myPreview = forwards ? CreateTemporaryLink(StartPort, EndPort) : CreateTemporaryLink(EndPort, StartPort);
+            Link = oldlink;
         }
 
         // Valid as a relink: the link being relinked does not count as an existing link.
@@ -124,6 +128,8 @@ namespace Northwoods.Go
         public override void Stop()
         {
             myOldLink = null;
+            if (myPreview != null && myPreview.GoObject.IsInView) myPreview.GoObject.Remove();
+            myPreview = null;
             base.Stop();
         }
 
