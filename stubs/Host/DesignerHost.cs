@@ -13,7 +13,8 @@ namespace Host
     /// Designer.Connector.IObject (key and vals written by Designer.Serializer), the main window
     /// through Designer.IObject (JSON text). Store commands are answered from the HostStore and
     /// the designer's own values; requests are answered later on the UI thread, as the host
-    /// would; host dialogs answer as cancelled; every component licence query answers
+    /// would; host dialogs that add something answer OK with values worked out from the
+    /// request and the store (DesignerHost.Dialogs.cs), the others as cancelled; every component licence query answers
     /// unlicensed (valid 0). Its frame window shows the sheets the designer hands over.
     /// </summary>
     public partial class DesignerHost : Designer.Connector.IObject, Designer.IObject
@@ -55,16 +56,16 @@ namespace Host
             Frame.Show();
         }
 
-        private static Dictionary<string, object> Device(string model, string label, int unitId)
+        private Dictionary<string, object> Device(string model, string label, int unitId)
         {
-            return new Dictionary<string, object>
+            return Completed("dev", new Dictionary<string, object>
             {
                 { "dev_uniq_id", Guid.NewGuid().ToString("B") },
                 { "dev_model", model },
                 { "dev_label", label },
                 { "dev_unit_id", unitId.ToString() },
                 { "dev_last_component_id", "0" },
-            };
+            });
         }
 
         /// <summary>Runs on a later tick of the UI thread.</summary>
@@ -74,13 +75,14 @@ namespace Host
         }
 
         /// <summary>
-        /// A designer_* command of the host's menus, sent to the given sheet: as a set, or as a
-        /// get when the designer does not take it as a set. The answer of a get comes back as text.
+        /// A designer_* command of the host's menus, sent to the given sheet with its values: as a
+        /// set, or as a get when the designer does not take it as a set. The answer of a get comes
+        /// back as text (the encoded answer values).
         /// </summary>
-        public bool SendCommand(string command, string sheetUid, out string answer)
+        public bool SendCommand(string command, string sheetUid, out string answer, List<Dictionary<string, object>> values = null)
         {
             string key = Encode(new Dictionary<string, object> { { "sheet_uniq_id", sheetUid ?? string.Empty } });
-            string vals = Encode(new List<Dictionary<string, object>>());
+            string vals = Encode(values ?? new List<Dictionary<string, object>>());
             answer = string.Empty;
             if (m_designer.set(command, key, vals))
             {
@@ -120,6 +122,12 @@ namespace Host
                         Store.DelComponent(device, val["prmAddr"].ToString());
                     }
                     break;
+                case "add_prmset":
+                    AddParameterSet(device, v);
+                    break;
+                case "getData_prmset":
+                    answer = ParameterSets(device);
+                    break;
                 case "getData_cpt_licence":
                     answer = Licences(device, v);
                     break;
@@ -142,7 +150,7 @@ namespace Host
                         {
                             if (command == "asc_cmd:add_object")
                             {
-                                Store.Set(table, new List<Dictionary<string, object>> { val });
+                                Store.Set(table, new List<Dictionary<string, object>> { Completed(table, val) });
                             }
                             else
                             {
@@ -272,6 +280,9 @@ namespace Host
                 case "sc_cmd:copy_cad_data":
                     answer = Row("object_cad_data", m_copyCadData);
                     break;
+                case "sc_cmd:zoneitem_enable":
+                    answer = ZoneItemsEnabled(k, v);
+                    break;
                 case "sc_cmd:sheet_data_list":
                     answer = Store.Get("sheet_data", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
                     break;
@@ -290,7 +301,7 @@ namespace Host
                     }
                     else if (command.StartsWith("main_window_show_"))
                     {
-                        answer = Row("dialog_result", 0);
+                        answer = DialogAnswer(command, v) ?? Row("dialog_result", 0);
                     }
                     else
                     {

@@ -12,8 +12,11 @@ namespace Host
     /// <summary>
     /// The host's frame: one tab per sheet the designer hands over (designer_notify_add_sheet,
     /// the sheet's own control found by its window handle), the current sheet's bird's-eye view,
-    /// and the list of designer_* commands the host's menus send to the current sheet. Its moves
-    /// and resizes are told to the designer's main window. Closing it ends the application.
+    /// a palette of what can be dragged onto the current sheet (pressing an item starts the drag
+    /// of its drag text), and the list of designer_* commands the host's menus send to the
+    /// current sheet, with a values box (key=value lines, a blank line between rows) sent as the
+    /// command's values. Its moves and resizes are told to the designer's main window. Closing
+    /// it ends the application.
     /// </summary>
     public class HostFrame : Form
     {
@@ -22,6 +25,9 @@ namespace Host
         private readonly Panel m_birdsEye = new Panel();
         private readonly ListBox m_commands = new ListBox();
         private readonly TextBox m_answer = new TextBox();
+        private readonly TextBox m_values = new TextBox();
+        private readonly ListBox m_palette = new ListBox();
+        private List<KeyValuePair<string, string>> m_paletteItems = new List<KeyValuePair<string, string>>();
         private readonly Dictionary<string, Control> m_overviews = new Dictionary<string, Control>();
 
         public HostFrame(DesignerHost host)
@@ -31,7 +37,7 @@ namespace Host
             Size = new Size(1200, 800);
 
             m_sheets.Dock = DockStyle.Fill;
-            m_sheets.SelectedIndexChanged += (s, e) => ShowBirdsEye();
+            m_sheets.SelectedIndexChanged += (s, e) => { ShowBirdsEye(); ShowPalette(); };
 
             m_birdsEye.Dock = DockStyle.Top;
             m_birdsEye.Height = 180;
@@ -44,13 +50,30 @@ namespace Host
             m_answer.Multiline = true;
             m_answer.ReadOnly = true;
             m_answer.Height = 120;
+            m_answer.ScrollBars = ScrollBars.Vertical;
+            m_values.Dock = DockStyle.Bottom;
+            m_values.Multiline = true;
+            m_values.AcceptsReturn = true;
+            m_values.Height = 100;
+            m_values.ScrollBars = ScrollBars.Vertical;
+            Label valuesLabel = new Label { Text = "Values (key=value lines):", Dock = DockStyle.Bottom, Height = 18 };
             Panel side = new Panel { Dock = DockStyle.Right, Width = 320 };
             side.Controls.Add(m_commands);
+            side.Controls.Add(valuesLabel);
+            side.Controls.Add(m_values);
             side.Controls.Add(send);
             side.Controls.Add(m_answer);
             side.Controls.Add(m_birdsEye);
 
+            m_palette.Dock = DockStyle.Fill;
+            m_palette.MouseDown += (s, e) => DragPaletteItem(e);
+            m_palette.MouseEnter += (s, e) => ShowPalette();
+            Panel palette = new Panel { Dock = DockStyle.Left, Width = 220 };
+            palette.Controls.Add(m_palette);
+            palette.Controls.Add(new Label { Text = "Palette (drag onto the sheet)", Dock = DockStyle.Top, Height = 18 });
+
             Controls.Add(m_sheets);
+            Controls.Add(palette);
             Controls.Add(side);
             FormClosed += (s, e) => System.Windows.Forms.Application.Exit();
             // The designer's main window follows the frame: its side pop-ups close when it moves.
@@ -89,8 +112,49 @@ namespace Host
                 return;
             }
             string answer;
-            bool ok = m_host.SendCommand(command, CurrentSheet, out answer);
-            m_answer.Text = command + ": " + (ok ? "done" : "refused") + Environment.NewLine + answer;
+            bool ok = m_host.SendCommand(command, CurrentSheet, out answer, Values(m_values.Text));
+            m_answer.Text = command + ": " + (ok ? "done" : "refused") + Environment.NewLine
+                + string.Join(Environment.NewLine + Environment.NewLine, DesignerHost.DecodeVals(answer).Select(
+                    row => string.Join(Environment.NewLine, row.Select(f => f.Key + "=" + f.Value))));
+        }
+
+        /// <summary>The rows of a values box: key=value lines, a blank line between rows.</summary>
+        public static List<Dictionary<string, object>> Values(string text)
+        {
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+            foreach (string block in text.Replace("\r", "").Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Dictionary<string, object> row = new Dictionary<string, object>();
+                foreach (string line in block.Split('\n').Where(l => l.Contains("=")))
+                {
+                    row[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
+                }
+                if (row.Count > 0)
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        /// <summary>The palette of the sheet in front, as the host works it out from its store and the sheet's data.</summary>
+        private void ShowPalette()
+        {
+            TabPage page = m_sheets.SelectedTab;
+            m_paletteItems = m_host.Palette(page != null && page.Controls.Count > 0 ? page.Controls[0] : null);
+            m_palette.BeginUpdate();
+            m_palette.Items.Clear();
+            m_palette.Items.AddRange(m_paletteItems.Select(i => (object)i.Key).ToArray());
+            m_palette.EndUpdate();
+        }
+
+        private void DragPaletteItem(MouseEventArgs e)
+        {
+            int index = m_palette.IndexFromPoint(e.Location);
+            if (e.Button == MouseButtons.Left && index >= 0 && index < m_paletteItems.Count)
+            {
+                m_palette.DoDragDrop(m_paletteItems[index].Value, DragDropEffects.Copy);
+            }
         }
 
         public void AddSheet(Dictionary<string, object> info)
@@ -105,6 +169,7 @@ namespace Host
             sheet.Dock = DockStyle.Fill;
             page.Controls.Add(sheet);
             m_sheets.TabPages.Add(page);
+            ShowPalette();
             Control overview = Control.FromHandle(WindowOf(info, "sheet_birds_eye_window_handle"));
             if (overview != null)
             {

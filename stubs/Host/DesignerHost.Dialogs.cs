@@ -1,0 +1,289 @@
+// Stand-in of the native host program (not the product's host): what the host gives the sheets
+// besides its commands — its dialogs' answers, the fields of its device and zone rows, its
+// parameter sets and the drag texts of its palette, worked out from the store and the sheets'
+// own data.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Designer;
+using Designer.Common;
+using Designer.Database;
+using Designer.Diagram;
+
+namespace Host
+{
+    public partial class DesignerHost
+    {
+        /// <summary>
+        /// A dialog that adds something, answered OK (dialog_result 1) with the request's own
+        /// values and what it asks for: the next free unit id and the model's own label for a
+        /// device, the first type of the object's definition for a component, card, block,
+        /// transmitter/receiver or Dante device, the label as given for a name. Null for the
+        /// dialogs that only confirm or inform.
+        /// </summary>
+        private List<Dictionary<string, object>> DialogAnswer(string command, List<Dictionary<string, object>> asked)
+        {
+            Dictionary<string, object> ask = asked.FirstOrDefault();
+            if (ask == null || (command != "main_window_show_object_select_dialog" && command != "main_window_show_input_dialog"))
+            {
+                return null;
+            }
+            Dictionary<string, object> ok = new Dictionary<string, object>(ask);
+            ok["dialog_result"] = 1;
+            string model = ask.ContainsKey("dev_model") ? ask["dev_model"].ToString() : string.Empty;
+            string dbKey = ask.ContainsKey("object_db_key") ? ask["object_db_key"].ToString() : string.Empty;
+            if (command == "main_window_show_input_dialog")
+            {
+                // The name the sheet proposes is taken as it is.
+            }
+            else if (ask.ContainsKey("dev_series"))
+            {
+                ok["dev_add_unitids"] = NextUnitId(model).ToString();
+                ok["dev_label"] = model;
+            }
+            else if (ask.ContainsKey("cardName") && model != string.Empty)
+            {
+                // A slot card: the card the slot holds is kept.
+            }
+            else if (model != string.Empty)
+            {
+                ComponentTypeInfo type = ProcessorComponent(model, dbKey)?.GetFirstComponentTypeInfo();
+                if (type == null)
+                {
+                    return null;
+                }
+                ok["object_type_name"] = type.ComponentTypeName;
+                ok["cptName"] = type.ComponentTypeName;
+                ok["cardName"] = type.CardName;
+            }
+            else
+            {
+                string typeName = ask.ContainsKey("object_type_name") ? ask["object_type_name"].ToString() : FirstTypeName(dbKey);
+                ok["object_type_name"] = typeName;
+                if (!ask.ContainsKey("object_label"))
+                {
+                    ok["label"] = typeName;
+                }
+            }
+            return new List<Dictionary<string, object>> { ok };
+        }
+
+        /// <summary>The lowest unit id of the model's range (DevDesc) that no device of its series in the store has.</summary>
+        private int NextUnitId(string model)
+        {
+            int start = 1, end = 254;
+            DevDescReaderInstance.instance().GetDevDescForUnitID(ref start, ref end, model);
+            string series = Series(model);
+            HashSet<string> used = new HashSet<string>(Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                .Where(d => d.ContainsKey("dev_unit_id") && d.ContainsKey("dev_model") && Series(d["dev_model"].ToString()) == series)
+                .Select(d => d["dev_unit_id"].ToString()));
+            int id = start;
+            while (id < end && used.Contains(id.ToString()))
+            {
+                id++;
+            }
+            return id;
+        }
+
+        private static string Series(string model)
+        {
+            string series = string.Empty;
+            DevDescReaderInstance.instance().GetDevDescForSeries(ref series, model);
+            return series;
+        }
+
+        private static DBProcessorComponent ProcessorComponent(string model, string dbKey)
+        {
+            DBDevice device = DesignerDatabaseInstance.instance().GetSupportedObject("Device:" + Series(model)) as DBDevice;
+            return device != null ? device.GetProcessorComponent(model, dbKey) : null;
+        }
+
+        /// <summary>The name of the first type (ObjectType, DeviceType …) the object's definition file lists.</summary>
+        private static string FirstTypeName(string dbKey)
+        {
+            DBObject obj = DesignerDatabaseInstance.instance().GetSupportedObject(dbKey);
+            if (obj == null || !System.IO.File.Exists(obj.FilePath))
+            {
+                return string.Empty;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.Load(obj.FilePath);
+            XmlElement type = doc.SelectSingleNode("//*[substring(local-name(), string-length(local-name()) - 3) = 'Type' and @name]") as XmlElement;
+            return type != null ? type.GetAttribute("name") : string.Empty;
+        }
+
+        /// <summary>
+        /// A row as the host keeps it: a device carries the fields the sheets read from its row
+        /// (its series, status, alert count, last ids, DCP data), a zone its type (none yet), a
+        /// zone item its device's zone type, which the zone takes when it has none.
+        /// </summary>
+        private Dictionary<string, object> Completed(string table, Dictionary<string, object> row)
+        {
+            Dictionary<string, object> full = new Dictionary<string, object>(row);
+            Dictionary<string, object> fields = new Dictionary<string, object>();
+            if (table == "dev")
+            {
+                fields["dev_series"] = row.ContainsKey("dev_model") ? Series(row["dev_model"].ToString()) : string.Empty;
+                fields["dev_status"] = "offline";
+                fields["dev_alerted"] = "0";
+                fields["dev_last_component_id"] = "0";
+                fields["dev_last_prmset_id"] = "0";
+                fields["dev_dcp_reserved"] = string.Empty;
+            }
+            else if (table == "zone")
+            {
+                fields["zone_type"] = string.Empty;
+            }
+            else if (table == "zoneitem" && row.ContainsKey("dev_uniq_id"))
+            {
+                string type = string.Empty;
+                int channels = 0;
+                Dictionary<string, object> device = Store.Get("dev", new Dictionary<string, object> { { "dev_uniq_id", row["dev_uniq_id"] } }, new List<Dictionary<string, object>>()).FirstOrDefault();
+                if (device != null && DevDescReaderInstance.instance().GetDevDescForZone(ref type, ref channels, device["dev_model"].ToString()))
+                {
+                    fields["zone_type"] = type;
+                    Dictionary<string, object> zone = Store.Get("zone", row, new List<Dictionary<string, object>>()).FirstOrDefault(z => z.ContainsKey("zone_uniq_id"));
+                    if (zone != null && (!zone.ContainsKey("zone_type") || zone["zone_type"].ToString() == string.Empty))
+                    {
+                        zone["zone_type"] = type;
+                        Store.Set("zone", new List<Dictionary<string, object>> { zone });
+                    }
+                }
+            }
+            foreach (KeyValuePair<string, object> field in fields.Where(f => !full.ContainsKey(f.Key)))
+            {
+                full[field.Key] = field.Value;
+            }
+            return full;
+        }
+
+        /// <summary>
+        /// sc_cmd:zoneitem_enable: a channel may join a zone unless another zone of the store
+        /// already holds it.
+        /// </summary>
+        private List<Dictionary<string, object>> ZoneItemsEnabled(Dictionary<string, object> key, List<Dictionary<string, object>> candidates)
+        {
+            List<Dictionary<string, object>> items = Store.Get("zoneitem", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
+            string zone = key.ContainsKey("zone_uniq_id") ? key["zone_uniq_id"].ToString() : string.Empty;
+            foreach (Dictionary<string, object> candidate in candidates)
+            {
+                candidate["result"] = (!items.Any(i => i.ContainsKey("zone_uniq_id") && i["zone_uniq_id"].ToString() != zone
+                    && i.ContainsKey("dev_uniq_id") && candidate.ContainsKey("dev_uniq_id") && i["dev_uniq_id"].ToString() == candidate["dev_uniq_id"].ToString()
+                    && i.ContainsKey("ch_no") && candidate.ContainsKey("ch_no") && i["ch_no"].ToString() == candidate["ch_no"].ToString())).ToString();
+            }
+            return candidates;
+        }
+
+        /// <summary>
+        /// add_prmset: the device's new parameter set is kept with a UUID of its own, told to the
+        /// sheets (notify add_prmset, before the reply) and recorded as the device's last set id.
+        /// </summary>
+        private void AddParameterSet(string device, List<Dictionary<string, object>> sets)
+        {
+            foreach (Dictionary<string, object> set in sets.Where(s => s.ContainsKey("prmSetID")))
+            {
+                Dictionary<string, object> row = new Dictionary<string, object>(set);
+                row["dev_uniq_id"] = device;
+                row["d:prmSetBundle"] = UuidMaker.StringToByte(UuidMaker.NewUuidString());
+                Store.Set("prmset", new List<Dictionary<string, object>> { row });
+                Store.Set("dev", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "dev_uniq_id", device }, { "dev_last_prmset_id", set["prmSetID"].ToString() } } });
+                string key = Encode(new Dictionary<string, object> { { "deviceGUID", device } });
+                string vals = Encode(new List<Dictionary<string, object>> { row });
+                Later(() => m_designer.notify("add_prmset", key, vals));
+            }
+        }
+
+        /// <summary>The parameter sets the store holds for a device.</summary>
+        private List<Dictionary<string, object>> ParameterSets(string device)
+        {
+            return Store.Get("prmset", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                .Where(s => s["dev_uniq_id"].ToString() == device).ToList();
+        }
+
+        /// <summary>
+        /// The palette for a sheet: the objects its definition offers (one per model for a device
+        /// series), on a device sheet the parameter sets the store holds for its device, on the
+        /// Tuning sheet the zone channels of the store's devices. Each item is its name and drag text.
+        /// </summary>
+        public List<KeyValuePair<string, string>> Palette(Control sheet)
+        {
+            List<KeyValuePair<string, string>> items = new List<KeyValuePair<string, string>>();
+            DesignerDrawView view = sheet as DesignerDrawView;
+            if (view == null || view.DatabaseInfo == null)
+            {
+                return items;
+            }
+            foreach (DBObject obj in view.DatabaseInfo.GetSupportedObjects().Where(o => !(o is DBLink || o is DBPort || o is DBLine || o is DBPolygon)))
+            {
+                DBDevice device = obj as DBDevice;
+                IEnumerable<string> keys = device != null ? device.DeviceTypeInfoList.Keys.Select(m => obj.DatabaseKey + "/" + m) : new[] { obj.DatabaseKey };
+                items.AddRange(keys.Select(k => Item(k, PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS, new Dictionary<string, object> { { "object_db_key", k } })));
+            }
+            DeviceDrawView deviceView = sheet as DeviceDrawView;
+            if (deviceView != null)
+            {
+                items.AddRange(ParameterSets(deviceView.DeviceUID).Select(s => Item("Parameter Set: " + s["label"], PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_PARAMETER_SET,
+                    new Dictionary<string, object> { { "d:prmSetBundle", UuidMaker.ByteToString(s["d:prmSetBundle"] as byte[]) }, { "label", s["label"] } })));
+            }
+            if (sheet is TuningDrawView)
+            {
+                foreach (Dictionary<string, object> dev in Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>()))
+                {
+                    string type = string.Empty;
+                    int channels = 0;
+                    if (!DevDescReaderInstance.instance().GetDevDescForZone(ref type, ref channels, dev["dev_model"].ToString()))
+                    {
+                        continue;
+                    }
+                    List<Dictionary<string, object>> chs = Enumerable.Range(0, channels).Select(ch => new Dictionary<string, object>
+                        { { "dev_uniq_id", dev["dev_uniq_id"] }, { "zone_type", type }, { "ch_no", ch.ToString() } }).ToList();
+                    string name = dev["dev_unit_id"] + " " + dev["dev_label"];
+                    items.Add(Item(name + " (all channels)", PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_ZONE_CHANNEL, chs.ToArray()));
+                    items.AddRange(chs.Select(c => Item(name + " ch " + (int.Parse(c["ch_no"].ToString()) + 1), PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_ZONE_CHANNEL, c)));
+                }
+            }
+            return items;
+        }
+
+        private static KeyValuePair<string, string> Item(string name, PVCDragStringConverter.DRAG_PATTERN pattern, params Dictionary<string, object>[] infos)
+        {
+            return new KeyValuePair<string, string>(name, HostDragText.Make(pattern, infos));
+        }
+    }
+
+    /// <summary>
+    /// The host's side of the project's drag converter: writes the drag text its
+    /// fromDragString reads (root, process names and enable flag as the converter names them;
+    /// one item element per info, its values as attributes, "d:" names in a namespace of their own).
+    /// </summary>
+    internal class HostDragText : PVCDragStringConverter
+    {
+        public static string Make(DRAG_PATTERN pattern, IEnumerable<Dictionary<string, object>> infos)
+        {
+            string[] processes = { DRAG_OBJECTS, DRAG_YDIF_DEVICES, DRAG_NETWORK_DEVICES, DRAG_DANTE_DEVICES,
+                DRAG_ZONE_CHANNEL_ASSIGNS, DRAG_COMPONENT_ASSIGNS, DRAG_PARAMETER_ASSIGNS,
+                DRAG_PARAMETER_SET_ASSIGNS, DRAG_SNAPSHOT_ASSIGNS };
+            const string dataNamespace = "urn:designer-host:data";
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement(ROOT);
+            root.SetAttribute(PROCESS, processes[(int)pattern]);
+            root.SetAttribute(KEY_ENABLE, "true");
+            root.SetAttribute("xmlns:d", dataNamespace);
+            doc.AppendChild(root);
+            foreach (Dictionary<string, object> info in infos)
+            {
+                XmlElement item = doc.CreateElement("item");
+                foreach (KeyValuePair<string, object> field in info)
+                {
+                    XmlAttribute attr = field.Key.StartsWith("d:") ? doc.CreateAttribute("d", field.Key.Substring(2), dataNamespace) : doc.CreateAttribute(field.Key);
+                    attr.Value = Convert.ToString(field.Value, System.Globalization.CultureInfo.InvariantCulture);
+                    item.Attributes.Append(attr);
+                }
+                root.AppendChild(item);
+            }
+            return doc.OuterXml;
+        }
+    }
+}
