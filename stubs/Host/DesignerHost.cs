@@ -81,7 +81,10 @@ namespace Host
         /// </summary>
         public bool SendCommand(string command, string sheetUid, out string answer, List<Dictionary<string, object>> values = null)
         {
-            string key = Encode(new Dictionary<string, object> { { "sheet_uniq_id", sheetUid ?? string.Empty } });
+            // The first row's values go in the key too: some commands read them there (sheet_zoom).
+            Dictionary<string, object> k = values != null && values.Count > 0 ? new Dictionary<string, object>(values[0]) : new Dictionary<string, object>();
+            k["sheet_uniq_id"] = sheetUid ?? string.Empty;
+            string key = Encode(k);
             string vals = Encode(values ?? new List<Dictionary<string, object>>());
             answer = string.Empty;
             if (m_designer.set(command, key, vals))
