@@ -158,7 +158,8 @@ namespace Designer.Common
 
         /// <summary>
         /// The drag text of a pattern fromDragString reads back: one item element of each info
-        /// entry's fields under the pattern's process name (empty text for an unknown pattern).
+        /// entry's fields under the pattern's process name, a binary value d:name as d_name in base64
+        /// (empty text for an unknown pattern).
         /// </summary>
         protected static string toDragStringForItems(int pattern, List<Dictionary<string, object>> infoList)
         {
@@ -171,7 +172,15 @@ namespace Designer.Common
                 System.Xml.XmlElement item = doc.CreateElement("item");
                 foreach (KeyValuePair<string, object> field in info)
                 {
-                    item.SetAttribute(field.Key, Convert.ToString(field.Value));
+                    byte[] data = field.Value as byte[];
+                    if (data != null)
+                    {
+                        item.SetAttribute("d_" + field.Key.Substring(2), Convert.ToBase64String(data));
+                    }
+                    else
+                    {
+                        item.SetAttribute(field.Key, Convert.ToString(field.Value));
+                    }
                 }
                 root.AppendChild(item);
             }
