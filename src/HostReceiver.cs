@@ -262,7 +262,8 @@ namespace Designer
         }
 
         /// <summary>
-        /// What the host's frame tells the main window about its own window.
+        /// What the host's frame tells the main window about its own window, and the host's
+        /// project steps (ProjectStep).
         /// </summary>
         public bool set(string key, string info)
         {
@@ -272,7 +273,7 @@ namespace Designer
                 case "cmd_designerWindowDeactive": return m_mainWindow.WindowDeactive();
                 case "cmd_designerWindowMove": return m_mainWindow.WindowMove();
                 case "cmd_designerWindowResize": return m_mainWindow.WindowResize();
-                default: return false;
+                default: return ProjectStep(key);
             }
         }
 

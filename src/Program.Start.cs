@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Designer.Core;
 using Designer.Diagram;
@@ -63,7 +64,9 @@ namespace Designer
             started.ViewManager = new ViewManager();
             started.Receiver.Connect(started.ViewManager, SequencerInstance.instance(), sequenceManager, started.MainWindow, started.LocalDatabase);
 
-            // Part A: the device tabs follow the devices added after the window exists.
+            // Part A: the device tabs follow the devices added after the window exists: those of
+            // a project saved in the working folder, then the others the host holds.
+            started.Receiver.LoadProject();
             AddDevices(started.LocalDatabase);
 
             // Part B: new Project and Tuning sheets, handed to the host as they are made; a
@@ -104,11 +107,11 @@ namespace Designer
         }
 
         /// <summary>
-        /// The devices the host holds, as devices of the main window's database.
+        /// The devices the host holds, as devices of the main window's database (those it lacks).
         /// </summary>
-        private static void AddDevices(LocalDatabase localDB)
+        internal static void AddDevices(LocalDatabase localDB)
         {
-            foreach (Dictionary<string, object> dev in GetHostList("sc_cmd:dev"))
+            foreach (Dictionary<string, object> dev in GetHostList("sc_cmd:dev").Where(d => localDB.Devices.FindInfo(d["dev_uniq_id"].ToString()) == null))
             {
                 localDB.Devices.AddInfo(new Device(localDB, new Guid(dev["dev_uniq_id"].ToString()), dev["dev_model"].ToString(),
                     dev["dev_label"].ToString(), int.Parse(dev["dev_unit_id"].ToString()), localDB.Devices.Count));

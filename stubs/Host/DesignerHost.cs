@@ -1,5 +1,5 @@
 // Stand-in of the native host program (not the product's host): loads nothing, answers the
-// designer's commands from a small in-memory store.
+// designer's commands from a small store kept in a folder of its own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,14 +41,12 @@ namespace Host
             m_designer = designer;
             m_mainWindow = mainWindow;
             Store = new HostStore();
-            // The project the host starts with: a device of the main window and a DME.
-            Store.Set("dev", new List<Dictionary<string, object>>
+            // The project the host starts with: the one saved last, else a new one.
+            if (!Store.Load())
             {
-                Device("MRX-M1", "MRX", 1),
-                Device("DME-M1", "DME", 2),
-            });
+                NewProject();
+            }
             Frame = new HostFrame(this);
-            Frame.FormClosed += (s, e) => System.IO.Directory.Delete(Store.Root, true);
             m_timer.Interval = 10;
             m_timer.Tick += (s, e) => { while (m_later.Count > 0) m_later.Dequeue()(); };
             m_timer.Start();
@@ -232,6 +230,7 @@ namespace Host
         {
             Dictionary<string, object> k = DecodeKey(key);
             List<Dictionary<string, object>> v = DecodeVals(vals);
+            ProjectJob(command, null);
             if (command == "main_window_current_sheet")
             {
                 Frame.SelectSheet(k);
@@ -325,7 +324,7 @@ namespace Host
             {
                 case "cmd_Venue": answer = "venuePeakHold"; values[answer] = m_peakHold; break;
                 case "cmd_worldScale": answer = "worldScale"; values[answer] = "1"; break;
-                case "cmd_existStyle": answer = "enabled"; values[answer] = "False"; break;
+                case "cmd_existStyle": answer = "enabled"; values[answer] = System.IO.File.Exists(Store.ProjectStyleFile).ToString(); break;
                 case "cmd_DevSlot": answer = "name"; values[answer] = Slot(values); break;
                 case "cmd_CptVals": answer = "list"; CptVals(values, true); break;
             }
@@ -353,7 +352,7 @@ namespace Host
                 CptVals(values, false);
             }
             ReplyLater("Set", command, values);
-            return true;
+            return ProjectJob(command, info);
         }
 
         /// <summary>Each component of the list gets its data (get) or keeps its data (set).</summary>
@@ -417,7 +416,7 @@ namespace Host
 
         public bool notify(string command, string info)
         {
-            return true;
+            return ProjectStepAnswered(command, info);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
-// Stand-in of the native host program (not the product's host): its in-memory project store.
+// Stand-in of the native host program (not the product's host): its project store, kept in a
+// folder that outlives the run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,10 +8,14 @@ using System.Linq;
 namespace Host
 {
     /// <summary>
-    /// The project the stand-in host holds: a working folder in a temp directory and tables of
-    /// rows (devices, preferences, sheets' data, zones, groups, external devices ...), one table
-    /// per sc_cmd name. A row is a dictionary as the designer sends it; a table whose rows carry
-    /// an id (e.g. dev_uniq_id) keeps one row per id.
+    /// The project the stand-in host holds: a working folder and tables of rows (devices,
+    /// preferences, sheets' data, zones, groups, external devices ...), one table per sc_cmd name.
+    /// A row is a dictionary as the designer sends it; a table whose rows carry an id (e.g.
+    /// dev_uniq_id) keeps one row per id. All lives under one folder (Root: the environment
+    /// variable DESIGNER_HOST_STORE, else DesignerHost in the user's local application data):
+    /// the preferences (preference.xml) are written when set; a saved project (Project/: its
+    /// tables, the working folder's files, a style saved with it) is written by Save and read
+    /// back by Load.
     /// </summary>
     public class HostStore
     {
@@ -46,11 +51,106 @@ namespace Host
         public string WorkingFolder { get; private set; }
         public string Root { get; private set; }
 
+        private string ProjectFolder { get { return Path.Combine(Root, "Project"); } }
+
+        /// <summary>The designer's current style (its StylePath: the settings folder's Style).</summary>
+        public string StyleFile { get { return Path.Combine(Root, "Style", "DesigerStyle.xml"); } }
+
+        /// <summary>The style saved with the project.</summary>
+        public string ProjectStyleFile { get { return Path.Combine(ProjectFolder, "DesigerStyle.xml"); } }
+
         public HostStore()
         {
-            Root = Path.Combine(Path.GetTempPath(), "DesignerHost-" + Guid.NewGuid().ToString("N"));
+            Root = Environment.GetEnvironmentVariable("DESIGNER_HOST_STORE");
+            if (string.IsNullOrEmpty(Root))
+            {
+                Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DesignerHost");
+            }
             WorkingFolder = Path.Combine(Root, "Work", "Project");
-            Directory.CreateDirectory(WorkingFolder);
+            ReadTable(Path.Combine(Root, "preference.xml"), "preference");
+        }
+
+        /// <summary>
+        /// The saved project in place of the one held (the preferences stay): its tables and its
+        /// working folder's files. False (and an empty project) when none was saved.
+        /// </summary>
+        public bool Load()
+        {
+            New();
+            string tables = Path.Combine(ProjectFolder, "Tables");
+            if (!Directory.Exists(tables))
+            {
+                return false;
+            }
+            foreach (string file in Directory.GetFiles(tables, "*.xml"))
+            {
+                ReadTable(file, Path.GetFileNameWithoutExtension(file));
+            }
+            Copy(Path.Combine(ProjectFolder, "Work"), WorkingFolder);
+            return true;
+        }
+
+        /// <summary>An empty project: no tables but the preferences, an empty working folder.</summary>
+        public void New()
+        {
+            foreach (string table in m_tables.Keys.Where(t => t != "preference").ToList())
+            {
+                m_tables.Remove(table);
+            }
+            m_components.Clear();
+            Copy(null, WorkingFolder);
+        }
+
+        /// <summary>Keeps the project held: its tables, the working folder's files and, when asked, the current style.</summary>
+        public void Save(bool withStyle)
+        {
+            string tables = Path.Combine(ProjectFolder, "Tables");
+            Copy(null, tables);
+            foreach (string table in m_tables.Keys.Where(t => t != "preference"))
+            {
+                WriteTable(Path.Combine(tables, table + ".xml"), table);
+            }
+            Copy(WorkingFolder, Path.Combine(ProjectFolder, "Work"));
+            if (withStyle && File.Exists(StyleFile))
+            {
+                File.Copy(StyleFile, ProjectStyleFile, true);
+            }
+        }
+
+        private void ReadTable(string file, string table)
+        {
+            if (File.Exists(file))
+            {
+                m_tables[table] = DesignerHost.DecodeVals(File.ReadAllText(file));
+            }
+        }
+
+        private void WriteTable(string file, string table)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, DesignerHost.Encode(Table(table)));
+        }
+
+        /// <summary>Makes to an empty folder, then a copy of from's files and folders (none when from is null or missing).</summary>
+        private static void Copy(string from, string to)
+        {
+            if (Directory.Exists(to))
+            {
+                Directory.Delete(to, true);
+            }
+            Directory.CreateDirectory(to);
+            if (from == null || !Directory.Exists(from))
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
+            }
         }
 
         /// <summary>Rows of a table matching the filter rows (all rows when no filter has an id field).</summary>
@@ -89,6 +189,10 @@ namespace Host
                         row[field.Key] = field.Value;
                     }
                 }
+            }
+            if (table == "preference")
+            {
+                WriteTable(Path.Combine(Root, "preference.xml"), table);
             }
         }
 
