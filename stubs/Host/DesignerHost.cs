@@ -238,8 +238,8 @@ namespace Host
             else if (command.StartsWith("sc_cmd:"))
             {
                 string table = command.Substring(7);
-                Store.Set(table, v);
-                if (table == "preference")
+                // A preference that changed is told to the sheets.
+                if (Store.Set(table, v) && table == "preference")
                 {
                     string all = Encode(Store.Get("preference", new Dictionary<string, object>(), new List<Dictionary<string, object>>()));
                     Later(() => m_designer.notify("ntf_cmd:set_preference", Encode(new Dictionary<string, object>()), all));

@@ -165,12 +165,13 @@ namespace Host
             return rows.Where(r => ids.Any(f => Matches(r, f, false))).Select(r => new Dictionary<string, object>(r)).ToList();
         }
 
-        /// <summary>Adds each row, or updates the row with the same id.</summary>
-        public void Set(string table, List<Dictionary<string, object>> vals)
+        /// <summary>Adds each row, or updates the row with the same id. True when a row or a value is new.</summary>
+        public bool Set(string table, List<Dictionary<string, object>> vals)
         {
             List<Dictionary<string, object>> rows = Table(table);
             string idKey;
             s_idKeys.TryGetValue(table, out idKey);
+            bool changed = false;
             foreach (Dictionary<string, object> val in vals)
             {
                 Dictionary<string, object> row = null;
@@ -181,19 +182,22 @@ namespace Host
                 if (row == null)
                 {
                     rows.Add(new Dictionary<string, object>(val));
+                    changed = true;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, object> field in val)
                     {
+                        changed |= !row.ContainsKey(field.Key) || row[field.Key].ToString() != field.Value.ToString();
                         row[field.Key] = field.Value;
                     }
                 }
             }
-            if (table == "preference")
+            if (changed && table == "preference")
             {
                 WriteTable(Path.Combine(Root, "preference.xml"), table);
             }
+            return changed;
         }
 
         /// <summary>Removes the rows matching the filter rows.</summary>

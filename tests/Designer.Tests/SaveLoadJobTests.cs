@@ -135,11 +135,16 @@ namespace Designer.Tests
             DiagramNode b = Place(first, new PointF(400, 200));
             DiagramView view = CurrentView(first);
             Assert.NotNull(view.CreateLink(a.GetRightPort(0), b.GetLeftPort(0)));
+            // A preference changed before the save, changed back after it: the start reads the saved one.
+            bool labelPorts = !GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts;
+            GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts = labelPorts;
 
             Field<ToolStripMenuItem>(first.MainWindow, "saveToolStripMenuItem").PerformClick();
             Assert.True(Until(() => !view.GetModify()));
+            GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts = !labelPorts;
 
             DiagramView again = CurrentView(Start());
+            Assert.Equal(labelPorts, GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts);
             Assert.Equal(view.Device.ID, again.Device.ID);
             List<DiagramNode> nodes = again.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().ToList();
             Assert.Equal(new[] { a.UID, b.UID }, nodes.Select(n => n.UID).OrderBy(u => u == b.UID));
