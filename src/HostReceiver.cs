@@ -258,6 +258,11 @@ namespace Designer
                     values["name"].ToString(), Convert.ToUInt32(values["prmGroupOption"]), 0));
                 return true;
             }
+            if (key == Core.CmdName.REPLY_SOUND_FLOW)
+            {
+                // The signal path the host traced (cmd_SoundFlow), shown on the device's diagram.
+                return m_localDB.GetControllerDiagramView(new Guid(values["devUID"].ToString())).ShowSoundFlow(values["xml"].ToString());
+            }
             return m_sequenceManager.ResistReceive(key, values);
         }
 

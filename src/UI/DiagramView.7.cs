@@ -106,14 +106,11 @@ namespace Designer.UI
                             MainWindowInfo mwi = db.MainWindowInfo;
 
                             //signal pathmenu
-                            if ((mwi.TraceSignalPath & (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Downstream)) == (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Downstream)
-                                &&
-                            (mwi.TraceSignalPath & (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Upstream)) == (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Upstream)
-                                )
+                            if (mwi.TraceSignalPath == MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Both)
                             {
                                 DiagramLink link = item.Key as DiagramLink;
                                 port = link.FromPort as DiagramPort;
-                                if (port == null)
+                                if (port == null || !(port.Parent is IDiagramNode))
                                 {
                                     // A link with no FromPort is skipped completely, including its
                                     // ToPort entry that was already filled in.
@@ -121,10 +118,10 @@ namespace Designer.UI
                                 }
                                 terminalType = port.LeftSide ? (short)0 : (short)1;
 
-                                // Uses the parent of the ToPort for the FromPort as well, so the
-                                // pair ID and channel index come from that node.
-                                newItem.Add("pairCptUID", parent.GetCptIDForSoundFlow(port));
-                                newItem.Add("pairNo", parent.GetChannelIndex(port.No));
+                                // The pair ID and channel index come from the FromPort's own node.
+                                IDiagramNode pairParent = port.Parent as IDiagramNode;
+                                newItem.Add("pairCptUID", pairParent.GetCptIDForSoundFlow(port));
+                                newItem.Add("pairNo", pairParent.GetChannelIndex(port.No));
                                 newItem.Add("pairTerminalType", terminalType);
 
                                 //name
@@ -347,22 +344,20 @@ namespace Designer.UI
                         if (item is DiagramLink)
                         {
                             MainWindowInfo mwi = db.MainWindowInfo;
-                            if ((mwi.TraceSignalPath & (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Downstream)) == (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Downstream)
-                                &&
-                            (mwi.TraceSignalPath & (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Upstream)) == (MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Upstream)
-                                )
+                            if (mwi.TraceSignalPath == MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Both)
                             {
                                 DiagramLink link = item as DiagramLink;
                                 port = link.FromPort as DiagramPort;
-                                if (port == null)
+                                if (port == null || !(port.Parent is IDiagramNode))
                                 {
                                     continue;
                                 }
                                 terminalType = port.LeftSide ? (short)0 : (short)1;
 
                                 //検索パラメータの作成（downstreamの検索パラメータ）
-                                newItem.Add("pairCptUID", parent.GetCptIDForSoundFlow(port));
-                                newItem.Add("pairNo", parent.GetChannelIndex(port.No));
+                                IDiagramNode pairParent = port.Parent as IDiagramNode;
+                                newItem.Add("pairCptUID", pairParent.GetCptIDForSoundFlow(port));
+                                newItem.Add("pairNo", pairParent.GetChannelIndex(port.No));
                                 newItem.Add("pairTerminalType", terminalType);
 
                                 //name 

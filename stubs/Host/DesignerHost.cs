@@ -328,6 +328,7 @@ namespace Host
                 case "cmd_existStyle": answer = "enabled"; values[answer] = "False"; break;
                 case "cmd_DevSlot": answer = "name"; values[answer] = Slot(values); break;
                 case "cmd_CptVals": answer = "list"; CptVals(values, true); break;
+                case "cmd_SoundFlow": SoundFlow(info); return true;
             }
             if (answer != null)
             {
@@ -389,6 +390,7 @@ namespace Host
             ReplyLater("Add", command, JsonConverter.fromJson(info));
             if (command == "cmd_Cpts")
             {
+                KeepCpts(info, true);
                 // The device reports the components it added.
                 Later(() => m_mainWindow.notify("ntf_AddCpt", info));
             }
@@ -409,6 +411,7 @@ namespace Host
             ReplyLater("Del", command, JsonConverter.fromJson(info));
             if (command == "cmd_Cpts")
             {
+                KeepCpts(info, false);
                 // The device reports the components it removed.
                 Later(() => m_mainWindow.notify("ntf_DelCpt", info));
             }

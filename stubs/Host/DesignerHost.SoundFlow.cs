@@ -1,0 +1,147 @@
+// Stand-in of the native host program (not the product's host): the trace of a signal path.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Json;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+using Designer;
+
+namespace Host
+{
+    /// <summary>
+    /// Trace Signal Path: the host keeps the components each main-window device reports
+    /// (cmd_Cpts, component number → cptUID) and answers cmd_SoundFlow from the diagram's export
+    /// (simulate.xml at the request's path: Node no, its Ports no/direction, Links from/to port
+    /// ids). From each start port it follows the wires: downstream through a component from its
+    /// inputs to its outputs, upstream the other way; a start with a pair (a clicked wire) is
+    /// traced upstream from its to-port and downstream from its from-port. The answer,
+    /// rep_SoundFlow, carries the wires on the path as the XML DiagramView.ShowSoundFlow reads.
+    /// </summary>
+    public partial class DesignerHost
+    {
+        private const int DOWNSTREAM = 0x0001, UPSTREAM = 0x0002;
+
+        /// <summary>The components of each device (devUID → component number → cptUID).</summary>
+        private readonly Dictionary<string, Dictionary<string, string>> m_devCpts = new Dictionary<string, Dictionary<string, string>>();
+
+        /// <summary>A cmd_Cpts add or del: the device's components (prmAddr "512/{no}").</summary>
+        private void KeepCpts(string info, bool add)
+        {
+            Dictionary<string, object> values = JsonConverter.fromJson(info);
+            string dev = values["devUID"].ToString();
+            if (!m_devCpts.ContainsKey(dev))
+            {
+                m_devCpts[dev] = new Dictionary<string, string>();
+            }
+            foreach (Dictionary<string, object> cpt in ((List<object>)values["list"]).OfType<Dictionary<string, object>>().Where(c => c.ContainsKey("prmAddr")))
+            {
+                string no = cpt["prmAddr"].ToString().Split('/')[1];
+                if (add)
+                {
+                    m_devCpts[dev][no] = cpt["cptUID"].ToString();
+                }
+                else
+                {
+                    m_devCpts[dev].Remove(no);
+                }
+            }
+        }
+
+        /// <summary>cmd_SoundFlow: the path from the request's start ports, replied as rep_SoundFlow.</summary>
+        private void SoundFlow(string info)
+        {
+            // Read with the numbers (no, terminalType, type), which the designer's JSON reader drops.
+            XElement request = XElement.Load(JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(info), XmlDictionaryReaderQuotas.Max));
+            string dev = (string)request.Element("devUID");
+            int type = (int)request.Element("type");
+            Dictionary<string, string> cpts;
+            m_devCpts.TryGetValue(dev, out cpts);
+            cpts = cpts ?? new Dictionary<string, string>();
+
+            XElement flow = XElement.Load((string)request.Element("path"));
+            List<FlowPort> ports = flow.Elements("Node").SelectMany(n => n.Elements("Port").Select(p => new FlowPort
+            {
+                Id = (string)p.Attribute("id"),
+                Node = (string)n.Attribute("no"),
+                No = (string)p.Attribute("no"),
+                Input = (string)p.Attribute("direction") == "input",
+            })).ToList();
+            List<FlowPort[]> links = flow.Elements("Link").Where(l => l.Attribute("from") != null && l.Attribute("to") != null)
+                .Select(l => new[] { ports.First(p => p.Id == (string)l.Attribute("from")), ports.First(p => p.Id == (string)l.Attribute("to")) }).ToList();
+
+            // The wires walked each way (a wire on both ways is on the path once).
+            List<FlowPort[]>[] walked = { new List<FlowPort[]>(), new List<FlowPort[]>() };
+            System.Action<FlowPort, bool> walk = null;
+            walk = (port, down) =>
+            {
+                // Through the component: from an input to its outputs going down, from an output to its inputs going up.
+                List<FlowPort> reached = port.Input == down ? ports.Where(p => p.Node == port.Node && p.Input != down).ToList() : new List<FlowPort> { port };
+                foreach (FlowPort[] link in links.Where(l => reached.Contains(l[down ? 0 : 1]) && !walked[down ? 1 : 0].Contains(l)).ToList())
+                {
+                    walked[down ? 1 : 0].Add(link);
+                    walk(link[down ? 1 : 0], down);
+                }
+            };
+            foreach (XElement item in request.Element("list").Elements())
+            {
+                FlowPort main = Start(ports, cpts, item, "cptUID", "no", "terminalType");
+                FlowPort pair = Start(ports, cpts, item, "pairCptUID", "pairNo", "pairTerminalType");
+                if ((type & UPSTREAM) != 0 && main != null)
+                {
+                    walk(main, false);
+                }
+                if ((type & DOWNSTREAM) != 0 && (pair ?? main) != null)
+                {
+                    walk(pair ?? main, true);
+                }
+            }
+
+            // Attributes in single quotes: the designer's JSON writer and reader keep text as is.
+            StringWriter text = new StringWriter();
+            using (XmlTextWriter writer = new XmlTextWriter(text) { QuoteChar = '\'' })
+            {
+                writer.WriteStartElement("SoundFlow");
+                foreach (FlowPort[] link in walked[0].Union(walked[1]))
+                {
+                    writer.WriteStartElement("Link");
+                    writer.WriteAttributeString("fromCptUid", Uid(cpts, link[0].Node));
+                    writer.WriteAttributeString("fromChNo", link[0].No);
+                    writer.WriteAttributeString("toCptUid", Uid(cpts, link[1].Node));
+                    writer.WriteAttributeString("toChNo", link[1].No);
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+            }
+            Dictionary<string, object> reply = new Dictionary<string, object> { { "devUID", dev }, { "xml", text.ToString() }, { "result", "true" } };
+            string replyText = JsonConverter.toJson(reply);
+            Later(() => m_mainWindow.notify(Designer.Core.CmdName.REPLY_SOUND_FLOW, replyText));
+        }
+
+        /// <summary>A port of simulate.xml: its node's number, its own number, input or output.</summary>
+        private class FlowPort
+        {
+            public string Id, Node, No;
+            public bool Input;
+        }
+
+        /// <summary>The port a start item names (component, number, 0 input / 1 output), or null.</summary>
+        private static FlowPort Start(List<FlowPort> ports, Dictionary<string, string> cpts, XElement item, string uid, string no, string terminal)
+        {
+            if (item.Element(uid) == null)
+            {
+                return null;
+            }
+            string node = cpts.Where(c => c.Value == (string)item.Element(uid)).Select(c => c.Key).FirstOrDefault();
+            bool input = (int)item.Element(terminal) == 0;
+            return ports.FirstOrDefault(p => p.Node == node && p.No == (string)item.Element(no) && p.Input == input);
+        }
+
+        private static string Uid(Dictionary<string, string> cpts, string node)
+        {
+            string uid;
+            return cpts.TryGetValue(node, out uid) ? uid : string.Empty;
+        }
+    }
+}

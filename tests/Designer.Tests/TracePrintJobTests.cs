@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Designer.Core;
+using Designer.Memory;
+using Designer.UI;
+using Host;
+using Northwoods.Go;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// Trace Signal Path and printing as a person does them: the program wired to the host
+    /// stand-in, PEQ components placed and wired on the current device diagram, the menu items
+    /// clicked and the mouse sent through the view's own handlers.
+    /// </summary>
+    public class TracePrintJobTests : IDisposable
+    {
+        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
+        private readonly Program.Started m_started;
+        private readonly DiagramView m_view;
+
+        public TracePrintJobTests()
+        {
+            Assert.True(PartADescriptors.Load());
+            m_started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            m_started.MainWindow.Show();
+            m_view = (DiagramView)Field<DeviceTabControl>("deviceTabControl").GetCurrentView();
+        }
+
+        /// <summary>The host links and the trace setting are process-wide: the next test starts without them.</summary>
+        public void Dispose()
+        {
+            GlobalDatabaseInstance.instance().MainWindowInfo.TraceSignalPath = MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Off;
+            Connector.ConnectorInterface.setInstance(null);
+            ConnecterInterface.setInstance(null);
+            m_started.MainWindow.Dispose();
+        }
+
+        private T Field<T>(string name)
+        {
+            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
+        }
+
+        private static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        private DiagramNode Place(PointF location)
+        {
+            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
+            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], m_view.Device.ID, "PEQ", m_view.GridCellSize);
+            int no = 0;
+            m_view.DiagramDoc.GetNextComponentNo(ref no);
+            node.No = no;
+            node.Location = location;
+            var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
+            Assert.True(m_view.EditAdd(new List<object> { entry }, false));
+            Sequence.SequenceManager manager = (Sequence.SequenceManager)m_started.LocalDatabase.GetControllerObject(typeof(Sequence.SequenceManager));
+            Assert.True(Until(() => m_view.Document.Contains(node) && !manager.IsExecuting()));
+            return node;
+        }
+
+        private DiagramLink Wire(DiagramNode from, DiagramNode to)
+        {
+            return (DiagramLink)m_view.CreateLink(from.GetRightPort(0), to.GetLeftPort(0));
+        }
+
+        private void Mouse(string handler, PointF doc)
+        {
+            Point p = m_view.ConvertDocToView(doc);
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+        }
+
+        [Fact]
+        public void TraceFromAWireHighlightsTheWiresOnItsPath()
+        {
+            // a → b → c clicked on a → b; a → d carries the same signal, e → c only joins it.
+            DiagramNode a = Place(new PointF(100, 200)), b = Place(new PointF(300, 200)), c = Place(new PointF(500, 200));
+            DiagramNode d = Place(new PointF(300, 400)), e = Place(new PointF(300, 600));
+            DiagramLink ab = Wire(a, b), bc = Wire(b, c), ad = Wire(a, d);
+            Assert.NotNull(Wire(e, c));
+
+            Field<ToolStripMenuItem>("traceSignalPathToolStripMenuItem").PerformClick();
+            PointF onWire = new PointF((a.GetRightPort(0).Right + b.GetLeftPort(0).Left) / 2, ab.Center.Y);
+            Mouse("OnMouseDown", onWire);
+            Mouse("OnMouseUp", onWire);
+
+            // The highlighted wires: the originals that have a copy on the signal path layer.
+            Func<Dictionary<DiagramLink, DiagramLink>> highlighted = () => (Dictionary<DiagramLink, DiagramLink>)typeof(DiagramView)
+                .GetField("m_OrigLink2CopyLink", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            Assert.True(Until(() => highlighted() != null && highlighted().Count > 0));
+            Assert.Equal(new HashSet<DiagramLink> { ab, bc, ad }, new HashSet<DiagramLink>(highlighted().Keys));
+        }
+    }
+}
