@@ -4051,6 +4051,33 @@ namespace Designer.Diagram
 		//--------
 		// print
 
+		/// <summary>
+		/// Prints through the print setup dialog, with the sheet's saved print settings (PrintKey):
+		/// its preview shows the sheet as it prints, and while it is open PrintDocumentTopLeft and
+		/// PrintDocumentSize follow its fit choice.
+		/// </summary>
+		public override void Print()
+		{
+			PageSettings settings				= (PageSettings)GetPrintPageSettings().Clone();
+			bool fit							= true;
+			bool millimeter						= true;
+			Dictionary<string, object> info		= new Dictionary<string, object>();
+			if( Serializer.decode( ref info, GlobalTemporaryInstance.instance().PreferenceData.GetValue( PrintKey ).ToString() ) == true )
+			{
+				ConvertDictionaryToPrintInfo( ref settings, ref fit, ref millimeter, info );
+			}
+
+			using( PrintDocument document = new PrintDocument() )
+			{
+				document.DefaultPageSettings	= settings;
+				document.PrintPage				+= PrintDocumentPage;
+				using( m_printSetupDialog = new PrintSetupDialog( document, fit, millimeter ) )
+				{
+					m_printSetupDialog.ShowDialog( FindForm() );
+				}
+			}
+		}
+
 		public override void PrintDocumentPage( object sender, PrintPageEventArgs e )
 		{
 			//--------

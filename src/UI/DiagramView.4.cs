@@ -609,6 +609,25 @@ namespace Designer.UI
         
         #region Print
 
+        /// <summary>
+        /// Prints through the print setup dialog, on the paper of the sheet's print settings: its
+        /// preview shows the diagram as it prints, and while it is open PrintDocumentTopLeft and
+        /// PrintDocumentSize follow its fit choice.
+        /// </summary>
+        public override void Print()
+        {
+            Memory.Sheet sheet = GlobalDatabaseInstance.instance().Sheet;
+            using (PrintDocument document = new PrintDocument())
+            {
+                document.DefaultPageSettings = sheet.GetPrintPageSetting();
+                document.PrintPage += PrintDocumentPage;
+                using (m_printSetupDialog = new Dialog.Print.PrintSetupDialog(document, sheet.PaperFit, sheet.PaperMarginUnit == Memory.Sheet.PAPER_UNIT.Millimeter))
+                {
+                    m_printSetupDialog.ShowDialog(FindForm());
+                }
+            }
+        }
+
         public override SizeF PrintDocumentSize
         {
             get

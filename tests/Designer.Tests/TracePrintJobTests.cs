@@ -44,7 +44,7 @@ namespace Designer.Tests
 
         private T Field<T>(string name)
         {
-            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
+            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
         }
 
         private static bool Until(Func<bool> done)
@@ -103,6 +103,43 @@ namespace Designer.Tests
                 .GetField("m_OrigLink2CopyLink", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
             Assert.True(Until(() => highlighted() != null && highlighted().Count > 0));
             Assert.Equal(new HashSet<DiagramLink> { ab, bc, ad }, new HashSet<DiagramLink>(highlighted().Keys));
+        }
+
+        [Fact]
+        public void PrintOpensTheSetupDialogWithThePdfPrinterAndAPreviewOfTheDiagram()
+        {
+            Place(new PointF(200, 200));
+            string printer = null;
+            Bitmap preview = null;
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = System.Windows.Forms.Application.OpenForms.OfType<Dialog.Print.PrintSetupDialog>().FirstOrDefault(f => f.Visible);
+                if (dialog == null && ++ticks == 100)
+                {
+                    // Another dialog came instead: it is closed, so the test ends.
+                    System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().Close();
+                }
+                else if (dialog != null)
+                {
+                    timer.Stop();
+                    Func<string, Control> control = name => (Control)typeof(Dialog.Print.PrintSetupDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    printer = ((ComboBox)control("cmb_printer")).SelectedItem as string;
+                    Control page = control("ppc_preview");
+                    preview = new Bitmap(page.Width, page.Height);
+                    page.DrawToBitmap(preview, new Rectangle(Point.Empty, preview.Size));
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            Field<ToolStripMenuItem>("printToolStripMenuItem").PerformClick();
+
+            Assert.Equal("PDF", printer);
+            // The preview's page is the diagram as it prints: its background colour fills the page's margins.
+            Color background = m_view.Info.BackgroundColor;
+            Assert.Contains(Enumerable.Range(0, preview.Width / 4).SelectMany(x => Enumerable.Range(0, preview.Height / 4).Select(y => preview.GetPixel(x * 4, y * 4))),
+                c => c.ToArgb() == background.ToArgb());
         }
     }
 }
