@@ -18,10 +18,15 @@ namespace Host
     /// inputs to its outputs, upstream the other way; a start with a pair (a clicked wire) is
     /// traced upstream from its to-port and downstream from its from-port. The answer,
     /// rep_SoundFlow, carries the wires on the path as the XML DiagramView.ShowSoundFlow reads.
+    /// The hosted device sheets' set_trace_signal_path is answered the same way from the
+    /// connections each sheet made (add_cpt_connect / del_cpt_connect).
     /// </summary>
     public partial class DesignerHost
     {
         private const int DOWNSTREAM = 0x0001, UPSTREAM = 0x0002;
+
+        /// <summary>The connections of each device sheet (deviceGUID → from id, from port, to id, to port).</summary>
+        private readonly Dictionary<string, List<string[]>> m_connects = new Dictionary<string, List<string[]>>();
 
         /// <summary>The components of each device (devUID → component number → cptUID).</summary>
         private readonly Dictionary<string, Dictionary<string, string>> m_devCpts = new Dictionary<string, Dictionary<string, string>>();
@@ -136,6 +141,69 @@ namespace Host
             string node = cpts.Where(c => c.Value == (string)item.Element(uid)).Select(c => c.Key).FirstOrDefault();
             bool input = (int)item.Element(terminal) == 0;
             return ports.FirstOrDefault(p => p.Node == node && p.No == (string)item.Element(no) && p.Input == input);
+        }
+
+        /// <summary>
+        /// add_cpt_connect / del_cpt_connect: a connection of component ports ("Component/{id}",
+        /// "{type}:{no}"), kept as component id and port number.
+        /// </summary>
+        private void KeepConnects(bool add, string device, List<Dictionary<string, object>> vals)
+        {
+            if (!m_connects.ContainsKey(device))
+            {
+                m_connects[device] = new List<string[]>();
+            }
+            foreach (Dictionary<string, object> val in vals.Where(v => v.ContainsKey("from_cpt") && v.ContainsKey("to_cpt")))
+            {
+                string[] connect = { Last(val["from_cpt"]), Last(val["from_cpt_port"]), Last(val["to_cpt"]), Last(val["to_cpt_port"]) };
+                m_connects[device].RemoveAll(c => c.SequenceEqual(connect));
+                if (add)
+                {
+                    m_connects[device].Add(connect);
+                }
+            }
+        }
+
+        private static string Last(object text)
+        {
+            return text.ToString().Split('/', ':').Last();
+        }
+
+        /// <summary>
+        /// set_trace_signal_path: from each start port (cpt_id, cpt_port, direction in/out) the
+        /// connections upstream and downstream, a component passing its inputs to its outputs;
+        /// none when the sheet unsubscribes.
+        /// </summary>
+        private List<Dictionary<string, object>> TraceSignalPath(string device, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            List<string[]> connects;
+            m_connects.TryGetValue(device, out connects);
+            List<string[]> path = new List<string[]>();
+            if (connects != null && key.ContainsKey("subscribe") && key["subscribe"].ToString() != "0")
+            {
+                List<string[]>[] walked = { new List<string[]>(), new List<string[]>() };
+                System.Action<string, string, bool, bool> walk = null;
+                walk = (cpt, port, input, down) =>
+                {
+                    // Through the component (any port of it) when going down from an input or up from an output.
+                    foreach (string[] c in connects.Where(c => (down ? c[0] : c[2]) == cpt && (input == down || (down ? c[1] : c[3]) == port) && !walked[down ? 1 : 0].Contains(c)).ToList())
+                    {
+                        walked[down ? 1 : 0].Add(c);
+                        walk(down ? c[2] : c[0], down ? c[3] : c[1], down, down);
+                    }
+                };
+                foreach (Dictionary<string, object> val in vals.Where(v => v.ContainsKey("cpt_id") && v.ContainsKey("cpt_port")))
+                {
+                    bool input = val.ContainsKey("direction") && val["direction"].ToString() == "in";
+                    walk(val["cpt_id"].ToString(), val["cpt_port"].ToString(), input, false);
+                    walk(val["cpt_id"].ToString(), val["cpt_port"].ToString(), input, true);
+                }
+                path = walked[0].Union(walked[1]).ToList();
+            }
+            return path.Select(c => new Dictionary<string, object>
+            {
+                { "from_cpt_id", c[0] }, { "from_cpt_port", c[1] }, { "to_cpt_id", c[2] }, { "to_cpt_port", c[3] },
+            }).ToList();
         }
 
         private static string Uid(Dictionary<string, string> cpts, string node)

@@ -123,6 +123,13 @@ namespace Host
                 case "getData_cpt_licence":
                     answer = Licences(device, v);
                     break;
+                case "add_cpt_connect":
+                case "del_cpt_connect":
+                    KeepConnects(command == "add_cpt_connect", device, v);
+                    break;
+                case "set_trace_signal_path":
+                    answer = TraceSignalPath(device, k, v);
+                    break;
                 case "asc_cmd:copy_object":
                     // Kept on the host's clipboard; the designer re-reads it on the notify.
                     m_copyCadData = k["object_cad_data"].ToString();
