@@ -108,7 +108,6 @@ namespace Designer.Tests
         [Fact]
         public void PrintOpensTheSetupDialogWithThePdfPrinterAndAPreviewOfTheDiagram()
         {
-            Place(new PointF(200, 200));
             string printer = null;
             Bitmap preview = null;
             int ticks = 0;
@@ -119,6 +118,7 @@ namespace Designer.Tests
                 if (dialog == null && ++ticks == 100)
                 {
                     // Another dialog came instead: it is closed, so the test ends.
+                    timer.Stop();
                     System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().Close();
                 }
                 else if (dialog != null)
