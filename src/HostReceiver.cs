@@ -263,6 +263,11 @@ namespace Designer
                 return true;
             }
             ApplyNotify(key, values);
+            if (key == Core.CmdName.REPLY_SOUND_FLOW)
+            {
+                // The signal path the host traced (cmd_SoundFlow), shown on the device's diagram.
+                return m_localDB.GetControllerDiagramView(new Guid(values["devUID"].ToString())).ShowSoundFlow(values["xml"].ToString());
+            }
             return m_sequenceManager.ResistReceive(key, values);
         }
 

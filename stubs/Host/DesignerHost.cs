@@ -133,6 +133,13 @@ namespace Host
                 case "getData_cpt_licence":
                     answer = Licences(device, v);
                     break;
+                case "add_cpt_connect":
+                case "del_cpt_connect":
+                    KeepConnects(command == "add_cpt_connect", device, v);
+                    break;
+                case "set_trace_signal_path":
+                    answer = TraceSignalPath(device, k, v);
+                    break;
                 case "asc_cmd:copy_object":
                     // Kept on the host's clipboard (a parameter copy has no sheet data); the designer re-reads it on the notify.
                     m_copyCadData = k.ContainsKey("object_cad_data") ? k["object_cad_data"].ToString() : null;
@@ -350,6 +357,7 @@ namespace Host
                 case "cmd_existStyle": answer = "enabled"; values[answer] = System.IO.File.Exists(Store.ProjectStyleFile).ToString(); break;
                 case "cmd_DevSlot": answer = "name"; values[answer] = Slot(values); break;
                 case "cmd_CptVals": answer = "list"; CptVals(values, true); break;
+                case "cmd_SoundFlow": SoundFlow(info); return true;
             }
             if (answer != null)
             {
@@ -413,6 +421,7 @@ namespace Host
             ReplyLater("Add", command, Values(info));
             if (command == "cmd_Cpts")
             {
+                KeepCpts(info, true);
                 // The device reports the components it added.
                 Later(() => m_mainWindow.notify("ntf_AddCpt", info));
             }
@@ -434,6 +443,7 @@ namespace Host
             ReplyLater("Del", command, Values(info));
             if (command == "cmd_Cpts")
             {
+                KeepCpts(info, false);
                 // The device reports the components it removed.
                 Later(() => m_mainWindow.notify("ntf_DelCpt", info));
             }
