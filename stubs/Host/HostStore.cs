@@ -68,6 +68,11 @@ namespace Host
             }
             WorkingFolder = Path.Combine(Root, "Work", "Project");
             ReadTable(Path.Combine(Root, "preference.xml"), "preference");
+            if (Table("preference").Count == 0)
+            {
+                // The host's preferences at its first run: the sheets' audio flow (Ctrl+T toggles it) off.
+                Set("preference", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "pref_key", "Designer:Sheet:AudioFlow" }, { "pref_val", "False" } } });
+            }
         }
 
         /// <summary>
