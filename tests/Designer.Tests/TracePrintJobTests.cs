@@ -72,16 +72,22 @@ namespace Designer.Tests
             return node;
         }
 
+        private static List<T> Objects<T>(GoView sheet)
+        {
+            return ((Diagram.DesignerDocument)sheet.Document).GetTypeMatchObjects(sheet.Document, typeof(T)).OfType<T>().ToList();
+        }
+
         private DiagramLink Wire(DiagramNode from, DiagramNode to)
         {
             return (DiagramLink)m_view.CreateLink(from.GetRightPort(0), to.GetLeftPort(0));
         }
 
-        private void Mouse(string handler, PointF doc)
+        private void Mouse(string handler, PointF doc, GoView view = null)
         {
-            Point p = m_view.ConvertDocToView(doc);
+            view = view ?? m_view;
+            Point p = view.ConvertDocToView(doc);
             typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(m_view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+                .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
         }
 
         [Fact]
@@ -103,6 +109,46 @@ namespace Designer.Tests
                 .GetField("m_OrigLink2CopyLink", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
             Assert.True(Until(() => highlighted() != null && highlighted().Count > 0));
             Assert.Equal(new HashSet<DiagramLink> { ab, bc, ad }, new HashSet<DiagramLink>(highlighted().Keys));
+        }
+
+        [Fact]
+        public void SelectingAWireOnADeviceSheetWithTheAudioFlowOnHighlightsTheWiresOnItsPath()
+        {
+            // Delays on the DME sheet wired a → b → c and a → d with the mouse; Ctrl+T, then the wire b → c is selected.
+            string none = string.Empty;
+            Serializer.encode(ref none, new Dictionary<string, object>());
+            Assert.True(m_started.Receiver.set("designer_show_device_sheet", none, none));
+            Diagram.DMEDrawView dme = ((DesignerHost)m_started.Host).Frame.Sheets.OfType<Diagram.DMEDrawView>().Single();
+            var nodes = new List<Diagram.ProcessorComponentNode>();
+            foreach (PointF at in new[] { new PointF(100, 100), new PointF(300, 100), new PointF(500, 100), new PointF(300, 300) })
+            {
+                var placed = new List<Dictionary<string, object>>();
+                var dropped = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_db_key", "DME:Component:Delay" } } };
+                Assert.True(dme.GetAddObjectInfo(dropped, at, null, ref placed));
+                Sequence.SequencerInstance.instance().Request(Common.GuidCreator.NewGuid(), "seqcmd_objects_add",
+                    new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID }, { "cursor_point", Common.DesignerPoint.SimpleString(at) } }, placed, dme);
+                Assert.True(Until(() => Objects<Diagram.ProcessorComponentNode>(dme).Count == nodes.Count + 1 && !Sequence.SequencerInstance.instance().IsExecuting()));
+                nodes.Add(Objects<Diagram.ProcessorComponentNode>(dme).Single(n => !nodes.Contains(n)));
+            }
+            Func<int, int, Diagram.DesignerLink> wire = (from, to) =>
+            {
+                PointF start = nodes[from].Ports.OfType<Diagram.Port>().Single(p => p.Direction == Diagram.DesignerPortDirection.Right).Center;
+                PointF end = nodes[to].Ports.OfType<Diagram.Port>().Single(p => p.Direction == Diagram.DesignerPortDirection.Left).Center;
+                Mouse("OnMouseDown", start, dme);
+                Mouse("OnMouseMove", end, dme);
+                Mouse("OnMouseUp", end, dme);
+                Assert.True(Until(() => nodes[to].Links.Any() && !Sequence.SequencerInstance.instance().IsExecuting()));
+                return (Diagram.DesignerLink)nodes[to].Links.Single();
+            };
+            Diagram.DesignerLink ab = wire(0, 1), bc = wire(1, 2), ad = wire(0, 3);
+
+            dme.DoKeyDown(new KeyEventArgs(Keys.Control | Keys.T));
+            Assert.True(Until(() => dme.AudioFlowViewController.Visible));
+            dme.SelectObject(bc);
+
+            Assert.True(Until(() => bc.Trace == Diagram.DesignerLink.TraceType.Highlight));
+            Assert.Equal(new HashSet<Diagram.DesignerLink> { ab, bc }, new HashSet<Diagram.DesignerLink>(Objects<Diagram.DesignerLink>(dme).Where(l => l.Trace == Diagram.DesignerLink.TraceType.Highlight)));
+            Assert.Equal(Diagram.DesignerLink.TraceType.Light, ad.Trace);
         }
 
         [Fact]
