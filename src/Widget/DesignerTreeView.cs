@@ -262,9 +262,9 @@ namespace Designer.Widget
         {
             base.WndProc(ref m);
 
-            // Item counts change only through these messages, so the hint is re-evaluated after
-            // the base handler has inserted or deleted the item.
-            if (m.Msg == TVM_INSERTITEM || m.Msg == TVM_DELETEITEM)
+            // The hint is re-evaluated after the base handler has inserted or deleted an item;
+            // Mono's tree keeps its items without these messages, so also after each paint (0x000F).
+            if (m.Msg == TVM_INSERTITEM || m.Msg == TVM_DELETEITEM || m.Msg == 0x000F)
             {
                 UpdateInfoMessage();
             }
@@ -333,7 +333,10 @@ namespace Designer.Widget
             {
                 this.m_backMessage.Text = text;
                 this.m_backMessage.Width = this.DisplayRectangle.Width;
-                using (var g = this.CreateGraphics())
+                // Measured on the screen, not on the tree: the tree's CreateGraphics would make its
+                // window while the panel is still being built, and under Mono the window made again
+                // for the border style leaves this label's first window behind over the nodes.
+                using (var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
                 {
                     var size = g.MeasureString(this.m_backMessage.Text, this.m_backMessage.Font, this.m_backMessage.Width);
                     // The 40 added pixels give padding above and below the measured wrapped text.
