@@ -20,11 +20,20 @@ namespace Host
         /// A dialog that adds something, answered OK (dialog_result 1) with the request's own
         /// values and what it asks for: the next free unit id and the model's own label for a
         /// device, the first type of the object's definition for a component, card, block,
-        /// transmitter/receiver or Dante device, the label as given for a name. Null for the
-        /// dialogs that only confirm or inform.
+        /// transmitter/receiver or Dante device, the label as given for a name, the first speaker
+        /// model of the catalogue for an external speaker. Null for the dialogs that only confirm
+        /// or inform.
         /// </summary>
         private List<Dictionary<string, object>> DialogAnswer(string command, List<Dictionary<string, object>> asked)
         {
+            if (command == "main_window_show_external_devices_dialog")
+            {
+                // One speaker: the first model of the catalogue the sheets read, on its first way.
+                ExternalSpeakerMakerInfo.Category.Speaker speaker = ((DBExternalSpeaker)DesignerDatabaseInstance.instance().GetSupportedObject(ExternalSpeakerNode.DatabaseKey))
+                    .Makers.SelectMany(m => m.Categories).SelectMany(c => c.Speakers).FirstOrDefault(s => s.Ways.Count > 0);
+                return speaker == null ? null : new List<Dictionary<string, object>> { new Dictionary<string, object>
+                    { { "count", 1 }, { "extdev_model", speaker.Name }, { "extdev_speaker_way", speaker.Ways[0].Ports.Count } } };
+            }
             Dictionary<string, object> ask = asked.FirstOrDefault();
             if (ask == null || (command != "main_window_show_object_select_dialog" && command != "main_window_show_input_dialog"))
             {
@@ -49,7 +58,16 @@ namespace Host
             }
             else if (model != string.Empty)
             {
-                ComponentTypeInfo type = ProcessorComponent(model, dbKey)?.GetFirstComponentTypeInfo();
+                DBProcessorComponent component = ProcessorComponent(model, dbKey);
+                ComponentTypeInfo type = component?.GetFirstComponentTypeInfo();
+                // A type with a fixed component id stands once on a sheet: the first of the
+                // definition's types the sheet does not hold yet (cpt_added_list) is taken.
+                IEnumerable<Dictionary<string, object>> placed = ((ask.ContainsKey("cpt_added_list") ? ask["cpt_added_list"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>();
+                if (type != null && type.Ditails != null && type.Ditails.FixedComponentID != string.Empty)
+                {
+                    type = TypeNames(component).Select(component.GetComponentTypeInfo).FirstOrDefault(t => t != null
+                        && !placed.Any(p => p.ContainsKey("object_type_name") && p["object_type_name"].ToString() == t.ComponentTypeName));
+                }
                 if (type == null)
                 {
                     return null;
@@ -66,6 +84,11 @@ namespace Host
                 {
                     ok["label"] = typeName;
                 }
+            }
+            // The fields the user fills in the values box (e.g. several dev_add_unitids) are taken over the worked-out ones.
+            foreach (KeyValuePair<string, object> filled in HostFrame.Values(Frame.ValuesText).Take(1).SelectMany(r => r).Where(f => ok.ContainsKey(f.Key)).ToList())
+            {
+                ok[filled.Key] = filled.Value;
             }
             return new List<Dictionary<string, object>> { ok };
         }
@@ -103,15 +126,21 @@ namespace Host
         /// <summary>The name of the first type (ObjectType, DeviceType …) the object's definition file lists.</summary>
         private static string FirstTypeName(string dbKey)
         {
-            DBObject obj = DesignerDatabaseInstance.instance().GetSupportedObject(dbKey);
+            return TypeNames(DesignerDatabaseInstance.instance().GetSupportedObject(dbKey)).FirstOrDefault() ?? string.Empty;
+        }
+
+        /// <summary>The names of the types (ObjectType, ComponentType …) the object's definition file lists, in order.</summary>
+        private static IEnumerable<string> TypeNames(DBObject obj)
+        {
             if (obj == null || !System.IO.File.Exists(obj.FilePath))
             {
-                return string.Empty;
+                return Enumerable.Empty<string>();
             }
             XmlDocument doc = new XmlDocument();
             doc.Load(obj.FilePath);
-            XmlElement type = doc.SelectSingleNode("//*[substring(local-name(), string-length(local-name()) - 3) = 'Type' and @name]") as XmlElement;
-            return type != null ? type.GetAttribute("name") : string.Empty;
+            // A type listed for a range (min, max) is named here by its first: Block_{in}x{out} from 1 gives Block_1x1.
+            return doc.SelectNodes("//*[substring(local-name(), string-length(local-name()) - 3) = 'Type' and @name]").Cast<XmlElement>()
+                .Select(t => t.HasAttribute("min") ? System.Text.RegularExpressions.Regex.Replace(t.GetAttribute("name"), "{(in|out|num)}", t.GetAttribute("min")) : t.GetAttribute("name")).ToList();
         }
 
         /// <summary>
@@ -219,6 +248,15 @@ namespace Host
             {
                 DBDevice device = obj as DBDevice;
                 IEnumerable<string> keys = device != null ? device.DeviceTypeInfoList.Keys.Select(m => obj.DatabaseKey + "/" + m) : new[] { obj.DatabaseKey };
+                if (obj.DatabaseKey == DMEDCPComponent.DatabaseKey)
+                {
+                    // A DCP of each model the DCP definition lists, on the lowest unit id the sheet has no DCP of.
+                    IEnumerable<int> used = ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(DMEDCPComponent)).OfType<DMEDCPComponent>().Select(d => d.DCPUnitID);
+                    int unit = Enumerable.Range(0, DNVAL.DEVICE_DCP_MAX_COUNT).Except(used).DefaultIfEmpty(-1).First();
+                    items.AddRange(TypeNames(DesignerDatabaseInstance.instance().GetSupportedObject(DCP.DatabaseKey)).Where(m => unit >= 0).Select(m => Item(obj.DatabaseKey + "/" + m + " (unit " + unit + ")",
+                        PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS, new Dictionary<string, object> { { "object_db_key", obj.DatabaseKey }, { "dev_unit_id", unit.ToString() }, { "dev_model", m } })));
+                    continue;
+                }
                 items.AddRange(keys.Select(k => Item(k, PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS, new Dictionary<string, object> { { "object_db_key", k } })));
             }
             DeviceDrawView deviceView = sheet as DeviceDrawView;

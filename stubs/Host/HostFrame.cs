@@ -95,6 +95,13 @@ namespace Host
             get { return m_sheets.SelectedTab != null ? m_sheets.SelectedTab.Name : null; }
         }
 
+        /// <summary>The values box's key=value lines (a dialog's answer takes its first row's fields too).</summary>
+        public string ValuesText
+        {
+            get { return m_values.Text; }
+            set { m_values.Text = value; }
+        }
+
         /// <summary>The designer_* commands the designer takes (MACMD), without its own notifies.</summary>
         private static IEnumerable<string> Commands()
         {

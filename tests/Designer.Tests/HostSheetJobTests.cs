@@ -83,6 +83,28 @@ namespace Designer.Tests
         }
 
         [Fact]
+        public void DcpsDroppedFromThePaletteOfADmeSheetTakeTheNextFreeUnitIdsAndTheirTypes()
+        {
+            ProjectDrawView project;
+            DesignerHost host = Start(out project);
+            string answer;
+            Assert.True(host.SendCommand("designer_show_device_sheet", project.UniqueID, out answer, new List<Dictionary<string, object>>()));
+            DMEDrawView dme = host.Frame.Sheets.OfType<DMEDrawView>().Single();
+            Func<List<DMEDCPComponent>> dcps = () => ((DesignerDocument)dme.Document).GetTypeMatchObjects(dme.Document, typeof(DMEDCPComponent)).OfType<DMEDCPComponent>().ToList();
+
+            for (int n = 1; n <= 2; n++)
+            {
+                string item = host.Palette(dme).Single(i => i.Key.StartsWith(DMEDCPComponent.DatabaseKey + "/")).Value;
+                DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = item, CursorPoint = dme.PointToScreen(new Point(100, 100 * n)) };
+                typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dme, new object[] { drop });
+                Assert.True(Until(() => dcps().Count == n));
+            }
+
+            Assert.Equal(new[] { "0 DCP_0", "1 DCP_1" }, dcps().Select(d => d.DCPUnitID + " " + d.ComponentTypeName).OrderBy(t => t));
+            Assert.All(dcps(), d => Assert.Equal("DCP-M1", d.DCPModelName));
+        }
+
+        [Fact]
         public void ACommandSentWithTheValuesBoxChangesTheSheet()
         {
             ProjectDrawView project;

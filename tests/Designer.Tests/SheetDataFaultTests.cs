@@ -26,57 +26,11 @@ namespace Designer.Tests
             Core.ConnecterInterface.setInstance(null);
         }
 
-        /// <summary>
-        /// The host stand-in, with the host's dialogs named in Answers answered OK with the given
-        /// values (merged into the dialog's request row), as the user fills them in.
-        /// </summary>
-        class DialogsAnswered : Connector.IObject, IObject
-        {
-            public DesignerHost Host;
-            public Dictionary<string, Dictionary<string, object>> Answers = new Dictionary<string, Dictionary<string, object>>();
-
-            public bool get(string command, string key, ref string vals)
-            {
-                Dictionary<string, object> answer;
-                if (!Answers.TryGetValue(command, out answer))
-                {
-                    return ((Connector.IObject)Host).get(command, key, ref vals);
-                }
-                List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
-                Serializer.decode(ref rows, vals);
-                Dictionary<string, object> row = rows.FirstOrDefault() ?? new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> value in answer)
-                {
-                    row[value.Key] = value.Value;
-                }
-                vals = string.Empty;
-                Serializer.encode(ref vals, new List<Dictionary<string, object>> { row });
-                return true;
-            }
-
-            public bool request(string reqUID, string command, string key, string vals) { return ((Connector.IObject)Host).request(reqUID, command, key, vals); }
-            public bool reply(string reqUID, string command, string key, string vals, uint result, int progress) { return ((Connector.IObject)Host).reply(reqUID, command, key, vals, result, progress); }
-            public bool notify(string command, string key, string vals) { return ((Connector.IObject)Host).notify(command, key, vals); }
-            public bool add(string command, string key, string vals) { return ((Connector.IObject)Host).add(command, key, vals); }
-            public bool del(string command, string key, string vals) { return ((Connector.IObject)Host).del(command, key, vals); }
-            public bool set(string command, string key, string vals) { return ((Connector.IObject)Host).set(command, key, vals); }
-            public bool notify(string command, string info) { return ((IObject)Host).notify(command, info); }
-            public bool add(string command, string info) { return ((IObject)Host).add(command, info); }
-            public bool del(string command, string info) { return ((IObject)Host).del(command, info); }
-            public bool set(string command, string info) { return ((IObject)Host).set(command, info); }
-            public bool get(string command, ref string info) { return ((IObject)Host).get(command, ref info); }
-        }
-
-        private static Program.Started Start(out DialogsAnswered host)
+        private static Program.Started Start(out DesignerHost host)
         {
             PartADescriptors.Load();
-            DialogsAnswered answering = new DialogsAnswered();
-            Program.Started started = Program.Wire(receiver =>
-            {
-                answering.Host = new DesignerHost(receiver, receiver);
-                return answering;
-            });
-            host = answering;
+            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            host = (DesignerHost)started.Host;
             return started;
         }
 
@@ -115,9 +69,9 @@ namespace Designer.Tests
         }
 
         /// <summary>A device of the given model the host holds, with the fields the sheets read of it.</summary>
-        private static void HostDevice(DialogsAnswered host, string model, int unitId)
+        private static void HostDevice(DesignerHost host, string model, int unitId)
         {
-            host.Host.Store.Set("dev", new List<Dictionary<string, object>>
+            host.Store.Set("dev", new List<Dictionary<string, object>>
             {
                 new Dictionary<string, object>
                 {
@@ -130,29 +84,25 @@ namespace Designer.Tests
         [Fact]
         public void ExternalSpeakerDroppedOnTheProjectSheetIsAddedWithTheInputsOfItsWay()
         {
-            Program.Started started = Start(out DialogsAnswered host);
-            host.Answers["main_window_show_external_devices_dialog"] = new Dictionary<string, object>
-            {
-                { "count", 1 }, { "extdev_model", "Speaker 2-Way" }, { "extdev_speaker_way", 2 },
-            };
-            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Program.Started started = Start(out DesignerHost host);
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
 
             Drop(project, ExternalSpeakerNode.DatabaseKey, new Point(100, 100));
 
             Assert.True(Until(() => Nodes<ExternalSpeakerNode>(project).Count == 1));
             ExternalSpeakerInterface inputs = Nodes<ExternalSpeakerInterface>(project).Single();
-            Assert.Equal(new[] { "LF", "HF" }, Enumerable.Range(0, inputs.LeftPortsCount).Select(i => ((Port)inputs.GetLeftPort(i)).ToolTipName));
+            Assert.Equal(new[] { "IN" }, Enumerable.Range(0, inputs.LeftPortsCount).Select(i => ((Port)inputs.GetLeftPort(i)).ToolTipName));
         }
 
         [Fact]
         public void LinksOfAFixedConfigSheetAreDrawnFromPortToPort()
         {
-            Program.Started started = Start(out DialogsAnswered host);
+            Program.Started started = Start(out DesignerHost host);
             HostDevice(host, "PC-D-M1", 3);
 
-            Assert.True(Send(started, "designer_show_device_sheet", host.Host.Frame.CurrentSheet));
+            Assert.True(Send(started, "designer_show_device_sheet", host.Frame.CurrentSheet));
 
-            PCDDrawView pcd = host.Host.Frame.Sheets.OfType<PCDDrawView>().Single();
+            PCDDrawView pcd = host.Frame.Sheets.OfType<PCDDrawView>().Single();
             List<Link> links = pcd.Document.OfType<Link>().ToList();
             Assert.Equal(2, links.Count);
             foreach (Link link in links)
@@ -167,13 +117,9 @@ namespace Designer.Tests
         [Fact]
         public void UserDefinedBlockIsMadeOfTheSelectedComponentsOnADmeSheet()
         {
-            Program.Started started = Start(out DialogsAnswered host);
-            host.Answers["main_window_show_object_select_dialog"] = new Dictionary<string, object>
-            {
-                { "dialog_result", 1 }, { "object_type_name", "Block_2x2" },
-            };
-            Assert.True(Send(started, "designer_show_device_sheet", host.Host.Frame.CurrentSheet));
-            DMEDrawView dme = host.Host.Frame.Sheets.OfType<DMEDrawView>().Single();
+            Program.Started started = Start(out DesignerHost host);
+            Assert.True(Send(started, "designer_show_device_sheet", host.Frame.CurrentSheet));
+            DMEDrawView dme = host.Frame.Sheets.OfType<DMEDrawView>().Single();
             Drop(dme, "DME:Component:Delay", new Point(100, 100));
             Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 1));
             ProcessorComponentNode delay = Nodes<ProcessorComponentNode>(dme).Single();
@@ -186,17 +132,17 @@ namespace Designer.Tests
             Assert.True(Until(() => !Sequence.SequencerInstance.instance().IsExecuting()));
             ComponentBlock block = Nodes<ComponentBlock>(dme).Single();
             Assert.Same(block, delay.Parent);
-            Assert.Equal(2, block.LeftPortsCount);
-            Assert.Equal(2, block.RightPortsCount);
+            Assert.Equal(1, block.LeftPortsCount);
+            Assert.Equal(1, block.RightPortsCount);
         }
 
         [Fact]
         public void AddToLinkGroupOffersEachSpeakerOutputAndItsNewGroupMakesAZone()
         {
-            Program.Started started = Start(out DialogsAnswered host);
+            Program.Started started = Start(out DesignerHost host);
             HostDevice(host, "PC-D-M1", 3);
-            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
-            TuningDrawView tuning = host.Host.Frame.Sheets.OfType<TuningDrawView>().Single();
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            TuningDrawView tuning = host.Frame.Sheets.OfType<TuningDrawView>().Single();
             string key = string.Empty, vals = string.Empty;
             Serializer.encode(ref key, new Dictionary<string, object>());
             Serializer.encode(ref vals, new List<Dictionary<string, object>>());
@@ -227,12 +173,9 @@ namespace Designer.Tests
         [Fact]
         public void DevicesAddedWithSeveralUnitIdsStandApartOnTheProjectSheet()
         {
-            Program.Started started = Start(out DialogsAnswered host);
-            host.Answers["main_window_show_object_select_dialog"] = new Dictionary<string, object>
-            {
-                { "dialog_result", 1 }, { "dev_add_unitids", "5,6,7" }, { "dev_label", "AMP" },
-            };
-            ProjectDrawView project = host.Host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Program.Started started = Start(out DesignerHost host);
+            host.Frame.ValuesText = "dev_add_unitids=5,6,7";
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
 
             Drop(project, "Device:XMV/XMV8140", new Point(100, 100));
 
