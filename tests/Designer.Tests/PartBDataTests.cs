@@ -36,7 +36,7 @@ namespace Designer.Tests
             Assert.Equal("ProjectSheet", project.Type);
             Assert.Equal("TuningSheet", tuning.Type);
             Assert.IsType<DBDevice>(project.GetSupportedObjectDatabase("Device:MTX"));
-            Assert.IsType<DBTransmitter>(project.GetSupportedObjectDatabase("Transmitter"));
+            Assert.IsType<DBDanteDevice>(project.GetSupportedObjectDatabase("DanteDevice"));
             Assert.IsType<DBZone>(tuning.GetSupportedObjectDatabase("Zone"));
             Assert.Null(db.GetSupportedSheet("NoSuchSeries"));
         }
