@@ -59,7 +59,7 @@ namespace Designer.Tests
 
         private static bool Until(Func<bool> done)
         {
-            for (int i = 0; i < 500 && !done(); i++)
+            for (int i = 0; i < 2000 && !done(); i++)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(10);

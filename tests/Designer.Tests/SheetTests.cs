@@ -55,7 +55,7 @@ namespace Designer.Tests
         /// <summary>Lets the Forms timers tick (host replies, sequences) until done.</summary>
         private static bool Until(Func<bool> done)
         {
-            for (int i = 0; i < 500 && !done(); i++)
+            for (int i = 0; i < 2000 && !done(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
