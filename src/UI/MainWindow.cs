@@ -595,6 +595,10 @@ namespace Designer.UI
 		/// <param name="e"></param>
 		private void MainWindow_Load(object sender, EventArgs e)
 		{
+			// The right splitter is measured from the container's width, which the split container
+			// takes only once the form's handle exists; set while the window was built, it left the
+			// right side off the edge.
+			showRightSideJudgement();
 			// This flag is what lets the splitter handlers start saving sizes.
 			m_windowLoad = true;
 		}
