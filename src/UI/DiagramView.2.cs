@@ -304,6 +304,9 @@ namespace Designer.UI
                     }
                 }
                 Selection.AddRange(goCollection);
+                // The selection was cleared without the event, so the finished selection is told
+                // once here (the tool bar's Select All / Unselect All follow it).
+                RaiseSelectionFinished();
             }
             finally
             {

@@ -102,6 +102,21 @@ namespace Designer.Widget.PropertyGrid
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
+
+        /// <summary>
+        /// The child rows (Opacity) wrapped as CustomTab wraps the rows: Mono's grid asks this
+        /// converter, not the tab, for them, and the grid's edit handling reads a CustomDesc.
+        /// </summary>
+        public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
+        {
+            CustomDesc parent = (context != null) ? context.PropertyDescriptor as CustomDesc : null;
+            PropertyDescriptorCollection props = new PropertyDescriptorCollection(null);
+            foreach (PropertyDescriptor p in base.GetProperties(context, value, attributes))
+            {
+                props.Add((p is CustomDesc) ? p : new CustomDesc(p, (parent != null) ? parent.LocalDB : null));
+            }
+            return props;
+        }
     }
 
     /// <summary>

@@ -110,8 +110,10 @@ namespace Northwoods.Go
                 Changed(ChangedZOrder, cur, obj, NullRect, idx, obj, NullRect);
                 return;
             }
+            GoObject.Moving = obj;
             if (obj.myParent != null) obj.myParent.Remove(obj);
             else if (obj.myLayer != null) obj.myLayer.Remove(obj);
+            GoObject.Moving = null;
             if (idx < 0) idx = 0;
             if (idx > myChildren.Count) idx = myChildren.Count;
             GoLayer oldLayer = obj.Layer;

@@ -79,8 +79,10 @@ namespace Northwoods.Go
         {
             if (obj == null) return;
             if (obj.myLayer == this && obj.myParent == null) return;
+            GoObject.Moving = obj;
             if (obj.myParent != null) obj.myParent.Remove(obj);
             else if (obj.myLayer != null) obj.myLayer.Remove(obj);
+            GoObject.Moving = null;
             if (idx < 0 || idx > myObjects.Count) idx = myObjects.Count;
             myObjects.Insert(idx, obj);
             obj.myLayer = this;

@@ -546,6 +546,9 @@ namespace Northwoods.Go
             return copy;
         }
 
+        // The object being moved to another layer or group: taking it out on the way deletes nothing.
+        internal static GoObject Moving;
+
         // Called on an object and all its children after the layer of its top-level object changed
         // (mainObj: the object actually added to or removed from a layer or group).
         internal virtual void OnLayerChanged(GoLayer oldLayer, GoLayer newLayer, GoObject mainObj)
