@@ -178,6 +178,7 @@ namespace Designer.Sequence
 					goNode.No = no;
 					goNode.Info.SetLabel(doc.GetNotSufferIDiagramNodeLabel(goNode));
 				}
+				view.RaiseSelectionFinished();
 				RectangleF my4aecBound = RectangleF.Empty;
 				RectangleF pwrUnitinBound = RectangleF.Empty;
 				RectangleF pwrUnitoutBound = RectangleF.Empty;

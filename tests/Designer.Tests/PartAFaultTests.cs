@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Designer.Core;
+using Designer.Memory;
+using Designer.ObjectInsert;
+using Designer.UI;
+using Designer.Widget.PropertyGrid;
+using Host;
+using Northwoods.Go;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// Faults seen in the main window's diagram and Properties panel, tried as a person does:
+    /// the program wired to the host stand-in, two PEQ components on the current device diagram.
+    /// </summary>
+    public class PartAFaultTests : IDisposable
+    {
+        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
+        private readonly Program.Started m_started;
+        private readonly List<string> m_sent = new List<string>();
+        private readonly DiagramView m_view;
+        private readonly DiagramNode m_a;
+        private readonly DiagramNode m_b;
+
+        public PartAFaultTests()
+        {
+            Assert.True(PartADescriptors.Load());
+            m_started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            ConnecterInterface.setInstance(new Tap((IObject)m_started.Host, m_sent));
+            m_started.MainWindow.Show();
+            m_view = (DiagramView)Field<DeviceTabControl>("deviceTabControl").GetCurrentView();
+            m_a = Place(new PointF(200, 200));
+            m_b = Place(new PointF(300, 400));
+        }
+
+        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
+        public void Dispose()
+        {
+            Connector.ConnectorInterface.setInstance(null);
+            ConnecterInterface.setInstance(null);
+            m_started.MainWindow.Dispose();
+        }
+
+        private T Field<T>(string name)
+        {
+            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
+        }
+
+        private void Click(string menuItem)
+        {
+            Field<ToolStripMenuItem>(menuItem).PerformClick();
+        }
+
+        private static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        private bool Idle()
+        {
+            return !((Sequence.SequenceManager)m_started.LocalDatabase.GetControllerObject(typeof(Sequence.SequenceManager))).IsExecuting();
+        }
+
+        private List<DiagramNode> Nodes()
+        {
+            return m_view.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().ToList();
+        }
+
+        private DiagramNode Place(PointF location)
+        {
+            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
+            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], m_view.Device.ID, "PEQ", m_view.GridCellSize);
+            int no = 0;
+            m_view.DiagramDoc.GetNextComponentNo(ref no);
+            node.No = no;
+            node.Location = location;
+            var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
+            Assert.True(m_view.EditAdd(new List<object> { entry }, false));
+            Assert.True(Until(() => m_view.Document.Contains(node) && Idle()));
+            return node;
+        }
+
+        [Fact]
+        public void AWireFromAComponentToItsOwnInputIsRefused()
+        {
+            DiagramPort output = (DiagramPort)m_a.GetRightPort(0);
+            Assert.False(output.IsValidLink(m_a.GetLeftPort(0)));
+            Assert.True(output.IsValidLink(m_b.GetLeftPort(0)));
+        }
+
+        [Fact]
+        public void DeletingAWiredComponentTakesItsWiresAndUndoBringsThemBack()
+        {
+            m_view.StartTransaction();
+            IGoLink wire = m_view.CreateLink(m_a.GetRightPort(0), m_b.GetLeftPort(0));
+            m_view.FinishTransaction("New Link");
+            m_view.Selection.Select(m_a);
+            Click("deleteToolStripMenuItem");
+            Assert.True(Until(() => Nodes().Count == 1 && Idle()));
+            Assert.Null(wire.GoObject.Document);
+            Assert.Equal(0, m_b.GetLeftPort(0).LinksCount);
+
+            Click("undoToolStripMenuItem");
+            Assert.True(Until(() => Nodes().Count == 2 && Idle()));
+            Assert.Same(m_view.Document, wire.GoObject.Document);
+            Assert.Same(m_b.GetLeftPort(0), wire.ToPort);
+        }
+
+        [Fact]
+        public void APastedComponentGetsItsOwnUidNumberAndLabel()
+        {
+            m_view.Selection.Select(m_a);
+            Click("copyToolStripMenuItem");
+            Assert.True(Until(Idle));
+            Click("pasteToolStripMenuItem");
+            Assert.True(Until(() => Nodes().Count == 3 && Idle()));
+            DiagramNode copy = Nodes().Single(n => n != m_a && n != m_b);
+            Assert.NotEqual(Guid.Empty, copy.UID);
+            Assert.NotEqual(m_a.UID, copy.UID);
+            Assert.DoesNotContain(Nodes(), n => n != copy && (n.No == copy.No || n.Label.Text == copy.Label.Text));
+            Assert.Contains(m_sent, s => s.StartsWith("add cmd_Cpts ") && s.Contains(copy.UID.ToString("B")));
+        }
+
+        [Fact]
+        public void SelectAllEnablesTheToolBarsUnselectAll()
+        {
+            m_view.Selection.Clear();
+            Click("selectAllToolStripMenuItem");
+            Assert.Equal(m_view.Document.Count, m_view.Selection.Count);
+            ToolStripButton unselect = (ToolStripButton)typeof(MainWindow).GetProperty("toolStripBtn_UnSelectAll", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
+            Assert.True(unselect.Enabled);
+        }
+
+        [Fact]
+        public void ChangingAComponentsFormInThePropertiesPanelChangesTheComponent()
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                ObjectInsertDialog dialog = System.Windows.Forms.Application.OpenForms.OfType<ObjectInsertDialog>().FirstOrDefault(f => f.Visible);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    Descendants(dialog).OfType<ListBox>().Single().SelectedIndex = 1;
+                    ((Button)dialog.AcceptButton).PerformClick();
+                }
+            };
+            timer.Start();
+            var context = new Context(m_a.Info, new CustomDesc(TypeDescriptor.GetProperties(m_a.Info)["Type"], m_started.LocalDatabase));
+
+            object form = new ComponentTypeEditor().EditValue(context, null, m_a.Info.Type);
+            Assert.Equal("1ch 2Band", form);
+            Assert.Equal("1ch 2Band", m_a.Type);
+            Assert.Equal(2, m_a.Component.Ditail.ContainsKey("band") ? int.Parse(m_a.Component.Ditail["band"]) : 0);
+        }
+
+        [Fact]
+        public void TypingABackgroundOpacityInThePropertiesPanelChangesTheComponent()
+        {
+            m_view.Selection.Select(m_a);
+            m_view.RaiseSelectionFinished();
+            PropertiesPanel panel = Field<PropertiesPanel>("m_propertiesPanel");
+            propertyGrid grid = (propertyGrid)typeof(PropertiesPanel).GetField("propertyGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            GridItem back = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Background Color");
+            back.Expanded = true;
+            GridItem opacity = back.GridItems["Opacity"];
+
+            // What the grid does with a typed value: set the row, then tell the grid it changed.
+            opacity.PropertyDescriptor.SetValue(back.Value, (byte)100);
+            typeof(propertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(opacity, (byte)255) });
+            Assert.Equal(100, m_a.Info.BackColor.A);
+        }
+
+        private static IEnumerable<Control> Descendants(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control d in Descendants(child)) yield return d;
+            }
+        }
+
+        /// <summary>What the property grid hands a type editor: the edited object and its row.</summary>
+        private class Context : ITypeDescriptorContext
+        {
+            public Context(object instance, PropertyDescriptor desc) { Instance = instance; PropertyDescriptor = desc; }
+            public IContainer Container { get { return null; } }
+            public object Instance { get; private set; }
+            public PropertyDescriptor PropertyDescriptor { get; private set; }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+            public object GetService(Type serviceType) { return null; }
+        }
+
+        /// <summary>The main window's link to the host, keeping what goes through as "verb command json".</summary>
+        private class Tap : IObject
+        {
+            private readonly IObject m_host;
+            private readonly List<string> m_sent;
+            public Tap(IObject host, List<string> sent) { m_host = host; m_sent = sent; }
+            public bool notify(string key, string info) { m_sent.Add("ntf " + key + " " + info); return m_host.notify(key, info); }
+            public bool add(string key, string info) { m_sent.Add("add " + key + " " + info); return m_host.add(key, info); }
+            public bool del(string key, string info) { m_sent.Add("del " + key + " " + info); return m_host.del(key, info); }
+            public bool set(string key, string info) { m_sent.Add("set " + key + " " + info); return m_host.set(key, info); }
+            public bool get(string key, ref string info) { return m_host.get(key, ref info); }
+        }
+    }
+}
