@@ -166,18 +166,7 @@ namespace Designer.Sequence
 				// Units added below are appended to this same collection so they are registered on
 				// the device with the pasted parts.
 				m_pasteObjects = (doc as DiagramDoc).GetPasteObjects();
-				// A pasted component is a new one: its own UID, the next number and a unique label,
-				// as Duplicate gives (the copy came without a UID).
-				foreach (GoObject goObj in m_pasteObjects)
-				{
-					DiagramNode goNode = goObj as DiagramNode;
-					if (goNode == null) continue;
-					int no = 0;
-					doc.GetNextComponentNo(ref no);
-					goNode.UID = Guid.NewGuid();
-					goNode.No = no;
-					goNode.Info.SetLabel(doc.GetNotSufferIDiagramNodeLabel(goNode));
-				}
+				(doc as DiagramDoc).RenewPasteObjects();
 				view.RaiseSelectionFinished();
 				RectangleF my4aecBound = RectangleF.Empty;
 				RectangleF pwrUnitinBound = RectangleF.Empty;

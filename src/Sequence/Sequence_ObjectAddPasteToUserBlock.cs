@@ -178,18 +178,7 @@ namespace Designer.Sequence
                 // From here on m_pasteObjects holds the pasted objects plus any slot or card nodes
                 // added below. Later steps read it, so additions must be appended to it.
                 m_pasteObjects = doc.GetPasteObjects();
-                // A pasted component is a new one: its own UID, the next number and a unique
-                // label, as Duplicate gives (the copy came without a UID).
-                foreach (GoObject obj in m_pasteObjects)
-                {
-                    DiagramNode node = obj as DiagramNode;
-                    if (node == null) continue;
-                    int no = 0;
-                    doc.GetNextComponentNo(ref no);
-                    node.UID = Guid.NewGuid();
-                    node.No = no;
-                    node.Info.SetLabel(doc.GetNotSufferIDiagramNodeLabel(node));
-                }
+                doc.RenewPasteObjects();
 
                 RectangleF slotin = RectangleF.Empty;
                 RectangleF slotout = RectangleF.Empty;

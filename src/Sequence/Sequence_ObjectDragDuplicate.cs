@@ -176,6 +176,7 @@ namespace Designer.Sequence
                 view.BaseCopySelection(dragSelection, (SizeF)Info["sizefOffset"], (bool)Info["boolGrid"]);
 
                 m_pasteObjects = srcDoc.GetPasteObjects();
+                srcDoc.RenewPasteObjects();
 
                 #region ユーザブロック上への貼り付け対策
                 // リンク以外の貼り付けオブジェクトのParentがない場合かつ

@@ -762,6 +762,24 @@ namespace Designer.UI
             return m_pasteObjects ?? new GoCollection();
         }
 
+        /// <summary>
+        /// The pasted components are new ones (their copies came without a UID): each gets its own
+        /// UID, the next number and a unique label, as Duplicate gives.
+        /// </summary>
+        public void RenewPasteObjects()
+        {
+            foreach (GoObject obj in GetPasteObjects())
+            {
+                DiagramNode node = obj as DiagramNode;
+                if (node == null) continue;
+                int no = 0;
+                GetNextComponentNo(ref no);
+                node.UID = Guid.NewGuid();
+                node.No = no;
+                node.Info.SetLabel(GetNotSufferIDiagramNodeLabel(node));
+            }
+        }
+
         public void ClearPasteObjectsInfo()
         {
             m_pasteObjects = new GoCollection();

@@ -14,7 +14,12 @@ namespace Designer.Widget
 		/// </summary>
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			PropertyDescriptorCollection ret = base.GetProperties(context, value, attributes);
+			// A copy that can be changed (Mono's FontConverter gives a read-only collection).
+			PropertyDescriptorCollection ret = new PropertyDescriptorCollection(null);
+			foreach (PropertyDescriptor each in base.GetProperties(context, value, attributes))
+			{
+				ret.Add(each);
+			}
 			PropertyDescriptor pd;
 			pd = ret.Find("GdiCharSet", true);
 			if (pd != null)
