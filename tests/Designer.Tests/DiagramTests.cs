@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Core;
 using Designer.Memory;
@@ -133,13 +132,7 @@ namespace Designer.Tests
             var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
             Assert.True(view.EditAdd(new List<object> { entry }, false));
 
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!view.Document.Contains(node) && DateTime.Now < end)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            Assert.True(view.Document.Contains(node));
+            Assert.True(TestHost.Until(() => view.Document.Contains(node)));
             Assert.Equal(m_component.Inputs.Count, node.LeftPortsCount);
             Assert.Equal(m_component.Outputs.Count, node.RightPortsCount);
             Assert.Equal("In 2", (node.GetLeftPort(1) as DiagramPort).Channel.Name);

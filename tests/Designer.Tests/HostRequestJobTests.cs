@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Common;
-using Designer.Database;
 using Designer.Diagram;
-using Designer.Sequence;
 using Host;
 using Xunit;
 
@@ -18,74 +15,15 @@ namespace Designer.Tests
     /// The requests of the sheets' context menus and tool bars, answered by the host stand-in:
     /// the program's own start wiring, the items' own handlers.
     /// </summary>
-    public class HostRequestJobTests : IDisposable
+    public class HostRequestJobTests : TestHost
     {
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
-        public void Dispose()
-        {
-            Connector.ConnectorInterface.setInstance(null);
-            Core.ConnecterInterface.setInstance(null);
-        }
-
-        private static Program.Started Start()
-        {
-            PartADescriptors.Load();
-            return Program.Wire(receiver => new DesignerHost(receiver, receiver));
-        }
-
-        private static DesignerHost Host(Program.Started started)
-        {
-            return (DesignerHost)started.Host;
-        }
-
-        private static string Encode(Dictionary<string, object> key)
-        {
-            string text = string.Empty;
-            Serializer.encode(ref text, key);
-            return text;
-        }
-
-        private static string Vals(params Dictionary<string, object>[] vals)
-        {
-            string text = string.Empty;
-            Serializer.encode(ref text, vals.ToList());
-            return text;
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        private static List<T> Nodes<T>(DesignerDrawView view)
-        {
-            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
-        }
-
         /// <summary>The host's devices placed on the Project sheet (its add_restore_device request).</summary>
         private static ProjectDrawView ProjectWithDevices(Program.Started started)
         {
-            ProjectDrawView project = Host(started).Frame.Sheets.OfType<ProjectDrawView>().Single();
-            Assert.True(started.Receiver.request(GuidCreator.NewGuid(), "view_cmd:add_restore_device", Encode(new Dictionary<string, object>()), Vals()));
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            RestoreDevices(started);
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
             return project;
-        }
-
-        /// <summary>The sheet of each device the host holds, as the host's menu opens them.</summary>
-        private static T DeviceSheet<T>(Program.Started started)
-        {
-            Assert.True(started.Receiver.set("designer_show_device_sheet", Encode(new Dictionary<string, object> { { "sheet_uniq_id", Host(started).Frame.CurrentSheet } }), Vals()));
-            return Host(started).Frame.Sheets.OfType<T>().Single();
-        }
-
-        private static void Invoke(object target, string handler)
-        {
-            target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
         }
 
         /// <summary>The host's windows shown over its frame whose title starts so.</summary>
@@ -101,7 +39,7 @@ namespace Designer.Tests
             ProjectDrawView project = ProjectWithDevices(started);
             DeviceNode dme = Nodes<DeviceNode>(project).Single(n => n.ModelName == "DME-M1");
             // The device comes online, as the host tells it.
-            started.Receiver.notify("ntf_cmd:set_dev", Encode(new Dictionary<string, object>()),
+            started.Receiver.notify("ntf_cmd:set_dev", Key(new Dictionary<string, object>()),
                 Vals(new Dictionary<string, object> { { "dev_uniq_id", dme.DeviceUID }, { "dev_status", "online" } }));
             Assert.True(Until(() => dme.CanDeviceMute()));
 
@@ -120,7 +58,7 @@ namespace Designer.Tests
             DMEDrawView sheet = DeviceSheet<DMEDrawView>(started);
             DMEToolBar toolBar = (DMEToolBar)sheet.ToolBar;
 
-            Invoke(toolBar, "OnClickPeakHoldEnable");
+            Press(toolBar, "OnClickPeakHoldEnable");
             Assert.True(Until(() => toolBar.PeakHoldEnable));
             toolBar.PeakHoldEnable = false;
             Assert.True(sheet.RequestGetPeakHold());
@@ -132,18 +70,12 @@ namespace Designer.Tests
         {
             Program.Started started = Start();
             DMEDrawView sheet = DeviceSheet<DMEDrawView>(started);
-            DBProcessorComponent mixer = ((DBDevice)DesignerDatabaseInstance.instance().GetSupportedObject("Device:DME"))
-                .GetProcessorComponents(sheet.ModelName).Single(k => k.DatabaseKey == "DME:Component:Mixer");
-            var placed = new List<Dictionary<string, object>>();
-            Assert.True(sheet.GetAddObjectInfo(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_db_key", mixer.DatabaseKey } } }, new PointF(100, 100), null, ref placed));
-            SequencerInstance.instance().Request(GuidCreator.NewGuid(), "seqcmd_objects_add",
-                new Dictionary<string, object> { { "sheet_uniq_id", sheet.UniqueID }, { "cursor_point", DesignerPoint.SimpleString(new PointF(100, 100)) } }, placed, sheet);
-            Assert.True(Until(() => Nodes<ProcessorComponentNode>(sheet).Count == 1));
+            Place(sheet, new Dictionary<string, object> { { "object_db_key", "DME:Component:Mixer" } }, new PointF(100, 100));
             sheet.Selection.Select(Nodes<ProcessorComponentNode>(sheet)[0]);
 
             sheet.OnClickOpenEditor(null, EventArgs.Empty);
             Assert.Single(Windows(started, "Component Editor"));
-            Invoke(sheet.ToolBar, "OnClickRemoteControlList");
+            Press(sheet.ToolBar, "OnClickRemoteControlList");
             Assert.Single(Windows(started, "remote_control_list - DME"));
 
             sheet.OnClickCloseAllEditor(null, EventArgs.Empty);

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Designer.Core;
-using Designer.Memory;
 using Designer.UI;
-using Host;
 using Xunit;
 
 namespace Designer.Tests
@@ -18,9 +15,8 @@ namespace Designer.Tests
     /// (as StartTests), two PEQ components placed on the current device diagram, then the menu
     /// items clicked; dialogs are answered by finding the open form.
     /// </summary>
-    public class MainWindowJobTests : IDisposable
+    public class MainWindowJobTests : TestHost
     {
-        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
         private readonly Program.Started m_started;
         private readonly Tap m_tap;
         private readonly DiagramView m_view;
@@ -29,42 +25,24 @@ namespace Designer.Tests
 
         public MainWindowJobTests()
         {
-            Assert.True(PartADescriptors.Load());
-            m_started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            m_started = Start();
             m_tap = new Tap((IObject)m_started.Host);
             ConnecterInterface.setInstance(m_tap);
             m_started.MainWindow.Show();
-            m_view = (DiagramView)Field<DeviceTabControl>("deviceTabControl").GetCurrentView();
-            m_a = Place(new PointF(200, 200));
-            m_b = Place(new PointF(300, 400));
+            m_view = CurrentView(m_started);
+            m_a = PlacePeq(m_view, new PointF(200, 200));
+            m_b = PlacePeq(m_view, new PointF(300, 400));
         }
 
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            Connector.ConnectorInterface.setInstance(null);
-            ConnecterInterface.setInstance(null);
+            base.Dispose();
             m_started.MainWindow.Dispose();
-        }
-
-        private T Field<T>(string name)
-        {
-            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
         }
 
         private void Click(string menuItem)
         {
-            Field<ToolStripMenuItem>(menuItem).PerformClick();
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
+            Field<ToolStripMenuItem>(m_started.MainWindow, menuItem).PerformClick();
         }
 
         /// <summary>Answers the next dialog of type T with its accept button, once it is shown.</summary>
@@ -87,20 +65,6 @@ namespace Designer.Tests
         private List<DiagramNode> Nodes()
         {
             return m_view.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().ToList();
-        }
-
-        private DiagramNode Place(PointF location)
-        {
-            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
-            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], m_view.Device.ID, "PEQ", m_view.GridCellSize);
-            int no = 0;
-            m_view.DiagramDoc.GetNextComponentNo(ref no);
-            node.No = no;
-            node.Location = location;
-            var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
-            Assert.True(m_view.EditAdd(new List<object> { entry }, false));
-            Assert.True(Until(() => m_view.Document.Contains(node) && !Manager().IsExecuting()));
-            return node;
         }
 
         private Sequence.SequenceManager Manager()
@@ -182,13 +146,12 @@ namespace Designer.Tests
         [Fact]
         public void ParameterSetsAddSendsTheSetAndShowsItAfterTheHostsReply()
         {
-            ParameterSetsPanel panel = Field<ParameterSetsPanel>("m_prmGroupPanel");
+            ParameterSetsPanel panel = Field<ParameterSetsPanel>(m_started.MainWindow, "m_prmGroupPanel");
             AnswerWhenShown<textInputDialog>(d => d.textBox_value.Text = "Lobby");
-            typeof(ParameterSetsPanel).GetMethod("toolStripButtonAddGroup_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(panel, new object[] { panel, EventArgs.Empty });
+            Press(panel, "toolStripButtonAddGroup_Click");
 
             Assert.Contains(m_tap.Sent, s => s.StartsWith("add cmd_venuePrmGroup ") && s.Contains("\"name\":\"Lobby\""));
-            TreeView tree = (TreeView)typeof(ParameterSetsPanel).GetField("grpTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+            TreeView tree = Field<TreeView>(panel, "grpTreeView");
             Assert.True(Until(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == "Lobby")));
         }
 

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Designer.Core;
 using Designer.Memory;
 using Designer.UI;
-using Host;
 using Xunit;
 
 namespace Designer.Tests
@@ -18,47 +16,24 @@ namespace Designer.Tests
     /// panel's buttons pressed and its dialogs answered; what the host tells back shows in the
     /// panel.
     /// </summary>
-    public class NotifyJobTests : IDisposable
+    public class NotifyJobTests : TestHost
     {
-        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
         private readonly Program.Started m_started;
         private readonly LocalDatabase m_db;
         private readonly DiagramView m_view;
 
         public NotifyJobTests()
         {
-            Assert.True(PartADescriptors.Load());
-            m_started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            m_started = Start();
             m_db = m_started.LocalDatabase;
             m_started.MainWindow.Show();
-            m_view = (DiagramView)Field<DeviceTabControl>(m_started.MainWindow, "deviceTabControl").GetCurrentView();
+            m_view = CurrentView(m_started);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Connector.ConnectorInterface.setInstance(null);
-            ConnecterInterface.setInstance(null);
+            base.Dispose();
             m_started.MainWindow.Dispose();
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        private static void Press(object owner, string handler)
-        {
-            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { owner, EventArgs.Empty });
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
         }
 
         /// <summary>Answers the next shown form that has a button with the given text.</summary>
@@ -69,7 +44,7 @@ namespace Designer.Tests
             {
                 foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
                 {
-                    Button press = Controls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
+                    Button press = All(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
                     if (press != null)
                     {
                         timer.Stop();
@@ -82,11 +57,6 @@ namespace Designer.Tests
             timer.Start();
         }
 
-        private static IEnumerable<Control> Controls(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
-        }
-
         private static void Name(string name)
         {
             AnswerWhenShown("OK", f => ((textInputDialog)f).textBox_value.Text = name);
@@ -95,13 +65,7 @@ namespace Designer.Tests
         /// <summary>A PEQ placed on the current device diagram; the device knows it once the host reports it.</summary>
         private DiagramNode PlacePeq()
         {
-            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
-            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], m_view.Device.ID, "PEQ", m_view.GridCellSize);
-            int no = 0;
-            m_view.DiagramDoc.GetNextComponentNo(ref no);
-            node.No = no;
-            node.Location = new PointF(200, 200);
-            Assert.True(m_view.EditAdd(new List<object> { new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } } }, false));
+            DiagramNode node = PlacePeq(m_view, new PointF(200, 200));
             Assert.True(Until(() => m_view.Device.GetDiagramObject(node.No) != null));
             return node;
         }
@@ -117,7 +81,7 @@ namespace Designer.Tests
             SumParameterGroup set = m_db.ParameterGroups.Single();
 
             tree.SelectedNode = tree.Nodes[0];
-            AnswerWhenShown("OK", f => Controls(f).OfType<CheckBox>().First(c => c.Visible && c.Enabled).Checked = true);
+            AnswerWhenShown("OK", f => All(f).OfType<CheckBox>().First(c => c.Visible && c.Enabled).Checked = true);
             Press(panel, "toolStripButtonAddDevice_Click");
             Assert.True(Until(() => tree.Nodes[0].Nodes.Count == 1));
             Assert.Equal("512", set.Items.Single().Address);

@@ -135,13 +135,8 @@ namespace Designer.Tests
                 var drop = new DragEventArgs(new DataObject(peq), 0, 10, 10, DragDropEffects.Copy, DragDropEffects.Copy);
                 typeof(DiagramView).GetMethod("DoExternalDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(view, new object[] { drop });
 
-                System.DateTime end = System.DateTime.Now.AddSeconds(10);
                 System.Func<DiagramNode> placed = () => view.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().FirstOrDefault();
-                while (placed() == null && System.DateTime.Now < end)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(5);
-                }
+                TestHost.Until(() => placed() != null);
                 Assert.Equal("PEQ", placed().Category.DispName);
             }
         }

@@ -11,11 +11,6 @@ namespace Designer.Tests
     /// <summary>The resources the forms read are built into the program.</summary>
     public class ResourcesTests
     {
-        private static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        }
-
         [Fact]
         public void MainWindowMenusCarryTheirCaptions()
         {
@@ -23,7 +18,7 @@ namespace Designer.Tests
             // InitializeComponent reads the captions through ComponentResourceManager(typeof(MainWindow)).
             using (var window = new MainWindow(new LocalDatabase(null, 0)))
             {
-                List<ToolStripMenuItem> top = All(window).OfType<MenuStrip>().First().Items.OfType<ToolStripMenuItem>().ToList();
+                List<ToolStripMenuItem> top = TestHost.All(window).OfType<MenuStrip>().First().Items.OfType<ToolStripMenuItem>().ToList();
                 Assert.Equal("&File", top[0].Text);
 
                 // ToolStripMenuItem_BirdEyeView_Click picks the bird's-eye state by these captions.

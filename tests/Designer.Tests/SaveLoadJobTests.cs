@@ -1,18 +1,13 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
-using Designer.Core;
 using Designer.Database;
 using Designer.Diagram;
 using Designer.Memory;
-using Designer.Sequence;
 using Designer.UI;
-using Host;
 using Northwoods.Go;
 using Xunit;
 
@@ -23,80 +18,22 @@ namespace Designer.Tests
     /// lives in the test's own folder), saved as a person saves, then started again as after a
     /// restart.
     /// </summary>
-    public class SaveLoadJobTests : IDisposable
+    public class SaveLoadJobTests : TestHost
     {
-        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
         private readonly List<Program.Started> m_starts = new List<Program.Started>();
 
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            Connector.ConnectorInterface.setInstance(null);
-            ConnecterInterface.setInstance(null);
+            base.Dispose();
             m_starts.ForEach(s => s.MainWindow.Dispose());
         }
 
-        private Program.Started Start()
+        /// <summary>A start of its own, as after a restart: the links of an earlier start dropped first.</summary>
+        private Program.Started Restart()
         {
-            Connector.ConnectorInterface.setInstance(null);
-            ConnecterInterface.setInstance(null);
-            Assert.True(PartADescriptors.Load());
-            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
-            m_starts.Add(started);
-            return started;
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        private static DiagramView CurrentView(Program.Started started)
-        {
-            return (DiagramView)Field<DeviceTabControl>(started.MainWindow, "deviceTabControl").GetCurrentView();
-        }
-
-        private static bool Idle(Program.Started started)
-        {
-            return !((SequenceManager)started.LocalDatabase.GetControllerObject(typeof(SequenceManager))).IsExecuting();
-        }
-
-        private static DiagramNode Place(Program.Started started, PointF location)
-        {
-            DiagramView view = CurrentView(started);
-            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
-            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], view.Device.ID, "PEQ", view.GridCellSize);
-            int no = 0;
-            view.DiagramDoc.GetNextComponentNo(ref no);
-            node.No = no;
-            node.Location = location;
-            Assert.True(view.EditAdd(new List<object> { new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } } }, false));
-            Assert.True(Until(() => view.Document.Contains(node) && Idle(started)));
-            return node;
-        }
-
-        private static List<T> Nodes<T>(DesignerDrawView view)
-        {
-            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
-        }
-
-        /// <summary>A command of the host's menus, as the host sends it to the receiver.</summary>
-        private static bool Send(Program.Started started, string command, string sheetUid)
-        {
-            string key = string.Empty, vals = string.Empty;
-            Serializer.encode(ref key, new Dictionary<string, object> { { "sheet_uniq_id", sheetUid } });
-            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
-            return started.Receiver.set(command, key, vals);
+            base.Dispose();
+            m_starts.Add(Start());
+            return m_starts.Last();
         }
 
         private static void Press(Control control, Keys keys)
@@ -121,19 +58,14 @@ namespace Designer.Tests
             timer.Start();
         }
 
-        private static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        }
-
         [Fact]
         public void MainWindowSavedComesBackAtTheNextStart()
         {
-            Program.Started first = Start();
+            Program.Started first = Restart();
             first.MainWindow.Show();
-            DiagramNode a = Place(first, new PointF(200, 200));
-            DiagramNode b = Place(first, new PointF(400, 200));
             DiagramView view = CurrentView(first);
+            DiagramNode a = PlacePeq(view, new PointF(200, 200));
+            DiagramNode b = PlacePeq(view, new PointF(400, 200));
             Assert.NotNull(view.CreateLink(a.GetRightPort(0), b.GetLeftPort(0)));
             // A preference changed before the save, changed back after it: the start reads the saved one.
             bool labelPorts = !GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts;
@@ -143,7 +75,7 @@ namespace Designer.Tests
             Assert.True(Until(() => !view.GetModify()));
             GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts = !labelPorts;
 
-            DiagramView again = CurrentView(Start());
+            DiagramView again = CurrentView(Restart());
             Assert.Equal(labelPorts, GlobalDatabaseInstance.instance().MainWindowInfo.LabelPorts);
             Assert.Equal(view.Device.ID, again.Device.ID);
             List<DiagramNode> nodes = again.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().ToList();
@@ -156,50 +88,33 @@ namespace Designer.Tests
         [Fact]
         public void SheetsSavedWithCtrlSComeBackAtTheNextStart()
         {
-            Program.Started first = Start();
-            HostFrame frame = ((DesignerHost)first.Host).Frame;
-            ProjectDrawView project = frame.Sheets.OfType<ProjectDrawView>().Single();
-            string key = string.Empty, vals = string.Empty;
-            Serializer.encode(ref key, new Dictionary<string, object>());
-            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
-            Assert.True(first.Receiver.request(Common.GuidCreator.NewGuid(), "view_cmd:add_restore_device", key, vals));
+            Program.Started first = Restart();
+            ProjectDrawView project = Sheet<ProjectDrawView>(first);
+            RestoreDevices(first);
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
 
             // A component placed on the DME's sheet, as a drop places it.
-            Assert.True(Send(first, "designer_show_device_sheet", frame.CurrentSheet));
-            DMEDrawView dme = frame.Sheets.OfType<DMEDrawView>().Single();
-            var kinds = ((DBDevice)DesignerDatabaseInstance.instance().GetSupportedObject("Device:DME")).GetProcessorComponents(dme.ModelName);
-            var placed = new List<Dictionary<string, object>>();
-            Assert.Contains(kinds, kind =>
-            {
-                placed.Clear();
-                var dropped = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_db_key", kind.DatabaseKey } } };
-                return dme.GetAddObjectInfo(dropped, new PointF(100, 100), null, ref placed) && placed.Count == 1;
-            });
-            SequencerInstance.instance().Request(Common.GuidCreator.NewGuid(), "seqcmd_objects_add",
-                new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID }, { "cursor_point", Common.DesignerPoint.SimpleString(new PointF(100, 100)) } }, placed, dme);
-            Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 1 && !SequencerInstance.instance().IsExecuting()));
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(first);
+            PlaceOne(dme);
 
             Press(project, Keys.Control | Keys.S);
             Assert.True(Until(() => !project.IsModified() && !dme.IsModified()));
 
-            Program.Started again = Start();
-            HostFrame frameAgain = ((DesignerHost)again.Host).Frame;
-            ProjectDrawView projectAgain = frameAgain.Sheets.OfType<ProjectDrawView>().Single();
+            Program.Started again = Restart();
+            ProjectDrawView projectAgain = Sheet<ProjectDrawView>(again);
             Assert.Equal(project.UniqueID, projectAgain.UniqueID);
             Assert.Equal(Nodes<DeviceNode>(project).Select(d => d.UniqueID).OrderBy(u => u), Nodes<DeviceNode>(projectAgain).Select(d => d.UniqueID).OrderBy(u => u));
-            Assert.True(Send(again, "designer_show_device_sheet", frameAgain.CurrentSheet));
-            DMEDrawView dmeAgain = frameAgain.Sheets.OfType<DMEDrawView>().Single();
+            DMEDrawView dmeAgain = DeviceSheet<DMEDrawView>(again);
             Assert.Equal(Nodes<ProcessorComponentNode>(dme).Single().UniqueID, Nodes<ProcessorComponentNode>(dmeAgain).Single().UniqueID);
         }
 
         [Fact]
         public void ExportedStyleIsReadBackByImport()
         {
-            Program.Started started = Start();
+            Program.Started started = Restart();
             started.MainWindow.Show();
             GlobalDatabase gdb = GlobalDatabaseInstance.instance();
-            string file = Path.Combine(((DesignerHost)started.Host).Store.Root, "Lobby.mrxs");
+            string file = Path.Combine(Host(started).Store.Root, "Lobby.mrxs");
             gdb.Sheet.BackgroundColor = Color.Khaki;
 
             AnswerFileDialog("Export Style", file);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Connector;
 using Designer.Sequence;
@@ -62,16 +61,6 @@ namespace Designer.Tests
             }
         }
 
-        static void Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-        }
-
         static SequenceCommandInfo Request(string reqID, string cmd, object sender, List<Dictionary<string, object>> vals)
         {
             var info = new SequenceCommandInfo(reqID, cmd, new Dictionary<string, object>(), vals);
@@ -89,7 +78,7 @@ namespace Designer.Tests
             var vals = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "dev_uniq_id", "d1" }, { "dev_label", "Amp" } } };
 
             var seq = new Sequence_DevicesSetForLabel(Request("req-1", "seqcmd_devices_set_for_label", observer, vals), null, true);
-            Pump(() => host.Requests.Count > 0);
+            TestHost.Until(() => host.Requests.Count > 0);
 
             Assert.Equal(new[] { "req-1", "asc_cmd:set_device_label" }, host.Requests[0]);
             Assert.Equal(Sequence.Sequence.EXEC_STATE.EXEC_STATE_RUN, seq.ExecState);
@@ -97,7 +86,7 @@ namespace Designer.Tests
             // A reply to another request does not end it; its own reply does.
             seq.PushReceiveInfo(new SequenceCommandInfo("other", "asc_cmd:set_device_label", new Dictionary<string, object>(), new List<Dictionary<string, object>>()));
             seq.PushReceiveInfo(new SequenceCommandInfo("req-1", "asc_cmd:set_device_label", new Dictionary<string, object>(), new List<Dictionary<string, object>>(), Sequence.Sequence.SEQ_RESULT_FLAG_SUCCEEDED));
-            Pump(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
+            TestHost.Until(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
 
             Assert.Equal(Sequence.Sequence.EXEC_STATE.EXEC_STATE_END, seq.ExecState);
             Assert.Equal(Tuple.Create("seqcmd_devices_set_for_label", Sequence.Sequence.SEQ_RESULT_FLAG_EXCUTEING, 66), observer.Results[0]);
@@ -112,7 +101,7 @@ namespace Designer.Tests
             var observer = new RecordingObserver();
 
             var seq = new UnansweredSequence(Request("req-2", "seqcmd_test", observer, new List<Dictionary<string, object>>()), 200);
-            Pump(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
+            TestHost.Until(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
 
             Assert.Single(host.Requests);
             Assert.Equal(Tuple.Create("seqcmd_test", Sequence.Sequence.SEQ_RESULT_FLAG_FAILED, 0), Assert.Single(observer.Results));
@@ -127,7 +116,7 @@ namespace Designer.Tests
 
             // A type edit with no components is refused by CanExecSequence.
             var seq = new Sequence_ComponentsSetForType(Request("req-3", "seqcmd_components_type_edit", observer, new List<Dictionary<string, object>>()), null, true);
-            Pump(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
+            TestHost.Until(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
 
             Assert.Empty(host.Requests);
             Assert.Equal(Tuple.Create("seqcmd_components_type_edit", Sequence.Sequence.SEQ_RESULT_FLAG_FAILED, 0), Assert.Single(observer.Results));
@@ -148,11 +137,11 @@ namespace Designer.Tests
                 { "object_type", "component" }, { "dev_uniq_id", "d1" }, { "dev_model", "M" }, { "memory_type", "parameter" }, { "memory_addr", "2" }, { "memory_name", "A" } } };
 
             var seq = new Sequence_ComponentEditorPasteParameters(Request("req-4", "seqcmd_component_editor_paste_prms_free", observer, vals), null, true);
-            Pump(() => host.Requests.Count > 0);
+            TestHost.Until(() => host.Requests.Count > 0);
             Assert.Equal(new[] { "req-4", "main_application_request_paste_prms_object" }, host.Requests[0]);
 
             seq.PushReceiveInfo(new SequenceCommandInfo("req-4", "main_application_request_paste_prms_object", new Dictionary<string, object>(), new List<Dictionary<string, object>>(), Sequence.Sequence.SEQ_RESULT_FLAG_SUCCEEDED));
-            Pump(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
+            TestHost.Until(() => seq.ExecState == Sequence.Sequence.EXEC_STATE.EXEC_STATE_END);
 
             Assert.Equal(Sequence.Sequence.SEQ_RESULT_FLAG_SUCCEEDED, observer.Results[observer.Results.Count - 1].Item2);
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Sequence;
 using Xunit;
@@ -50,16 +49,6 @@ namespace Designer.Tests
             }
         }
 
-        static void Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-        }
-
         [Fact]
         public void SequencerRunsTheRequestedSequenceUntilTheHostReplies()
         {
@@ -70,11 +59,11 @@ namespace Designer.Tests
             var vals = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "dev_uniq_id", "d1" }, { "dev_label", "Amp" } } };
 
             Assert.True(sequencer.Request("req-1", "seqcmd_devices_set_for_label", new Dictionary<string, object>(), vals, observer));
-            Pump(() => host.Requests.Count > 0);
+            TestHost.Until(() => host.Requests.Count > 0);
             Assert.True(sequencer.IsExecuting("seqcmd_devices_set_for_label"));
 
             sequencer.RegistReply("req-1", "asc_cmd:set_device_label", new Dictionary<string, object>(), new List<Dictionary<string, object>>(), 0u, 100, "");
-            Pump(() => !sequencer.IsExecuting());
+            TestHost.Until(() => !sequencer.IsExecuting());
 
             Assert.False(sequencer.IsExecuting());
             Assert.Equal(Tuple.Create("seqcmd_devices_set_for_label", Sequence.Sequence.SEQ_RESULT_FLAG_SUCCEEDED), observer.Results[observer.Results.Count - 1]);
@@ -92,12 +81,12 @@ namespace Designer.Tests
 
             Assert.True(manager.ResistLocal("cmd_Compile", info));
             Assert.False(manager.ResistLocal("cmd_NoSuchSequence", info));
-            Pump(() => host.Sets.Count > 0);
+            TestHost.Until(() => host.Sets.Count > 0);
             Assert.Equal("cmd_Compile", host.Sets[0]);
             Assert.True(manager.IsExecuting());
 
             manager.ResistReceive("rep_Compile", new Dictionary<string, object> { { "result", true } });
-            Pump(() => !manager.IsExecuting());
+            TestHost.Until(() => !manager.IsExecuting());
 
             SeqEventArgs last = notified[notified.Count - 1];
             Assert.Equal(0u, last.Result);

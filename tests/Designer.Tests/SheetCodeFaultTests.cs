@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Common;
-using Designer.Database;
 using Designer.Diagram;
 using Designer.Sequence;
-using Host;
 using Northwoods.Go;
 using Xunit;
 
@@ -18,14 +15,8 @@ namespace Designer.Tests
     /// Device sheet jobs whose code had gaps (issue 21 B): relink, DCP, parameter sets, the
     /// routes of host commands and zoom, driven as the host drives them.
     /// </summary>
-    public class SheetCodeFaultTests : IDisposable
+    public class SheetCodeFaultTests : TestHost
     {
-        public void Dispose()
-        {
-            Connector.ConnectorInterface.setInstance(null);
-            Core.ConnecterInterface.setInstance(null);
-        }
-
         /// <summary>The host's side of the sheets' link, with the requests the host was sent.</summary>
         private class Recorder : Connector.IObject
         {
@@ -43,62 +34,10 @@ namespace Designer.Tests
 
         private static Program.Started Start(out Recorder host)
         {
-            PartADescriptors.Load();
-            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            Program.Started started = Start();
             host = new Recorder((Connector.IObject)started.Host);
             Connector.ConnectorInterface.setInstance(host);
             return started;
-        }
-
-        private static DesignerHost Host(Program.Started started)
-        {
-            return (DesignerHost)started.Host;
-        }
-
-        private static string Key(Dictionary<string, object> key)
-        {
-            string text = string.Empty;
-            Serializer.encode(ref text, key);
-            return text;
-        }
-
-        private static string Vals(params Dictionary<string, object>[] vals)
-        {
-            string text = string.Empty;
-            Serializer.encode(ref text, vals.ToList());
-            return text;
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        private static List<T> Nodes<T>(DesignerDrawView view)
-        {
-            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
-        }
-
-        private static DMEDrawView Dme(Program.Started started)
-        {
-            Assert.True(started.Receiver.set("designer_show_device_sheet", Key(new Dictionary<string, object> { { "sheet_uniq_id", Host(started).Frame.CurrentSheet } }), Vals()));
-            return Host(started).Frame.Sheets.OfType<DMEDrawView>().Single();
-        }
-
-        /// <summary>Places what the sheet makes of one dropped info (as the sheet's drop does) and waits for the sequences.</summary>
-        private static void Place(DMEDrawView dme, Dictionary<string, object> dropped, PointF at)
-        {
-            int count = Nodes<ProcessorComponentNode>(dme).Count;
-            var placed = new List<Dictionary<string, object>>();
-            Assert.True(dme.GetAddObjectInfo(new List<Dictionary<string, object>> { dropped }, at, null, ref placed));
-            SequencerInstance.instance().Request(GuidCreator.NewGuid(), "seqcmd_objects_add",
-                new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID }, { "cursor_point", DesignerPoint.SimpleString(at) } }, placed, dme);
-            Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count > count && !SequencerInstance.instance().IsExecuting()));
         }
 
         private static IEnumerable<Port> Ports(GoObject obj)
@@ -112,7 +51,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             Place(dme, new Dictionary<string, object> { { "object_db_key", "DME:Component:Input" } }, new PointF(100, 100));
             Place(dme, new Dictionary<string, object> { { "object_db_key", "DME:Component:Output" } }, new PointF(300, 100));
             Place(dme, new Dictionary<string, object> { { "object_db_key", "DME:Component:Output" } }, new PointF(300, 300));
@@ -128,11 +67,9 @@ namespace Designer.Tests
 
             // The wire's to end dragged with the mouse from its handle onto the other port.
             dme.Selection.Select(link);
-            Func<PointF, MouseEventArgs> mouse = p => { Point v = dme.ConvertDocToView(p); return new MouseEventArgs(MouseButtons.Left, 1, v.X, v.Y, 0); };
-            Action<string, PointF> send = (name, p) => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(dme, new object[] { mouse(p) });
-            send("OnMouseDown", link.RealLink.GetPoint(link.RealLink.PointsCount - 1));
-            send("OnMouseMove", other.Center);
-            send("OnMouseUp", other.Center);
+            Mouse(dme, "OnMouseDown", link.RealLink.GetPoint(link.RealLink.PointsCount - 1));
+            Mouse(dme, "OnMouseMove", other.Center);
+            Mouse(dme, "OnMouseUp", other.Center);
 
             Assert.True(Until(() => link.ToPort == other));
             Assert.Same(from, link.FromPort);
@@ -143,7 +80,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
 
             Place(dme, new Dictionary<string, object> { { "object_db_key", DMEDCPComponent.DatabaseKey }, { "dev_unit_id", "3" }, { "dev_model", "DCP4S" } }, new PointF(100, 100));
 
@@ -157,7 +94,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             Assert.IsType<DMEParamSetViewController>(dme.ParamSetViewController);
             // Two parameter sets the host tells the sheet about.
             string[] sets = { UuidMaker.NewUuidString(), UuidMaker.NewUuidString() };
@@ -186,7 +123,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             string vals = Vals();
             Assert.True(started.Receiver.get("designer_enable_lock_user_defined_block", Key(new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID } }), ref vals));
             var answer = new List<Dictionary<string, object>>();
@@ -199,7 +136,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             var key = new Dictionary<string, object> { { "dev_uniq_id", dme.DeviceUID }, { "cpt_name", "PEQ" } };
             var memory = new Dictionary<string, object> { { "memory_addr", "1" }, { "memory_name", "Memory 1" } };
 
@@ -215,8 +152,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DeviceFixedConfigViewManager fixedSheets = (DeviceFixedConfigViewManager)typeof(ViewManager)
-                .GetField("m_devFixedConfigViewManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(started.ViewManager);
+            DeviceFixedConfigViewManager fixedSheets = Field<DeviceFixedConfigViewManager>(started.ViewManager, "m_devFixedConfigViewManager");
             string devUid = GuidCreator.NewGuid();
             Assert.True(fixedSheets.AppendDevice(new Dictionary<string, object> { { "dev_uniq_id", devUid }, { "dev_model", "XMV4280" }, { "dev_series", "XMV" }, { "dev_unit_id", "5" }, { "dev_label", "XMV" } }));
             var key = new Dictionary<string, object> { { "dev_uniq_id", devUid }, { "object_type", "component" }, { "dev_model", "XMV4280" }, { "cpt_name", "Input" }, { "memory_type", "parameter" } };
@@ -233,7 +169,7 @@ namespace Designer.Tests
         {
             Recorder host;
             Program.Started started = Start(out host);
-            DMEDrawView dme = Dme(started);
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             dme.DocScale = 2f;
             Assert.True(started.Receiver.set("designer_sheet_zoom", Key(new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID }, { "sheet_zoom", "big" } }), Vals()));
             Assert.Equal(1f, dme.DocScale);

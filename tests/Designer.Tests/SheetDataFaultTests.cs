@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Diagram;
 using Designer.Dialog.AddTuningZone;
@@ -17,48 +16,8 @@ namespace Designer.Tests
     /// The hosted sheets' jobs that rest on their shipped data: objects dropped on the sheets as
     /// the host's palette drops them, the host's add dialogs answered OK as the user would.
     /// </summary>
-    public class SheetDataFaultTests : IDisposable
+    public class SheetDataFaultTests : TestHost
     {
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
-        public void Dispose()
-        {
-            Connector.ConnectorInterface.setInstance(null);
-            Core.ConnecterInterface.setInstance(null);
-        }
-
-        private static Program.Started Start(out DesignerHost host)
-        {
-            PartADescriptors.Load();
-            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
-            host = (DesignerHost)started.Host;
-            return started;
-        }
-
-        /// <summary>A command of the host's menus, as the host sends it to the receiver.</summary>
-        private static bool Send(Program.Started started, string command, string sheetUid)
-        {
-            string key = string.Empty, vals = string.Empty;
-            Serializer.encode(ref key, new Dictionary<string, object> { { "sheet_uniq_id", sheetUid } });
-            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
-            return started.Receiver.set(command, key, vals);
-        }
-
-        /// <summary>Lets the Forms timers tick (host replies, queued notifies, sequences) until done.</summary>
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        private static List<T> Nodes<T>(DesignerDrawView view)
-        {
-            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
-        }
-
         /// <summary>The host palette's drag text of one object, dropped at a point of the sheet.</summary>
         private static void Drop(DesignerDrawView view, string objectDbKey, Point at)
         {
@@ -84,8 +43,8 @@ namespace Designer.Tests
         [Fact]
         public void ExternalSpeakerDroppedOnTheProjectSheetIsAddedWithTheInputsOfItsWay()
         {
-            Program.Started started = Start(out DesignerHost host);
-            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Program.Started started = Start();
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
 
             Drop(project, ExternalSpeakerNode.DatabaseKey, new Point(100, 100));
 
@@ -97,12 +56,10 @@ namespace Designer.Tests
         [Fact]
         public void LinksOfAFixedConfigSheetAreDrawnFromPortToPort()
         {
-            Program.Started started = Start(out DesignerHost host);
-            HostDevice(host, "PC-D-M1", 3);
+            Program.Started started = Start();
+            HostDevice(Host(started), "PC-D-M1", 3);
 
-            Assert.True(Send(started, "designer_show_device_sheet", host.Frame.CurrentSheet));
-
-            PCDDrawView pcd = host.Frame.Sheets.OfType<PCDDrawView>().Single();
+            PCDDrawView pcd = DeviceSheet<PCDDrawView>(started);
             List<Link> links = pcd.Document.OfType<Link>().ToList();
             Assert.Equal(2, links.Count);
             foreach (Link link in links)
@@ -117,9 +74,8 @@ namespace Designer.Tests
         [Fact]
         public void UserDefinedBlockIsMadeOfTheSelectedComponentsOnADmeSheet()
         {
-            Program.Started started = Start(out DesignerHost host);
-            Assert.True(Send(started, "designer_show_device_sheet", host.Frame.CurrentSheet));
-            DMEDrawView dme = host.Frame.Sheets.OfType<DMEDrawView>().Single();
+            Program.Started started = Start();
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             Drop(dme, "DME:Component:Delay", new Point(100, 100));
             Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 1));
             ProcessorComponentNode delay = Nodes<ProcessorComponentNode>(dme).Single();
@@ -139,14 +95,11 @@ namespace Designer.Tests
         [Fact]
         public void AddToLinkGroupOffersEachSpeakerOutputAndItsNewGroupMakesAZone()
         {
-            Program.Started started = Start(out DesignerHost host);
-            HostDevice(host, "PC-D-M1", 3);
-            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
-            TuningDrawView tuning = host.Frame.Sheets.OfType<TuningDrawView>().Single();
-            string key = string.Empty, vals = string.Empty;
-            Serializer.encode(ref key, new Dictionary<string, object>());
-            Serializer.encode(ref vals, new List<Dictionary<string, object>>());
-            Assert.True(started.Receiver.request(Common.GuidCreator.NewGuid(), "view_cmd:add_restore_device", key, vals));
+            Program.Started started = Start();
+            HostDevice(Host(started), "PC-D-M1", 3);
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            TuningDrawView tuning = Sheet<TuningDrawView>(started);
+            RestoreDevices(started);
             Assert.True(Until(() => Nodes<DeviceNode>(project).Any(d => d.ModelName == "PC-D-M1")));
             DeviceNode amp = Nodes<DeviceNode>(project).Single(d => d.ModelName == "PC-D-M1");
             project.Selection.Select(amp);
@@ -173,9 +126,9 @@ namespace Designer.Tests
         [Fact]
         public void DevicesAddedWithSeveralUnitIdsStandApartOnTheProjectSheet()
         {
-            Program.Started started = Start(out DesignerHost host);
-            host.Frame.ValuesText = "dev_add_unitids=5,6,7";
-            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Program.Started started = Start();
+            Host(started).Frame.ValuesText = "dev_add_unitids=5,6,7";
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
 
             Drop(project, "Device:XMV/XMV8140", new Point(100, 100));
 

@@ -11,7 +11,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Designer.Connector;
 using Designer.Diagram;
@@ -52,17 +51,6 @@ namespace Designer.Tests
             return viewManager;
         }
 
-        /// <summary>Lets the Forms timers tick (host replies, sequences) until done.</summary>
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         private static List<ZoneNode> Zones(TuningDrawView tuning)
         {
             return ((TuningDocument)tuning.Document).GetTypeMatchObjects(tuning.Document, typeof(ZoneNode)).OfType<ZoneNode>().ToList();
@@ -88,7 +76,7 @@ namespace Designer.Tests
             Application.Idle += answer;
             Assert.True(project.AddTuningZoneByDeviceFromSelection("All"));
 
-            Assert.True(Until(() => Zones(tuning).Count == 1));
+            Assert.True(TestHost.Until(() => Zones(tuning).Count == 1));
             ZoneNode zone = Zones(tuning).Single();
             Assert.Equal("Lobby", zone.TopLabel.Text);
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -20,14 +19,12 @@ namespace Designer.Tests
     /// LocalDatabase, shown in a form, with two PEQ components placed through EditAdd; the mouse
     /// goes in through the view's own OnMouseDown/OnMouseMove/OnMouseUp/OnMouseWheel.
     /// </summary>
-    public class ViewJobTests : IDisposable
+    public class ViewJobTests : TestHost
     {
-        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
         private readonly Form m_form;
         private readonly DiagramView m_view;
         private readonly DiagramNode m_a;
         private readonly DiagramNode m_b;
-        private readonly SequenceManager m_manager;
 
         public ViewJobTests()
         {
@@ -36,8 +33,7 @@ namespace Designer.Tests
             // answer another program's sequences, never these.
             ConnecterInterface.setInstance(null);
             LocalDatabase local = new LocalDatabase(null, 0);
-            m_manager = new SequenceManager(local);
-            local.Controllers.AddInfo(m_manager);
+            local.Controllers.AddInfo(new SequenceManager(local));
             // The main window hands its status label to the database too (the tools write to it).
             local.Controllers.Add(new StatusLabel());
             Device device = new Device(local, Guid.NewGuid(), "MRX-M1", "Hall", 1, 0);
@@ -50,34 +46,15 @@ namespace Designer.Tests
             m_form.Show();
             m_view = panel.View;
 
-            m_a = Place(device, new PointF(200, 200));
-            m_b = Place(device, new PointF(500, 200));
+            m_a = PlacePeq(m_view, new PointF(200, 200));
+            m_b = PlacePeq(m_view, new PointF(500, 200));
             m_view.Selection.Clear();
             Pump();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             m_form.Dispose();
-        }
-
-        private DiagramNode Place(Device device, PointF location)
-        {
-            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
-            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], device.ID, "PEQ", m_view.GridCellSize);
-            int no = 0;
-            m_view.DiagramDoc.GetNextComponentNo(ref no);
-            node.No = no;
-            node.Location = location;
-            var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
-            Assert.True(m_view.EditAdd(new List<object> { entry }, false));
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while ((!m_view.Document.Contains(node) || m_manager.IsExecuting()) && DateTime.Now < end)
-            {
-                Pump();
-            }
-            Assert.True(m_view.Document.Contains(node));
-            return node;
         }
 
         private static void Pump()
@@ -86,29 +63,22 @@ namespace Designer.Tests
             Thread.Sleep(5);
         }
 
-        private void Raise(string handler, MouseButtons button, PointF doc, int delta = 0)
-        {
-            Point p = m_view.ConvertDocToView(doc);
-            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(m_view, new object[] { new MouseEventArgs(button, handler == "OnMouseMove" ? 0 : 1, p.X, p.Y, delta) });
-        }
-
         // A press, a drag in steps and a release, all in document coordinates.
         private void Drag(PointF from, PointF to)
         {
-            Raise("OnMouseDown", MouseButtons.Left, from);
+            Mouse(m_view, "OnMouseDown", from);
             for (int i = 1; i <= 4; i++)
             {
-                Raise("OnMouseMove", MouseButtons.Left, new PointF(from.X + (to.X - from.X) * i / 4, from.Y + (to.Y - from.Y) * i / 4));
+                Mouse(m_view, "OnMouseMove", new PointF(from.X + (to.X - from.X) * i / 4, from.Y + (to.Y - from.Y) * i / 4));
             }
-            Raise("OnMouseUp", MouseButtons.Left, to);
+            Mouse(m_view, "OnMouseUp", to);
             Pump();
         }
 
         private void Click(PointF at)
         {
-            Raise("OnMouseDown", MouseButtons.Left, at);
-            Raise("OnMouseUp", MouseButtons.Left, at);
+            Mouse(m_view, "OnMouseDown", at);
+            Mouse(m_view, "OnMouseUp", at);
             Pump();
         }
 
@@ -220,7 +190,7 @@ namespace Designer.Tests
         public void MouseWheelAndScrollBarScrollTheDocument()
         {
             PointF before = m_view.DocPosition;
-            Raise("OnMouseWheel", MouseButtons.None, Inside(m_a), -120);
+            Mouse(m_view, "OnMouseWheel", Inside(m_a), MouseButtons.None, -120);
             Assert.True(m_view.DocPosition.Y > before.Y);
             Assert.Equal(before.X, m_view.DocPosition.X);
 

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Designer.Common;
+using Designer.Core;
+using Designer.Database;
+using Designer.Diagram;
+using Designer.Memory;
+using Designer.Sequence;
+using Designer.UI;
+using Host;
+using Northwoods.Go;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// What the tests share that drive the program as the host does: the program's own start wiring
+    /// with the host stand-in, the host's commands through the receiver, the waits for the Forms
+    /// timers. The host links are process-wide: each test class ends with them unconnected.
+    /// </summary>
+    public abstract class TestHost : IDisposable
+    {
+        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
+
+        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
+        public virtual void Dispose()
+        {
+            Connector.ConnectorInterface.setInstance(null);
+            ConnecterInterface.setInstance(null);
+        }
+
+        /// <summary>Both parts created by Program's wiring, connected to the host stand-in.</summary>
+        internal static Program.Started Start()
+        {
+            Assert.True(PartADescriptors.Load());
+            return Program.Wire(receiver => new DesignerHost(receiver, receiver));
+        }
+
+        internal static DesignerHost Host(Program.Started started)
+        {
+            return (DesignerHost)started.Host;
+        }
+
+        /// <summary>The one sheet of type T the host's frame holds.</summary>
+        internal static T Sheet<T>(Program.Started started)
+        {
+            return Host(started).Frame.Sheets.OfType<T>().Single();
+        }
+
+        /// <summary>Lets the Forms timers tick (host replies, queued notifies, sequences) until done.</summary>
+        internal static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 2000 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        internal static string Key(Dictionary<string, object> key)
+        {
+            string text = string.Empty;
+            Serializer.encode(ref text, key);
+            return text;
+        }
+
+        internal static string Vals(params Dictionary<string, object>[] vals)
+        {
+            string text = string.Empty;
+            Serializer.encode(ref text, vals.ToList());
+            return text;
+        }
+
+        /// <summary>A command of the host's menus, as the host sends it to the receiver.</summary>
+        internal static bool Send(Program.Started started, string command, string sheetUid, params Dictionary<string, object>[] vals)
+        {
+            return started.Receiver.set(command, Key(new Dictionary<string, object> { { "sheet_uniq_id", sheetUid } }), Vals(vals));
+        }
+
+        /// <summary>The host's devices placed on the Project sheet (its add_restore_device request).</summary>
+        internal static void RestoreDevices(Program.Started started)
+        {
+            Assert.True(started.Receiver.request(GuidCreator.NewGuid(), "view_cmd:add_restore_device", Key(new Dictionary<string, object>()), Vals()));
+        }
+
+        /// <summary>The sheet of the host's current device, as the host's menu opens it.</summary>
+        internal static T DeviceSheet<T>(Program.Started started)
+        {
+            Assert.True(Send(started, "designer_show_device_sheet", Host(started).Frame.CurrentSheet));
+            return Sheet<T>(started);
+        }
+
+        internal static List<T> Nodes<T>(DesignerDrawView view)
+        {
+            return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
+        }
+
+        /// <summary>Places what the sheet makes of one dropped info (as the sheet's drop does) and waits for the sequences.</summary>
+        internal static void Place(DMEDrawView dme, Dictionary<string, object> dropped, PointF at)
+        {
+            int count = Nodes<ProcessorComponentNode>(dme).Count;
+            var placed = new List<Dictionary<string, object>>();
+            Assert.True(dme.GetAddObjectInfo(new List<Dictionary<string, object>> { dropped }, at, null, ref placed));
+            SequencerInstance.instance().Request(GuidCreator.NewGuid(), "seqcmd_objects_add",
+                new Dictionary<string, object> { { "sheet_uniq_id", dme.UniqueID }, { "cursor_point", DesignerPoint.SimpleString(at) } }, placed, dme);
+            Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count > count && !SequencerInstance.instance().IsExecuting()));
+        }
+
+        /// <summary>One component of the first of the DME's own kinds that a drop places alone (one that needs no dialog).</summary>
+        internal static void PlaceOne(DMEDrawView dme)
+        {
+            var kinds = ((DBDevice)DesignerDatabaseInstance.instance().GetSupportedObject("Device:DME")).GetProcessorComponents(dme.ModelName);
+            var placed = new List<Dictionary<string, object>>();
+            DBProcessorComponent kind = kinds.First(k =>
+            {
+                placed.Clear();
+                var dropped = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_db_key", k.DatabaseKey } } };
+                return dme.GetAddObjectInfo(dropped, new PointF(100, 100), null, ref placed) && placed.Count == 1;
+            });
+            Place(dme, new Dictionary<string, object> { { "object_db_key", kind.DatabaseKey } }, new PointF(100, 100));
+        }
+
+        /// <summary>The main window's current device diagram.</summary>
+        internal static DiagramView CurrentView(Program.Started started)
+        {
+            return (DiagramView)Field<DeviceTabControl>(started.MainWindow, "deviceTabControl").GetCurrentView();
+        }
+
+        /// <summary>A PEQ placed on a device diagram through EditAdd, once the view holds it and its sequences ended.</summary>
+        internal static DiagramNode PlacePeq(DiagramView view, PointF location)
+        {
+            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
+            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], view.Device.ID, "PEQ", view.GridCellSize);
+            int no = 0;
+            view.DiagramDoc.GetNextComponentNo(ref no);
+            node.No = no;
+            node.Location = location;
+            Assert.True(view.EditAdd(new List<object> { new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } } }, false));
+            SequenceManager manager = (SequenceManager)((LocalDatabase)view.Device.Parent).GetControllerObject(typeof(SequenceManager));
+            Assert.True(Until(() => view.Document.Contains(node) && !manager.IsExecuting()));
+            return node;
+        }
+
+        /// <summary>A mouse event at a point of the document, through the view's own OnMouseDown/OnMouseMove/OnMouseUp/OnMouseWheel.</summary>
+        internal static void Mouse(GoView view, string handler, PointF doc, MouseButtons button = MouseButtons.Left, int delta = 0)
+        {
+            Point p = view.ConvertDocToView(doc);
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(view, new object[] { new MouseEventArgs(button, handler == "OnMouseMove" ? 0 : 1, p.X, p.Y, delta) });
+        }
+
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>A click on a button or menu item, through its owner's own handler.</summary>
+        internal static void Press(object owner, string handler)
+        {
+            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { owner, EventArgs.Empty });
+        }
+
+        /// <summary>All the controls under a control, at any depth.</summary>
+        internal static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+    }
+}
