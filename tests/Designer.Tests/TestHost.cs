@@ -21,7 +21,7 @@ namespace Designer.Tests
     /// <summary>
     /// What the tests share that drive the program as the host does: the program's own start wiring
     /// with the host stand-in, the host's commands through the receiver, the waits for the Forms
-    /// timers. The host links are process-wide: each test class ends with them unconnected.
+    /// timers; each test ends with the process-wide host links unconnected.
     /// </summary>
     public abstract class TestHost : IDisposable
     {
@@ -41,6 +41,7 @@ namespace Designer.Tests
             return Program.Wire(receiver => new DesignerHost(receiver, receiver));
         }
 
+        /// <summary>The host stand-in the start connected.</summary>
         internal static DesignerHost Host(Program.Started started)
         {
             return (DesignerHost)started.Host;
@@ -63,6 +64,7 @@ namespace Designer.Tests
             return done();
         }
 
+        /// <summary>A key as the host sends it (Serializer-encoded).</summary>
         internal static string Key(Dictionary<string, object> key)
         {
             string text = string.Empty;
@@ -70,6 +72,7 @@ namespace Designer.Tests
             return text;
         }
 
+        /// <summary>Values as the host sends them (Serializer-encoded).</summary>
         internal static string Vals(params Dictionary<string, object>[] vals)
         {
             string text = string.Empty;
@@ -96,6 +99,7 @@ namespace Designer.Tests
             return Sheet<T>(started);
         }
 
+        /// <summary>The sheet's objects of type T.</summary>
         internal static List<T> Nodes<T>(DesignerDrawView view)
         {
             return ((DesignerDocument)view.Document).GetTypeMatchObjects(view.Document, typeof(T)).OfType<T>().ToList();
@@ -155,6 +159,7 @@ namespace Designer.Tests
                 .Invoke(view, new object[] { new MouseEventArgs(button, handler == "OnMouseMove" ? 0 : 1, p.X, p.Y, delta) });
         }
 
+        /// <summary>A field of the owner, private ones too.</summary>
         internal static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
