@@ -21,9 +21,8 @@ namespace Designer.Tests
     /// Faults seen in the main window's diagram and Properties panel, tried as a person does:
     /// the program wired to the host stand-in, two PEQ components on the current device diagram.
     /// </summary>
-    public class PartAFaultTests : IDisposable
+    public class PartAFaultTests : TestHost
     {
-        private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
         private readonly Program.Started m_started;
         private readonly List<string> m_sent = new List<string>();
         private readonly DiagramView m_view;
@@ -32,41 +31,23 @@ namespace Designer.Tests
 
         public PartAFaultTests()
         {
-            Assert.True(PartADescriptors.Load());
-            m_started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            m_started = Start();
             ConnecterInterface.setInstance(new Tap((IObject)m_started.Host, m_sent));
             m_started.MainWindow.Show();
-            m_view = (DiagramView)Field<DeviceTabControl>("deviceTabControl").GetCurrentView();
-            m_a = Place(new PointF(200, 200));
-            m_b = Place(new PointF(300, 400));
+            m_view = CurrentView(m_started);
+            m_a = PlacePeq(m_view, new PointF(200, 200));
+            m_b = PlacePeq(m_view, new PointF(300, 400));
         }
 
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            Connector.ConnectorInterface.setInstance(null);
-            ConnecterInterface.setInstance(null);
+            base.Dispose();
             m_started.MainWindow.Dispose();
-        }
-
-        private T Field<T>(string name)
-        {
-            return (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_started.MainWindow);
         }
 
         private void Click(string menuItem)
         {
-            Field<ToolStripMenuItem>(menuItem).PerformClick();
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
+            Field<ToolStripMenuItem>(m_started.MainWindow, menuItem).PerformClick();
         }
 
         private bool Idle()
@@ -77,20 +58,6 @@ namespace Designer.Tests
         private List<DiagramNode> Nodes()
         {
             return m_view.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().ToList();
-        }
-
-        private DiagramNode Place(PointF location)
-        {
-            Category peq = GlobalDatabaseInstance.instance().GetCategory(PEQ);
-            DiagramNode node = new DiagramNode(Guid.NewGuid(), 0, peq, peq.Components[0], m_view.Device.ID, "PEQ", m_view.GridCellSize);
-            int no = 0;
-            m_view.DiagramDoc.GetNextComponentNo(ref no);
-            node.No = no;
-            node.Location = location;
-            var entry = new Dictionary<string, object> { { "object", node }, { "list", new List<object>() } };
-            Assert.True(m_view.EditAdd(new List<object> { entry }, false));
-            Assert.True(Until(() => m_view.Document.Contains(node) && Idle()));
-            return node;
         }
 
         [Fact]
@@ -154,7 +121,7 @@ namespace Designer.Tests
                 if (dialog != null)
                 {
                     timer.Stop();
-                    Descendants(dialog).OfType<ListBox>().Single().SelectedIndex = 1;
+                    All(dialog).OfType<ListBox>().Single().SelectedIndex = 1;
                     ((Button)dialog.AcceptButton).PerformClick();
                 }
             };
@@ -172,7 +139,7 @@ namespace Designer.Tests
         {
             m_view.Selection.Select(m_a);
             m_view.RaiseSelectionFinished();
-            PropertiesPanel panel = Field<PropertiesPanel>("m_propertiesPanel");
+            PropertiesPanel panel = Field<PropertiesPanel>(m_started.MainWindow, "m_propertiesPanel");
             propertyGrid grid = (propertyGrid)typeof(PropertiesPanel).GetField("propertyGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null) root = root.Parent;
@@ -185,15 +152,6 @@ namespace Designer.Tests
             typeof(propertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(opacity, (byte)255) });
             Assert.Equal(100, m_a.Info.BackColor.A);
-        }
-
-        private static IEnumerable<Control> Descendants(Control c)
-        {
-            foreach (Control child in c.Controls)
-            {
-                yield return child;
-                foreach (Control d in Descendants(child)) yield return d;
-            }
         }
 
         /// <summary>What the property grid hands a type editor: the edited object and its row.</summary>
