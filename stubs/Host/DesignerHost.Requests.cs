@@ -73,6 +73,16 @@ namespace Host
                 new List<Dictionary<string, object>> { new Dictionary<string, object> { { "prmAddr", address }, { "prmValue", value.ToString() } } });
         }
 
+        /// <summary>
+        /// The status of the store's devices, told to the sheets (ntf_cmd:set_dev) on a later
+        /// tick, once a sheet handed over has taken the project's devices.
+        /// </summary>
+        private void TellDeviceStatus()
+        {
+            Tell("ntf_cmd:set_dev", new Dictionary<string, object>(), Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                .Where(d => d.ContainsKey("dev_status")).Select(d => new Dictionary<string, object> { { "dev_uniq_id", d["dev_uniq_id"] }, { "dev_status", d["dev_status"] } }).ToList());
+        }
+
         /// <summary>A notify of the host to the sheets, on a later tick.</summary>
         private void Tell(string command, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
         {
@@ -160,13 +170,14 @@ namespace Host
             }
         }
 
-        /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...) or id.</summary>
+        /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...), its editor's id, or the object's id.</summary>
         private static string Label(Dictionary<string, object> val)
         {
             Dictionary<string, object> editor = val.ContainsKey("editor_info") ? val["editor_info"] as Dictionary<string, object> : null;
-            if (editor != null && editor.ContainsKey("object_label"))
+            string field = editor == null ? null : new[] { "object_label", "editor_id" }.FirstOrDefault(f => editor.ContainsKey(f) && editor[f].ToString() != string.Empty);
+            if (field != null)
             {
-                return (val.ContainsKey("dev_unit_id") ? "#" + val["dev_unit_id"] + " " : string.Empty) + editor["object_label"];
+                return (val.ContainsKey("dev_unit_id") ? "#" + val["dev_unit_id"] + " " : string.Empty) + editor[field];
             }
             string name = new[] { "dev_label", "udgroup_label", "zone_label", "extdev_label", "dev_uniq_id", "udgroup_uniq_id", "udgroup_unique_id" }
                 .FirstOrDefault(val.ContainsKey);
@@ -178,7 +189,7 @@ namespace Host
             return Store.Get("dev", k, new List<Dictionary<string, object>>()).Select(Label).FirstOrDefault() ?? string.Empty;
         }
 
-        /// <summary>A window of the host over its frame: the title and the values it was opened with, a line each.</summary>
+        /// <summary>A window of the host over its frame: the title and the values it was opened with, a line each (a list's rows under its name).</summary>
         private Form HostWindow(string title, Dictionary<string, object> key, List<Dictionary<string, object>> vals)
         {
             Form form = new Form { Text = title, Size = new Size(420, 260), ShowInTaskbar = false };
@@ -195,6 +206,8 @@ namespace Host
         {
             return row.SelectMany(f => f.Value is Dictionary<string, object>
                 ? Lines((Dictionary<string, object>)f.Value).Select(l => f.Key + "." + l)
+                : f.Value is IEnumerable<object>
+                ? ((IEnumerable<object>)f.Value).OfType<Dictionary<string, object>>().SelectMany((r, i) => Lines(r).Select(l => f.Key + "[" + i + "]." + l))
                 : new[] { f.Key + " = " + f.Value });
         }
     }

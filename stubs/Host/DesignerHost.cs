@@ -214,6 +214,7 @@ namespace Host
             {
                 case "designer_notify_add_sheet":
                     v.ForEach(Frame.AddSheet);
+                    TellDeviceStatus();
                     break;
                 case "designer_notify_del_sheet":
                     v.ForEach(Frame.RemoveSheet);
