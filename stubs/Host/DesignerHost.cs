@@ -75,8 +75,8 @@ namespace Host
 
         /// <summary>
         /// A designer_* command of the host's menus, sent to the given sheet with its values: as a
-        /// set, or as a get when the designer does not take it as a set. The answer of a get comes
-        /// back as text (the encoded answer values).
+        /// set, or as a get when the designer does not take it as a set, else as a request. The answer
+        /// of a get comes back as text (the encoded answer values).
         /// </summary>
         public bool SendCommand(string command, string sheetUid, out string answer, List<Dictionary<string, object>> values = null)
         {
@@ -91,7 +91,8 @@ namespace Host
                 return true;
             }
             answer = vals;
-            return m_designer.get(command, key, ref answer);
+            // The commands the host requests (copy and paste of parameters) are answered later, by reply.
+            return m_designer.get(command, key, ref answer) || m_designer.request(Guid.NewGuid().ToString("B"), command, key, vals);
         }
 
         /// <summary>A window command of the frame (cmd_designerWindowMove ...) to the designer's main window, on a later tick.</summary>
@@ -159,7 +160,13 @@ namespace Host
                         {
                             if (command == "asc_cmd:add_object")
                             {
-                                Store.Set(table, new List<Dictionary<string, object>> { Completed(table, val) });
+                                List<Dictionary<string, object>> added = new List<Dictionary<string, object>> { Completed(table, val) };
+                                Store.Set(table, added);
+                                if (table == "dev")
+                                {
+                                    // The sheets count a new device's component ids from its row (dev_last_component_id).
+                                    Later(() => m_designer.notify("ntf_cmd:add_dev", Encode(new Dictionary<string, object>()), Encode(added)));
+                                }
                             }
                             else
                             {

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Designer.Database;
+using Designer.Diagram;
+using Host;
+using Xunit;
+
+namespace Designer.Tests
+{
+    /// <summary>
+    /// A device dropped on the Project sheet from the host's palette, then used on its own sheet:
+    /// the sheets count its component addresses from the device row the host tells them of.
+    /// </summary>
+    public class DeviceAddedJobTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Connector.ConnectorInterface.setInstance(null);
+            Core.ConnecterInterface.setInstance(null);
+        }
+
+        private static bool Until(Func<bool> done)
+        {
+            for (int i = 0; i < 2000 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void ComponentsOnADroppedDevicesSheetTakeAddressesOfTheirOwn()
+        {
+            PartADescriptors.Load();
+            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            DesignerHost host = (DesignerHost)started.Host;
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            string text = host.Palette(project).Single(i => i.Key == "Device:DME/DME-M1").Value;
+            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = project.PointToScreen(new Point(100, 100)) };
+            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { drop });
+            Assert.True(Until(() => ((DesignerDocument)project.Document).GetTypeMatchObjects(project.Document, typeof(DeviceNode)).Any()));
+            DeviceNode device = ((DesignerDocument)project.Document).GetTypeMatchObjects(project.Document, typeof(DeviceNode)).OfType<DeviceNode>().Single();
+
+            string answer;
+            Assert.True(host.SendCommand("designer_show_device_sheet", host.Frame.CurrentSheet, out answer));
+            DMEDrawView dme = host.Frame.Sheets.OfType<DMEDrawView>().Single(v => v.DeviceUID == device.DeviceUID);
+            var kinds = ((DBDevice)DesignerDatabaseInstance.instance().GetSupportedObject("Device:DME")).GetProcessorComponents(dme.ModelName);
+            var placed = new List<Dictionary<string, object>>();
+            Assert.Contains(kinds, kind =>
+            {
+                placed.Clear();
+                var dropped = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_db_key", kind.DatabaseKey } } };
+                return dme.GetAddObjectInfo(dropped, new PointF(100, 100), null, ref placed) && placed.Count == 1;
+            });
+            Assert.Equal("Component/1", placed[0]["prmAddr"]);
+        }
+    }
+}
