@@ -134,8 +134,17 @@ namespace Designer.Tests
             send("OnMouseMove", other.Center);
             send("OnMouseUp", other.Center);
 
-            Assert.True(Until(() => link.ToPort == other));
+            Assert.True(Until(() => link.ToPort == other && !SequencerInstance.instance().IsExecuting()));
             Assert.Same(from, link.FromPort);
+
+            // Its from end too, though the port it stays at takes one wire only.
+            Port next = Ports(cpts[0]).Where(p => p.Direction == DesignerPortDirection.Right).ElementAt(1);
+            dme.Selection.Select(link);
+            send("OnMouseDown", link.RealLink.GetPoint(0));
+            send("OnMouseMove", next.Center);
+            send("OnMouseUp", next.Center);
+            Assert.True(Until(() => link.FromPort == next));
+            Assert.Same(other, link.ToPort);
         }
 
         [Fact]

@@ -87,11 +87,18 @@ namespace Northwoods.Go
             Link = oldlink;
         }
 
-        // Valid as a relink: the link being relinked does not count as an existing link.
+        // Valid as a relink: the link being relinked does not count as an existing link (not even
+        // at the end that stays, e.g. a port that takes one link only).
         public override bool IsValidLink(IGoPort fromPort, IGoPort toPort)
         {
             if (myOldLink != null && fromPort == myOldLink.FromPort && toPort == myOldLink.ToPort) return true;
-            return base.IsValidLink(fromPort, toPort);
+            GoPort fixedPort = myOldLink == null ? null : (Forwards ? myOldLink.FromPort : myOldLink.ToPort) as GoPort;
+            int at = fixedPort == null ? -1 : fixedPort.myLinks.FindIndex(l => l.AbstractLink == myOldLink);
+            if (at < 0) return base.IsValidLink(fromPort, toPort);
+            GoLink counted = fixedPort.myLinks[at];
+            fixedPort.myLinks.RemoveAt(at);
+            try { return base.IsValidLink(fromPort, toPort); }
+            finally { fixedPort.myLinks.Insert(at, counted); }
         }
 
         public override void DoMouseUp()
