@@ -16,30 +16,13 @@ namespace Designer.Tests
     /// A device dropped on the Project sheet from the host's palette, then used on its own sheet:
     /// the sheets count its component addresses from the device row the host tells them of.
     /// </summary>
-    public class DeviceAddedJobTests : IDisposable
+    public class DeviceAddedJobTests : TestHost
     {
-        public void Dispose()
-        {
-            Connector.ConnectorInterface.setInstance(null);
-            Core.ConnecterInterface.setInstance(null);
-        }
-
-        private static bool Until(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         [Fact]
         public void ComponentsOnADroppedDevicesSheetTakeAddressesOfTheirOwn()
         {
-            PartADescriptors.Load();
-            Program.Started started = Program.Wire(receiver => new DesignerHost(receiver, receiver));
-            DesignerHost host = (DesignerHost)started.Host;
+            Program.Started started = Start();
+            DesignerHost host = Host(started);
             ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
             string text = host.Palette(project).Single(i => i.Key == "Device:DME/DME-M1").Value;
             DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = project.PointToScreen(new Point(100, 100)) };

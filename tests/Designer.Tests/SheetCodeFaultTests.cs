@@ -77,9 +77,9 @@ namespace Designer.Tests
             // Its from end too, though the port it stays at takes one wire only.
             Port next = Ports(cpts[0]).Where(p => p.Direction == DesignerPortDirection.Right).ElementAt(1);
             dme.Selection.Select(link);
-            send("OnMouseDown", link.RealLink.GetPoint(0));
-            send("OnMouseMove", next.Center);
-            send("OnMouseUp", next.Center);
+            Mouse(dme, "OnMouseDown", link.RealLink.GetPoint(0));
+            Mouse(dme, "OnMouseMove", next.Center);
+            Mouse(dme, "OnMouseUp", next.Center);
             Assert.True(Until(() => link.FromPort == next));
             Assert.Same(other, link.ToPort);
         }
