@@ -2,8 +2,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Json;
-using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using Designer;
@@ -58,14 +56,14 @@ namespace Host
         private void SoundFlow(string info)
         {
             // Read with the numbers (no, terminalType, type), which the designer's JSON reader drops.
-            XElement request = XElement.Load(JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(info), XmlDictionaryReaderQuotas.Max));
-            string dev = (string)request.Element("devUID");
-            int type = (int)request.Element("type");
+            Dictionary<string, object> request = Values(info);
+            string dev = request["devUID"].ToString();
+            int type = int.Parse(request["type"].ToString());
             Dictionary<string, string> cpts;
             m_devCpts.TryGetValue(dev, out cpts);
             cpts = cpts ?? new Dictionary<string, string>();
 
-            XElement flow = XElement.Load((string)request.Element("path"));
+            XElement flow = XElement.Load(request["path"].ToString());
             List<FlowPort> ports = flow.Elements("Node").SelectMany(n => n.Elements("Port").Select(p => new FlowPort
             {
                 Id = (string)p.Attribute("id"),
@@ -89,7 +87,7 @@ namespace Host
                     walk(link[down ? 1 : 0], down);
                 }
             };
-            foreach (XElement item in request.Element("list").Elements())
+            foreach (Dictionary<string, object> item in ((List<object>)request["list"]).OfType<Dictionary<string, object>>())
             {
                 FlowPort main = Start(ports, cpts, item, "cptUID", "no", "terminalType");
                 FlowPort pair = Start(ports, cpts, item, "pairCptUID", "pairNo", "pairTerminalType");
@@ -132,15 +130,15 @@ namespace Host
         }
 
         /// <summary>The port a start item names (component, number, 0 input / 1 output), or null.</summary>
-        private static FlowPort Start(List<FlowPort> ports, Dictionary<string, string> cpts, XElement item, string uid, string no, string terminal)
+        private static FlowPort Start(List<FlowPort> ports, Dictionary<string, string> cpts, Dictionary<string, object> item, string uid, string no, string terminal)
         {
-            if (item.Element(uid) == null)
+            if (!item.ContainsKey(uid))
             {
                 return null;
             }
-            string node = cpts.Where(c => c.Value == (string)item.Element(uid)).Select(c => c.Key).FirstOrDefault();
-            bool input = (int)item.Element(terminal) == 0;
-            return ports.FirstOrDefault(p => p.Node == node && p.No == (string)item.Element(no) && p.Input == input);
+            string node = cpts.Where(c => c.Value == item[uid].ToString()).Select(c => c.Key).FirstOrDefault();
+            bool input = item[terminal].ToString() == "0";
+            return ports.FirstOrDefault(p => p.Node == node && p.No == item[no].ToString() && p.Input == input);
         }
 
         /// <summary>
