@@ -17,37 +17,6 @@ namespace Designer.Tests
     /// </summary>
     public class HostMenuItemTests : TestHost
     {
-        private readonly List<Program.Started> m_starts = new List<Program.Started>();
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_starts.ForEach(s => s.MainWindow.Dispose());
-        }
-
-        /// <summary>A start of its own, after the one before is unconnected.</summary>
-        private Program.Started Restart()
-        {
-            base.Dispose();
-            Program.Started started = Start();
-            m_starts.Add(started);
-            return started;
-        }
-
-        /// <summary>The host's devices placed on the Project sheet (its add_restore_device request).</summary>
-        private static ProjectDrawView ProjectWithDevices(Program.Started started)
-        {
-            ProjectDrawView project = Sheet<ProjectDrawView>(started);
-            RestoreDevices(started);
-            Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
-            return project;
-        }
-
-        private static List<Form> Windows(Program.Started started, string title)
-        {
-            return Host(started).Frame.OwnedForms.Where(f => !f.IsDisposed && f.Visible && f.Text.StartsWith(title)).ToList();
-        }
-
         [Fact]
         public void DevicesOfASavedProjectAreToldTheirStatusAtTheNextStartSoIdentifyIsOffered()
         {

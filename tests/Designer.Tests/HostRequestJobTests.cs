@@ -17,21 +17,6 @@ namespace Designer.Tests
     /// </summary>
     public class HostRequestJobTests : TestHost
     {
-        /// <summary>The host's devices placed on the Project sheet (its add_restore_device request).</summary>
-        private static ProjectDrawView ProjectWithDevices(Program.Started started)
-        {
-            ProjectDrawView project = Sheet<ProjectDrawView>(started);
-            RestoreDevices(started);
-            Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
-            return project;
-        }
-
-        /// <summary>The host's windows shown over its frame whose title starts so.</summary>
-        private static List<Form> Windows(Program.Started started, string title)
-        {
-            return Host(started).Frame.OwnedForms.Where(f => !f.IsDisposed && f.Visible && f.Text.StartsWith(title)).ToList();
-        }
-
         [Fact]
         public void DeviceMuteFromTheProjectMenuStaysSetAndTheDeviceSheetReadsItBack()
         {

@@ -20,22 +20,6 @@ namespace Designer.Tests
     /// </summary>
     public class SaveLoadJobTests : TestHost
     {
-        private readonly List<Program.Started> m_starts = new List<Program.Started>();
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_starts.ForEach(s => s.MainWindow.Dispose());
-        }
-
-        /// <summary>A start of its own, as after a restart: the links of an earlier start dropped first.</summary>
-        private Program.Started Restart()
-        {
-            base.Dispose();
-            m_starts.Add(Start());
-            return m_starts.Last();
-        }
-
         private static void Press(Control control, Keys keys)
         {
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(keys) });

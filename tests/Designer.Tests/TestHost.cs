@@ -27,11 +27,32 @@ namespace Designer.Tests
     {
         private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
 
-        /// <summary>The host links are process-wide: the next test starts unconnected.</summary>
+        /// <summary>The starts made by Restart, whose main windows close with the test.</summary>
+        private readonly List<Program.Started> m_restarts = new List<Program.Started>();
+
+        /// <summary>
+        /// The host links and the sheets' Sequencer are process-wide: the sequences a test set going
+        /// end before it does, and the next test starts unconnected.
+        /// </summary>
         public virtual void Dispose()
+        {
+            Until(() => !SequencerInstance.instance().IsExecuting());
+            Unconnect();
+            m_restarts.ForEach(s => s.MainWindow.Dispose());
+        }
+
+        private static void Unconnect()
         {
             Connector.ConnectorInterface.setInstance(null);
             ConnecterInterface.setInstance(null);
+        }
+
+        /// <summary>A start of its own, as after a restart: the links of an earlier start dropped first.</summary>
+        internal Program.Started Restart()
+        {
+            Unconnect();
+            m_restarts.Add(Start());
+            return m_restarts.Last();
         }
 
         /// <summary>Both parts created by Program's wiring, connected to the host stand-in.</summary>
@@ -90,6 +111,21 @@ namespace Designer.Tests
         internal static void RestoreDevices(Program.Started started)
         {
             Assert.True(started.Receiver.request(GuidCreator.NewGuid(), "view_cmd:add_restore_device", Key(new Dictionary<string, object>()), Vals()));
+        }
+
+        /// <summary>The host's two start devices placed on the Project sheet (its add_restore_device request).</summary>
+        internal static ProjectDrawView ProjectWithDevices(Program.Started started)
+        {
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            RestoreDevices(started);
+            Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
+            return project;
+        }
+
+        /// <summary>The host's windows shown over its frame whose title starts so.</summary>
+        internal static List<Form> Windows(Program.Started started, string title)
+        {
+            return Host(started).Frame.OwnedForms.Where(f => !f.IsDisposed && f.Visible && f.Text.StartsWith(title)).ToList();
         }
 
         /// <summary>The sheet of the host's current device, as the host's menu opens it.</summary>
