@@ -99,7 +99,7 @@ namespace Host
             int start = 1, end = 254;
             DevDescReaderInstance.instance().GetDevDescForUnitID(ref start, ref end, model);
             string series = Series(model);
-            HashSet<string> used = new HashSet<string>(Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+            HashSet<string> used = new HashSet<string>(Store.All("dev")
                 .Where(d => d.ContainsKey("dev_unit_id") && d.ContainsKey("dev_model") && Series(d["dev_model"].ToString()) == series)
                 .Select(d => d["dev_unit_id"].ToString()));
             int id = start;
@@ -194,7 +194,7 @@ namespace Host
         /// </summary>
         private List<Dictionary<string, object>> ZoneItemsEnabled(Dictionary<string, object> key, List<Dictionary<string, object>> candidates)
         {
-            List<Dictionary<string, object>> items = Store.Get("zoneitem", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
+            List<Dictionary<string, object>> items = Store.All("zoneitem");
             string zone = key.ContainsKey("zone_uniq_id") ? key["zone_uniq_id"].ToString() : string.Empty;
             foreach (Dictionary<string, object> candidate in candidates)
             {
@@ -227,7 +227,7 @@ namespace Host
         /// <summary>The parameter sets the store holds for a device.</summary>
         private List<Dictionary<string, object>> ParameterSets(string device)
         {
-            return Store.Get("prmset", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+            return Store.All("prmset")
                 .Where(s => s["dev_uniq_id"].ToString() == device).ToList();
         }
 
@@ -267,7 +267,7 @@ namespace Host
             }
             if (sheet is TuningDrawView)
             {
-                foreach (Dictionary<string, object> dev in Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>()))
+                foreach (Dictionary<string, object> dev in Store.All("dev"))
                 {
                     string type = string.Empty;
                     int channels = 0;

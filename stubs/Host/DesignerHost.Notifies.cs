@@ -180,7 +180,7 @@ namespace Host
 
         private Dictionary<string, Dictionary<string, object>> DeviceRows()
         {
-            return Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+            return Store.All("dev")
                 .Where(r => r.ContainsKey("dev_uniq_id")).ToDictionary(r => r["dev_uniq_id"].ToString(), r => r);
         }
 

@@ -79,7 +79,7 @@ namespace Host
         /// </summary>
         private void TellDeviceStatus()
         {
-            Tell("ntf_cmd:set_dev", new Dictionary<string, object>(), Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+            Tell("ntf_cmd:set_dev", new Dictionary<string, object>(), Store.All("dev")
                 .Where(d => d.ContainsKey("dev_status")).Select(d => new Dictionary<string, object> { { "dev_uniq_id", d["dev_uniq_id"] }, { "dev_status", d["dev_status"] } }).ToList());
         }
 
@@ -157,7 +157,7 @@ namespace Host
                     HostWindow("Alert Information - " + DeviceLabel(k), k, Store.Get("dev", k, new List<Dictionary<string, object>>()));
                     return true;
                 case "main_window_show_sync_dialog":
-                    List<Dictionary<string, object>> online = Store.Get("dev", new Dictionary<string, object>(), new List<Dictionary<string, object>>())
+                    List<Dictionary<string, object>> online = Store.All("dev")
                         .Where(d => d.ContainsKey("dev_status") && d["dev_status"].ToString() == "online").ToList();
                     HostWindow("Synchronize - to " + online.Count + " online device(s)", k, online);
                     foreach (Dictionary<string, object> device in online)

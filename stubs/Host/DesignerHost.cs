@@ -275,7 +275,7 @@ namespace Host
                 TellDevices();
                 if (changed && table == "preference")
                 {
-                    string all = Encode(Store.Get("preference", new Dictionary<string, object>(), new List<Dictionary<string, object>>()));
+                    string all = Encode(Store.All("preference"));
                     Later(() => m_designer.notify("ntf_cmd:set_preference", Encode(new Dictionary<string, object>()), all));
                 }
             }
@@ -309,7 +309,7 @@ namespace Host
                     answer = ZoneItemsEnabled(k, v);
                     break;
                 case "sc_cmd:sheet_data_list":
-                    answer = Store.Get("sheet_data", new Dictionary<string, object>(), new List<Dictionary<string, object>>());
+                    answer = Store.All("sheet_data");
                     break;
                 case "view_get_message":
                     // The host has no message texts of its own: the key is the text.

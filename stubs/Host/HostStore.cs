@@ -158,6 +158,12 @@ namespace Host
             }
         }
 
+        /// <summary>All rows of a table.</summary>
+        public List<Dictionary<string, object>> All(string table)
+        {
+            return Get(table, new Dictionary<string, object>(), new List<Dictionary<string, object>>());
+        }
+
         /// <summary>Rows of a table matching the filter rows (all rows when no filter has an id field).</summary>
         public List<Dictionary<string, object>> Get(string table, Dictionary<string, object> key, List<Dictionary<string, object>> filters)
         {
