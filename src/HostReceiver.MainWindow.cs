@@ -22,37 +22,61 @@ namespace Designer
         private void ApplyNotify(string key, Dictionary<string, object> values)
         {
             LocalDatabase db = m_localDB;
-            Func<string, string> v = name => values.ContainsKey(name) ? values[name].ToString() : string.Empty;
-            Device device = db.Devices.FindInfo(v("devUID"));
-            SumParameterGroup prmGroup = db.ParameterGroups.FindInfo(v("prmGroupID"));
-            ParameterGroup devPrmGroup = device?.PrmGroups.FindInfo(v("prmGroupID"));
-            SumLinkGroup linkGroup = db.LinkGroups.FindInfo(v("linkId"));
-            LinkGroup devLinkGroup = device?.LinkGroups.FindInfo(v("linkId"));
-            CptLinkGroup cptLink = db.CptLinkGroups.FindInfo(v("CptLinkUID"));
-            // The members of a set (prmGroupItem) or of a group (list); an empty list comes as one empty row.
-            object list = values.ContainsKey("prmGroupItem") ? values["prmGroupItem"] : values.ContainsKey("list") ? values["list"] : null;
-            IEnumerable<Dictionary<string, object>> rows = ((list as IEnumerable<object>) ?? new object[0]).OfType<Dictionary<string, object>>().Where(r => r.ContainsKey("prmAddr"));
+            Device device = db.Devices.FindInfo(Text(values, "devUID"));
+            SumParameterGroup prmGroup = db.ParameterGroups.FindInfo(Text(values, "prmGroupID"));
+            ParameterGroup devPrmGroup = null;
+            if (device != null)
+            {
+                devPrmGroup = device.PrmGroups.FindInfo(Text(values, "prmGroupID"));
+            }
+            SumLinkGroup linkGroup = db.LinkGroups.FindInfo(Text(values, "linkId"));
+            LinkGroup devLinkGroup = null;
+            if (device != null)
+            {
+                devLinkGroup = device.LinkGroups.FindInfo(Text(values, "linkId"));
+            }
+            CptLinkGroup cptLink = db.CptLinkGroups.FindInfo(Text(values, "CptLinkUID"));
+            List<Dictionary<string, object>> rows = Rows(values);
             switch (key)
             {
                 case CmdName.NOTIFY_ADD_DEVICE:
-                    db.Devices.AddInfo(new Device(db, new Guid(v("devUID")), v("name"), v("label"), int.Parse(v("no")), db.Devices.Count));
+                    db.Devices.AddInfo(new Device(db, new Guid(Text(values, "devUID")), Text(values, "name"), Text(values, "label"), int.Parse(Text(values, "no")), db.Devices.Count));
                     break;
-                case CmdName.NOTIFY_DEL_DEVICE: db.Devices.DelInfo(device); break;
-                case CmdName.NOTIFY_SET_DEVICE: device.Label = v("label"); device.No = int.Parse(v("no")); break;
-                case CmdName.NOTIFY_SET_DEVICE_STATE: device.State = v("state"); break;
+                case CmdName.NOTIFY_DEL_DEVICE:
+                    db.Devices.DelInfo(device);
+                    break;
+                case CmdName.NOTIFY_SET_DEVICE:
+                    device.Label = Text(values, "label");
+                    device.No = int.Parse(Text(values, "no"));
+                    break;
+                case CmdName.NOTIFY_SET_DEVICE_STATE:
+                    device.State = Text(values, "state");
+                    break;
 
-                case CmdName.NOTIFY_DEL_PRMGROUP: db.ParameterGroups.DelInfo(prmGroup); break;
-                case CmdName.NOTIFY_SET_PRMGROUP: prmGroup.Label = v("name"); break;
-                case CmdName.NOTIFY_ADD_DEV_PRMGROUP:
-                    device.PrmGroups.AddInfo(new ParameterGroup(device, new Guid(v("prmGroupID")), v("name"), Convert.ToUInt32(v("prmGroupOption")), 0));
+                case CmdName.NOTIFY_DEL_PRMGROUP:
+                    db.ParameterGroups.DelInfo(prmGroup);
                     break;
-                case CmdName.NOTIFY_DEL_DEV_PRMGROUP: device.PrmGroups.DelInfo(devPrmGroup); break;
-                case CmdName.NOTIFY_SET_DEV_PRMGROUP: devPrmGroup.Label = v("name"); break;
+                case CmdName.NOTIFY_SET_PRMGROUP:
+                    prmGroup.Label = Text(values, "name");
+                    break;
+                case CmdName.NOTIFY_ADD_DEV_PRMGROUP:
+                    device.PrmGroups.AddInfo(new ParameterGroup(device, new Guid(Text(values, "prmGroupID")), Text(values, "name"), Convert.ToUInt32(Text(values, "prmGroupOption")), 0));
+                    break;
+                case CmdName.NOTIFY_DEL_DEV_PRMGROUP:
+                    device.PrmGroups.DelInfo(devPrmGroup);
+                    break;
+                case CmdName.NOTIFY_SET_DEV_PRMGROUP:
+                    devPrmGroup.Label = Text(values, "name");
+                    break;
                 case CmdName.NOTIFY_ADD_DEV_PRMGROUP_ITEM:
                 case CmdName.NOTIFY_DEL_DEV_PRMGROUP_ITEM:
                     // The member in the device's set and in the venue's set the panel shows.
-                    foreach (ParameterGroup group in new[] { devPrmGroup, prmGroup }.Where(g => g != null))
+                    foreach (ParameterGroup group in new ParameterGroup[] { devPrmGroup, prmGroup })
                     {
+                        if (group == null)
+                        {
+                            continue;
+                        }
                         foreach (Dictionary<string, object> row in rows)
                         {
                             ParameterGroupItem item = group.Items.FindInfo(device.ID.ToString("B") + "/" + row["prmAddr"]);
@@ -74,41 +98,84 @@ namespace Designer
                     // The snapshot of the venue's set and of each device's set of that id; a
                     // cleared one has no name.
                     bool clear = key == CmdName.NOTIFY_DEV_PRMGROUP_PRESET_CLEAR;
-                    foreach (ParameterGroupPreset preset in db.Devices.Select(d => d.PrmGroups.FindInfo(v("prmGroupID"))).Where(g => g != null)
-                        .Select(g => g.Presets.FindInfo(v("prmGroupPresetNo"))).Concat(new[] { prmGroup.Presets.FindInfo(v("prmGroupPresetNo")) }).Where(p => p != null))
+                    List<ParameterGroupPreset> presets = new List<ParameterGroupPreset>();
+                    foreach (Device each in db.Devices)
                     {
-                        preset.Label = clear ? string.Empty : v("name");
-                        preset.FadeTime = clear ? ParameterGroupPreset.FADETIME_DEF_VAL : float.Parse(v("prmGroupPresetFadeTime"));
+                        ParameterGroup group = each.PrmGroups.FindInfo(Text(values, "prmGroupID"));
+                        if (group == null)
+                        {
+                            continue;
+                        }
+                        presets.Add(group.Presets.FindInfo(Text(values, "prmGroupPresetNo")));
+                    }
+                    presets.Add(prmGroup.Presets.FindInfo(Text(values, "prmGroupPresetNo")));
+                    foreach (ParameterGroupPreset preset in presets)
+                    {
+                        if (preset == null)
+                        {
+                            continue;
+                        }
+                        if (clear)
+                        {
+                            preset.Label = string.Empty;
+                            preset.FadeTime = ParameterGroupPreset.FADETIME_DEF_VAL;
+                        }
+                        else
+                        {
+                            preset.Label = Text(values, "name");
+                            preset.FadeTime = float.Parse(Text(values, "prmGroupPresetFadeTime"));
+                        }
                     }
                     break;
 
                 case CmdName.NOTIFY_CLR_DEV_LINKGROUPS:
                     foreach (SumLinkGroup group in db.LinkGroups)
                     {
-                        group.Items.Where(i => i.DevUID == device.ID).ToList().ForEach(i => group.Items.DelInfo(i));
+                        foreach (LinkGroupItem item in group.Items.ToList())
+                        {
+                            if (item.DevUID == device.ID)
+                            {
+                                group.Items.DelInfo(item);
+                            }
+                        }
                     }
-                    device.LinkGroups.ToList().ForEach(g => device.LinkGroups.DelInfo(g));
+                    foreach (LinkGroup group in device.LinkGroups.ToList())
+                    {
+                        device.LinkGroups.DelInfo(group);
+                    }
                     break;
                 case CmdName.NOTIFY_ADD_LINKGROUP:
-                    db.LinkGroups.AddInfo(new SumLinkGroup(db, int.Parse(v("linkId")), v("prmAddr"), v("name"), bool.Parse(v("linkEnable")), int.Parse(v("linkType")), int.Parse(v("linkMode"))));
+                    db.LinkGroups.AddInfo(new SumLinkGroup(db, int.Parse(Text(values, "linkId")), Text(values, "prmAddr"), Text(values, "name"), bool.Parse(Text(values, "linkEnable")), int.Parse(Text(values, "linkType")), int.Parse(Text(values, "linkMode"))));
                     break;
-                case CmdName.NOTIFY_DEL_LINKGROUP: db.LinkGroups.DelInfo(linkGroup); break;
+                case CmdName.NOTIFY_DEL_LINKGROUP:
+                    db.LinkGroups.DelInfo(linkGroup);
+                    break;
                 case CmdName.NOTIFY_ADD_DEV_LINKGROUP:
-                    device.LinkGroups.AddInfo(new LinkGroup(device, int.Parse(v("linkId")), v("prmAddr"), v("name"), bool.Parse(v("linkEnable")), int.Parse(v("linkType")), int.Parse(v("linkMode"))));
+                    device.LinkGroups.AddInfo(new LinkGroup(device, int.Parse(Text(values, "linkId")), Text(values, "prmAddr"), Text(values, "name"), bool.Parse(Text(values, "linkEnable")), int.Parse(Text(values, "linkType")), int.Parse(Text(values, "linkMode"))));
                     break;
-                case CmdName.NOTIFY_DEL_DEV_LINKGROUP: device.LinkGroups.DelInfo(devLinkGroup); break;
+                case CmdName.NOTIFY_DEL_DEV_LINKGROUP:
+                    device.LinkGroups.DelInfo(devLinkGroup);
+                    break;
                 case CmdName.NOTIFY_SET_LINKGROUP:
                 case CmdName.NOTIFY_SET_DEV_LINKGROUP:
-                    LinkGroup link = (key == CmdName.NOTIFY_SET_LINKGROUP) ? linkGroup : devLinkGroup;
-                    link.Label = v("name");
-                    link.Enable = bool.Parse(v("linkEnable"));
-                    link.Type = int.Parse(v("linkType"));
-                    link.Mode = int.Parse(v("linkMode"));
+                    LinkGroup link = devLinkGroup;
+                    if (key == CmdName.NOTIFY_SET_LINKGROUP)
+                    {
+                        link = linkGroup;
+                    }
+                    link.Label = Text(values, "name");
+                    link.Enable = bool.Parse(Text(values, "linkEnable"));
+                    link.Type = int.Parse(Text(values, "linkType"));
+                    link.Mode = int.Parse(Text(values, "linkMode"));
                     break;
                 case CmdName.NOTIFY_ADD_DEV_LINKGROUP_ITEM:
                 case CmdName.NOTIFY_DEL_DEV_LINKGROUP_ITEM:
-                    foreach (LinkGroup group in new[] { devLinkGroup, linkGroup }.Where(g => g != null))
+                    foreach (LinkGroup group in new LinkGroup[] { devLinkGroup, linkGroup })
                     {
+                        if (group == null)
+                        {
+                            continue;
+                        }
                         foreach (Dictionary<string, object> row in rows)
                         {
                             LinkGroupItem item = group.Items.FindInfo(device.ID.ToString("B") + "/" + row["prmAddr"]);
@@ -131,19 +198,28 @@ namespace Designer
                     break;
 
                 case CmdName.NOTIFY_ADD_CPT_LINK:
-                    db.CptLinkGroups.AddInfo(new CptLinkGroup(db, new Guid(v("CptLinkUID")), v("CptLinkLabel")));
+                    db.CptLinkGroups.AddInfo(new CptLinkGroup(db, new Guid(Text(values, "CptLinkUID")), Text(values, "CptLinkLabel")));
                     break;
-                case CmdName.NOTIFY_SET_CPT_LINK: cptLink.Label = v("CptLinkLabel"); break;
-                case CmdName.NOTIFY_DEL_CPT_LINK: db.CptLinkGroups.DelInfo(cptLink); break;
+                case CmdName.NOTIFY_SET_CPT_LINK:
+                    cptLink.Label = Text(values, "CptLinkLabel");
+                    break;
+                case CmdName.NOTIFY_DEL_CPT_LINK:
+                    db.CptLinkGroups.DelInfo(cptLink);
+                    break;
                 case CmdName.NOTIFY_ADD_CPT_LINK_ITEM:
-                    cptLink.Items.AddInfo(new CptLinkGroupItem(cptLink, cptLink.ID, new Guid(v("devUID")), v("prmAddr") + "/" + v("cptNo")));
+                    cptLink.Items.AddInfo(new CptLinkGroupItem(cptLink, cptLink.ID, new Guid(Text(values, "devUID")), Text(values, "prmAddr") + "/" + Text(values, "cptNo")));
                     break;
                 case CmdName.NOTIFY_DEL_CPT_LINK_ITEM:
-                    cptLink.Items.DelInfo(cptLink.Items.FindInfo(v("CptLinkUID") + "/" + v("devUID") + "/" + v("prmAddr") + "/" + v("cptNo")));
+                    cptLink.Items.DelInfo(cptLink.Items.FindInfo(Text(values, "CptLinkUID") + "/" + Text(values, "devUID") + "/" + Text(values, "prmAddr") + "/" + Text(values, "cptNo")));
                     break;
                 case CmdName.NOTIFY_SET_ACTIVE_CPT_LINK:
-                    db.CurCptLink = (v("CptLinkUID").Length > 0) ? new Guid(v("CptLinkUID")) : Guid.Empty;
-                    db.CptLinkActive = bool.Parse(v("enabled"));
+                    Guid active = Guid.Empty;
+                    if (Text(values, "CptLinkUID").Length > 0)
+                    {
+                        active = new Guid(Text(values, "CptLinkUID"));
+                    }
+                    db.CurCptLink = active;
+                    db.CptLinkActive = bool.Parse(Text(values, "enabled"));
                     break;
                 case CmdName.NOTIFY_ADD_CPT_LINK_EXCEPTION_PRMS:
                     foreach (Dictionary<string, object> row in rows)
@@ -153,10 +229,75 @@ namespace Designer
                     break;
                 case CmdName.NOTIFY_DEL_CPT_LINK_EXCEPTION_PRMS:
                     // The listed parameters, or without a list all of the component type.
-                    cptLink.ExpPrms.Where(p => values.ContainsKey("list") ? rows.Any(r => r["prmAddr"].ToString() == p.Address) : p.Type == v("type"))
-                        .ToList().ForEach(p => cptLink.ExpPrms.DelInfo(p));
+                    foreach (CptLinkGroupExeptionPrm prm in cptLink.ExpPrms.ToList())
+                    {
+                        bool listed = false;
+                        if (values.ContainsKey("list"))
+                        {
+                            foreach (Dictionary<string, object> row in rows)
+                            {
+                                if (row["prmAddr"].ToString() == prm.Address)
+                                {
+                                    listed = true;
+                                    break;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            listed = prm.Type == Text(values, "type");
+                        }
+                        if (listed)
+                        {
+                            cptLink.ExpPrms.DelInfo(prm);
+                        }
+                    }
                     break;
             }
+        }
+
+        /// <summary>
+        /// A value of the notify as text; empty when the notify has none of that name.
+        /// </summary>
+        private static string Text(Dictionary<string, object> values, string name)
+        {
+            if (!values.ContainsKey(name))
+            {
+                return string.Empty;
+            }
+            return values[name].ToString();
+        }
+
+        /// <summary>
+        /// The members of a set (prmGroupItem) or of a group (list), those with a parameter
+        /// address; an empty list comes as one empty row.
+        /// </summary>
+        private static List<Dictionary<string, object>> Rows(Dictionary<string, object> values)
+        {
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+            object list = null;
+            if (values.ContainsKey("prmGroupItem"))
+            {
+                list = values["prmGroupItem"];
+            }
+            else if (values.ContainsKey("list"))
+            {
+                list = values["list"];
+            }
+            IEnumerable<object> items = list as IEnumerable<object>;
+            if (items == null)
+            {
+                return rows;
+            }
+            foreach (object item in items)
+            {
+                Dictionary<string, object> row = item as Dictionary<string, object>;
+                if (row != null && row.ContainsKey("prmAddr"))
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
         }
     }
 }

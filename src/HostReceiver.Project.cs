@@ -30,18 +30,30 @@ namespace Designer
             bool done;
             switch (key)
             {
-                case "cmdSeq_ProjectInit": ClearDevices(); done = m_localDB.ClearFile(path); break;
-                case "cmdSeq_ProjectInitForLoad": ClearDevices(); done = true; break;
-                case "cmdSeq_ProjectLoad": done = LoadProject(); break;
-                case "cmdSeq_ProjectSave": done = SaveProject(path); break;
-                case "cmdSeq_DeviceConfig": Program.AddDevices(m_localDB); done = true; break;
-                default: return false;
+                case "cmdSeq_ProjectInit":
+                    ClearDevices();
+                    done = m_localDB.ClearFile(path);
+                    break;
+                case "cmdSeq_ProjectInitForLoad":
+                    ClearDevices();
+                    done = true;
+                    break;
+                case "cmdSeq_ProjectLoad":
+                    done = LoadProject();
+                    break;
+                case "cmdSeq_ProjectSave":
+                    done = SaveProject(path);
+                    break;
+                case "cmdSeq_DeviceConfig":
+                    Program.AddDevices(m_localDB);
+                    done = true;
+                    break;
+                default:
+                    return false;
             }
-            Dictionary<string, object> answer = new Dictionary<string, object>
-            {
-                { CmdAttrKey.SEQ_RESULT, (done ? RepSeqResult.Success : RepSeqResult.Failed).ToString() },
-                { CmdAttrKey.SEQ_PROGRESS, ((int)Const.DefSendResult.SUCCESS).ToString() },
-            };
+            Dictionary<string, object> answer = new Dictionary<string, object>();
+            answer.Add(CmdAttrKey.SEQ_RESULT, (done ? RepSeqResult.Success : RepSeqResult.Failed).ToString());
+            answer.Add(CmdAttrKey.SEQ_PROGRESS, ((int)Const.DefSendResult.SUCCESS).ToString());
             return ConnecterInterface.ntf("repSeq_" + key.Substring("cmdSeq_".Length), answer);
         }
 
@@ -53,7 +65,11 @@ namespace Designer
         {
             string path = GlobalDatabaseInstance.instance().Application.WorkPath;
             bool ret = m_localDB.Load(path);
-            foreach (Device device in ret ? m_localDB.SupportedDevices : new List<Device>())
+            if (!ret)
+            {
+                return false;
+            }
+            foreach (Device device in m_localDB.SupportedDevices)
             {
                 DiagramView view = m_localDB.GetControllerDiagramView(device.ID);
                 ret = view != null && view.Load(path) && ret;
