@@ -178,6 +178,7 @@ namespace Designer.UI
             writer.AddTransformer(new DiagramTextNodeXmlTransformar());
             writer.AddTransformer(new DiagramSnakeNodeXmlTransformar());
             writer.AddTransformer(new DiagramIOBlockNodeXmlTransformar());
+            writer.AddTransformer(new DiagramUserBlockNodeXmlTransformar());
         }
 
         private static void AddTransformers(GoXmlReader reader)
@@ -188,6 +189,7 @@ namespace Designer.UI
             reader.AddTransformer(new DiagramTextNodeXmlTransformar());
             reader.AddTransformer(new DiagramSnakeNodeXmlTransformar());
             reader.AddTransformer(new DiagramIOBlockNodeXmlTransformar());
+            reader.AddTransformer(new DiagramUserBlockNodeXmlTransformar());
         }
 
         /// <summary>

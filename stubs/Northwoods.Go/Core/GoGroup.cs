@@ -155,7 +155,37 @@ namespace Northwoods.Go
                 Add(obj);
                 added.Add(obj);
             }
+            // With reparentLinks, a link of an added node whose both end nodes are now inside this
+            // group becomes a child of the group too (painted with it, above its members).
+            if (reparentLinks)
+            {
+                foreach (GoObject link in LinksWithin(added, this)) Add(link);
+            }
             return added;
+        }
+
+        // The links of the nodes of coll whose two end nodes both lie inside group (null: both are
+        // top-level objects) and that are not there yet: where AddCollection's reparentLinks puts them.
+        internal static List<GoObject> LinksWithin(IGoCollection coll, GoGroup group)
+        {
+            List<GoObject> links = new List<GoObject>();
+            foreach (GoObject obj in coll)
+            {
+                IGoNode node = obj as IGoNode;
+                if (node == null) continue;
+                foreach (IGoLink l in node.Links)
+                {
+                    GoObject link = l.GoObject;
+                    GoObject from = l.FromNode != null ? l.FromNode.GoObject : null;
+                    GoObject to = l.ToNode != null ? l.ToNode.GoObject : null;
+                    if (link == null || from == null || to == null || links.Contains(link)) continue;
+                    bool inside = group != null
+                        ? from.IsChildOf(group) && to.IsChildOf(group) && !link.IsChildOf(group)
+                        : from.IsTopLevel && to.IsTopLevel && !link.IsTopLevel;
+                    if (inside) links.Add(link);
+                }
+            }
+            return links;
         }
 
         public bool AddChildName(string name, GoObject child)

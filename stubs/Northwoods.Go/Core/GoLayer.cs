@@ -125,6 +125,12 @@ namespace Northwoods.Go
                 Add(obj);
                 added.Add(obj);
             }
+            // With reparentLinks, a link of an added node whose both end nodes are now top-level
+            // comes out of the group that held it, as a top-level object of this layer.
+            if (reparentLinks)
+            {
+                foreach (GoObject link in GoGroup.LinksWithin(added, null)) Add(link);
+            }
             return added;
         }
 
