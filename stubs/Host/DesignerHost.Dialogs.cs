@@ -21,8 +21,8 @@ namespace Host
         /// values and what it asks for: the next free unit id and the model's own label for a
         /// device, the first type of the object's definition for a component, card, block,
         /// transmitter/receiver or Dante device, the label as given for a name, the first speaker
-        /// model of the catalogue for an external speaker. Null for the dialogs that only confirm
-        /// or inform.
+        /// model of the catalogue for an external speaker, the values box's devices for the YDIF
+        /// wizard (YDIFDevices). Null for the dialogs that only confirm or inform.
         /// </summary>
         private List<Dictionary<string, object>> DialogAnswer(string command, List<Dictionary<string, object>> asked)
         {
@@ -33,6 +33,10 @@ namespace Host
                     .Makers.SelectMany(m => m.Categories).SelectMany(c => c.Speakers).FirstOrDefault(s => s.Ways.Count > 0);
                 return speaker == null ? null : new List<Dictionary<string, object>> { new Dictionary<string, object>
                     { { "count", 1 }, { "extdev_model", speaker.Name }, { "extdev_speaker_way", speaker.Ways[0].Ports.Count } } };
+            }
+            if (command == "main_window_show_ydif_config_wizard_dialog")
+            {
+                return YDIFDevices();
             }
             Dictionary<string, object> ask = asked.FirstOrDefault();
             if (ask == null || (command != "main_window_show_object_select_dialog" && command != "main_window_show_input_dialog"))
@@ -91,6 +95,28 @@ namespace Host
                 ok[filled.Key] = filled.Value;
             }
             return new List<Dictionary<string, object>> { ok };
+        }
+
+        /// <summary>
+        /// The YDIF configuration wizard's devices: the rows of the values box that name a model
+        /// (dev_model), each with its YDIF mode, word clock reader and source as typed
+        /// (dev_ydif_mode, dev_wordclock_reader, dev_wordclock_source) and its unit id as typed,
+        /// else the next free one of its series (none: the wizard is cancelled).
+        /// </summary>
+        private List<Dictionary<string, object>> YDIFDevices()
+        {
+            List<Dictionary<string, object>> devices = HostFrame.Values(Frame.ValuesText).Where(r => r.ContainsKey("dev_model")).ToList();
+            foreach (Dictionary<string, object> device in devices.Where(d => !d.ContainsKey("dev_unit_id")).ToList())
+            {
+                string series = Series(device["dev_model"].ToString());
+                int id = NextUnitId(device["dev_model"].ToString());
+                while (devices.Any(d => d.ContainsKey("dev_unit_id") && d["dev_unit_id"].ToString() == id.ToString() && Series(d["dev_model"].ToString()) == series))
+                {
+                    id++;
+                }
+                device["dev_unit_id"] = id.ToString();
+            }
+            return devices;
         }
 
         /// <summary>The lowest unit id of the model's range (DevDesc) that no device of its series in the store has.</summary>
@@ -233,8 +259,9 @@ namespace Host
 
         /// <summary>
         /// The palette for a sheet: the objects its definition offers (one per model for a device
-        /// series), on a device sheet the parameter sets the store holds for its device, on the
-        /// Tuning sheet the zone channels of the store's devices. Each item is its name and drag text.
+        /// series), on the Project sheet the YDIF devices of the wizard, on a device sheet the
+        /// parameter sets the store holds for its device, on the Tuning sheet the zone channels of
+        /// the store's devices. Each item is its name and drag text.
         /// </summary>
         public List<KeyValuePair<string, string>> Palette(Control sheet)
         {
@@ -258,6 +285,11 @@ namespace Host
                     continue;
                 }
                 items.AddRange(keys.Select(k => Item(k, PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_OBJECTS, new Dictionary<string, object> { { "object_db_key", k } })));
+            }
+            if (sheet is ProjectDrawView)
+            {
+                // The YDIF configuration wizard, whose devices the values box names.
+                items.Add(Item("YDIF devices (wizard)", PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ADD_YDIF_DEVICES));
             }
             DeviceDrawView deviceView = sheet as DeviceDrawView;
             if (deviceView != null)

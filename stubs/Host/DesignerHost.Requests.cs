@@ -21,8 +21,9 @@ namespace Host
 
         /// <summary>
         /// The devices' requests: a mute, a parameter (the RM and DME tool bars' buttons) or the
-        /// peak hold set stays set and the device reports it (dev_mute, prm_val); a get answers
-        /// what was set (off when nothing was); an identified device reports it (identify).
+        /// peak hold set stays set and the device reports it (dev_mute, prm_val), a peak hold
+        /// deleted is cleared (reported off); a get answers what was set (off when nothing was);
+        /// an identified device reports it (identify).
         /// </summary>
         private void AnswerDeviceRequest(string command, Dictionary<string, object> k, List<Dictionary<string, object>> v, ref string answerKey)
         {
@@ -39,6 +40,9 @@ namespace Host
                     break;
                 case "set_peak_hold":
                     SetParameter(device, PeakHoldAddress, k["on"]);
+                    break;
+                case "del_peak_hold":
+                    SetParameter(device, PeakHoldAddress, "0");
                     break;
                 case "get_peak_hold":
                     k["on"] = State(device, PeakHoldAddress) ?? "0";
@@ -104,10 +108,11 @@ namespace Host
         }
 
         /// <summary>
-        /// The host's windows the sheets open: editors (shown, hidden, closed, all of them at once)
-        /// and the setting dialogs, recall, linked preset, alert and sync windows, each showing what
-        /// it was opened for. The sync sends the project to the online devices, which report it
-        /// (sync_device). False for any other command.
+        /// The host's windows the sheets open: editors (shown, hidden, closed, all those of the
+        /// sheet or device named at once) and the setting dialogs, remote control setup list,
+        /// recall, linked preset, alert and sync windows, each showing what it was opened for. The
+        /// sync sends the project to the online devices, which report it (sync_device). False for
+        /// any other command.
         /// </summary>
         private bool ShowHostWindow(string command, Dictionary<string, object> k, List<Dictionary<string, object>> v)
         {
@@ -122,6 +127,8 @@ namespace Host
                         if (!m_editors.TryGetValue(title, out editor) || editor.IsDisposed)
                         {
                             m_editors[title] = editor = HostWindow(title, k, new List<Dictionary<string, object>> { val });
+                            // Whose editor it is: the sheet that opened it (the one in front when the key names none) and its device.
+                            editor.Tag = new[] { Field(k, "sheet_uniq_id") ?? Frame.CurrentSheet, Field(val, "dev_uniq_id") };
                         }
                         editor.Show();
                         editor.Activate();
@@ -137,7 +144,7 @@ namespace Host
                 case "main_window_show_all_editor":
                 case "main_window_hide_all_editor":
                 case "main_window_close_all_editor":
-                    foreach (Form editor in m_editors.Values.Where(f => !f.IsDisposed).ToList())
+                    foreach (Form editor in m_editors.Values.Where(f => !f.IsDisposed && Named(k, (string[])f.Tag)).ToList())
                     {
                         if (command == "main_window_show_all_editor") editor.Show();
                         else if (command == "main_window_hide_all_editor") editor.Hide();
@@ -146,6 +153,9 @@ namespace Host
                     return true;
                 case "main_window_show_setting_dialog":
                     HostWindow(k["type"] + " - " + DeviceLabel(k), k, v);
+                    return true;
+                case "main_window_remote_setup_component":
+                    HostWindow("Remote Control Setup List - " + DeviceLabel(k), k, v);
                     return true;
                 case "main_window_show_recall_speaker_presets_dialog":
                     HostWindow("Recall Speaker Presets - " + string.Join(", ", v.Select(Label)), k, v);
@@ -168,6 +178,18 @@ namespace Host
                 default:
                     return false;
             }
+        }
+
+        /// <summary>Whether an all-editors command names the editor's sheet or device (one that names neither names every editor).</summary>
+        private static bool Named(Dictionary<string, object> k, string[] owner)
+        {
+            string sheet = Field(k, "sheet_uniq_id"), device = Field(k, "dev_uniq_id");
+            return (sheet == null && device == null) || (sheet != null && sheet == owner[0]) || (device != null && device == owner[1]);
+        }
+
+        private static string Field(Dictionary<string, object> row, string name)
+        {
+            return row.ContainsKey(name) ? row[name].ToString() : null;
         }
 
         /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...), its editor's id, or the object's id.</summary>

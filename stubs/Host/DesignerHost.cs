@@ -235,6 +235,7 @@ namespace Host
 
         public bool add(string command, string key, string vals)
         {
+            if (ShowHostWindow(command, DecodeKey(key), DecodeVals(vals))) { return true; }
             if (command.StartsWith("sc_cmd:"))
             {
                 Store.Set(command.Substring(7), DecodeVals(vals));

@@ -14,9 +14,9 @@ namespace Host
     /// the sheet's own control found by its window handle), the current sheet's bird's-eye view,
     /// a palette of what can be dragged onto the current sheet (pressing an item starts the drag
     /// of its drag text), and the list of designer_* commands the host's menus send to the
-    /// current sheet, with a values box (key=value lines, a blank line between rows) sent as the
-    /// command's values. Its moves and resizes are told to the designer's main window. Closing
-    /// it ends the application.
+    /// current sheet, with a values box (key=value lines, key=[a, b] a list, a blank line
+    /// between rows) sent as the command's values. Its moves and resizes are told to the
+    /// designer's main window. Closing it ends the application.
     /// </summary>
     public class HostFrame : Form
     {
@@ -56,7 +56,7 @@ namespace Host
             m_values.AcceptsReturn = true;
             m_values.Height = 100;
             m_values.ScrollBars = ScrollBars.Vertical;
-            Label valuesLabel = new Label { Text = "Values (key=value lines):", Dock = DockStyle.Bottom, Height = 18 };
+            Label valuesLabel = new Label { Text = "Values (key=value lines, key=[a, b] a list):", Dock = DockStyle.Bottom, Height = 18 };
             Panel side = new Panel { Dock = DockStyle.Right, Width = 320 };
             side.Controls.Add(m_commands);
             side.Controls.Add(valuesLabel);
@@ -75,7 +75,9 @@ namespace Host
             Controls.Add(m_sheets);
             Controls.Add(palette);
             Controls.Add(side);
-            FormClosed += (s, e) => System.Windows.Forms.Application.Exit();
+            // The program ends with the frame: the message loop stops without asking the other
+            // windows, since the designer's main window only hides when asked to close.
+            FormClosed += (s, e) => System.Windows.Forms.Application.ExitThread();
             // The designer's main window follows the frame: its side pop-ups close when it moves.
             // (Activation is not passed on: the main window is a window of its own here, and
             // would take the focus from the frame.)
@@ -125,7 +127,7 @@ namespace Host
                     row => string.Join(Environment.NewLine, row.Select(f => f.Key + "=" + f.Value))));
         }
 
-        /// <summary>The rows of a values box: key=value lines, a blank line between rows.</summary>
+        /// <summary>The rows of a values box: key=value lines (key=[a, b] a list), a blank line between rows.</summary>
         public static List<Dictionary<string, object>> Values(string text)
         {
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
@@ -134,7 +136,10 @@ namespace Host
                 Dictionary<string, object> row = new Dictionary<string, object>();
                 foreach (string line in block.Split('\n').Where(l => l.Contains("=")))
                 {
-                    row[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
+                    string value = line.Substring(line.IndexOf('=') + 1).Trim();
+                    // A value in brackets is a list of texts: list=[a, b].
+                    row[line.Substring(0, line.IndexOf('=')).Trim()] = value.StartsWith("[") && value.EndsWith("]")
+                        ? (object)value.Trim('[', ']').Split(',').Select(i => i.Trim()).Where(i => i != string.Empty).ToList() : value;
                 }
                 if (row.Count > 0)
                 {
