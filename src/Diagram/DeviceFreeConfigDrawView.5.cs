@@ -709,7 +709,8 @@ namespace Designer.Diagram
 
                 return false;
             }
-            if (ResultCode.COMAND_REJECT == resultCode)
+            // The link is relinked once, when the sequence ends, not on its progress notifies.
+            if (ResultCode.COMAND_REJECT == resultCode || ResultCode.PROGRESS == resultCode)
             {
                 return true;
             }

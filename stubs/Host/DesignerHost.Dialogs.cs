@@ -145,8 +145,9 @@ namespace Host
 
         /// <summary>
         /// A row as the host keeps it: a device carries the fields the sheets read from its row
-        /// (its series, status, alert count, last ids, DCP data), a zone its type (none yet), a
-        /// zone item its device's zone type, which the zone takes when it has none.
+        /// (its series, status, alert count, last ids, DCP data), a zone its type (none yet; its
+        /// channels are kept apart, as its zone items), a zone item its device's zone type, which
+        /// the zone takes when it has none.
         /// </summary>
         private Dictionary<string, object> Completed(string table, Dictionary<string, object> row)
         {
@@ -163,14 +164,14 @@ namespace Host
             }
             else if (table == "zone")
             {
+                full.Remove("zone_items");
                 fields["zone_type"] = string.Empty;
             }
             else if (table == "zoneitem" && row.ContainsKey("dev_uniq_id"))
             {
-                string type = string.Empty;
-                int channels = 0;
                 Dictionary<string, object> device = Store.Get("dev", new Dictionary<string, object> { { "dev_uniq_id", row["dev_uniq_id"] } }, new List<Dictionary<string, object>>()).FirstOrDefault();
-                if (device != null && DevDescReaderInstance.instance().GetDevDescForZone(ref type, ref channels, device["dev_model"].ToString()))
+                string type = device != null ? ZoneType(device["dev_model"].ToString()) : string.Empty;
+                if (type != string.Empty)
                 {
                     fields["zone_type"] = type;
                     Dictionary<string, object> zone = Store.Get("zone", row, new List<Dictionary<string, object>>()).FirstOrDefault(z => z.ContainsKey("zone_uniq_id"));
@@ -186,6 +187,25 @@ namespace Host
                 full[field.Key] = field.Value;
             }
             return full;
+        }
+
+        /// <summary>
+        /// The zone type of a model's channels as the sheets name it: its series or its model, as
+        /// its description's zone says (empty when it has none).
+        /// </summary>
+        private static string ZoneType(string model)
+        {
+            string category = string.Empty;
+            int channels = 0;
+            DevDescReaderInstance.instance().GetDevDescForZone(ref category, ref channels, model);
+            return category == "series" ? Series(model) : category == "model" ? model : string.Empty;
+        }
+
+        /// <summary>The channels a zone row brings (zone_items of a zone made from devices), each as an item of the zone.</summary>
+        private static IEnumerable<Dictionary<string, object>> ZoneItems(Dictionary<string, object> zone)
+        {
+            return ((zone.ContainsKey("zone_items") ? zone["zone_items"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>()
+                .Select(item => new Dictionary<string, object>(item) { ["zone_uniq_id"] = zone["zone_uniq_id"] });
         }
 
         /// <summary>
@@ -276,7 +296,7 @@ namespace Host
                         continue;
                     }
                     List<Dictionary<string, object>> chs = Enumerable.Range(0, channels).Select(ch => new Dictionary<string, object>
-                        { { "dev_uniq_id", dev["dev_uniq_id"] }, { "zone_type", type }, { "ch_no", ch.ToString() } }).ToList();
+                        { { "dev_uniq_id", dev["dev_uniq_id"] }, { "zone_type", ZoneType(dev["dev_model"].ToString()) }, { "ch_no", ch.ToString() } }).ToList();
                     string name = dev["dev_unit_id"] + " " + dev["dev_label"];
                     items.Add(Item(name + " (all channels)", PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_ZONE_CHANNEL, chs.ToArray()));
                     items.AddRange(chs.Select(c => Item(name + " ch " + (int.Parse(c["ch_no"].ToString()) + 1), PVCDragStringConverter.DRAG_PATTERN.DRAG_PATTERN_ASSIGN_ZONE_CHANNEL, c)));

@@ -6,6 +6,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Designer.Common;
+using Designer.Diagram;
+using Northwoods.Go;
 
 namespace Host
 {
@@ -71,6 +73,50 @@ namespace Host
             m_deviceState[device + "/" + address] = value.ToString();
             Tell("prm_val", new Dictionary<string, object> { { "deviceGUID", device } },
                 new List<Dictionary<string, object>> { new Dictionary<string, object> { { "prmAddr", address }, { "prmValue", value.ToString() } } });
+        }
+
+        /// <summary>
+        /// asc_cmd:paste_prms_object: each target memory takes the values set under the copied
+        /// memory of its name (the key's memories); they stay set and are reported as any set value.
+        /// </summary>
+        private void PasteParameters(Dictionary<string, object> k, List<Dictionary<string, object>> targets)
+        {
+            List<Dictionary<string, object>> memories = ((k.ContainsKey("memories") ? k["memories"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>().ToList();
+            foreach (Dictionary<string, object> target in targets.Where(t => t.ContainsKey("memory_name") && t.ContainsKey("memory_addr")))
+            {
+                Dictionary<string, object> memory = memories.FirstOrDefault(m => m["memory_name"].ToString() == target["memory_name"].ToString());
+                if (memory == null)
+                {
+                    continue;
+                }
+                string from = memory["dev_uniq_id"] + "/" + memory["memory_addr"];
+                foreach (KeyValuePair<string, string> value in m_deviceState.Where(s => s.Key == from || s.Key.StartsWith(from + "/")).ToList())
+                {
+                    SetParameter(target["dev_uniq_id"].ToString(), target["memory_addr"] + value.Key.Substring(from.Length), value.Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// False while a wire's end is being relinked on the device's sheet onto ends that cannot
+        /// be linked (the ports' own IsValidLink): the valid port nearest the pointer, else the
+        /// port under it, with the end that stays.
+        /// </summary>
+        private bool CanRelink(string device)
+        {
+            foreach (GoToolRelinking tool in Frame.Sheets.OfType<DeviceFreeConfigDrawView>().Where(s => s.DeviceUID == device).Select(s => s.Tool).OfType<GoToolRelinking>())
+            {
+                if (tool.Link == null || tool.LastInput == null)
+                {
+                    continue;
+                }
+                IGoPort port = tool.PickNearestPort(tool.LastInput.DocPoint) ?? tool.PickPort(tool.LastInput.DocPoint);
+                if (!(tool.Forwards ? tool.IsValidLink(tool.OriginalStartPort, port) : tool.IsValidLink(port, tool.OriginalStartPort)))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>

@@ -110,6 +110,7 @@ namespace Host
             List<Dictionary<string, object>> v = DecodeVals(vals);
             List<Dictionary<string, object>> answer = v;
             string answerKey = key;
+            uint result = Designer.Common.ResultCode.SUCCESS;
             string device = k.ContainsKey("deviceGUID") ? k["deviceGUID"].ToString() : string.Empty;
             switch (command)
             {
@@ -136,12 +137,18 @@ namespace Host
                     break;
                 case "add_cpt_connect":
                 case "del_cpt_connect":
+                    if (!CanRelink(device))
+                    {
+                        result = Designer.Common.ResultCode.FAILURE;
+                        break;
+                    }
                     KeepConnects(command == "add_cpt_connect", device, v);
                     break;
                 case "set_trace_signal_path":
                     answer = TraceSignalPath(device, k, v);
                     break;
                 case "asc_cmd:copy_object":
+                case "main_application_request_copy_object":
                     // Kept on the host's clipboard (a parameter copy has no sheet data); the designer re-reads it on the notify.
                     m_copyCadData = k.ContainsKey("object_cad_data") ? k["object_cad_data"].ToString() : null;
                     m_copyInfo = v.Select(Held).ToList();
@@ -150,6 +157,10 @@ namespace Host
                 case "asc_cmd:paste_object":
                     k["object_cad_data"] = m_copyCadData;
                     answerKey = Encode(k);
+                    break;
+                case "asc_cmd:paste_prms_object":
+                case "main_application_request_paste_prms_object":
+                    PasteParameters(k, v);
                     break;
                 case "asc_cmd:add_object":
                 case "asc_cmd:del_object":
@@ -162,6 +173,11 @@ namespace Host
                             {
                                 List<Dictionary<string, object>> added = new List<Dictionary<string, object>> { Completed(table, val) };
                                 Store.Set(table, added);
+                                foreach (Dictionary<string, object> item in ZoneItems(val))
+                                {
+                                    // A zone made from devices brings its channels: they are kept as its zone items, which the sheets read (sc_cmd:zoneitem).
+                                    Store.Set("zoneitem", new List<Dictionary<string, object>> { Completed("zoneitem", item) });
+                                }
                                 if (table == "dev")
                                 {
                                     // The sheets count a new device's component ids from its row (dev_last_component_id).
@@ -171,6 +187,11 @@ namespace Host
                             else
                             {
                                 Store.Del(table, new Dictionary<string, object>(), new List<Dictionary<string, object>> { val });
+                                if (table == "zone")
+                                {
+                                    // A zone's items go with it.
+                                    Store.Del("zoneitem", new Dictionary<string, object>(), new List<Dictionary<string, object>> { val });
+                                }
                             }
                         }
                     }
@@ -179,7 +200,7 @@ namespace Host
                 default: AnswerDeviceRequest(command, k, v, ref answerKey); break;
             }
             string answerText = Encode(answer);
-            Later(() => m_designer.reply(reqUID, command, answerKey, answerText, 0, 100));
+            Later(() => m_designer.reply(reqUID, command, answerKey, answerText, result, 100));
             return true;
         }
 
@@ -300,6 +321,7 @@ namespace Host
                     answer = Row("compatible_copy_enable", (m_copyCadData != null).ToString());
                     break;
                 case "sc_cmd:copy_object_info":
+                case "main_application_get_copy_info":
                     answer = m_copyInfo;
                     break;
                 case "sc_cmd:copy_cad_data":
@@ -311,12 +333,17 @@ namespace Host
                 case "sc_cmd:sheet_data_list":
                     answer = Store.All("sheet_data");
                     break;
+                case "main_application_get_device":
+                    answer = Store.All("dev");
+                    break;
                 case "view_get_message":
                     // The host has no message texts of its own: the key is the text.
                     answer = Row("message_text", k.ContainsKey("message_key") ? k["message_key"].ToString() : string.Empty);
                     break;
                 case "view_get_prm_drag_string": answer = PrmDragString(k); break;
                 case "main_window_show_message_box":
+                    // Shown plainly over the frame, named by its text; a question is answered cancelled.
+                    HostWindow("Message - " + (v.Count > 0 && v[0].ContainsKey("message_text") ? v[0]["message_text"] : string.Empty), k, v);
                     answer = Row("message_result", 0);
                     answer[0]["message_show_again"] = false;
                     break;
@@ -391,8 +418,10 @@ namespace Host
                 CptVals(values, false);
             }
             TellGroups("Set", command, values);
-            ReplyLater("Set", command, values);
-            return ProjectJob(command, info);
+            // The reply tells whether the set's work was done (a style file to copy that is missing is not).
+            bool done = ProjectJob(command, info);
+            ReplyLater("Set", command, values, done);
+            return done;
         }
 
         /// <summary>Each component of the list gets its data (get) or keeps its data (set).</summary>
@@ -465,9 +494,9 @@ namespace Host
 
         /// <summary>
         /// The reply a main-window command waits for: reply_command when the command names it,
-        /// repSeq_X for cmdSeq_X, else rep_VerbX.
+        /// repSeq_X for cmdSeq_X, else rep_VerbX; done or failed.
         /// </summary>
-        private void ReplyLater(string verb, string command, Dictionary<string, object> values)
+        private void ReplyLater(string verb, string command, Dictionary<string, object> values, bool done = true)
         {
             string name;
             if (values.ContainsKey("reply_command"))
@@ -483,8 +512,8 @@ namespace Host
                 string what = command.StartsWith("cmd_") ? command.Substring(4) : command;
                 name = "rep_" + verb + (what == "ZoneGroup" ? "ZoneGroups" : char.ToUpper(what[0]) + what.Substring(1));
             }
-            values["result"] = "true";
-            values["seqResult"] = "0";
+            values["result"] = done ? "true" : "false";
+            values["seqResult"] = (done ? Designer.Sequence.RepSeqResult.Success : Designer.Sequence.RepSeqResult.Failed).ToString();
             string text = JsonConverter.toJson(values);
             Later(() => m_mainWindow.notify(name, text));
         }
