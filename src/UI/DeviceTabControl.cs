@@ -349,6 +349,16 @@ namespace Designer.UI
             // page.
             if (0 <= this.GetCurrentTabIndex() && this.GetCurrentTabIndex() < this.m_pages.Count)
             {
+                // The property grid moves to this device before the view's selection is shown in
+                // it, since the device it was on may be the one just deleted.
+                foreach( Object obj in this.m_localDB.Controllers )
+                {
+                    if( obj is Widget.PropertyGrid.propertyGrid )
+                    {
+                        ( obj as Widget.PropertyGrid.propertyGrid ).CurrentDeviceChanged( this.GetSelectDevGuid() );
+                        break;
+                    }
+                }
                 this.m_pages[this.GetCurrentTabIndex()].setCurrentView();
                 // Each loop notifies only the first controller of that type, then stops.
                 foreach( Object obj in this.m_localDB.Controllers )
@@ -365,14 +375,6 @@ namespace Designer.UI
                     if( obj is ParametersPanel )
                     {
                         ( obj as ParametersPanel ).CurrentDeviceChanged( this.m_pages[this.GetCurrentTabIndex()].Device );
-                        break;
-                    }
-                }
-                foreach( Object obj in this.m_localDB.Controllers )
-                {
-                    if( obj is Widget.PropertyGrid.propertyGrid )
-                    {
-                        ( obj as Widget.PropertyGrid.propertyGrid ).CurrentDeviceChanged( this.GetSelectDevGuid() );
                         break;
                     }
                 }

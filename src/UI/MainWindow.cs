@@ -559,25 +559,13 @@ namespace Designer.UI
 				if (m.WParam.ToInt32() == 0x201 || m.WParam.ToInt32() == 0x207 || m.WParam.ToInt32() == 0x204)	// WM_LBUTTONDOWN or WM_MBUTTONDOWN or WM_RBUTTONDOWN
 				{
 					// A click that lands outside both popups closes both. A click inside a popup
-					// closes and reopens only that popup, which refreshes it, and leaves the other
-					// popup as it was.
+					// leaves both as they are: hiding the popup under the press would end the
+					// press's pointer grab, and Mono then reports the moves of a drag from it
+					// (the Components tree's item drag) at another place.
 					if (this.m_leftSidePopupForm.IsContain() == false && this.m_rightSidePopupForm.IsContain() == false)
 					{
 						this.hideLeftSidePopupView();
 						this.hideRightSidePopupView();
-					}
-					else
-					{
-						if (this.m_leftSidePopupForm.IsContain() == true)
-						{
-							this.hideLeftSidePopupView();
-							this.showLeftSidePopupView();
-						}
-						if (this.m_rightSidePopupForm.IsContain() == true)
-						{
-							this.hideRightSidePopupView();
-							this.showRightSidePopupView();
-						}
 					}
 				}
 			}

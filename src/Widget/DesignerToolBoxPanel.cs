@@ -162,6 +162,11 @@ namespace Designer.Widget {
 				if( Controls.Contains( m_linePanel ) )
 					Controls.Remove( m_linePanel );
 				//　パネルウィジェットを配下に置く
+				// A panel that already has its window (moved in from the popup or from an earlier
+				// box) was added while this box had none, and Mono leaves that window outside the
+				// box; taken out and added again, it is shown inside.
+				if( Controls.Contains( m_panel ) )
+					Controls.Remove( m_panel );
 				m_panel.Visible = true;
 				// Controls.Add without a cell places the panel in the next free cell; this relies
 				// on the line having just been removed from row 1.

@@ -9,9 +9,10 @@ namespace Designer.Widget.PropertyGrid
 {
     /// <summary>
     /// A colour shown in the property grid for one colour property of a diagram info (e.g.
-    /// DiagramNodeInfo.BackColor). It starts from that property's value; the grid edits the
-    /// colour (PropertyColorTypeEditor) and, as a child row, its opacity (OpacityTypeEditor). The
-    /// info applies an edit through its SetDisplay...(PropertyColor) / SetDisplay...Opacity(byte)
+    /// DiagramNodeInfo.BackColor). It reads and writes that property, so it shows the colour the
+    /// info holds now (a load sets it after this is built); the grid edits the colour
+    /// (PropertyColorTypeEditor) and, as a child row, its opacity (OpacityTypeEditor). The info
+    /// applies an edit through its SetDisplay...(PropertyColor) / SetDisplay...Opacity(byte)
     /// methods and writes the applied value back here.
     /// </summary>
     [Serializable]
@@ -21,6 +22,8 @@ namespace Designer.Widget.PropertyGrid
         private Color m_color = Color.Empty;
         [NonSerialized]
         private object m_info;
+        [NonSerialized]
+        private PropertyInfo m_property;
         private string m_propertyName;
 
         public PropertyColor(object info, string propertyName)
@@ -32,6 +35,7 @@ namespace Designer.Widget.PropertyGrid
                 PropertyInfo pi = info.GetType().GetProperty(propertyName);
                 if (pi != null && pi.PropertyType == typeof(Color))
                 {
+                    m_property = pi;
                     m_color = (Color)pi.GetValue(info, null);
                 }
             }
@@ -58,8 +62,15 @@ namespace Designer.Widget.PropertyGrid
         [Browsable(false)]
         public Color Color
         {
-            get { return m_color; }
-            set { m_color = value; }
+            get { return (m_property != null) ? (Color)m_property.GetValue(m_info, null) : m_color; }
+            set
+            {
+                m_color = value;
+                if (m_property != null)
+                {
+                    m_property.SetValue(m_info, value, null);
+                }
+            }
         }
 
         /// <summary>
@@ -68,8 +79,8 @@ namespace Designer.Widget.PropertyGrid
         [Editor(typeof(OpacityTypeEditor), typeof(UITypeEditor))]
         public byte Opacity
         {
-            get { return m_color.A; }
-            set { m_color = Color.FromArgb(value, m_color); }
+            get { return this.Color.A; }
+            set { this.Color = Color.FromArgb(value, this.Color); }
         }
 
         public object Clone()
