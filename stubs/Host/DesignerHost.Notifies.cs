@@ -147,8 +147,10 @@ namespace Host
         /// <summary>
         /// After a change of the project's devices (sc_cmd:dev, or a virtual_device object added
         /// or deleted on the Project sheet), the main window is told of each device added
-        /// (ntf_AddDev), changed (ntf_DevInfo) or deleted (ntf_ClrDevLinkGroups, ntf_DelDev), so
-        /// its device tabs and panels follow; a deleted device leaves the host's groups too.
+        /// (ntf_AddDev), changed (ntf_DevInfo) or deleted, so its device tabs and panels follow; a
+        /// deleted device leaves the host's parameter sets and link groups with its members
+        /// (ntf_DelDevPrmGroupItem, ntf_DelDevPrmGroup, ntf_DelDevLinkGroupItem, ntf_DelDevLinkGroup),
+        /// then ntf_ClrDevLinkGroups and ntf_DelDev.
         /// </summary>
         private void TellDevices()
         {
@@ -171,11 +173,68 @@ namespace Host
             }
             foreach (string gone in m_windowDevices.Keys.Except(now.Keys))
             {
-                m_sets.Values.Concat(m_links.Values).ToList().ForEach(g => g.Members.Remove(gone));
+                foreach (KeyValuePair<string, Group> set in m_sets.Where(g => g.Value.Members.ContainsKey(gone)).ToList())
+                {
+                    Members(set.Value, false, new Dictionary<string, object> { { "devUID", gone }, { "prmGroupID", set.Key }, { "prmGroupItem", set.Value.Members[gone].Values.Cast<object>().ToList() } }, "prmGroupItem", "PrmGroup");
+                }
+                foreach (KeyValuePair<string, Group> link in m_links.Where(g => g.Value.Members.ContainsKey(gone)).ToList())
+                {
+                    Members(link.Value, false, new Dictionary<string, object> { { "devUID", gone }, { "linkId", link.Key }, { "list", link.Value.Members[gone].Values.Cast<object>().ToList() } }, "list", "LinkGroup");
+                }
                 Tell("ntf_ClrDevLinkGroups", new Dictionary<string, object> { { "devUID", gone } });
                 Tell("ntf_DelDev", new Dictionary<string, object> { { "devUID", gone } });
             }
             m_windowDevices = now;
+        }
+
+        /// <summary>The devices pasted or duplicated whose nodes the sheet has not placed yet (designer_notify_add_objects).</summary>
+        private readonly HashSet<string> m_copiedDevices = new HashSet<string>();
+
+        /// <summary>
+        /// asc_cmd:paste_object / duplicate_object: each device copied (virtual_device with its
+        /// dev_new_uniq_id) becomes a device of the store as a dropped one does: its source's row
+        /// (the store's, else the clipboard's) with the new id, unit id and sheet, the status and
+        /// alert count of a new device, told to the sheets (ntf_cmd:add_dev) and the main window;
+        /// its status once the sheet placed it.
+        /// </summary>
+        private void AddCopiedDevices(List<Dictionary<string, object>> vals)
+        {
+            List<Dictionary<string, object>> added = new List<Dictionary<string, object>>();
+            foreach (Dictionary<string, object> val in vals.Where(v => Text(v, "object_type") == "virtual_device" && v.ContainsKey("dev_new_uniq_id")))
+            {
+                Dictionary<string, object> source = Store.All("dev").Concat(m_copyInfo).First(d => Text(d, "dev_uniq_id") == Text(val, "dev_uniq_id"));
+                Dictionary<string, object> copy = source.Where(f => f.Key != "dev_status" && f.Key != "dev_alerted").ToDictionary(f => f.Key, f => f.Value);
+                copy["dev_uniq_id"] = val["dev_new_uniq_id"].ToString();
+                copy["dev_unit_id"] = val["dev_new_unit_id"].ToString();
+                copy["sheet_uniq_id"] = val["sheet_uniq_id"];
+                added.Add(Completed("dev", copy));
+                m_copiedDevices.Add(copy["dev_uniq_id"].ToString());
+            }
+            Store.Set("dev", added);
+            string addedText = Encode(added);
+            Later(() => m_designer.notify("ntf_cmd:add_dev", Encode(new Dictionary<string, object>()), addedText));
+            TellDevices();
+        }
+
+        /// <summary>
+        /// A device's state as the frame sets it (devices are not rebuilt): each row names devices
+        /// of the store (by dev_uniq_id, else dev_label) and their dev_status (online, offline,
+        /// lost) and dev_alerted (alert count); the store keeps them and the sheets and the main
+        /// window are told, as the host tells a device's change.
+        /// </summary>
+        public void SetDevices(List<Dictionary<string, object>> rows)
+        {
+            foreach (Dictionary<string, object> row in rows)
+            {
+                string by = row.ContainsKey("dev_uniq_id") ? "dev_uniq_id" : "dev_label";
+                foreach (Dictionary<string, object> device in Store.All("dev").Where(d => Text(d, by) == Text(row, by)))
+                {
+                    Dictionary<string, object> state = row.Where(f => f.Key == "dev_status" || f.Key == "dev_alerted").ToDictionary(f => f.Key, f => f.Value);
+                    state["dev_uniq_id"] = device["dev_uniq_id"];
+                    Store.Set("dev", new List<Dictionary<string, object>> { state });
+                }
+            }
+            TellDeviceStatus();
         }
 
         private Dictionary<string, Dictionary<string, object>> DeviceRows()

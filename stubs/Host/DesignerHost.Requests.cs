@@ -74,13 +74,16 @@ namespace Host
         }
 
         /// <summary>
-        /// The status of the store's devices, told to the sheets (ntf_cmd:set_dev) on a later
-        /// tick, once a sheet handed over has taken the project's devices.
+        /// The status and alert count of the store's devices, told to the sheets (ntf_cmd:set_dev)
+        /// and the status to the main window (ntf_DevStatus, state_Online ...) on a later tick,
+        /// once a sheet handed over has taken the project's devices or the frame set a device's state.
         /// </summary>
         private void TellDeviceStatus()
         {
-            Tell("ntf_cmd:set_dev", new Dictionary<string, object>(), Store.All("dev")
-                .Where(d => d.ContainsKey("dev_status")).Select(d => new Dictionary<string, object> { { "dev_uniq_id", d["dev_uniq_id"] }, { "dev_status", d["dev_status"] } }).ToList());
+            List<Dictionary<string, object>> devices = Store.All("dev").Where(d => d.ContainsKey("dev_status")).ToList();
+            Tell("ntf_cmd:set_dev", new Dictionary<string, object>(), devices
+                .Select(d => new Dictionary<string, object> { { "dev_uniq_id", d["dev_uniq_id"] }, { "dev_status", d["dev_status"] }, { "dev_alerted", d["dev_alerted"] } }).ToList());
+            devices.ForEach(d => Tell("ntf_DevStatus", new Dictionary<string, object> { { "devUID", d["dev_uniq_id"] }, { "state", "state_" + char.ToUpper(Text(d, "dev_status")[0]) + Text(d, "dev_status").Substring(1) } }));
         }
 
         /// <summary>A notify of the host to the sheets, on a later tick.</summary>

@@ -10,12 +10,12 @@ namespace Host
 {
     /// <summary>
     /// Trace Signal Path: the host keeps the components each main-window device reports
-    /// (cmd_Cpts, component number → cptUID) and answers cmd_SoundFlow from the diagram's export
-    /// (simulate.xml at the request's path: Node no, its Ports no/direction, Links from/to port
-    /// ids). From each start port it follows the wires: downstream through a component from its
-    /// inputs to its outputs, upstream the other way; a start with a pair (a clicked wire) is
-    /// traced upstream from its to-port and downstream from its from-port. The answer,
-    /// rep_SoundFlow, carries the wires on the path as the XML DiagramView.ShowSoundFlow reads.
+    /// (cmd_Cpts, component number → cptUID) with the project and answers cmd_SoundFlow from the
+    /// diagram's export (simulate.xml at the request's path: Node no, its Ports no/direction,
+    /// Links from/to port ids). From each start port it follows the wires: downstream through a
+    /// component from its inputs to its outputs, upstream the other way; a start with a pair (a
+    /// clicked wire) is traced upstream from its to-port and downstream from its from-port. The
+    /// answer, rep_SoundFlow, carries the wires on the path as the XML DiagramView.ShowSoundFlow reads.
     /// The hosted device sheets' set_trace_signal_path is answered the same way from the
     /// connections each sheet made (add_cpt_connect / del_cpt_connect).
     /// </summary>
@@ -26,29 +26,18 @@ namespace Host
         /// <summary>The connections of each device sheet (deviceGUID → from id, from port, to id, to port).</summary>
         private readonly Dictionary<string, List<string[]>> m_connects = new Dictionary<string, List<string[]>>();
 
-        /// <summary>The components of each device (devUID → component number → cptUID).</summary>
-        private readonly Dictionary<string, Dictionary<string, string>> m_devCpts = new Dictionary<string, Dictionary<string, string>>();
-
-        /// <summary>A cmd_Cpts add or del: the device's components (prmAddr "512/{no}").</summary>
+        /// <summary>
+        /// A cmd_Cpts add or del: the device's components (prmAddr "512/{no}"), kept with the
+        /// project in the store's cpts table (devUID, component number, cptUID).
+        /// </summary>
         private void KeepCpts(string info, bool add)
         {
             Dictionary<string, object> values = JsonConverter.fromJson(info);
             string dev = values["devUID"].ToString();
-            if (!m_devCpts.ContainsKey(dev))
-            {
-                m_devCpts[dev] = new Dictionary<string, string>();
-            }
             foreach (Dictionary<string, object> cpt in ((List<object>)values["list"]).OfType<Dictionary<string, object>>().Where(c => c.ContainsKey("prmAddr")))
             {
-                string no = cpt["prmAddr"].ToString().Split('/')[1];
-                if (add)
-                {
-                    m_devCpts[dev][no] = cpt["cptUID"].ToString();
-                }
-                else
-                {
-                    m_devCpts[dev].Remove(no);
-                }
+                Dictionary<string, object> component = new Dictionary<string, object> { { "devUID", dev }, { "no", cpt["prmAddr"].ToString().Split('/')[1] } };
+                Store.Keep("cpts", component, add ? With(component, "cptUID", cpt["cptUID"].ToString()) : null);
             }
         }
 
@@ -59,9 +48,7 @@ namespace Host
             Dictionary<string, object> request = Values(info);
             string dev = request["devUID"].ToString();
             int type = int.Parse(request["type"].ToString());
-            Dictionary<string, string> cpts;
-            m_devCpts.TryGetValue(dev, out cpts);
-            cpts = cpts ?? new Dictionary<string, string>();
+            Dictionary<string, string> cpts = Store.All("cpts").Where(c => c["devUID"].ToString() == dev).ToDictionary(c => c["no"].ToString(), c => c["cptUID"].ToString());
 
             XElement flow = XElement.Load(request["path"].ToString());
             List<FlowPort> ports = flow.Elements("Node").SelectMany(n => n.Elements("Port").Select(p => new FlowPort

@@ -150,6 +150,10 @@ namespace Host
                 case "asc_cmd:paste_object":
                     k["object_cad_data"] = m_copyCadData;
                     answerKey = Encode(k);
+                    AddCopiedDevices(v);
+                    break;
+                case "asc_cmd:duplicate_object":
+                    AddCopiedDevices(v);
                     break;
                 case "asc_cmd:add_object":
                 case "asc_cmd:del_object":
@@ -221,6 +225,10 @@ namespace Host
             {
                 case "designer_notify_add_sheet":
                     v.ForEach(Frame.AddSheet);
+                    TellDeviceStatus();
+                    break;
+                case "designer_notify_add_objects" when v.Count(o => m_copiedDevices.Remove(Text(o, "dev_uniq_id"))) > 0:
+                    // Devices pasted or duplicated show their status and alert count once placed.
                     TellDeviceStatus();
                     break;
                 case "designer_notify_del_sheet":

@@ -46,6 +46,9 @@ namespace Host
             m_commands.DoubleClick += (s, e) => Send();
             Button send = new Button { Text = "Send to current sheet", Dock = DockStyle.Bottom };
             send.Click += (s, e) => Send();
+            // Devices are not rebuilt: their status and alert count are what the values box sets (dev_uniq_id or dev_label, dev_status, dev_alerted).
+            Button device = new Button { Text = "Set device status / alerts", Dock = DockStyle.Bottom };
+            device.Click += (s, e) => m_host.SetDevices(Values(m_values.Text));
             m_answer.Dock = DockStyle.Bottom;
             m_answer.Multiline = true;
             m_answer.ReadOnly = true;
@@ -62,6 +65,7 @@ namespace Host
             side.Controls.Add(valuesLabel);
             side.Controls.Add(m_values);
             side.Controls.Add(send);
+            side.Controls.Add(device);
             side.Controls.Add(m_answer);
             side.Controls.Add(m_birdsEye);
 

@@ -9,7 +9,8 @@ namespace Host
 {
     /// <summary>
     /// The project the stand-in host holds: a working folder and tables of rows (devices,
-    /// preferences, sheets' data, zones, groups, external devices ...), one table per sc_cmd name.
+    /// preferences, sheets' data, zones, groups, external devices ...), one table per sc_cmd name,
+    /// and the components each device was given (cpt_info from the sheets, cpts from the main window).
     /// A row is a dictionary as the designer sends it; a table whose rows carry an id (e.g.
     /// dev_uniq_id) keeps one row per id. All lives under one folder (Root: the environment
     /// variable DESIGNER_HOST_STORE, else DesignerHost in the user's local application data):
@@ -43,9 +44,6 @@ namespace Host
         };
 
         private readonly Dictionary<string, List<Dictionary<string, object>>> m_tables = new Dictionary<string, List<Dictionary<string, object>>>();
-
-        /// <summary>Component addresses placed on each device (deviceGUID → prmAddr), from add_cpt_info / del_cpt_info.</summary>
-        private readonly Dictionary<string, List<string>> m_components = new Dictionary<string, List<string>>();
 
         /// <summary>Where the designer keeps its sheets; the settings live two levels up (Root).</summary>
         public string WorkingFolder { get; private set; }
@@ -102,7 +100,6 @@ namespace Host
             {
                 m_tables.Remove(table);
             }
-            m_components.Clear();
             Copy(null, WorkingFolder);
         }
 
@@ -218,31 +215,35 @@ namespace Host
             Table(table).RemoveAll(r => ids.Any(f => Matches(r, f, true)));
         }
 
+        /// <summary>
+        /// A row of a table without ids (the components each device was given, cpt_info and
+        /// cpts): the rows holding all of match's fields are removed, then row is added (none when null).
+        /// </summary>
+        public void Keep(string table, Dictionary<string, object> match, Dictionary<string, object> row)
+        {
+            Table(table).RemoveAll(r => match.All(f => r.ContainsKey(f.Key) && r[f.Key].ToString() == f.Value.ToString()));
+            if (row != null)
+            {
+                Table(table).Add(row);
+            }
+        }
+
+        /// <summary>A component address placed on a device (add_cpt_info), kept with the project.</summary>
         public void AddComponent(string device, string address)
         {
-            if (!m_components.ContainsKey(device))
-            {
-                m_components[device] = new List<string>();
-            }
-            if (!m_components[device].Contains(address))
-            {
-                m_components[device].Add(address);
-            }
+            Dictionary<string, object> component = new Dictionary<string, object> { { "deviceGUID", device }, { "prmAddr", address } };
+            Keep("cpt_info", component, component);
         }
 
         public void DelComponent(string device, string address)
         {
-            if (m_components.ContainsKey(device))
-            {
-                m_components[device].Remove(address);
-            }
+            Keep("cpt_info", new Dictionary<string, object> { { "deviceGUID", device }, { "prmAddr", address } }, null);
         }
 
         /// <summary>The component addresses placed on a device.</summary>
         public List<string> Components(string device)
         {
-            List<string> addresses;
-            return m_components.TryGetValue(device, out addresses) ? new List<string>(addresses) : new List<string>();
+            return Table("cpt_info").Where(r => r["deviceGUID"].ToString() == device).Select(r => r["prmAddr"].ToString()).ToList();
         }
 
         private List<Dictionary<string, object>> Table(string table)
