@@ -14,12 +14,22 @@ namespace Designer.Tests
     // Sets the process-wide host links; test classes that do so belong in this one collection.
     public class SequenceTests
     {
-        /// <summary>The host end: keeps each request the UI sent.</summary>
+        /// <summary>
+        /// The host end: keeps each request of the tests' own ids ("req-..."); a sheet an earlier
+        /// test left open may still ask the host on its timer.
+        /// </summary>
         class RecordingHost : Designer.Connector.IObject
         {
             public readonly List<string[]> Requests = new List<string[]>();
             public readonly Dictionary<string, List<Dictionary<string, object>>> Answers = new Dictionary<string, List<Dictionary<string, object>>>();
-            public bool request(string reqUID, string command, string key, string vals) { Requests.Add(new[] { reqUID, command }); return true; }
+            public bool request(string reqUID, string command, string key, string vals)
+            {
+                if (reqUID.StartsWith("req-"))
+                {
+                    Requests.Add(new[] { reqUID, command });
+                }
+                return true;
+            }
             public bool reply(string reqUID, string command, string key, string vals, uint resilt, int progress) { return true; }
             public bool notify(string command, string key, string vals) { return true; }
             public bool add(string command, string key, string vals) { return true; }
