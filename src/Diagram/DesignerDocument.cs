@@ -268,6 +268,7 @@ namespace Designer.Diagram {
             break;
           }
         }
+        RestoreImageNode();
         m_sheetModified = false;
         // Loading is cleared only on success; after an exception it stays true and change tracking
         // stays off.
@@ -313,6 +314,7 @@ namespace Designer.Diagram {
               break;
             }
           }
+          RestoreImageNode();
         }
         if (ret) {
           m_sheetModified = false;
@@ -324,6 +326,19 @@ namespace Designer.Diagram {
       }
 
       return ret;
+    }
+    /// <summary>
+    /// Data without an image element leaves the sheet's own image node out of the cleared document;
+    /// it goes back, without undo, behind the loaded objects of the layer no sheet layer hides
+    /// (the empty identifier), where Initialize put it.
+    /// </summary>
+    private void RestoreImageNode() {
+      if (m_ImageNode == null || m_ImageNode.Document == this) return;
+
+      SkipsUndoManager = true;
+      Add(m_ImageNode, string.Empty);
+      m_ImageNode.Layer.MoveBefore(null, m_ImageNode);
+      SkipsUndoManager = false;
     }
     public virtual bool Load(System.IO.Stream stream) {
       return true;
@@ -613,6 +628,20 @@ namespace Designer.Diagram {
       return notifyObjInfo;
     }
 
+    /// <summary>
+    /// A removed object has left the document, so it gives no notify key of its own: its info is
+    /// the sheet's ids, which the document holds, and the object's.
+    /// </summary>
+    private Dictionary<string, object> GetDeletedObjectInfo(IDesignerObject obj)
+    {
+      return new Dictionary<string, object>() {
+        {"sheet_uniq_id", this.SheetUniqueID},
+        {"sheet_type", this.SheetType},
+        {"object_uniq_id", obj.UniqueID},
+        {"object_type", obj.GetObjectName()}
+      };
+    }
+
     #endregion イベントハンドラ
 
     #region ユーティリティ
@@ -684,7 +713,7 @@ namespace Designer.Diagram {
         IDesignerObject delObj = obj as IDesignerObject;
         if (delObj != null && delObj.IsSelfContained && !this.Loading && !this.IsDummyDocument)
         {
-          this.m_deletedObjectInfos.Add(this.GetObjectInfo(delObj));
+          this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(delObj));
           this.m_deletedObjects.Add(delObj);
         }
       }
@@ -697,7 +726,7 @@ namespace Designer.Diagram {
         {
           if (delOldObj.IsSelfContained && !this.Loading && !this.IsDummyDocument)
           {
-            this.m_deletedObjectInfos.Add(this.GetObjectInfo(delOldObj));
+            this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(delOldObj));
             this.m_deletedObjects.Add(delOldObj);
           }
         }

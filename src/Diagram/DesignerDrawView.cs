@@ -2661,6 +2661,8 @@ namespace Designer.Diagram
 				BackgroundHasSheet									= true;
 
 				SheetStyle											= GoViewSheetStyle.Sheet;
+				// The page follows the sheet's kept print settings, as the overview's does.
+				Sheet.UpdateBounds( GetPrintPageSettings(), PrintScale );
 				Sheet.Grid.CellSize									= GridCellSize;
 				Sheet.Grid.SnapDrag									= SheetSnapToGrid ? GoViewSnapStyle.Jump : GoViewSnapStyle.None;
 				Sheet.Grid.Style									= GoViewGridStyle.Dot;
@@ -4054,7 +4056,7 @@ namespace Designer.Diagram
 		/// <summary>
 		/// Prints through the print setup dialog, with the sheet's saved print settings (PrintKey):
 		/// its preview shows the sheet as it prints, and while it is open PrintDocumentTopLeft and
-		/// PrintDocumentSize follow its fit choice.
+		/// PrintDocumentSize follow its fit choice; what it prints with is kept there.
 		/// </summary>
 		public override void Print()
 		{
@@ -4073,7 +4075,14 @@ namespace Designer.Diagram
 				document.PrintPage				+= PrintDocumentPage;
 				using( m_printSetupDialog = new PrintSetupDialog( document, fit, millimeter ) )
 				{
-					m_printSetupDialog.ShowDialog( FindForm() );
+					if( m_printSetupDialog.ShowDialog( FindForm() ) == DialogResult.OK )
+					{
+						// What the dialog printed with is kept for the sheet's next print and print area.
+						string printInfo		= string.Empty;
+						ConvertPrintInfoToDictionary( ref info, document.DefaultPageSettings, m_printSetupDialog.AutoFit, m_printSetupDialog.Millimeter );
+						Serializer.encode( ref printInfo, info );
+						Preference.SetPreferenceValue( PrintKey, printInfo );
+					}
 				}
 			}
 		}
@@ -4194,7 +4203,7 @@ namespace Designer.Diagram
 
 			// Each field starts from the default page settings. If any field fails to parse, false
 			// is returned with 'settings' already replaced by the default.
-			settings							= DNVAL.PAGE_SETTINGS_DEFAULT;
+			settings							= (PageSettings)DNVAL.PAGE_SETTINGS_DEFAULT.Clone();
 			string paperName					= info[ PRINT_PAPER_NAME ].ToString();
 			string printerName					= info[ PRINT_PRINTER_NAME ].ToString();
 			int width							= settings.PaperSize.Width;

@@ -101,6 +101,7 @@ namespace Designer.Dialog.Print
 					catch (Exception)
 					{
 					}
+					this.DialogResult = DialogResult.OK;
 					base.Close();
 				}
 			}
