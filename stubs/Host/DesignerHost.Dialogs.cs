@@ -66,7 +66,7 @@ namespace Host
                 ComponentTypeInfo type = component?.GetFirstComponentTypeInfo();
                 // A type with a fixed component id stands once on a sheet: the first of the
                 // definition's types the sheet does not hold yet (cpt_added_list) is taken.
-                IEnumerable<Dictionary<string, object>> placed = ((ask.ContainsKey("cpt_added_list") ? ask["cpt_added_list"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>();
+                IEnumerable<Dictionary<string, object>> placed = Rows(ask, "cpt_added_list");
                 if (type != null && type.Ditails != null && type.Ditails.FixedComponentID != string.Empty)
                 {
                     type = TypeNames(component).Select(component.GetComponentTypeInfo).FirstOrDefault(t => t != null
@@ -230,8 +230,7 @@ namespace Host
         /// <summary>The channels a zone row brings (zone_items of a zone made from devices), each as an item of the zone.</summary>
         private static IEnumerable<Dictionary<string, object>> ZoneItems(Dictionary<string, object> zone)
         {
-            return ((zone.ContainsKey("zone_items") ? zone["zone_items"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>()
-                .Select(item => new Dictionary<string, object>(item) { ["zone_uniq_id"] = zone["zone_uniq_id"] });
+            return Rows(zone, "zone_items").Select(item => new Dictionary<string, object>(item) { ["zone_uniq_id"] = zone["zone_uniq_id"] });
         }
 
         /// <summary>

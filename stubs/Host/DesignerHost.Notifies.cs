@@ -133,8 +133,7 @@ namespace Host
                 group.Members[dev] = members = new Dictionary<string, Dictionary<string, object>>();
                 Tell("ntf_AddDev" + what, With(group.Values, "devUID", dev));
             }
-            List<Dictionary<string, object>> changed = ((v.ContainsKey(listKey) ? v[listKey] : null) as IEnumerable<object> ?? new object[0])
-                .OfType<Dictionary<string, object>>().Where(r => r.ContainsKey("prmAddr") && add != members.ContainsKey(Text(r, "prmAddr"))).ToList();
+            List<Dictionary<string, object>> changed = Rows(v, listKey).Where(r => r.ContainsKey("prmAddr") && add != members.ContainsKey(Text(r, "prmAddr"))).ToList();
             changed.ForEach(r => { if (add) { members[Text(r, "prmAddr")] = r; } else { members.Remove(Text(r, "prmAddr")); } });
             Tell("ntf_" + (add ? "Add" : "Del") + "Dev" + what + "Item", With(v, listKey, changed.Cast<object>().ToList()));
             if (members.Count == 0)
@@ -211,8 +210,7 @@ namespace Host
                 m_copiedDevices.Add(copy["dev_uniq_id"].ToString());
             }
             Store.Set("dev", added);
-            string addedText = Encode(added);
-            Later(() => m_designer.notify("ntf_cmd:add_dev", Encode(new Dictionary<string, object>()), addedText));
+            Tell("ntf_cmd:add_dev", new Dictionary<string, object>(), added);
             TellDevices();
         }
 
@@ -258,6 +256,12 @@ namespace Host
         private static string Text(Dictionary<string, object> values, string name)
         {
             return values.ContainsKey(name) ? values[name].ToString() : string.Empty;
+        }
+
+        /// <summary>The rows a value holds as a list (none when it has no such value).</summary>
+        private static IEnumerable<Dictionary<string, object>> Rows(Dictionary<string, object> values, string name)
+        {
+            return ((values.ContainsKey(name) ? values[name] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>();
         }
 
         /// <summary>

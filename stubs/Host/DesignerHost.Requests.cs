@@ -85,7 +85,7 @@ namespace Host
         /// </summary>
         private void PasteParameters(Dictionary<string, object> k, List<Dictionary<string, object>> targets)
         {
-            List<Dictionary<string, object>> memories = ((k.ContainsKey("memories") ? k["memories"] : null) as IEnumerable<object> ?? new object[0]).OfType<Dictionary<string, object>>().ToList();
+            List<Dictionary<string, object>> memories = Rows(k, "memories").ToList();
             foreach (Dictionary<string, object> target in targets.Where(t => t.ContainsKey("memory_name") && t.ContainsKey("memory_addr")))
             {
                 Dictionary<string, object> memory = memories.FirstOrDefault(m => m["memory_name"].ToString() == target["memory_name"].ToString());
@@ -177,7 +177,7 @@ namespace Host
                         {
                             m_editors[title] = editor = HostWindow(title, k, new List<Dictionary<string, object>> { val });
                             // Whose editor it is: the sheet that opened it (the one in front when the key names none) and its device.
-                            editor.Tag = new[] { Field(k, "sheet_uniq_id") ?? Frame.CurrentSheet, Field(val, "dev_uniq_id") };
+                            editor.Tag = new[] { k.ContainsKey("sheet_uniq_id") ? Text(k, "sheet_uniq_id") : Frame.CurrentSheet, Text(val, "dev_uniq_id") };
                         }
                         editor.Show();
                         editor.Activate();
@@ -232,13 +232,8 @@ namespace Host
         /// <summary>Whether an all-editors command names the editor's sheet or device (one that names neither names every editor).</summary>
         private static bool Named(Dictionary<string, object> k, string[] owner)
         {
-            string sheet = Field(k, "sheet_uniq_id"), device = Field(k, "dev_uniq_id");
-            return (sheet == null && device == null) || (sheet != null && sheet == owner[0]) || (device != null && device == owner[1]);
-        }
-
-        private static string Field(Dictionary<string, object> row, string name)
-        {
-            return row.ContainsKey(name) ? row[name].ToString() : null;
+            string sheet = Text(k, "sheet_uniq_id"), device = Text(k, "dev_uniq_id");
+            return (sheet == string.Empty && device == string.Empty) || (sheet != string.Empty && sheet == owner[0]) || (device != string.Empty && device == owner[1]);
         }
 
         /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...), its editor's id, or the object's id.</summary>

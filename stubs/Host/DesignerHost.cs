@@ -185,7 +185,7 @@ namespace Host
                                 if (table == "dev")
                                 {
                                     // The sheets count a new device's component ids from its row (dev_last_component_id).
-                                    Later(() => m_designer.notify("ntf_cmd:add_dev", Encode(new Dictionary<string, object>()), Encode(added)));
+                                    Tell("ntf_cmd:add_dev", new Dictionary<string, object>(), added);
                                 }
                             }
                             else
