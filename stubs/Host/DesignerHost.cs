@@ -52,6 +52,8 @@ namespace Host
             m_timer.Interval = 10;
             m_timer.Tick += (s, e) => { while (m_later.Count > 0) m_later.Dequeue()(); };
             m_timer.Start();
+            // The host ends with its frame: nothing it still holds is sent after it.
+            Frame.Disposed += (s, e) => m_timer.Stop();
             Frame.Show();
         }
 

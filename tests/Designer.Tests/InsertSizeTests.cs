@@ -27,12 +27,6 @@ namespace Designer.Tests
             m_view = CurrentView(m_started);
         }
 
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_started.MainWindow.Dispose();
-        }
-
         /// <summary>A palette item dropped on the view; its insert dialog answered by choose, then OK.</summary>
         private DiagramNode DropWithDialog(string dispName, Action<ObjectInsertDialog> choose)
         {

@@ -34,12 +34,6 @@ namespace Designer.Tests
             m_b = PlacePeq(m_view, new PointF(300, 400));
         }
 
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_started.MainWindow.Dispose();
-        }
-
         private void Click(string menuItem)
         {
             Field<ToolStripMenuItem>(m_started.MainWindow, menuItem).PerformClick();

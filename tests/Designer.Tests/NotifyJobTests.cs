@@ -30,12 +30,6 @@ namespace Designer.Tests
             m_view = CurrentView(m_started);
         }
 
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_started.MainWindow.Dispose();
-        }
-
         /// <summary>Answers the next shown form that has a button with the given text.</summary>
         private static void AnswerWhenShown(string button, Action<Form> fill = null)
         {

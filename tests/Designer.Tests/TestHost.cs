@@ -27,18 +27,36 @@ namespace Designer.Tests
     {
         private const string PEQ = "{37E6BC25-1636-4E81-8550-081A68CF7D8F}";
 
-        /// <summary>The starts made by Restart, whose main windows close with the test.</summary>
-        private readonly List<Program.Started> m_restarts = new List<Program.Started>();
+        /// <summary>
+        /// The test's starts: their frames (with the sheets, whose timers still ask the host) and
+        /// main windows close with it.
+        /// </summary>
+        private static readonly List<Program.Started> m_starts = new List<Program.Started>();
+
+        /// <summary>
+        /// The first exception a Forms event handler let out while the test ran: Mono would show
+        /// it in a modal dialog (the run waits for good) or end the process on a second one.
+        /// </summary>
+        private static Exception m_handlerException;
+
+        static TestHost()
+        {
+            System.Windows.Forms.Application.ThreadException += (s, e) => m_handlerException = m_handlerException ?? e.Exception;
+        }
 
         /// <summary>
         /// The host links and the sheets' Sequencer are process-wide: the sequences a test set going
-        /// end before it does, and the next test starts unconnected.
+        /// end before it does, and the next test starts unconnected, with no window of this one.
         /// </summary>
         public virtual void Dispose()
         {
             Until(() => !SequencerInstance.instance().IsExecuting());
             Unconnect();
-            m_restarts.ForEach(s => s.MainWindow.Dispose());
+            m_starts.ForEach(s => { Host(s).Frame.Dispose(); s.MainWindow.Dispose(); });
+            m_starts.Clear();
+            Exception thrown = m_handlerException;
+            m_handlerException = null;
+            Assert.True(thrown == null, thrown?.ToString());
         }
 
         private static void Unconnect()
@@ -51,15 +69,15 @@ namespace Designer.Tests
         internal Program.Started Restart()
         {
             Unconnect();
-            m_restarts.Add(Start());
-            return m_restarts.Last();
+            return Start();
         }
 
         /// <summary>Both parts created by Program's wiring, connected to the host stand-in.</summary>
         internal static Program.Started Start()
         {
             Assert.True(PartADescriptors.Load());
-            return Program.Wire(receiver => new DesignerHost(receiver, receiver));
+            m_starts.Add(Program.Wire(receiver => new DesignerHost(receiver, receiver)));
+            return m_starts.Last();
         }
 
         /// <summary>The host stand-in the start connected.</summary>

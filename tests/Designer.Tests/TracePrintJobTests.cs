@@ -33,7 +33,6 @@ namespace Designer.Tests
         {
             GlobalDatabaseInstance.instance().MainWindowInfo.TraceSignalPath = MainWindowInfo.TRACE_SIGNAL_PATH_STATE.Off;
             base.Dispose();
-            m_started.MainWindow.Dispose();
         }
 
         private DiagramLink Wire(DiagramNode from, DiagramNode to)
