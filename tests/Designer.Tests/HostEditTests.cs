@@ -6,7 +6,6 @@ using Designer.Common;
 using Designer.Diagram;
 using Designer.Dialog.AddTuningZone;
 using Designer.Sequence;
-using Host;
 using Xunit;
 
 namespace Designer.Tests
@@ -75,9 +74,8 @@ namespace Designer.Tests
         [Fact]
         public void ComponentEditorCopyAndPasteGiveTheTargetTheCopiedValuesOnADmeSheet()
         {
-            Assert.True(PartADescriptors.Load());
             SheetsEnd sheets = null;
-            Program.Started started = Program.Wire(receiver => new DesignerHost(sheets = new SheetsEnd(receiver), receiver));
+            Program.Started started = Start(receiver => sheets = new SheetsEnd(receiver));
             DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
             PlaceOne(dme);
             PlaceOne(dme);

@@ -72,11 +72,14 @@ namespace Designer.Tests
             return Start();
         }
 
-        /// <summary>Both parts created by Program's wiring, connected to the host stand-in.</summary>
-        internal static Program.Started Start()
+        /// <summary>
+        /// Both parts created by Program's wiring, connected to the host stand-in; sheetsEnd, when
+        /// given, makes the host's end of the sheets' link from the receiver.
+        /// </summary>
+        internal static Program.Started Start(Func<HostReceiver, Connector.IObject> sheetsEnd = null)
         {
             Assert.True(PartADescriptors.Load());
-            m_starts.Add(Program.Wire(receiver => new DesignerHost(receiver, receiver)));
+            m_starts.Add(Program.Wire(receiver => new DesignerHost(sheetsEnd == null ? receiver : sheetsEnd(receiver), receiver)));
             return m_starts.Last();
         }
 
