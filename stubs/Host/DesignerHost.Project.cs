@@ -87,20 +87,21 @@ namespace Host
         }
 
         /// <summary>
-        /// The project load: the saved project back in the store, the main window emptied and
-        /// loaded from the working folder, the sheets made anew and loaded (ViewManager.Init, Load).
-        /// Nothing happens when no project was saved.
+        /// The project load: the saved project back in the store, the main window emptied,
+        /// loaded from the working folder and given the loaded project's other devices, the
+        /// sheets made anew and loaded (ViewManager.Init, Load). Nothing happens when no project
+        /// was saved.
         /// </summary>
         private void LoadProject()
         {
             if (Store.Load())
             {
                 m_windowDevices = DeviceRows();
-                Step("ProjectInitForLoad", () => Step("ProjectLoad", () =>
+                Step("ProjectInitForLoad", () => Step("ProjectLoad", () => Step("DeviceConfig", () =>
                 {
                     Sheets.Init();
                     Sheets.Load();
-                }));
+                })));
             }
         }
 
