@@ -179,6 +179,11 @@ namespace Host
                             // Whose editor it is: the sheet that opened it (the one in front when the key names none) and its device.
                             editor.Tag = new[] { k.ContainsKey("sheet_uniq_id") ? Text(k, "sheet_uniq_id") : Frame.CurrentSheet, Text(val, "dev_uniq_id") };
                         }
+                        else
+                        {
+                            // Asked for again, it shows what the request carries now.
+                            editor.Controls[0].Text = Content(k, new List<Dictionary<string, object>> { val });
+                        }
                         editor.Show();
                         editor.Activate();
                     }
@@ -236,14 +241,14 @@ namespace Host
             return (sheet == string.Empty && device == string.Empty) || (sheet != string.Empty && sheet == owner[0]) || (device != string.Empty && device == owner[1]);
         }
 
-        /// <summary>What an editor or dialog is for: its object's label (a component's, a device's, a group's ...), its editor's id, or the object's id.</summary>
+        /// <summary>What an editor or dialog is for: its object's label (a component's, after its device's unit id and model; a device's, a group's ...), its editor's id, or the object's id.</summary>
         private static string Label(Dictionary<string, object> val)
         {
             Dictionary<string, object> editor = val.ContainsKey("editor_info") ? val["editor_info"] as Dictionary<string, object> : null;
             string field = editor == null ? null : new[] { "object_label", "editor_id" }.FirstOrDefault(f => editor.ContainsKey(f) && editor[f].ToString() != string.Empty);
             if (field != null)
             {
-                return (val.ContainsKey("dev_unit_id") ? "#" + val["dev_unit_id"] + " " : string.Empty) + editor[field];
+                return (val.ContainsKey("dev_unit_id") ? "#" + val["dev_unit_id"] + " " + Text(val, "dev_model") + " " : string.Empty) + editor[field];
             }
             string name = new[] { "dev_label", "udgroup_label", "zone_label", "extdev_label", "dev_uniq_id", "udgroup_uniq_id", "udgroup_unique_id" }
                 .FirstOrDefault(val.ContainsKey);
@@ -262,10 +267,16 @@ namespace Host
             form.Controls.Add(new TextBox
             {
                 Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical,
-                Text = string.Join(Environment.NewLine, new[] { key }.Concat(vals).SelectMany(Lines)),
+                Text = Content(key, vals),
             });
             form.Show(Frame);
             return form;
+        }
+
+        /// <summary>What a host window lists: its key's and values' lines.</summary>
+        private static string Content(Dictionary<string, object> key, List<Dictionary<string, object>> vals)
+        {
+            return string.Join(Environment.NewLine, new[] { key }.Concat(vals).SelectMany(Lines));
         }
 
         private static IEnumerable<string> Lines(Dictionary<string, object> row)

@@ -202,6 +202,12 @@ namespace Host
                 TabPage page = m_sheets.TabPages[uid];
                 page.Controls.Clear();
                 m_sheets.TabPages.Remove(page);
+                // Under Mono the page that takes the removed front page's place stays hidden until
+                // chosen; a project load removes the sheets before its own come, so it is shown.
+                if (m_sheets.SelectedTab != null)
+                {
+                    m_sheets.SelectedTab.Show();
+                }
             }
             if (m_overviews.ContainsKey(uid))
             {
