@@ -22,7 +22,8 @@ namespace Host
         /// device, the first type of the object's definition for a component, card, block,
         /// transmitter/receiver or Dante device, the label as given for a name, the first speaker
         /// model of the catalogue for an external speaker, the values box's devices for the YDIF
-        /// wizard (YDIFDevices). Null for the dialogs that only confirm or inform.
+        /// wizard (YDIFDevices). Null for the dialogs that only confirm or inform, and for an
+        /// answer the host refuses (a unit id a device of the model has, an unknown card).
         /// </summary>
         private List<Dictionary<string, object>> DialogAnswer(string command, List<Dictionary<string, object>> asked)
         {
@@ -94,6 +95,17 @@ namespace Host
             {
                 ok[filled.Key] = filled.Value;
             }
+            // What the host never holds is refused: a unit id a device of the model has, a card the card descriptions do not hold.
+            string taken = Text(ok, "dev_add_unitids").Split(',').FirstOrDefault(id => UnitIdTaken(model, id));
+            if (taken != null)
+            {
+                return Refused("Unit ID " + taken.Trim() + " is already taken by a " + model);
+            }
+            int channels = 0;
+            if (Text(ok, "cardName") != string.Empty && !CardDescReaderInstance.instance().GetCardDescForInput(ref channels, Text(ok, "cardName")))
+            {
+                return Refused("No such card: " + ok["cardName"]);
+            }
             return new List<Dictionary<string, object>> { ok };
         }
 
@@ -101,11 +113,18 @@ namespace Host
         /// The YDIF configuration wizard's devices: the rows of the values box that name a model
         /// (dev_model), each with its YDIF mode, word clock reader and source as typed
         /// (dev_ydif_mode, dev_wordclock_reader, dev_wordclock_source) and its unit id as typed,
-        /// else the next free one of its series (none: the wizard is cancelled).
+        /// else the next free one of its series (none: the wizard is cancelled). A unit id typed
+        /// that a device of its model already has is refused (the wizard is cancelled).
         /// </summary>
         private List<Dictionary<string, object>> YDIFDevices()
         {
             List<Dictionary<string, object>> devices = HostFrame.Values(Frame.ValuesText).Where(r => r.ContainsKey("dev_model")).ToList();
+            Dictionary<string, object> taken = devices.FirstOrDefault(d => UnitIdTaken(Text(d, "dev_model"), Text(d, "dev_unit_id")));
+            if (taken != null)
+            {
+                Refused("Unit ID " + taken["dev_unit_id"] + " is already taken by a " + taken["dev_model"]);
+                return new List<Dictionary<string, object>>();
+            }
             foreach (Dictionary<string, object> device in devices.Where(d => !d.ContainsKey("dev_unit_id")).ToList())
             {
                 string series = Series(device["dev_model"].ToString());
@@ -134,6 +153,23 @@ namespace Host
                 id++;
             }
             return id;
+        }
+
+        /// <summary>Whether a device of the model in the store has the unit id (as a number).</summary>
+        private bool UnitIdTaken(string model, string id)
+        {
+            int unitId;
+            return int.TryParse(id, out unitId) && Store.All("dev").Any(d => Text(d, "dev_model") == model && int.TryParse(Text(d, "dev_unit_id"), out int held) && held == unitId);
+        }
+
+        /// <summary>
+        /// A value the host never holds, refused: its message shown plainly over the frame, as a
+        /// message the designer asks for. Null: the dialog is cancelled.
+        /// </summary>
+        private List<Dictionary<string, object>> Refused(string message)
+        {
+            HostWindow("Message - " + message, new Dictionary<string, object> { { "message_text", message } }, new List<Dictionary<string, object>>());
+            return null;
         }
 
         private static string Series(string model)

@@ -193,8 +193,9 @@ namespace Host
         /// asc_cmd:paste_object / duplicate_object: each device copied (virtual_device with its
         /// dev_new_uniq_id) becomes a device of the store as a dropped one does: its source's row
         /// (the store's, else the clipboard's) with the new id, unit id and sheet, the status and
-        /// alert count of a new device, told to the sheets (ntf_cmd:add_dev) and the main window;
-        /// its status once the sheet placed it.
+        /// alert count (and mute) of a new device, told to the sheets (ntf_cmd:add_dev) and the main
+        /// window; its status once the sheet placed it. Each component pasted or duplicated on a
+        /// device sheet (with its cpt_new_address) is the device's as a dropped one is (add_cpt_info).
         /// </summary>
         private void AddCopiedDevices(List<Dictionary<string, object>> vals)
         {
@@ -202,12 +203,16 @@ namespace Host
             foreach (Dictionary<string, object> val in vals.Where(v => Text(v, "object_type") == "virtual_device" && v.ContainsKey("dev_new_uniq_id")))
             {
                 Dictionary<string, object> source = Store.All("dev").Concat(m_copyInfo).First(d => Text(d, "dev_uniq_id") == Text(val, "dev_uniq_id"));
-                Dictionary<string, object> copy = source.Where(f => f.Key != "dev_status" && f.Key != "dev_alerted").ToDictionary(f => f.Key, f => f.Value);
+                Dictionary<string, object> copy = source.Where(f => f.Key != "dev_status" && f.Key != "dev_alerted" && f.Key != "dev_mute").ToDictionary(f => f.Key, f => f.Value);
                 copy["dev_uniq_id"] = val["dev_new_uniq_id"].ToString();
                 copy["dev_unit_id"] = val["dev_new_unit_id"].ToString();
                 copy["sheet_uniq_id"] = val["sheet_uniq_id"];
                 added.Add(Completed("dev", copy));
                 m_copiedDevices.Add(copy["dev_uniq_id"].ToString());
+            }
+            foreach (Dictionary<string, object> val in vals.Where(v => Text(v, "object_type") == "component" && v.ContainsKey("cpt_new_address")))
+            {
+                Store.AddComponent(Text(val, "dev_uniq_id"), Text(val, "cpt_new_address"));
             }
             Store.Set("dev", added);
             Tell("ntf_cmd:add_dev", new Dictionary<string, object>(), added);
@@ -218,10 +223,17 @@ namespace Host
         /// A device's state as the frame sets it (devices are not rebuilt): each row names devices
         /// of the store (by dev_uniq_id, else dev_label) and their dev_status (online, offline,
         /// lost) and dev_alerted (alert count); the store keeps them and the sheets and the main
-        /// window are told, as the host tells a device's change.
+        /// window are told, as the host tells a device's change. An alert count that is no whole
+        /// number of 0 or more is refused (nothing is set).
         /// </summary>
         public void SetDevices(List<Dictionary<string, object>> rows)
         {
+            Dictionary<string, object> bad = rows.FirstOrDefault(r => r.ContainsKey("dev_alerted") && !uint.TryParse(Text(r, "dev_alerted"), out uint count));
+            if (bad != null)
+            {
+                Refused("The alert count must be a whole number of 0 or more: " + bad["dev_alerted"]);
+                return;
+            }
             foreach (Dictionary<string, object> row in rows)
             {
                 string by = row.ContainsKey("dev_uniq_id") ? "dev_uniq_id" : "dev_label";

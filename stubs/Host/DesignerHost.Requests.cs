@@ -16,16 +16,16 @@ namespace Host
         /// <summary>The DME's peak hold parameter: set_peak_hold sets it, get_peak_hold reads it.</summary>
         private const string PeakHoldAddress = "VDLocalSetup/0/Meter/PeakHold/On:0:0";
 
-        /// <summary>What each device was last set to, by deviceGUID/name: its mute and its parameter values (by prmAddr).</summary>
+        /// <summary>What each device was last set to, by deviceGUID/name: its parameter values (by prmAddr).</summary>
         private readonly Dictionary<string, string> m_deviceState = new Dictionary<string, string>();
         /// <summary>The editor windows open, by title.</summary>
         private readonly Dictionary<string, Form> m_editors = new Dictionary<string, Form>();
 
         /// <summary>
-        /// The devices' requests: a mute, a parameter (the RM and DME tool bars' buttons) or the
-        /// peak hold set stays set and the device reports it (dev_mute, prm_val), a peak hold
-        /// deleted is cleared (reported off); a get answers what was set (off when nothing was);
-        /// an identified device reports it (identify).
+        /// The devices' requests: a mute (kept with the device's row), a parameter (the RM and DME
+        /// tool bars' buttons) or the peak hold set stays set and the device reports it (dev_mute,
+        /// prm_val), a peak hold deleted is cleared (reported off); a get answers what was set (off
+        /// when nothing was); an identified device reports it (identify).
         /// </summary>
         private void AnswerDeviceRequest(string command, Dictionary<string, object> k, List<Dictionary<string, object>> v, ref string answerKey)
         {
@@ -33,11 +33,11 @@ namespace Host
             switch (command)
             {
                 case "set_dev_mute":
-                    m_deviceState[device + "/mute"] = k["mute"].ToString();
+                    Store.Set("dev", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "dev_uniq_id", device }, { "dev_mute", k["mute"].ToString() } } });
                     Tell("dev_mute", k, new List<Dictionary<string, object>>());
                     break;
                 case "get_dev_mute":
-                    k["mute"] = State(device, "mute") ?? "0";
+                    k["mute"] = Store.All("dev").Where(d => Text(d, "dev_uniq_id") == device).Select(d => Text(d, "dev_mute")).FirstOrDefault(m => m != string.Empty) ?? "0";
                     answerKey = Encode(k);
                     break;
                 case "set_peak_hold":
