@@ -432,11 +432,17 @@ namespace Designer.UI
             if (e.Hint == DiagramDefine.DiagramDoc_UndoActionType.UndoActionModifiedChanged)
             {
                 // The editors record these around commands the host carries out; the values are
-                // put back where they are plain node values.
+                // put back where they are plain node values, and the host is told of the
+                // component put back as the Form row's change told it.
                 DiagramNodeInfo nodeInfo = e.Object as DiagramNodeInfo;
                 if (nodeInfo != null && nodeInfo.Node != null)
                 {
-                    if (e.SubHint == DiagramDefine.DiagramDoc_UndoActionID.PropertyModify_ROOMKind && value is string)
+                    if (e.SubHint == DiagramDefine.DiagramDoc_UndoActionID.PropertyModify_ROOMName && value is string)
+                    {
+                        ConnecterInterface.set("cmd_CptChange", new Dictionary<string, object> { { "devUID", nodeInfo.Node.DevUID.ToString("B") },
+                            { "cptUID", nodeInfo.Node.UID.ToString("B") }, { "prmAddr", "512/" + nodeInfo.Node.No }, { "cptName", value } });
+                    }
+                    else if (e.SubHint == DiagramDefine.DiagramDoc_UndoActionID.PropertyModify_ROOMKind && value is string)
                     {
                         nodeInfo.Node.Type = value as string;
                     }

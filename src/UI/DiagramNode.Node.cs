@@ -258,6 +258,8 @@ namespace Designer.UI
             {
                 return false;
             }
+            // Recorded, so undo and redo put the component back with the ports the change records.
+            Changed(DiagramDefine.DiagramDoc_UndoActionID.PropertyModify_ROOMName, 0, new object[] { m_category, m_component }, RectangleF.Empty, 0, new object[] { category, component }, RectangleF.Empty);
             m_category = category;
             m_component = component;
             m_type = component.Ditail.ContainsKey("dispType") ? component.Ditail["dispType"] : string.Empty;
@@ -777,6 +779,10 @@ namespace Designer.UI
                     if (info != null && value is float) { info.ToEndSegmentLengthStep = (float)value; }
                     return;
                 case (int)DiagramDoc.ChangedEventHint.Modified:
+                    return;
+                case DiagramDefine.DiagramDoc_UndoActionID.PropertyModify_ROOMName:
+                    m_category = ((object[])value)[0] as Category;
+                    m_component = ((object[])value)[1] as Component;
                     return;
             }
             base.ChangeValue(e, undo);

@@ -317,6 +317,18 @@ namespace Northwoods.Go
             return copy;
         }
 
+        // A port put back by undo or redo is a port of its side again.
+        public override void ChangeValue(GoChangedEventArgs e, bool undo)
+        {
+            base.ChangeValue(e, undo);
+            GoGeneralNodePort p = (e.SubHint == InsertedObject ? e.NewValue : e.SubHint == RemovedObject ? e.OldValue : null) as GoGeneralNodePort;
+            if (p != null && p.Parent == this && !myLeftPorts.Contains(p) && !myRightPorts.Contains(p))
+            {
+                if (p.LeftSide) myLeftPorts.Add(p); else myRightPorts.Add(p);
+                LayoutChildren(p);
+            }
+        }
+
         public override bool Remove(GoObject obj)
         {
             bool b = base.Remove(obj);
