@@ -130,11 +130,11 @@ namespace Designer.Tests
             Host(started).Frame.ValuesText = "dev_add_unitids=5,6,7";
             ProjectDrawView project = Sheet<ProjectDrawView>(started);
 
-            Drop(project, "Device:XMV/XMV8140", new Point(100, 100));
+            Drop(project, "Device:DME/DME-M1", new Point(100, 100));
 
-            Assert.True(Until(() => Nodes<DeviceNode>(project).Count(d => d.ModelName == "XMV8140") == 3));
+            Assert.True(Until(() => Nodes<DeviceNode>(project).Count(d => d.ModelName == "DME-M1") == 3));
             // What each device shows: its icon with the unit id and label above it, and its ports.
-            List<RectangleF> shown = Nodes<DeviceNode>(project).Where(d => d.ModelName == "XMV8140")
+            List<RectangleF> shown = Nodes<DeviceNode>(project).Where(d => d.ModelName == "DME-M1")
                 .Select(d => d.OfType<GoObject>().Where(o => o.Visible).Select(o => o.Bounds).Aggregate(RectangleF.Union)).ToList();
             for (int i = 1; i < shown.Count; i++)
             {
