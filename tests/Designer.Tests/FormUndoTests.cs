@@ -18,7 +18,7 @@ namespace Designer.Tests
     /// </summary>
     public class FormUndoTests : TestHost
     {
-        private readonly List<string> m_sent = new List<string>();
+        private Tap m_tap;
 
         /// <summary>The next insert dialog answered with the given inputs and outputs, then OK.</summary>
         private static void Answer(string inputs, string outputs)
@@ -41,17 +41,17 @@ namespace Designer.Tests
         /// <summary>The node is the named component, with its ports, and the host was last told of that component.</summary>
         private void Holds(DiagramNode node, string form, int inputs, int outputs)
         {
-            Assert.True(Until(() => m_sent.Count > 0));
+            Assert.True(Until(() => m_tap.Sent.Any(s => s.StartsWith("set "))));
             Assert.Equal("Matrix Mixer " + form, node.Component.Name);
             Assert.Equal(form, node.Type);
             Assert.Equal(inputs, node.LeftPortsCount);
             Assert.Equal(outputs, node.RightPortsCount);
             Assert.Equal(inputs + outputs, node.OfType<DiagramPort>().Count());
-            string sent = Assert.Single(m_sent);
+            string sent = Assert.Single(m_tap.Sent, s => s.StartsWith("set "));
             Assert.StartsWith("set cmd_CptChange ", sent);
             Assert.Contains("Matrix Mixer " + form, sent);
             Assert.Contains(node.UID.ToString("B"), sent);
-            m_sent.Clear();
+            m_tap.Sent.Clear();
         }
 
         [Fact]
@@ -66,7 +66,8 @@ namespace Designer.Tests
             Assert.True(Until(() => view.DiagramDoc.GetComponentObjects(false).Count == 1));
             DiagramNode node = view.DiagramDoc.GetComponentObjects(false).OfType<DiagramNode>().Single();
             Assert.True(Until(() => !((Sequence.SequenceManager)started.LocalDatabase.GetControllerObject(typeof(Sequence.SequenceManager))).IsExecuting()));
-            ConnecterInterface.setInstance(new Tap((IObject)started.Host, m_sent));
+            m_tap = new Tap((IObject)started.Host);
+            ConnecterInterface.setInstance(m_tap);
 
             // The Properties panel's Form row.
             Answer("4", "2");
@@ -86,31 +87,6 @@ namespace Designer.Tests
             Assert.Equal("4x2", again.Type);
             Assert.Equal(4, again.LeftPortsCount);
             Assert.Equal(2, again.RightPortsCount);
-        }
-
-        /// <summary>What the property grid hands a type editor: the edited object and its row.</summary>
-        private class Context : ITypeDescriptorContext
-        {
-            public Context(object instance, PropertyDescriptor desc) { Instance = instance; PropertyDescriptor = desc; }
-            public IContainer Container { get { return null; } }
-            public object Instance { get; private set; }
-            public PropertyDescriptor PropertyDescriptor { get; private set; }
-            public void OnComponentChanged() { }
-            public bool OnComponentChanging() { return true; }
-            public object GetService(Type serviceType) { return null; }
-        }
-
-        /// <summary>The main window's link to the host, keeping the sets that go through as "set command json".</summary>
-        private class Tap : IObject
-        {
-            private readonly IObject m_host;
-            private readonly List<string> m_sent;
-            public Tap(IObject host, List<string> sent) { m_host = host; m_sent = sent; }
-            public bool notify(string key, string info) { return m_host.notify(key, info); }
-            public bool add(string key, string info) { return m_host.add(key, info); }
-            public bool del(string key, string info) { return m_host.del(key, info); }
-            public bool set(string key, string info) { m_sent.Add("set " + key + " " + info); return m_host.set(key, info); }
-            public bool get(string key, ref string info) { return m_host.get(key, ref info); }
         }
     }
 }

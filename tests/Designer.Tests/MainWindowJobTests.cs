@@ -155,18 +155,5 @@ namespace Designer.Tests
             Click("saveToolStripMenuItem");
             Assert.Contains("set cmd_RequestSaveToView {\"type\":0}", m_tap.Sent);
         }
-
-        /// <summary>The main window's link to the host, keeping what goes through as "verb command json".</summary>
-        private class Tap : IObject
-        {
-            private readonly IObject m_host;
-            public readonly List<string> Sent = new List<string>();
-            public Tap(IObject host) { m_host = host; }
-            public bool notify(string key, string info) { Sent.Add("ntf " + key + " " + info); return m_host.notify(key, info); }
-            public bool add(string key, string info) { Sent.Add("add " + key + " " + info); return m_host.add(key, info); }
-            public bool del(string key, string info) { Sent.Add("del " + key + " " + info); return m_host.del(key, info); }
-            public bool set(string key, string info) { Sent.Add("set " + key + " " + info); return m_host.set(key, info); }
-            public bool get(string key, ref string info) { return m_host.get(key, ref info); }
-        }
     }
 }

@@ -24,7 +24,7 @@ namespace Designer.Tests
     public class PartAFaultTests : TestHost
     {
         private readonly Program.Started m_started;
-        private readonly List<string> m_sent = new List<string>();
+        private readonly Tap m_tap;
         private readonly DiagramView m_view;
         private readonly DiagramNode m_a;
         private readonly DiagramNode m_b;
@@ -32,7 +32,8 @@ namespace Designer.Tests
         public PartAFaultTests()
         {
             m_started = Start();
-            ConnecterInterface.setInstance(new Tap((IObject)m_started.Host, m_sent));
+            m_tap = new Tap((IObject)m_started.Host);
+            ConnecterInterface.setInstance(m_tap);
             m_started.MainWindow.Show();
             m_view = CurrentView(m_started);
             m_a = PlacePeq(m_view, new PointF(200, 200));
@@ -92,7 +93,7 @@ namespace Designer.Tests
             Assert.NotEqual(Guid.Empty, copy.UID);
             Assert.NotEqual(m_a.UID, copy.UID);
             Assert.DoesNotContain(Nodes(), n => n != copy && (n.No == copy.No || n.Label.Text == copy.Label.Text));
-            Assert.Contains(m_sent, s => s.StartsWith("add cmd_Cpts ") && s.Contains(copy.UID.ToString("B")));
+            Assert.Contains(m_tap.Sent, s => s.StartsWith("add cmd_Cpts ") && s.Contains(copy.UID.ToString("B")));
         }
 
         [Fact]
@@ -146,31 +147,6 @@ namespace Designer.Tests
             typeof(propertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(opacity, (byte)255) });
             Assert.Equal(100, m_a.Info.BackColor.A);
-        }
-
-        /// <summary>What the property grid hands a type editor: the edited object and its row.</summary>
-        private class Context : ITypeDescriptorContext
-        {
-            public Context(object instance, PropertyDescriptor desc) { Instance = instance; PropertyDescriptor = desc; }
-            public IContainer Container { get { return null; } }
-            public object Instance { get; private set; }
-            public PropertyDescriptor PropertyDescriptor { get; private set; }
-            public void OnComponentChanged() { }
-            public bool OnComponentChanging() { return true; }
-            public object GetService(Type serviceType) { return null; }
-        }
-
-        /// <summary>The main window's link to the host, keeping what goes through as "verb command json".</summary>
-        private class Tap : IObject
-        {
-            private readonly IObject m_host;
-            private readonly List<string> m_sent;
-            public Tap(IObject host, List<string> sent) { m_host = host; m_sent = sent; }
-            public bool notify(string key, string info) { m_sent.Add("ntf " + key + " " + info); return m_host.notify(key, info); }
-            public bool add(string key, string info) { m_sent.Add("add " + key + " " + info); return m_host.add(key, info); }
-            public bool del(string key, string info) { m_sent.Add("del " + key + " " + info); return m_host.del(key, info); }
-            public bool set(string key, string info) { m_sent.Add("set " + key + " " + info); return m_host.set(key, info); }
-            public bool get(string key, ref string info) { return m_host.get(key, ref info); }
         }
     }
 }

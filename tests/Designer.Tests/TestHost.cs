@@ -233,5 +233,29 @@ namespace Designer.Tests
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
+        /// <summary>The main window's link to the host, keeping what goes through as "verb command json".</summary>
+        internal class Tap : IObject
+        {
+            private readonly IObject m_host;
+            public readonly List<string> Sent = new List<string>();
+            public Tap(IObject host) { m_host = host; }
+            public bool notify(string key, string info) { Sent.Add("ntf " + key + " " + info); return m_host.notify(key, info); }
+            public bool add(string key, string info) { Sent.Add("add " + key + " " + info); return m_host.add(key, info); }
+            public bool del(string key, string info) { Sent.Add("del " + key + " " + info); return m_host.del(key, info); }
+            public bool set(string key, string info) { Sent.Add("set " + key + " " + info); return m_host.set(key, info); }
+            public bool get(string key, ref string info) { return m_host.get(key, ref info); }
+        }
+
+        /// <summary>What the property grid hands a type editor: the edited object and its row.</summary>
+        internal class Context : System.ComponentModel.ITypeDescriptorContext
+        {
+            public Context(object instance, System.ComponentModel.PropertyDescriptor desc) { Instance = instance; PropertyDescriptor = desc; }
+            public System.ComponentModel.IContainer Container { get { return null; } }
+            public object Instance { get; private set; }
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get; private set; }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+            public object GetService(Type serviceType) { return null; }
+        }
     }
 }
