@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
-using System.Windows.Forms;
 using Designer.Database;
 using Designer.Diagram;
 using Host;
@@ -24,9 +22,7 @@ namespace Designer.Tests
             Program.Started started = Start();
             DesignerHost host = Host(started);
             ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
-            string text = host.Palette(project).Single(i => i.Key == "Device:DME/DME-M1").Value;
-            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = project.PointToScreen(new Point(100, 100)) };
-            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { drop });
+            Drop(host, project, "Device:DME/DME-M1", new Point(100, 100));
             Assert.True(Until(() => ((DesignerDocument)project.Document).GetTypeMatchObjects(project.Document, typeof(DeviceNode)).Any()));
             DeviceNode device = ((DesignerDocument)project.Document).GetTypeMatchObjects(project.Document, typeof(DeviceNode)).OfType<DeviceNode>().Single();
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Designer.Common;
@@ -22,7 +21,7 @@ namespace Designer.Tests
         {
             Program.Started first = Restart();
             ProjectDrawView project = ProjectWithDevices(first);
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(project, new object[] { new KeyEventArgs(Keys.Control | Keys.S) });
+            Press(project, Keys.Control | Keys.S);
             Assert.True(Until(() => !project.IsModified()));
 
             ProjectDrawView again = Sheet<ProjectDrawView>(Restart());

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Designer.Diagram;
 using Host;
@@ -16,14 +15,6 @@ namespace Designer.Tests
     /// </summary>
     public class HostSheetJobTests : TestHost
     {
-        /// <summary>The drag text of the palette item whose key starts so dropped on the sheet, as the sheet takes a drop (on its timer).</summary>
-        private static void Drop(DesignerHost host, DesignerDrawView sheet, string item, Point at)
-        {
-            string text = host.Palette(sheet).Single(i => i.Key.StartsWith(item)).Value;
-            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = sheet.PointToScreen(at) };
-            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sheet, new object[] { drop });
-        }
-
         [Fact]
         public void DevicesDroppedFromThePaletteAreAddedWithTheNextFreeUnitIds()
         {

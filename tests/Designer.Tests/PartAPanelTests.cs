@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Designer.Diagram;
 using Designer.UI;
@@ -28,9 +27,7 @@ namespace Designer.Tests
             first.Selection.Select(peq);
 
             // A second MRX dropped on the Project sheet gets a tab of its own, made current.
-            string text = host.Palette(project).Single(i => i.Key == "Device:MRX/MRX-M1").Value;
-            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = project.PointToScreen(new Point(300, 300)) };
-            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { drop });
+            Drop(host, project, "Device:MRX/MRX-M1", new Point(300, 300));
             Assert.True(Until(() => tabs.DeviceNum == 2 && Nodes<DeviceNode>(project).Count == 3));
             Guid second = tabs.TabPanels.Select(p => p.Device.ID).Single(id => id != first.Device.ID);
             Assert.True(tabs.SetCurrentTab(second));

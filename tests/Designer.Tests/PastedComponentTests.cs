@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows.Forms;
 using Designer.Diagram;
 using Designer.Sequence;
@@ -25,7 +24,7 @@ namespace Designer.Tests
             Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 2 && !SequencerInstance.instance().IsExecuting()));
             Assert.True(Send(first, "designer_object_duplicate", dme.UniqueID));
             Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 3 && !SequencerInstance.instance().IsExecuting()));
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dme, new object[] { new KeyEventArgs(Keys.Control | Keys.S) });
+            Press(dme, Keys.Control | Keys.S);
             Assert.True(Until(() => !dme.IsModified()));
 
             DMEDrawView again = DeviceSheet<DMEDrawView>(Restart());

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Designer.Diagram;
 using Designer.Memory;
@@ -18,18 +17,12 @@ namespace Designer.Tests
     /// </summary>
     public class ProjectLoadDevicesTests : TestHost
     {
-        private static void Press(Control control, Keys keys)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(keys) });
-        }
-
         /// <summary>A device of the host's palette dropped on the Project sheet, once the main window holds it.</summary>
         private static DeviceNode Drop(Program.Started started, string item, Point at)
         {
             ProjectDrawView project = Sheet<ProjectDrawView>(started);
             int count = Nodes<DeviceNode>(project).Count;
-            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = Host(started).Palette(project).Single(i => i.Key == item).Value, CursorPoint = project.PointToScreen(at) };
-            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { drop });
+            Drop(Host(started), project, item, at);
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count > count && started.LocalDatabase.Devices.FindInfo(Nodes<DeviceNode>(project).Last().DeviceUID) != null));
             return Nodes<DeviceNode>(project).Last();
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Designer.Database;
 using Designer.Diagram;
@@ -20,11 +19,6 @@ namespace Designer.Tests
     /// </summary>
     public class SaveLoadJobTests : TestHost
     {
-        private static void Press(Control control, Keys keys)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(keys) });
-        }
-
         /// <summary>Answers the next file dialog with the given file, once it is shown.</summary>
         private static void AnswerFileDialog(string title, string file)
         {

@@ -228,6 +228,20 @@ namespace Designer.Tests
             owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { owner, EventArgs.Empty });
         }
 
+        /// <summary>A key pressed on a control, through its own OnKeyDown.</summary>
+        internal static void Press(Control control, Keys keys)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(keys) });
+        }
+
+        /// <summary>The drag text of the palette item whose key starts so dropped on the sheet, as the sheet takes a drop (on its timer).</summary>
+        internal static void Drop(DesignerHost host, DesignerDrawView sheet, string item, Point at)
+        {
+            string text = host.Palette(sheet).Single(i => i.Key.StartsWith(item)).Value;
+            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = sheet.PointToScreen(at) };
+            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sheet, new object[] { drop });
+        }
+
         /// <summary>All the controls under a control, at any depth.</summary>
         internal static IEnumerable<Control> All(Control parent)
         {

@@ -1,7 +1,5 @@
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using Designer.Diagram;
 using Host;
 using Xunit;
@@ -26,9 +24,7 @@ namespace Designer.Tests
                 "dev_model=" + m + "\ndev_ydif_mode=" + mode + "\ndev_wordclock_reader=" + reader + "\ndev_wordclock_source=48kHz"));
 
             // The palette's YDIF devices drag dropped on the sheet, which asks the wizard.
-            string text = host.Palette(project).Single(i => i.Key == "YDIF devices (wizard)").Value;
-            DragInfo drop = new DragInfo { Format = DataFormats.StringFormat, Data = text, CursorPoint = project.PointToScreen(new Point(100, 100)) };
-            typeof(DesignerDrawView).GetMethod("DoExternalDropEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { drop });
+            Drop(host, project, "YDIF devices (wizard)", new Point(100, 100));
             Assert.True(Until(() => Nodes<ProjectLink>(project).Count == links.Length));
 
             Assert.Equal(models.Length, Nodes<DeviceNode>(project).Count);
