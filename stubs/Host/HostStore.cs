@@ -75,16 +75,16 @@ namespace Host
 
         /// <summary>
         /// The saved project in place of the one held (the preferences stay): its tables and its
-        /// working folder's files. False (and an empty project) when none was saved.
+        /// working folder's files. False (and the project held kept) when none was saved.
         /// </summary>
         public bool Load()
         {
-            New();
             string tables = Path.Combine(ProjectFolder, "Tables");
             if (!Directory.Exists(tables))
             {
                 return false;
             }
+            New();
             foreach (string file in Directory.GetFiles(tables, "*.xml"))
             {
                 ReadTable(file, Path.GetFileNameWithoutExtension(file));

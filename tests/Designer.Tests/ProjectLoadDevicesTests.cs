@@ -62,5 +62,21 @@ namespace Designer.Tests
             Assert.Equal(saved, Ids(started));
             Assert.Equal(savedTabs, Tabs(started));
         }
+
+        [Fact]
+        public void CtrlOWithNoSavedProjectKeepsTheDevicesAndTabs()
+        {
+            Program.Started started = Start();
+            started.MainWindow.Show();
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            Drop(started, "Device:MRX/MRX-M1", new Point(100, 100));
+            Guid[] held = Ids(started), heldTabs = Tabs(started);
+
+            Press(project, Keys.Control | Keys.O);
+            Assert.True(Until(() => !SequencerInstance.instance().IsExecuting()));
+            Drop(started, "Device:XMV/XMV8140", new Point(300, 100));
+            Assert.True(held.All(Ids(started).Contains));
+            Assert.True(heldTabs.All(Tabs(started).Contains));
+        }
     }
 }
