@@ -23,7 +23,8 @@ namespace Host
         /// transmitter/receiver or Dante device, the label as given for a name, the first speaker
         /// model of the catalogue for an external speaker, the values box's devices for the YDIF
         /// wizard (YDIFDevices). Null for the dialogs that only confirm or inform, and for an
-        /// answer the host refuses (a unit id a device of the model has, an unknown card).
+        /// answer the host refuses (a unit id that is no whole number or that a device of the model
+        /// has, an unknown card).
         /// </summary>
         private List<Dictionary<string, object>> DialogAnswer(string command, List<Dictionary<string, object>> asked)
         {
@@ -95,8 +96,14 @@ namespace Host
             {
                 ok[filled.Key] = filled.Value;
             }
-            // What the host never holds is refused: a unit id a device of the model has, a card the card descriptions do not hold.
-            string taken = Text(ok, "dev_add_unitids").Split(',').FirstOrDefault(id => UnitIdTaken(model, id));
+            // What the host never holds is refused: a unit id that is no whole number (the dialog gives comma-separated
+            // numbers only, no list) or that a device of the model has, a card the card descriptions do not hold.
+            string[] ids = Text(ok, "dev_add_unitids").Split(',');
+            if (ok.ContainsKey("dev_add_unitids") && ids.Any(id => !int.TryParse(id, out int unitId)))
+            {
+                return Refused("Unit IDs must be whole numbers separated by commas");
+            }
+            string taken = ids.FirstOrDefault(id => UnitIdTaken(model, id));
             if (taken != null)
             {
                 return Refused("Unit ID " + taken.Trim() + " is already taken by a " + model);
@@ -114,11 +121,18 @@ namespace Host
         /// (dev_model), each with its YDIF mode, word clock reader and source as typed
         /// (dev_ydif_mode, dev_wordclock_reader, dev_wordclock_source) and its unit id as typed,
         /// else the next free one of its series (none: the wizard is cancelled). A unit id typed
-        /// that a device of its model already has is refused (the wizard is cancelled).
+        /// that is no whole number or that a device of its model already has is refused (the
+        /// wizard is cancelled).
         /// </summary>
         private List<Dictionary<string, object>> YDIFDevices()
         {
             List<Dictionary<string, object>> devices = HostFrame.Values(Frame.ValuesText).Where(r => r.ContainsKey("dev_model")).ToList();
+            Dictionary<string, object> notWhole = devices.FirstOrDefault(d => d.ContainsKey("dev_unit_id") && !int.TryParse(Text(d, "dev_unit_id"), out int unitId));
+            if (notWhole != null)
+            {
+                Refused("The unit ID of a " + notWhole["dev_model"] + " must be a whole number");
+                return new List<Dictionary<string, object>>();
+            }
             Dictionary<string, object> taken = devices.FirstOrDefault(d => UnitIdTaken(Text(d, "dev_model"), Text(d, "dev_unit_id")));
             if (taken != null)
             {
