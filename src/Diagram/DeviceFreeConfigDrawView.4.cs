@@ -455,7 +455,7 @@ namespace Designer.Diagram
                 return true;
             }
             // 正常終了以外の場合：何もしない
-            else if (0 >= vals.Count)
+            else if (resultCode != 0 || 0 >= vals.Count)
             {
                 return false;
             }
