@@ -126,7 +126,8 @@ namespace Host
         /// <summary>
         /// The status and alert count of the store's devices, told to the sheets (ntf_cmd:set_dev)
         /// and the status to the main window (ntf_DevStatus, state_Online ...) on a later tick,
-        /// once a sheet handed over has taken the project's devices or the frame set a device's state.
+        /// once a sheet handed over has taken the project's devices, a device was added (also one a
+        /// sheet puts back) or a pasted one placed, or the frame set a device's state.
         /// </summary>
         private void TellDeviceStatus()
         {

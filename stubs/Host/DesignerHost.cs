@@ -202,6 +202,11 @@ namespace Host
                         }
                     }
                     TellDevices();
+                    if (command == "asc_cmd:add_object" && v.Any(x => Text(x, "object_type") == "virtual_device"))
+                    {
+                        // A device the sheet puts back (an undone delete or cut, a redone add) shows its status again, once the main window holds it.
+                        TellDeviceStatus();
+                    }
                     break;
                 default: AnswerDeviceRequest(command, k, v, ref answerKey); break;
             }

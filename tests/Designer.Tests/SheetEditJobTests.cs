@@ -50,6 +50,7 @@ namespace Designer.Tests
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 0));
             Assert.True(Send(started, "designer_sheet_undo", project.UniqueID));
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 2));
+            Assert.True(Until(() => Nodes<DeviceNode>(project).All(d => d.Status == "offline")));
             Assert.True(Send(started, "designer_sheet_redo", project.UniqueID));
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 0));
         }
