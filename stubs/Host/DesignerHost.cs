@@ -204,7 +204,7 @@ namespace Host
                     TellDevices();
                     if (command == "asc_cmd:add_object" && v.Any(x => Text(x, "object_type") == "virtual_device"))
                     {
-                        // A device the sheet puts back (an undone delete or cut, a redone add) shows its status again, once the main window holds it.
+                        // A device added, also one the sheet puts back (an undone delete or cut, a redone add), is told its status once the main window holds it.
                         TellDeviceStatus();
                     }
                     break;
