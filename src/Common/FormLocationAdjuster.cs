@@ -93,8 +93,8 @@ namespace Designer.Common
                 foreach (var screen in System.Windows.Forms.Screen.AllScreens)
                 {
                     var workingArea = screen.WorkingArea;   // タスクバーを除いた領域
-                    var bounds = screen.Bounds;
-                    if (bounds.Contains(cursorPos))
+                    var bounds = screen.WorkingArea;
+                    if (screen.Bounds.Contains(cursorPos))
                     {
                         if (bounds.Contains(upperLeft))
                         {
@@ -151,6 +151,7 @@ namespace Designer.Common
                             upperRight = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y);
                             lowerLeft = new Point(cursorPos.X, cursorPos.Y + dlgRect.Height);
                             lowerRight = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y + dlgRect.Height);
+                            adjustLocation.Location = cursorPos;
 
                             if (bounds.Contains(upperLeft))
                             {
