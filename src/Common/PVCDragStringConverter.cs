@@ -238,7 +238,7 @@ namespace Designer.Common
 
 
             // Only the first reply entry is used, and its "data" value is the drag text.
-            Dictionary<string, object> resultDict = callParameterList.First();
+            Dictionary<string, object> resultDict = callParameterList.FirstOrDefault();
             if(resultDict == null) return "";
             if(!resultDict.ContainsKey("data")) return "";
 
