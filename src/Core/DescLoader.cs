@@ -926,10 +926,10 @@ namespace Designer.Core
             {
                 String xmlString = "";
 
-                // Unlike objectLoad, this opens the file with the default ReadWrite access, so a
-                // read-only .deg file throws. The using block is outside the try here, so that
-                // exception is caught by ReloadStyle instead.
-                using (FileStream fs = new FileStream(filepath, FileMode.Open))
+                // Like objectLoad, this opens the file with read access only. The using block is
+                // outside the try here, so an exception on opening is caught by ReloadStyle
+                // instead.
+                using (FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read))
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {
