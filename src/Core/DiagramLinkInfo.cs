@@ -149,8 +149,10 @@ namespace Designer.Core
             _tmpBackColor = m_link.PenColor;
             _tmpWireWidth = m_link.PenWidth;
             _tmpAlignment = GetTextAlignment();
+            m_textAlignment = _tmpAlignment;
             // Every adjusting style other than Stretch is shown as Automatic.
             _tmpLinkAdjustingStyle = m_link.AdjustingStyle == GoLinkAdjustingStyle.Stretch ? LineRouting.Manual : LineRouting.Automatic;
+            m_LineRouting = _tmpLinkAdjustingStyle;
             _tmpAutoBlockAvoidance = m_link.AvoidsNodes;
             _tmpOrthogonal = m_link.Orthogonal;
             _tmpOrthgonalLineStyle = m_link.Style;
@@ -526,9 +528,8 @@ namespace Designer.Core
         {
             GoText text = GetTextObj();
 
-            // The old value reported is m_textAlignment, which starts at Center rather than the
-            // value read from the link, so the first reported old value may differ from the actual
-            // position.
+            // The old value reported is m_textAlignment, which the constructor reads from the
+            // link.
             Changed((int)Forms.DiagramPropKey.LinkTextAlignment, m_textAlignment, align);
 
             // The same text object is moved into the chosen label slot; the other slots are not
@@ -881,7 +882,7 @@ namespace Designer.Core
             }
             // Fonts are compared by reference, so an equal but separate Font instance is still
             // applied.
-            if (Font != srcInfo.Font)
+            if (Font != srcInfo.Font && srcInfo.Font != null)
             {
                 SetFont(srcInfo.Font);
             }
