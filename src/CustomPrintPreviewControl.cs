@@ -144,6 +144,8 @@ namespace Designer
                         if (Etched != null)
                             ((IDisposable)Etched).Dispose();
                     }
+                    foreach (PreviewPageInfo info in pInfo)
+                        info.Image.Dispose();
                 }
             }
             catch (Exception)
