@@ -391,10 +391,10 @@ namespace Designer.Database
                     m_label = labelElm.InnerText;
                     m_fontName = fontNameElm.InnerText;
                     // TryParse writes 0 or false into the field when the text does not parse, so
-                    // bad text silently becomes 0 or false. Float parsing uses the current
-                    // culture, so "1.5" and "1,5" are read differently depending on the machine's
+                    // bad text silently becomes 0 or false. Float parsing uses the invariant
+                    // culture, so the period is always the decimal mark whatever the machine's
                     // settings.
-                    Single.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                    Single.TryParse(fontSizeElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_fontSize);
                     Boolean.TryParse(fontBoldElm.InnerText, out m_fontBold);
                     Boolean.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                     Boolean.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -408,10 +408,10 @@ namespace Designer.Database
                     m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                     m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                     m_brushStyle = brushStyleElm.InnerText;
-                    Single.TryParse(widthElm.InnerText, out m_width);
-                    Single.TryParse(heightElm.InnerText, out m_height);
-                    Single.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                    Single.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+                    Single.TryParse(widthElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_width);
+                    Single.TryParse(heightElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_height);
+                    Single.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                    Single.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                     // The DeviceTypes block is optional. When it is absent the device type list is
                     // left as it is and the build still succeeds.
@@ -420,6 +420,7 @@ namespace Designer.Database
                         // An empty DeviceTypes element adds no entries and still counts as
                         // success.
                         XmlElement objectTypeElm = root.GetElementsByTagName(TAG_DEVICE_TYPES)[0] as XmlElement;
+                        m_objectTypeInfoList.Clear();
                         if (objectTypeElm != null &&
                             !LoadObjectTypes(objectTypeElm))
                         {
@@ -448,10 +449,9 @@ namespace Designer.Database
                 return false;
             }
 
-            // Entries are appended and the list is never cleared here. Calling Build again adds
-            // the same device types a second time, and GetDeviceTypeInfo then returns the first of
-            // any duplicates. The search covers all descendants named DeviceType, not only direct
-            // children.
+            // Entries are appended and the list is not cleared here; Build clears it before this
+            // call. GetDeviceTypeInfo returns the first of any duplicate names. The search covers
+            // all descendants named DeviceType, not only direct children.
             foreach (XmlNode node in elm.GetElementsByTagName(TAG_DEVICE_TYPE))
             {
                 XmlElement objectTypeElm = node as XmlElement;
@@ -897,7 +897,7 @@ namespace Designer.Database
                 }
 
                 m_fontName = fontNameElm.InnerText;
-                Single.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                Single.TryParse(fontSizeElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_fontSize);
                 Boolean.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 Boolean.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 Boolean.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -910,8 +910,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                Single.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                Single.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+                Single.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                Single.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (System.Exception)
             {
