@@ -446,7 +446,7 @@ namespace Designer.Database
                 m_fontName = fontNameElm.InnerText;
                 // TryParse leaves 0 in the field when the text is not a number, so a bad value
                 // loads as zero instead of failing the build.
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -459,12 +459,12 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
-                float.TryParse(hiddenWidthElm.InnerText, out m_hiddenWidth);
-                float.TryParse(hiddenHeightElm.InnerText, out m_hiddenHeight);
+                float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(hiddenWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenWidth);
+                float.TryParse(hiddenHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenHeight);
                 bool.TryParse(expandedElm.InnerText, out m_expanded);
                 int.TryParse(labelMaxNumElm.InnerText, out m_labelMaxNum);
 
@@ -1264,7 +1264,7 @@ namespace Designer.Database
                 // Every field is overwritten, so no setting from the previous style file remains
                 // after a successful reset.
                 m_fontName = fontNameElm.InnerText;
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -1276,12 +1276,12 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
-                float.TryParse(hiddenWidthElm.InnerText, out m_hiddenWidth);
-                float.TryParse(hiddenHeightElm.InnerText, out m_hiddenHeight);
+                float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(hiddenWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenWidth);
+                float.TryParse(hiddenHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenHeight);
                 bool.TryParse(expandedElm.InnerText, out m_expanded);
             }
             catch (Exception)
