@@ -261,7 +261,7 @@ namespace Designer.Database
                 m_fontName = fontName.InnerText;
                 // A failed TryParse still writes its out value, so an unreadable number becomes 0
                 // and an unreadable flag becomes false. It never keeps the previous value.
-                float.TryParse(fontSize.InnerText, out m_fontSize);
+                float.TryParse(fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBold.InnerText, out m_fontBold);
                 bool.TryParse(fontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeout.InnerText, out m_fontStrikeout);
@@ -275,10 +275,10 @@ namespace Designer.Database
                 m_foreColor = System.Drawing.Color.FromArgb(Convert.ToInt32(foreColor.InnerText, 16));
                 m_borderColor = System.Drawing.Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
                 m_brushStyle = brushStyle.InnerText;
-                float.TryParse(width.InnerText, out m_width);
-                float.TryParse(height.InnerText, out m_height);
-                float.TryParse(outputWiringStep.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStep.InnerText, out m_inputWiringStep);
+                float.TryParse(width.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(height.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                 // DeviceTypes is optional. Only a present element whose sub-types fail to load
                 // makes Build fail.
@@ -613,7 +613,7 @@ namespace Designer.Database
                     null == outputWiringStep || null == inputWiringStep)
                     return false;
                 m_fontName = fontName.InnerText;
-                float.TryParse(fontSize.InnerText, out m_fontSize);
+                float.TryParse(fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBold.InnerText, out m_fontBold);
                 bool.TryParse(fontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeout.InnerText, out m_fontStrikeout);
@@ -625,8 +625,8 @@ namespace Designer.Database
                 m_foreColor = System.Drawing.Color.FromArgb(Convert.ToInt32(foreColor.InnerText, 16));
                 m_borderColor = System.Drawing.Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
                 m_brushStyle = brushStyle.InnerText;
-                float.TryParse(outputWiringStep.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStep.InnerText, out m_inputWiringStep);
+                float.TryParse(outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (Exception)
             {
