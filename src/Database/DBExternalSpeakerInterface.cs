@@ -354,7 +354,7 @@ namespace Designer.Database
         /// </summary>
         public override bool SaveStyle()
         {
-            // Label, Width, Height and FontUnderline are not written here. Those come only from
+            // Label, Width and Height are not written here. Those come only from
             // the definition file through Build and ResetStyle.
             try
             {
@@ -425,6 +425,15 @@ namespace Designer.Database
 
                 fontStrikeout.InnerText = m_fontStrikeout.ToString().ToLower();
                 styleRoot.AppendChild(fontStrikeout);
+
+                // add font underline usage information
+                XmlElement fontUnderline = styleDocument.CreateElement(TAG_FONT_UNDERLINE);
+
+                if (fontUnderline == null)
+                    return false;
+
+                fontUnderline.InnerText = m_fontUnderline.ToString().ToLower();
+                styleRoot.AppendChild(fontUnderline);
 
                 // add font color information
                 XmlElement fontColor = styleDocument.CreateElement(TAG_FONT_COLOR);
