@@ -84,6 +84,8 @@ namespace Designer.Database
         private XmlElement m_componentTypesElm = null; 
         /// <summary>_メンバ変数：ComponentType定義子要素数</summary>
         private int m_componentTypeInfoCount = 0;
+        /// <summary>_メンバ変数：先頭のComponentType情報</summary>
+        private ComponentTypeInfo m_firstComponentTypeInfo = null;
 
         /// <summary>_プロパティ取得：機種シリーズ</summary>
         public string DeviceSeries
@@ -308,12 +310,16 @@ namespace Designer.Database
         /// <summary>_情報取得：先頭のComponentTypeInfo定義要素を返す()</summary>
         public ComponentTypeInfo GetFirstComponentTypeInfo()
         {
-            if (0 < m_componentTypeInfos.Count)
+            if (m_firstComponentTypeInfo != null)
             {
-                return m_componentTypeInfos.First().Value;
+                return m_firstComponentTypeInfo;
             }
 
             LoadFirstComponentType(m_componentTypesElm);
+            if (m_firstComponentTypeInfo != null)
+            {
+                return m_firstComponentTypeInfo;
+            }
             if (0 < m_componentTypeInfos.Count)
             {
                 return m_componentTypeInfos.First().Value;
@@ -809,7 +815,7 @@ namespace Designer.Database
             if (elm == null) { return false; }
 
             // ＧＰＩＯがすでに格納されているかどうか
-            if (0 < m_componentTypeInfos.Count())
+            if (m_firstComponentTypeInfo != null)
             {
                 return true;
             }
@@ -834,7 +840,7 @@ namespace Designer.Database
                     // Takes the first ComponentType element at its lowest indices. The key comes
                     // from the constructed info's own name, not from a request.
                     ComponentTypeInfo info = new ComponentTypeInfo(componentTypeElm, xMin, yMin);
-                    this.m_componentTypeInfos.Add(info.ComponentTypeName, info);
+                    SetFirstComponentTypeInfo(info);
                     return true;
                 }
 
@@ -845,7 +851,7 @@ namespace Designer.Database
                     int xMax = int.Parse(componentTypeElm.GetAttribute("x_max"));
 
                     ComponentTypeInfo info = new ComponentTypeInfo(componentTypeElm, xMin, true);
-                    this.m_componentTypeInfos.Add(info.ComponentTypeName, info);
+                    SetFirstComponentTypeInfo(info);
                     return true;
                 }
 
@@ -856,17 +862,27 @@ namespace Designer.Database
                     int yMax = int.Parse(componentTypeElm.GetAttribute("y_max"));
 
                     ComponentTypeInfo info = new ComponentTypeInfo(componentTypeElm, yMin, false);
-                    this.m_componentTypeInfos.Add(info.ComponentTypeName, info);
+                    SetFirstComponentTypeInfo(info);
                     return true;
                 }
 
                 // An element without ranges is taken as it stands, under its own name.
                 ComponentTypeInfo defInfo = new ComponentTypeInfo(componentTypeElm);
-                this.m_componentTypeInfos.Add(defInfo.ComponentTypeName, defInfo);
+                SetFirstComponentTypeInfo(defInfo);
                 return true;
             }
 
             return false;
+        }
+
+        // 先頭のComponentType情報を保持する
+        private void SetFirstComponentTypeInfo(ComponentTypeInfo info)
+        {
+            if (!this.m_componentTypeInfos.ContainsKey(info.ComponentTypeName))
+            {
+                this.m_componentTypeInfos.Add(info.ComponentTypeName, info);
+            }
+            m_firstComponentTypeInfo = this.m_componentTypeInfos[info.ComponentTypeName];
         }
         /// <summary>_独自関数：目的のカード名のComponentTypeInfo定義要素を返す(cardName使用版)</summary>
         protected virtual bool LoadComponentTypeFromCardName(XmlElement elm, string cardName, ref ComponentTypeInfo info)
