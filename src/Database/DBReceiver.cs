@@ -269,9 +269,9 @@ namespace Designer.Database
                 m_label = elmLabel.InnerText;
                 m_fontName = elmFontName.InnerText;
                 // When TryParse fails it still writes its out value, so bad text sets the field to
-                // 0 or false instead of keeping the earlier value. Float parsing follows the
-                // current culture.
-                float.TryParse(elmFontSize.InnerText, out m_fontSize);
+                // 0 or false instead of keeping the earlier value. Float parsing uses the
+                // invariant culture.
+                float.TryParse(elmFontSize.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(elmFontBold.InnerText, out m_fontBold);
                 bool.TryParse(elmFontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(elmFontStrikeout.InnerText, out m_fontStrikeout);
@@ -284,10 +284,10 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(System.Convert.ToInt32(elmForeColor.InnerText, 16));
                 m_borderColor = Color.FromArgb(System.Convert.ToInt32(elmBorderColor.InnerText, 16));
                 m_brushStyle = elmBrushStyle.InnerText;
-                float.TryParse(elmWidth.InnerText, out m_width);
-                float.TryParse(elmHeight.InnerText, out m_height);
-                float.TryParse(elmOutputWiringStep.InnerText, out m_outputWiringStep);
-                float.TryParse(elmInputWiringStep.InnerText, out m_inputWiringStep);
+                float.TryParse(elmWidth.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(elmHeight.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(elmOutputWiringStep.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(elmInputWiringStep.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                 // 識別ファイルに種別の定義がある場合のみ解析する
                 if (0 < root.GetElementsByTagName(TAG_OBJECT_TYPES).Count)
@@ -767,7 +767,7 @@ namespace Designer.Database
                 }
 
                 m_fontName      = elmFontName.InnerText;
-                float.TryParse(elmFontSize.InnerText, out m_fontSize);
+                float.TryParse(elmFontSize.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(elmFontBold.InnerText, out m_fontBold);
                 bool.TryParse(elmFontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(elmFontStrikeout.InnerText, out m_fontStrikeout);
@@ -779,8 +779,8 @@ namespace Designer.Database
                 m_foreColor     = Color.FromArgb(System.Convert.ToInt32(elmForeColor.InnerText, 16));
                 m_borderColor   = Color.FromArgb(System.Convert.ToInt32(elmBorderColor.InnerText, 16));
                 m_brushStyle    = elmBrushStyle.InnerText;
-                float.TryParse(elmOutputWiringStep.InnerText, out m_outputWiringStep);
-                float.TryParse(elmInputWiringStep.InnerText, out m_inputWiringStep);
+                float.TryParse(elmOutputWiringStep.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(elmInputWiringStep.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (Exception)
             {
