@@ -197,7 +197,7 @@ namespace Designer.Database
                 m_fontName = fontNameElm.InnerText;
                 // A failed TryParse still writes its out value, so unparsable text sets the field
                 // to 0 or false instead of keeping the earlier value.
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -210,8 +210,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
 
                 // Only the first Editor element is used.
                 if (0 < element.GetElementsByTagName(TAG_EDITOR).Count)
@@ -591,7 +591,7 @@ namespace Designer.Database
                 m_fontName = fontNameElm.InnerText;
                 // As in Build, a value that fails to parse becomes 0 or false. A bad color throws,
                 // and the catch turns that into false with the earlier fields already reset.
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -601,8 +601,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
             }
             catch (Exception)
             {
