@@ -253,23 +253,23 @@ namespace Designer.Database
                     offset = int.Parse(elm.Attributes[ATTR_KEY_OFFSET].Value);
                 }
 
-                if (m_name.Contains(REPLACE_IN_NUM))
+                if (m_name.Contains(REPLACE_IN_NUM) || m_form.Contains(REPLACE_IN_NUM))
                 {
                     m_name = m_name.Replace(REPLACE_IN_NUM, inNum.ToString());
                     m_form = m_form.Replace(REPLACE_IN_NUM, inNum.ToString());
                 }
-                else if (m_name.Contains(REPLACE_IN_OFFSET))
+                else if (m_name.Contains(REPLACE_IN_OFFSET) || m_form.Contains(REPLACE_IN_OFFSET))
                 {
                     m_name = m_name.Replace(REPLACE_IN_OFFSET, (inNum + offset).ToString());
                     m_form = m_form.Replace(REPLACE_IN_OFFSET, (inNum + offset).ToString());
                 }
 
-                if (m_form.Contains(REPLACE_OUT_NUM))
+                if (m_name.Contains(REPLACE_OUT_NUM) || m_form.Contains(REPLACE_OUT_NUM))
                 {
                     m_name = m_name.Replace(REPLACE_OUT_NUM, outNum.ToString());
                     m_form = m_form.Replace(REPLACE_OUT_NUM, outNum.ToString());
                 }
-                else if (m_form.Contains(REPLACE_OUT_OFFSET))
+                else if (m_name.Contains(REPLACE_OUT_OFFSET) || m_form.Contains(REPLACE_OUT_OFFSET))
                 {
                     m_name = m_name.Replace(REPLACE_OUT_OFFSET, (outNum + offset).ToString());
                     m_form = m_form.Replace(REPLACE_OUT_OFFSET, (outNum + offset).ToString());
