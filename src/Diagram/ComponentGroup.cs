@@ -250,6 +250,7 @@ namespace Designer.Diagram
 
 			if (can)
 			{
+				can = false;
 				foreach (MemoryInfo mem in GetMemories())
 				{
 					if (mem.Uses.Contains("copy"))
