@@ -161,6 +161,13 @@ namespace Designer.Diagram
 			// stored.
 			if (icon.BrushStyle.ToString() != userInfo.BrushStyle)
 				WriteAttrVal(ATTR_BRUSH_STYLE, (int)icon.BrushStyle);
+
+			if (group.MonitorParameters != null)
+			{
+				string prmAddrs = string.Join(",", group.MonitorParameters);
+				if (prmAddrs != "")
+					WriteAttrVal(ATTR_MONITOR_PRMADDRS, prmAddrs);
+			}
 		}
 
 		public override void ConsumeAttributes(object obj)
