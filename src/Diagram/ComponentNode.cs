@@ -501,11 +501,12 @@ namespace Designer.Diagram
             }
             if (ret)
             {
-                // Memories is null when there is no database entry, so this dereference depends on
-                // one being present.
-                if (0 < this.Memories.Count)
+                // Memories is null when there is no database entry, and copy is then refused.
+                List<MemoryInfo> memories = this.Memories;
+                if (memories != null && 0 < memories.Count)
                 {
-                    foreach (var item in this.Memories)
+                    ret = false;
+                    foreach (var item in memories)
                     {
                         if (item.Uses.Contains("copy"))
                         {
