@@ -63,6 +63,8 @@ namespace Designer.Diagram
             WriteAttrVal(ATTR_CPT_NAME, cpt.ComponentName);
             WriteAttrVal(ATTR_USER_LABEL, cpt.ComponentLabel);
             WriteAttrVal(ATTR_CHANNEL, cpt.Channel);
+            if (cpt.MonitorParameters != null)
+                WriteAttrVal(ATTR_MONITOR_PRMADDRS, string.Join(",", cpt.MonitorParameters));
             WriteAttrVal(ATTR_NODE_POS, cpt.Icon.Location);
             WriteAttrVal(ATTR_NODE_SIZE, cpt.Icon.Size);
             WriteAttrVal(ATTR_NODE_TXT_COLOR, cpt.TopLabel.TextColor);
