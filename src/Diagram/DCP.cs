@@ -823,6 +823,7 @@ namespace Designer.Diagram
 		{
 			DeviceNode dev = null;
 			DCP curr = this;
+			HashSet<DCP> visited = new HashSet<DCP>() { this };
 			while (null != curr)
 			{
 				ProjectPort port = curr.GetLeftPort(0) as ProjectPort;
@@ -836,8 +837,8 @@ namespace Designer.Diagram
 				{
 					DCP next = link.FromNode as DCP;
 					// A link coming back to the same node would loop forever, so the walk stops
-					// there. A longer cycle through several DCPs is not detected.
-					if (next == curr) { break; }
+					// there. A longer cycle through several DCPs also stops at the first node seen again.
+					if (next == curr || !visited.Add(next)) { break; }
 					curr = next;
 				}
 				else if (link.FromNode is DeviceNode)
