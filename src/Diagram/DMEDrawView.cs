@@ -2931,8 +2931,10 @@ namespace Designer.Diagram
 					}
 
 					//  All components to be replaced(including the pair).
+					GoCollection sel = new GoCollection();
+					sel.AddRange(objs);
 					this.Selection.Clear();
-					this.Selection.AddRange(objs);
+					this.Selection.AddRange(sel);
 				}
 			}
 
@@ -4095,14 +4097,15 @@ namespace Designer.Diagram
 						{
 							Dictionary<string, object> paramSet = null;
 							List<Dictionary<string, object>> snapshots = null;
-							// These returns leave the transaction opened above without a finish or
-							// abort.
+							// A failed lookup aborts the transaction opened above before returning.
 							if (ParamSetViewController.GetParameterSet(prmSetUID, ref paramSet) == false)
 							{
+								this.AbortTransaction();
 								return false;
 							}
 							if (ParamSetViewController.GetSnapshotList(prmSetUID, ref snapshots) == false)
 							{
+								this.AbortTransaction();
 								return false;
 							}
 
@@ -4199,10 +4202,12 @@ namespace Designer.Diagram
 							Dictionary<string, object> snapshot = null;
 							if (ParamSetViewController.GetParameterSet(prmSetUID, ref paramSet) == false)
 							{
+								this.AbortTransaction();
 								return false;
 							}
 							if (ParamSetViewController.GetSnapshot(prmSetUID, snapshotUID, ref snapshot) == false)
 							{
+								this.AbortTransaction();
 								return false;
 							}
 
@@ -4552,7 +4557,7 @@ namespace Designer.Diagram
 					GoNode node = obj as GoNode;
 					if (node != null)
 					{
-						foreach (IGoLink l in node.Links)
+						foreach (IGoLink l in node.Links.ToList())
 						{
 							DesignerLink dl = (DesignerLink)l;
 
@@ -4672,7 +4677,7 @@ namespace Designer.Diagram
 					GoNode node = obj as GoNode;
 					if (node != null)
 					{
-						foreach (IGoLink l in node.Links)
+						foreach (IGoLink l in node.Links.ToList())
 						{
 							DesignerLink dl = (DesignerLink)l;
 
