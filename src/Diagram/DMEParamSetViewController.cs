@@ -121,8 +121,12 @@ namespace Designer.Diagram
         return;
       }
       // The candidate ID starts one above the last ID the server reports for this device, e.g. a
-      // last ID of 4 gives 5.
+      // last ID of 4 gives 5. Past the maximum it wraps to the minimum.
       NewParamSetID++;
+      if (ParamSetIDMax < NewParamSetID)
+      {
+        NewParamSetID = ParamSetIDMin;
+      }
 
       // 設定しうる番号が全部使われていた場合はそのまま処理を抜ける ※モデル番号の誤りだろうと思われるので…
       if (ParamSetIDMax - ParamSetIDMin + 1 <= PrmSets.Count)
