@@ -16,8 +16,7 @@ namespace Designer.Diagram
         #region "変数宣言"
 
         /// <summary>
-        /// May be null. Visible, Update and the reply handlers reach it through IsControl without
-        /// checking it first.
+        /// May be null. IsControl treats a missing view as not controllable.
         /// </summary>
         private DMEDrawView m_view;
 
@@ -565,6 +564,11 @@ namespace Designer.Diagram
 
         private bool UpdateMouseCursor()
         {
+            if (m_view == null)
+            {
+                return false;
+            }
+
             // Shows a 40×40 pin cursor with its hotspot at the bottom-left corner (0, 40) while
             // probes are visible, and the default cursor otherwise. A new cursor is created on
             // every call.
@@ -659,6 +663,11 @@ namespace Designer.Diagram
         /// </summary>
         private bool IsControl()
         {
+            if (m_view == null)
+            {
+                return false;
+            }
+
             var doc = m_view.Document as DMEDocument;
             if (doc == null)
             {
