@@ -656,6 +656,12 @@ namespace Designer.Diagram
                 return false;
             }
 
+            //update dante device database
+            if (false == ConnectorInterface.set("sc_cmd:dante_external_device", new Dictionary<string, object>(), new List<Dictionary<string, object>> { extdevVal }))
+            {
+                return false;
+            }
+
             TopLabel.Text = oldLabel;
             // The value reported is always the label just applied.
             if (null != oldLabel && null != newLabel)
@@ -709,6 +715,12 @@ namespace Designer.Diagram
             extdevVal.Add("input_ch_num", ich);
             extdevVal.Add("output_ch_num", och);
             if (false == ConnectorInterface.set("sc_cmd:external_device", new Dictionary<string, object>(), new List<Dictionary<string, object>> { extdevVal }))
+            {
+                return false;
+            }
+
+            //update dante device database
+            if (false == ConnectorInterface.set("sc_cmd:dante_external_device", new Dictionary<string, object>(), new List<Dictionary<string, object>> { extdevVal }))
             {
                 return false;
             }
