@@ -46,7 +46,7 @@ namespace Designer.Diagram
             }
 
             // 링크를 작성할수 없는 경우 => Port에서 Link로 작성할 수 없는 조건인지
-            if (startPort.CanLinkFrom() == false || startPort.CanLinkTo() == false)
+            if (startPort.CanLinkFrom() == false && startPort.CanLinkTo() == false)
             {
                 return;
             }
@@ -390,9 +390,9 @@ namespace Designer.Diagram
 
             DesignerPort primaryPort = m_multiLinkTool.TmpEndPort[0];
 
-            // Only objects lying wholly inside the strip are picked, capped at the view's
+            // Only objects whose bounds intersect the strip are picked, capped at the view's
             // selection limit.
-            IGoCollection objs = View.PickObjectsInRectangle(true, true, boundrect, GoPickInRectangleStyle.SelectableOnlyContained, new GoCollection(), View.MaximumSelectionCount);
+            IGoCollection objs = View.PickObjectsInRectangle(true, true, boundrect, GoPickInRectangleStyle.SelectableOnlyIntersectsBounds, new GoCollection(), View.MaximumSelectionCount);
             List<DesignerNode> nodeList = GetPortNodes(primaryPort, objs);
             // A null list can only come from a null primary port; an empty list just skips the
             // switch.
