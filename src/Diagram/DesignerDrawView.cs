@@ -2162,13 +2162,14 @@ namespace Designer.Diagram
 			}
 
 			DesignerContextMenu contMenu						= null;
-			while( toolItem.GetCurrentParent() != null )
+			while( toolItem != null && toolItem.GetCurrentParent() != null )
 			{
 				contMenu										= toolItem.GetCurrentParent() as DesignerContextMenu;
 				if( contMenu != null )
 				{
 					break;
 				}
+				toolItem										= toolItem.OwnerItem as ToolStripMenuItem;
 			}
 
 			if( contMenu == null )
@@ -2190,13 +2191,14 @@ namespace Designer.Diagram
 			}
 
 			DesignerContextMenu contMenu						= null;
-			while( toolItem.GetCurrentParent() != null )
+			while( toolItem != null && toolItem.GetCurrentParent() != null )
 			{
 				contMenu										= toolItem.GetCurrentParent() as DesignerContextMenu;
 				if( contMenu != null )
 				{
 					break;
 				}
+				toolItem										= toolItem.OwnerItem as ToolStripMenuItem;
 			}
 
 			if( contMenu == null )
