@@ -2751,6 +2751,11 @@ namespace Designer.Diagram {
         newvalue = (Color)e.OldValue;
       }
 
+      LabelText label = this.TopLabel as LabelText;
+      if (null != label) {
+        label.TextColor = oldvalue;
+      }
+
       cmd = "designer_notify_set_object_font_color";
       // Colours are compared by their string form, so two colours that format the same count as no
       // change.
@@ -2772,6 +2777,8 @@ namespace Designer.Diagram {
         newvalue = (Color)e.OldValue;
       }
 
+      this.BackgroundColor = oldvalue;
+
       cmd = "designer_notify_set_object_background_color";
       if (DesignerColor.SimpleString(oldvalue) != DesignerColor.SimpleString(newvalue)) {
         val.Add("background_color", DesignerColor.SimpleString(oldvalue));
@@ -2790,6 +2797,8 @@ namespace Designer.Diagram {
         oldvalue = (Color)e.NewValue;
         newvalue = (Color)e.OldValue;
       }
+
+      this.ForegroundColor = oldvalue;
 
       cmd = "designer_notify_set_object_foreground_color";
       if (DesignerColor.SimpleString(oldvalue) != DesignerColor.SimpleString(newvalue)) {
@@ -2810,6 +2819,8 @@ namespace Designer.Diagram {
         newvalue = (Color)e.OldValue;
       }
 
+      this.BorderColor = oldvalue;
+
       cmd = "designer_notify_set_object_border_color";
       if (DesignerColor.SimpleString(oldvalue) != DesignerColor.SimpleString(newvalue)) {
         val.Add("object_border_color", DesignerColor.SimpleString(oldvalue));
@@ -2827,6 +2838,11 @@ namespace Designer.Diagram {
       else {
         oldvalue = (GoBrushStyle)e.NewValue;
         newvalue = (GoBrushStyle)e.OldValue;
+      }
+
+      DesignerRectangle icon = this.Icon as DesignerRectangle;
+      if (null != icon) {
+        icon.BrushStyle = oldvalue;
       }
 
       cmd = "designer_notify_set_object_brush_style";
