@@ -248,9 +248,9 @@ namespace Designer.Diagram
             {
                 tool.DoCancelMouse();
             }
-            // Cancelling still runs Stop, so the children are stopped, the lists and the primary
-            // are reset, and the transaction opened in Start is finished.
-            Stop();
+            // Cancelling stops the tool, which runs Stop once, so the children are stopped, the
+            // lists and the primary are reset, and the transaction opened in Start is finished.
+            StopTool();
         }
 
         /// <summary>
