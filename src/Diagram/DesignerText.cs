@@ -299,9 +299,9 @@ namespace Designer.Diagram
             }
             catch (System.Exception)
             {
-                // The fallback font is the shared Control.DefaultFont, yet paintText disposes
-                // whatever this method returns.
-                return Control.DefaultFont;
+                // The fallback font is a copy of the shared Control.DefaultFont, since paintText
+                // disposes whatever this method returns.
+                return (Font)Control.DefaultFont.Clone();
             }
         }
 
