@@ -426,6 +426,10 @@ namespace Designer.Diagram
         /// </summary>
         protected override void OnClick(System.EventArgs e)
         {
+            if (!this.Enabled)
+            {
+                return;
+            }
             this.Toggle = !this.Toggle;
             // A toggled-on button goes above overlapping neighbours, and a toggled-off one goes
             // below them.
