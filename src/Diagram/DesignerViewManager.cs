@@ -115,8 +115,8 @@ namespace Designer.Diagram
                 // modified and false for an empty map.
                 foreach (var drawView in ViewMap)
                 {
-                    // A null entry in the map throws here, and the catch then reports "not
-                    // modified" even if a later sheet is.
+                    // Null entries are skipped so a later modified sheet is still found.
+                    if (drawView.Value == null) continue;
                     if (drawView.Value.IsModified())
                     {
                         return true;
@@ -126,8 +126,7 @@ namespace Designer.Diagram
             }
             catch (Exception ex)
             {
-                // Any failure is reported as unmodified, which can let a caller discard changes,
-                // so anything thrown while checking is swallowed on purpose by this path.
+                // Any other failure while checking is reported as unmodified.
                 return false;
             }
         }
