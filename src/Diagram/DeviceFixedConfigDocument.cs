@@ -175,10 +175,12 @@ namespace Designer.Diagram
 			}
 
 			bool ret = true;
+			bool inTransaction = false;
 
 			try
 			{
 				StartTransaction();
+				inTransaction = true;
 
 				DesignerDocumentXmlReader reader = new DesignerDocumentXmlReader(this);
 				reader.IsPaste = true;
@@ -193,9 +195,10 @@ namespace Designer.Diagram
 				reader.UseDOM = false;
 				reader.Consume(stream);
 
-				// The transaction is finished only when Consume succeeds; an exception skips
-				// FinishTransaction.
+				// The transaction is finished only when Consume succeeds; an exception aborts
+				// it instead.
 				FinishTransaction("LoadForPaste");
+				inTransaction = false;
 
 				ret = reader.Result;
 
@@ -209,6 +212,10 @@ namespace Designer.Diagram
 			}
 			catch (Exception)
 			{
+				if (inTransaction)
+				{
+					AbortTransaction();
+				}
 				ret = false;
 			}
 
