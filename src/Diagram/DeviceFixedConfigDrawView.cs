@@ -278,9 +278,8 @@ namespace Designer.Diagram
                           (config.ContainsKey("object_label")) &&
                           (config.ContainsKey("cursor_point")))
                     {
-                        // The parsed point is discarded. The node is always placed at (0,0) below,
-                        // whatever cursor_point holds.
-                        DesignerPoint.SimpleStringParse(default(PointF), config["cursor_point"].ToString());
+                        // The node is placed at the point parsed from cursor_point.
+                        var cursorPt = DesignerPoint.SimpleStringParse(default(PointF), config["cursor_point"].ToString());
                         var model_name = config["dev_model"].ToString();
                         var cpt_address = config["cpt_address"].ToString();
                         var object_label = config["object_label"].ToString();
@@ -296,7 +295,7 @@ namespace Designer.Diagram
                             // Each node is added in its own transaction, so adding several entries
                             // produces one undo step per node.
                             StartTransaction();
-                            cptN.Location = new PointF(0, 0);
+                            cptN.Location = cursorPt;
 
                             Document.Add(cptN);
                             FinishTransaction("add component node");
