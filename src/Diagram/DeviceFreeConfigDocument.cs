@@ -211,8 +211,6 @@ namespace Designer.Diagram
                 t.Consume(stream);
 
 
-                FinishTransaction("LoadForPaste");
-
                 result = t.Result;
                 
 
@@ -227,6 +225,10 @@ namespace Designer.Diagram
             catch (Exception e)
             {
                 result = false;
+            }
+            finally
+            {
+                FinishTransaction("LoadForPaste");
             }
 
 
