@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Northwoods.Go;
 
 namespace Designer.Diagram
@@ -16,12 +17,17 @@ namespace Designer.Diagram
             if(obj is ComponentBlock)
             {
                 // Only direct children are checked; deeper nested blocks are not visited.
+                List<ComponentBlock> nested = new List<ComponentBlock>();
                 foreach (GoObject x in obj as GoGroup)
                 {
                     if(x is ComponentBlock candidate)
                     {
-                        candidate.Remove();
+                        nested.Add(candidate);
                     }   
+                }
+                foreach (ComponentBlock candidate in nested)
+                {
+                    candidate.Remove();
                 }
             }          
         }
