@@ -749,7 +749,7 @@ namespace Designer.Diagram
                     //自己完結かトップオブジェクトなら置ける
                     //どちらでもない＝自己完結型でないオブジェクト
                     //親と同一なら置ける
-                    if (dgObj.IsSelfContained && false == dgObj.IsTopObject && null != o.Parent &&
+                    if (false == dgObj.IsSelfContained && false == dgObj.IsTopObject && null != o.Parent &&
                         false == (o is Link) &&
                          !object.ReferenceEquals(PickObjectGroup(frontDocPoint, true) as DesignerGroup, o.Parent))
                     {
