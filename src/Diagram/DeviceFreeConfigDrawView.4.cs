@@ -483,9 +483,11 @@ namespace Designer.Diagram
                     continue;
                 }
                 
-                // The loop removes children from parentBlock while enumerating it. Changing how
-                // this iterates can alter which children get moved.
-                foreach (GoObject child in parentBlock)
+                // The loop enumerates a snapshot of the children, so removing them from parentBlock
+                // does not affect which children get moved.
+                GoCollection blockChildren = new GoCollection();
+                blockChildren.AddRange(parentBlock);
+                foreach (GoObject child in blockChildren)
                 {
                     IDesignerObject tmp = child as IDesignerObject;
                     if (null != tmp && tmp.IsTopObject && false == child.CanDelete())
