@@ -949,7 +949,12 @@ namespace Designer.Diagram
                     GoNode node = obj as GoNode;
                     if (null != node)
                     {
-                        foreach (IGoLink tmpLk in node.Links)
+                        List<IGoLink> nodeLinks = new List<IGoLink>();
+                        foreach (IGoLink tmpLk0 in node.Links)
+                        {
+                            nodeLinks.Add(tmpLk0);
+                        }
+                        foreach (IGoLink tmpLk in nodeLinks)
                         {
                             DesignerLink link = (DesignerLink)tmpLk;
                             // Links that cross the boundary of the moved set are removed, so only
@@ -1040,7 +1045,12 @@ namespace Designer.Diagram
                     GoNode node = tmpObj as GoNode;
                     if (null != node)
                     {
-                        foreach (IGoLink tmpLk in node.Links)
+                        List<IGoLink> nodeLinks = new List<IGoLink>();
+                        foreach (IGoLink tmpLk0 in node.Links)
+                        {
+                            nodeLinks.Add(tmpLk0);
+                        }
+                        foreach (IGoLink tmpLk in nodeLinks)
                         {
                             DesignerLink link = (DesignerLink)tmpLk;
                             if (!objs.Contains(link.ToNode as GoNode) || !objs.Contains(link.FromNode as GoNode))
