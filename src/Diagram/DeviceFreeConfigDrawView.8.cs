@@ -1233,8 +1233,8 @@ namespace Designer.Diagram
                 List<Port> nextCheckPorts = new List<Port>();
                 foreach (Port checkPort in checkPorts)
                 {
-                    // The break leaves the foreach over the current level, so ports later in this
-                    // level are not processed. Ports already queued into nextCheckPorts are still
+                    // The continue ends only this port's path, so ports later in this level are
+                    // still processed. Ports already queued into nextCheckPorts are still
                     // visited on the next pass.
                     if (checkPort.ParentNode is ProcessorComponentNode)
                     {
@@ -1242,7 +1242,7 @@ namespace Designer.Diagram
                         retPorts.Add(checkPort);
 
                         //終了
-                        break;
+                        continue;
                     }
                     else if (checkPort.ParentNode is ComponentBlock)
                     {
