@@ -165,8 +165,13 @@ namespace Designer.Diagram
             cptID = tempData.LastComponentID;
 
             string newID;
+            int tries = 0;
             do
             {
+                if (ComponentEndID - ComponentStartID < tries++)
+                {
+                    return -1;
+                }
                 cptID++;
                 // IDs wrap around. For example, with LastComponentID 99, ComponentEndID 99 and
                 // ComponentStartID 1, the next candidate is 1.
@@ -710,7 +715,7 @@ namespace Designer.Diagram
             // to them directly, and they are then placed in vals.
             foreach (var link1 in linkList2)
             {
-                if (!linkList1.Contains(link1))
+                if (!ContainsLink(linkList1, link1))
                 {
                     link1.Add("add_cpt_connect", "");
                     vals.Add(link1);
@@ -719,7 +724,7 @@ namespace Designer.Diagram
 
             foreach (var link1 in linkList1)
             {
-                if (!linkList2.Contains(link1))
+                if (!ContainsLink(linkList2, link1))
                 {
                     link1.Add("del_cpt_connect", "");
                     vals.Add(link1);
@@ -759,7 +764,7 @@ namespace Designer.Diagram
 
             foreach (var link1 in linkList2)
             {
-                if (!linkList1.Contains(link1))
+                if (!ContainsLink(linkList1, link1))
                 {
                     link1.Add("add_cpt_connect", "");
                     vals.Add(link1);
@@ -768,13 +773,18 @@ namespace Designer.Diagram
 
             foreach (var link1 in linkList1)
             {
-                if (!linkList2.Contains(link1))
+                if (!ContainsLink(linkList2, link1))
                 {
                     link1.Add("del_cpt_connect", "");
                     vals.Add(link1);
                 }
             }
             return true;
+        }
+
+        private static bool ContainsLink(List<Dictionary<string, object>> list, Dictionary<string, object> dic)
+        {
+            return list.Any(d => d.Count == dic.Count && d.All(kv => dic.ContainsKey(kv.Key) && Equals(dic[kv.Key], kv.Value)));
         }
         #endregion
         #endregion
