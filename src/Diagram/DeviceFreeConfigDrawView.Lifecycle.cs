@@ -167,6 +167,9 @@ namespace Designer.Diagram
 			// パラメタセットIDのインクリメントと上限チェック
 			// データベースには存在しないIDを使うこと
 			prmSetId++;
+			if (prmSetIdMax < prmSetId) {  // 上限になったら下限に戻す
+				prmSetId = prmSetIdMin;
+			}
 			// Capacity is checked after the increment. It counts cached sets against the size of
 			// the ID range. For example, min 1 and max 8 gives 8 slots, so an ninth set is refused
 			// before any search for a free ID. Without this check the wrap-around loop below would
@@ -193,7 +196,7 @@ namespace Designer.Diagram
                     idNgList.Add(prmSetIdOther);
                 }
 		    }
-			// The ID after the last one issued is used as is when no cached set holds it.
+			// The ID after the last one issued, wrapped to min when past max, is used as is when no cached set holds it.
 			// Otherwise the search steps upward and wraps from max back to min until it finds an
 			// ID that no cached set uses. For example, min 1, max 4, last 3 and cached IDs {1,4}
 			// gives 4, which is taken, then wrap to 1, which is taken, then 2. The check at the
