@@ -835,7 +835,7 @@ namespace Designer.Diagram
                 var param = new Dictionary<string, object>();
                 param.Add("view", this);
                 param.Add("sheet_uniq_id", this.UniqueID);
-                param.Add("dev_uniq_id", this.UniqueID);
+                param.Add("dev_uniq_id", this.DeviceUID);
                 param.Add("objs", links);
                 //====
                 SequencerInstance.instance().Request(GuidCreator.NewGuid(), "seqcmd_component_blocks_pack", param, prms, this);
