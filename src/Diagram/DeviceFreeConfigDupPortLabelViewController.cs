@@ -853,11 +853,11 @@ namespace Designer.Diagram
                                 // walk goes on.
                                 outPort = node.GetDuplicatePortFlowInToOut(port);
                                 if (outPort == null) {   // 子振り番の"out:"指定がない物に関してはコンポーネント上にポートラベルを設定する
-                                    setPorts.Add(port, item.Value);
+                                    if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
                                 }
                                 else { // outポートの子振り番の指定が"in:node名"のときはポート奇数と右左の関係は別。
                                     Port dupPort = node.GetDuplicatePort(outPort.No);
-                                    if (dupPort != null) {
+                                    if (dupPort != null && !setPorts.ContainsKey(dupPort)) {
                                         setPorts.Add(dupPort, item.Value);
                                     }
                                 }
@@ -880,7 +880,7 @@ namespace Designer.Diagram
                             if (port.Direction == DesignerPortDirection.Left) {
                                 // Entering a block from the left labels the outer port. The walk
                                 // continues inside only when the block is not protected.
-                                setPorts.Add(port, item.Value);
+                                if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                                 ComponentBlock node = port.ParentNode as ComponentBlock;
                                 if (!node.Protect) {
@@ -890,7 +890,7 @@ namespace Designer.Diagram
                                 }
                             }
                             else if (port.Direction == DesignerPortDirection.Right) {
-                                setPorts.Add(port, item.Value);
+                                if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                                 foreach (IGoLink gl in port.Links) {
                                     Link link = gl as Link;
@@ -901,7 +901,7 @@ namespace Designer.Diagram
                         }
                         else if (port.ParentNode is ComponentBlockInterface) {
                             if (port.Direction == DesignerPortDirection.Left) {
-                                setPorts.Add(port, item.Value);
+                                if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                                 ComponentBlockInterface face = port.ParentNode as ComponentBlockInterface;
                                 ComponentBlock node = face.Parent as ComponentBlock;
@@ -915,7 +915,7 @@ namespace Designer.Diagram
                                 }
                             }
                             else if (port.Direction == DesignerPortDirection.Right) {
-                                setPorts.Add(port, item.Value);
+                                if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                                 foreach (IGoLink gl in port.Links) {
                                     Link link = gl as Link;
@@ -925,7 +925,7 @@ namespace Designer.Diagram
                             }
                         }
                         else if (port.ParentNode is Transmitter) {
-                            setPorts.Add(port, item.Value);
+                            if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                             Transmitter trans = port.ParentNode as Transmitter;
                             // Every receiver with the same ObjectLabel as the transmitter receives
@@ -941,7 +941,7 @@ namespace Designer.Diagram
                             }
                         }
                         else if (port.ParentNode is Receiver) {
-                            setPorts.Add(port, item.Value);
+                            if (!setPorts.ContainsKey(port)) setPorts.Add(port, item.Value);
 
                             // From a receiver right port, all downstream links are followed.
                             foreach (IGoLink gl in port.Links) {
@@ -981,11 +981,16 @@ namespace Designer.Diagram
             DesignerDocument doc = View.Document as DesignerDocument;
             if (doc == null) return false;
 
-            // This follows the same upstream path as the leftward setter but with no visited list.
+            // This follows the same upstream path as the leftward setter, with a visited list.
             // It fills the caller's dictionary instead of applying the labels.
+            List<Port> checkPortsList = new List<Port>();
             Port nextPort = port;
             while (nextPort != null) {
                 Port nextPort1 = null;
+
+                if (checkPortsList.Contains(nextPort))
+                    break;
+                checkPortsList.Add(nextPort);
                 
                 if (nextPort.ParentNode is ProcessorComponentNode) {
 
@@ -1079,15 +1084,19 @@ namespace Designer.Diagram
             DesignerDocument doc = View.Document as DesignerDocument;
             if (doc == null) return false;
 
-            // This is a breadth-first walk downstream with no visited list. It fills the caller's
+            // This is a breadth-first walk downstream with a visited list. It fills the caller's
             // dictionary with the ports to relabel after a link is added.
             Port nextPortFirst = port;
             List<Port> ports1 = new List<Port>();
+            List<Port> checkPortsList = new List<Port>();
             ports1.Add(nextPortFirst);
             while (0 < ports1.Count) {
 
                 List<Port> nextPorts = new List<Port>();
                 foreach (Port nextPort in ports1) {
+                    if (checkPortsList.Contains(nextPort))
+                        continue;
+                    checkPortsList.Add(nextPort);
                     if (nextPort.ParentNode is ProcessorComponentNode) {
                         // On a component, only a left-port entry adds a label, and the walk does
                         // not continue past the component.
