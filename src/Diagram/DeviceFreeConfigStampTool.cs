@@ -339,8 +339,9 @@ namespace Designer.Diagram
                 if (v.ContainsKey("cursor_point"))
                 {
                     basePoint = DesignerPoint.SimpleStringParse(basePoint, v["cursor_point"].ToString());
-                    basePoint.X += LastInput.DocPoint.X;
-                    basePoint.Y += LastInput.DocPoint.Y;
+                    PointF dropPoint = SheetSnapToGrid ? View.FindNearestGridPoint(LastInput.DocPoint) : LastInput.DocPoint;
+                    basePoint.X += dropPoint.X;
+                    basePoint.Y += dropPoint.Y;
                 }
 
                 if (null != addGroup)
