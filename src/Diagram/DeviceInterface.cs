@@ -486,14 +486,14 @@ namespace Designer.Diagram {
                 }
             }
 
-            // The result of the send request is stored in ret, but the method still returns true.
+            // The result of the send request is stored in ret and returned.
             if (ret && 0 < sendPendingVals.Count)
             {
                 Dictionary<string, object> optionVal = new Dictionary<string, object>();
                 optionVal.Add("deviceGUID", Device.DeviceUID);
                 ret = Connector.ConnectorInterface.request(Common.GuidCreator.NewGuid(), "setData_prm_val", optionVal, sendPendingVals);
             }
-            return true;
+            return ret;
         }
         #endregion
     }
