@@ -1260,9 +1260,9 @@ namespace Designer.Diagram
         {
           continue;
         }
-        target.Add("port_no", p.No);
-        target.Add("port_name", p.ToolTipName);
-        target.Add("port_label", p.Label.Text);
+        target.Add("connect_port_inedx", p.No);
+        target.Add("connect_port_name", p.ToolTipName);
+        target.Add("connect_port_label", p.Label.Text);
         targets.Add(target);
         if (0 >= p.Links.Count())
         {
