@@ -652,12 +652,15 @@ namespace Designer.Diagram
         {
             // The image is copied into a memory stream as JPEG, so the result no longer depends on
             // the file; this re-encodes the picture and loses transparency.
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            Image buffImg = Image.FromStream(fs); // 読み込む
-            var stream = new MemoryStream();
-            buffImg.Save(stream, ImageFormat.Jpeg);         // バイト配列へ保存
-            Image dstImage = Image.FromStream(stream);// バイト配列から読み込む
-            fs.Close();
+            Image dstImage;
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
+            using (Image buffImg = Image.FromStream(fs)) // 読み込む
+            {
+                var stream = new MemoryStream();
+                buffImg.Save(stream, ImageFormat.Jpeg);         // バイト配列へ保存
+                dstImage = Image.FromStream(stream);// バイト配列から読み込む
+                fs.Close();
+            }
 
             return dstImage;
         }
