@@ -86,6 +86,11 @@ namespace Designer.Diagram
 					sy = 3; //Yは1ポートの長さ分のマージンを取る
 				}
 
+				if (backImg != null && (sx < 0 || sy < 0 || sx + this.Image.Width > backImg.Width || sy + this.Image.Height > backImg.Height)) {
+					base.Paint(g, view);
+					return;
+				}
+
 				// ノードのイメージと画像の色の反転
 				using (Image replacedImg = this.CreateColorReplaceImage(this.Image, backImg, sx, sy, view))
 				{
@@ -132,6 +137,9 @@ namespace Designer.Diagram
 					}
 				}
 				GoRectangle.DrawRectangle(gback, view, rect.Pen, b, x, y, w, h);
+				if (b != null) {
+					b.Dispose();
+				}
 			}
 			
 			return bitmap_rect;
