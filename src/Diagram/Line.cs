@@ -296,15 +296,15 @@ namespace Designer.Diagram
 
             if (val.ContainsKey("height"))
             {
-                // int.Parse throws on fractional text like "12.5", even though size is a float. A
+                // Fractional text like "12.5" is accepted, since size is a float. A
                 // value of 0 or a negative value is not rejected.
-                float h = (float)int.Parse(val["height"].ToString());
+                float h = float.Parse(val["height"].ToString());
                 newSize.Height = h;
             }
 
             if (val.ContainsKey("width"))
             {
-                float w = (float)int.Parse(val["width"].ToString());
+                float w = float.Parse(val["width"].ToString());
 
                 newSize.Width = w;
             }
@@ -333,14 +333,14 @@ namespace Designer.Diagram
 
             if (val.ContainsKey("x"))
             {
-                // Only whole numbers are accepted. A missing key keeps the current coordinate.
-                float x = (float)int.Parse(val["x"].ToString());
+                // Fractional values are accepted. A missing key keeps the current coordinate.
+                float x = float.Parse(val["x"].ToString());
                 newLoc.X = x;
             }
 
             if (val.ContainsKey("y"))
             {
-                float y = (float)int.Parse(val["y"].ToString());
+                float y = float.Parse(val["y"].ToString());
 
                 newLoc.Y = y;
             }
@@ -526,19 +526,22 @@ namespace Designer.Diagram
             string cmd = string.Empty;
             Dictionary<string, object> val = new Dictionary<string, object>();
 
-            // These handlers only build cmd and val. They never write the value back to the pen.
+            // These handlers only build cmd and val. The value is written back to the pen here.
             // Each handler adds at most one entry, so val cannot get a duplicate key.
             if (e.SubHint == (int)SubHint.LINE_COLOR)
             {
                 this.ChangedValueForLineColor(ref cmd, ref val, e, undo);
+                this.LineColor = (Color)(undo ? e.OldValue : e.NewValue);
             }
             else if (e.SubHint == (int)SubHint.LINE_WIDTH)
             {
                 this.ChangedValueForLineWidth(ref cmd, ref val, e, undo);
+                this.LineWidth = (float)(undo ? e.OldValue : e.NewValue);
             }
             else if (e.SubHint == (int)SubHint.LINE_DASHES)
             {
                 this.ChangedValueForLineDashes(ref cmd, ref val, e, undo);
+                this.LineDashes = (DashStyle)(undo ? e.OldValue : e.NewValue);
             }
             else
             {
@@ -655,8 +658,8 @@ namespace Designer.Diagram
                             if (!oldRect.Location.Equals(newRect.Location))
                             {
                                 Dictionary<string, object> data = new Dictionary<string, object>();
-                                // These x and y values are floats, while SetLocation parses
-                                // incoming values as ints.
+                                // These x and y values are floats, and SetLocation parses
+                                // incoming values as floats.
                                 data.Add("x", newRect.Location.X);
                                 data.Add("y", newRect.Location.Y);
 
