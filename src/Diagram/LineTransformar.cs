@@ -41,20 +41,19 @@ namespace Designer.Diagram
             Line oLine = obj as Line;
             if (oLine == null)
                 return;
-            DBLine dbLine = oLine.DatabaseInfo as DBLine;
-            if (dbLine == null)
-                return;
-            // Nothing beyond the base attributes is written when a database entry or its default
-            // is missing, so such a line reloads with no points.
-            DBLine defLine = dbLine.Default as DBLine;
-            if (defLine == null)
-                return;
-
             // Points come first because loading sets them last, overriding the position and size
             // given here.
             this.WriteAttrVal(ATTR_KEY_POINTS, oLine.CopyPointsArray());
             this.WriteAttrVal(ATTR_KEY_SIZE, oLine.Size);
             this.WriteAttrVal(ATTR_KEY_POS, oLine.Location);
+
+            DBLine dbLine = oLine.DatabaseInfo as DBLine;
+            if (dbLine == null)
+                return;
+            // No style attribute is written when a database entry or its default is missing.
+            DBLine defLine = dbLine.Default as DBLine;
+            if (defLine == null)
+                return;
 
             // 線幅
             if (oLine.LineWidth != defLine.BorderWidth)
@@ -98,8 +97,10 @@ namespace Designer.Diagram
             oLine.LineColor = this.ColorAttr(ATTR_KEY_COLOR, oLine.LineColor);
             oLine.LineDashes = (DashStyle)Enum.Parse(typeof(DashStyle), this.StringAttr(ATTR_KEY_DASHES, oLine.LineDashes.ToString()));
 
-            // With no points attribute, pfArray is null and the loop throws.
+            // With no points attribute, pfArray is null and the points are left as they are.
             PointF[] pfArray = this.PointFArrayAttr(ATTR_KEY_POINTS, null);
+            if (pfArray == null)
+                return;
             for(int i = 0; i < pfArray.Length; i++)
             {
                 pfArray[i] = new PointF(pfArray[i].X - (this.Reader as DesignerDocumentXmlReader).OffsetPoint.X,
