@@ -452,6 +452,8 @@ internal class Link : DesignerLink, IMonitorParameter
 			   return false;
 
 		  DesignerText linklabel = this.GetLinkLabel();
+		  if(linklabel == null)
+			   return false;
 		  System.Drawing.Color oldcolor = linklabel.TextColor;
 
 		  System.Drawing.Color newcolor = System.Drawing.Color.Empty;
@@ -584,6 +586,8 @@ internal class Link : DesignerLink, IMonitorParameter
 		  System.Collections.Generic.Dictionary<string, object> val = vals[0];
 
 		  DesignerText label = this.GetLinkLabel();
+		  if(label == null)
+			   return false;
 		  System.String oldlabel = label.Text;
 		  System.String newlabel = System.String.Empty;
 		  // A command without "link_label" sets the label to the empty string.
