@@ -167,9 +167,9 @@ namespace Designer.Diagram
                 {
                     string id = val[JsonTag.TAG_ID].ToString();
 
-                    // Add throws if the ID is already present, so a repeated add notice for the
-                    // same set raises an exception.
-                    PrmSets.Add(id, val);
+                    // An ID already present is overwritten, so a repeated add notice for the
+                    // same set replaces the stored entry.
+                    PrmSets[id] = val;
                     View.OnUpdateParamterSet(id);
                 }
             }
