@@ -446,7 +446,8 @@ namespace Designer.Diagram
         {
             DeviceNode prevDevice = null;
             ParallelSpeaker parallelSpeaker = this;
-            while(parallelSpeaker != null)
+            HashSet<ParallelSpeaker> visited = new HashSet<ParallelSpeaker>();
+            while(parallelSpeaker != null && visited.Add(parallelSpeaker))
             {
                 // Each pass follows the first link on port 0 of the left side back one hop; a
                 // chain of parallel speakers is walked until a non-speaker source is reached.
@@ -461,8 +462,8 @@ namespace Designer.Diagram
                 // a link that is not a ProjectLink, stops the walk and returns null.
                 if (link.FromNode is ParallelSpeaker)
                 {
-                    // A cycle of speakers linked to each other would keep this loop running, since
-                    // no visited set is kept.
+                    // A cycle of speakers linked to each other ends the walk with null once a
+                    // speaker repeats, since visited speakers are kept.
                     parallelSpeaker = link.FromNode as ParallelSpeaker;
                 }
                 else if (link.FromNode is DeviceNode)
