@@ -109,6 +109,9 @@ namespace Designer.Diagram
 
 			HideCurtain();
 
+			m_device = null;
+			m_waitReqIDList.Clear();
+
 			return true;
 		}
 		
