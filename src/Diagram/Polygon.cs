@@ -507,22 +507,27 @@ namespace Designer.Diagram
             // default cells
             if (e.SubHint == (int)SubHint.BACKGROUND_COLOR)
             {
+                this.BackgroundColor = (System.Drawing.Color)(undo ? e.OldValue : e.NewValue);
                 ChangedValueForBackGroundColor(ref cmd, ref val, e, undo);
             }
             else if (e.SubHint == (int)SubHint.FOREGROUND_COLOR)
             {
+                this.ForegroundColor = (System.Drawing.Color)(undo ? e.OldValue : e.NewValue);
                 ChangedValueForForeGroundColor(ref cmd, ref val, e, undo);
             }
             else if (e.SubHint == (int)SubHint.BORDER_COLOR)
             {
+                this.BorderColor = (System.Drawing.Color)(undo ? e.OldValue : e.NewValue);
                 ChangedValueForBorderColor(ref cmd, ref val, e, undo);
             }
             else if (e.SubHint == (int)SubHint.BRUSH_STYLE)
             {
+                this.BrushStyle = (GoBrushStyle)(undo ? e.OldValue : e.NewValue);
                 ChangedValueForBrushStyle(ref cmd, ref val, e, undo);
             }
             else if (e.SubHint == (int)SubHint.POLYGON_STYLE)
             {
+                this.PolygonStyle = (GoPolygonStyle)(undo ? e.OldValue : e.NewValue);
                 ChangedValueForPolygonStyle(ref cmd, ref val, e, undo);
             }
             else
