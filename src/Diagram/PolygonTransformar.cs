@@ -32,14 +32,13 @@ namespace Designer.Diagram
             DBPolygon polygonInfo = polygon.DatabaseInfo as DBPolygon;
             if (polygonInfo == null) return;
 
-            // Without a default record nothing is written beyond the base attributes, not even
-            // points, size or position.
-            var databaseInfo = polygonInfo.Default as DBPolygon;
-            if (databaseInfo == null) return;
-
             WriteAttrVal(ATTR_KEY_POINTS, polygon.CopyPointsArray());
             WriteAttrVal(ATTR_KEY_SIZE, polygon.Size);
             WriteAttrVal(ATTR_KEY_POS, polygon.Location);
+
+            // Without a default record nothing is written beyond points, size and position.
+            var databaseInfo = polygonInfo.Default as DBPolygon;
+            if (databaseInfo == null) return;
 
             // Only values that differ from the default record are written, so loading must start
             // from the shape's current values as fallbacks.
@@ -101,8 +100,9 @@ namespace Designer.Diagram
             polygon.BrushStyle = (Northwoods.Go.GoBrushStyle)Enum.Parse(typeof(Northwoods.Go.GoBrushStyle), StringAttr(ATTR_KEY_BRUSH_STYLE, polygon.BrushStyle.ToString()));
             polygon.PolygonStyle = (Northwoods.Go.GoPolygonStyle)Enum.Parse(typeof(Northwoods.Go.GoPolygonStyle), StringAttr(ATTR_KEY_POLYGON_STYLE, polygon.PolygonStyle.ToString()));
             {
-                // With no stored points this returns null and the loop below throws.
+                // With no stored points this returns null and the polygon keeps its current outline.
                 var Points = PointFArrayAttr(ATTR_KEY_POINTS, null);
+                if (Points == null) return;
                 for (int i = 0; i < Points.Length; i++)
                 {
                     Points[i] = new PointF(Points[i].X - (Reader as DesignerDocumentXmlReader).OffsetPoint.X, Points[i].Y - (Reader as DesignerDocumentXmlReader).OffsetPoint.Y);
