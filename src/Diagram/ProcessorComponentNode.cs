@@ -912,6 +912,7 @@ namespace Designer.Diagram
             }
 
             PortInfo inPortInfo = null;
+            int inPortNo = 0;
             foreach (PortInfo portInfo in portInfos)
             {
                 if (portInfo.DuplicateFlow != string.Empty)
@@ -922,9 +923,10 @@ namespace Designer.Diagram
                     {
                         continue;
                     }
-                    if (num == outPort.No)
+                    if (portInfo.No == outPort.No)
                     {
                         inPortInfo = portInfo;
+                        inPortNo = num;
                         break;
                     }
                 }
@@ -933,7 +935,7 @@ namespace Designer.Diagram
             {
                 return null;
             }
-            return GetLeftPort(inPortInfo.No) as Port;
+            return GetLeftPort(inPortNo) as Port;
         } //GetDuplicatePortFlowOutToIn()
         #endregion
 
@@ -1161,9 +1163,9 @@ namespace Designer.Diagram
                     if (port != null)
                     {
                         {
-                            // This passes the port's number from before SetPort assigns No from
-                            // the database. It is not the database port number.
-                            if (SetPort(port, portInfo, true, (port.No < enablePortNum)) == true)
+                            // This passes the database port number, which SetPort also assigns
+                            // to No.
+                            if (SetPort(port, portInfo, true, (portInfo.No < enablePortNum)) == true)
                             {
                                 ports.Add(port);
                             }
@@ -2372,7 +2374,7 @@ namespace Designer.Diagram
                     List<Link> rightLink = new List<Link>();
                     // A right port gives up all of its links, not only the first. They are grouped
                     // by key so that the whole group moves to the matching new port.
-                    foreach (Link link in curPort.Links)
+                    foreach (Link link in curPort.Links.ToList())
                     {
                         link.FromPort = null;
                         rightLink.Add(link);
@@ -2806,6 +2808,7 @@ namespace Designer.Diagram
                         SetPort(cur, curInfo, true);
                         cur.Dynamic = true;
                         InsertLeftPort(startLeftStaticPortNoLeft + curLeftDynamicPortNo, cur);
+                        curLeftPorts.Insert(curLeftDynamicPortNo, cur);
                     }
                 }
 
@@ -2843,6 +2846,7 @@ namespace Designer.Diagram
                         SetPort(cur, curInfo, true);
                         cur.Dynamic = true;
                         InsertRightPort(startLeftStaticPortNoRight + curRightDynamicPortNo, cur);
+                        curRightPorts.Insert(curRightDynamicPortNo, cur);
                     }
                 }
             }
