@@ -252,6 +252,7 @@ namespace Designer.Diagram
             }
             catch (Exception)
             {
+                this.SkipsUndoManager = false;
                 ret = false;
             }
             return ret;
@@ -312,11 +313,13 @@ namespace Designer.Diagram
             }
 
             bool ret = true;
+            bool inTransaction = false;
             try
             {
                 // The whole paste is one transaction, so a single undo removes everything that was
                 // pasted.
                 this.StartTransaction();
+                inTransaction = true;
 
                 var xreader = new DesignerDocumentXmlReader(this);
                 xreader.IsPaste = true;
@@ -332,6 +335,7 @@ namespace Designer.Diagram
                 xreader.Consume(stream);
 
                 this.FinishTransaction("LoadForPaste");
+                inTransaction = false;
 
                 // The added objects and uid replacements are returned only when the reader reports
                 // success.
@@ -345,6 +349,10 @@ namespace Designer.Diagram
             }
             catch (Exception)
             {
+                if (inTransaction)
+                {
+                    this.AbortTransaction();
+                }
                 ret = false;
             }
 
