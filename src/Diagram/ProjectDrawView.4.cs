@@ -653,8 +653,8 @@ namespace Designer.Diagram
                                 if (dev_info.ContainsKey("dev_uniq_id") && dev_info["dev_uniq_id"].ToString() == uniq_id)
                                 {
                                     // val2 is switched to the stored device row so status and
-                                    // alert come from the database. The "obj" key added below then
-                                    // goes onto that row, not onto the entry in vals. If no row
+                                    // alert come from the database. The "obj" key added below
+                                    // still goes onto the entry in vals. If no row
                                     // matches, the incoming entry is used.
                                     val2 = dev_info;
                                     break;
@@ -746,7 +746,7 @@ namespace Designer.Diagram
 
                             // The created node is stored under "obj" so the undo record raised
                             // below can reach it. The delete reply looks nodes up by the same key.
-                            val2.Add("obj", node);
+                            vals[i].Add("obj", node);
                         }
                     }
                 }
@@ -854,11 +854,11 @@ namespace Designer.Diagram
 
                         foreach (var zoneitem in zoneList)
                         {
-                            // Every zone row is expected to carry "zone_uniq_id" and "zone_type",
-                            // and every zone item row "dev_uniq_id" and "ch_no". A missing key
-                            // throws here instead of being skipped.
+                            // Every zone row is expected to carry "zone_uniq_id", and every zone
+                            // item row "dev_uniq_id" and "ch_no". A zone without "zone_type" uses
+                            // an empty type. Any other missing key throws here instead of being skipped.
                             string zone_uniqid = zoneitem["zone_uniq_id"].ToString();
-                            string zone_type = zoneitem["zone_type"].ToString();
+                            string zone_type = zoneitem.ContainsKey("zone_type") ? zoneitem["zone_type"].ToString() : "";
                             var key_obj = new Dictionary<string, object>();
                             {
                                 key_obj.Add("zone_uniq_id", zone_uniqid);
