@@ -66,6 +66,7 @@ namespace Designer.Diagram
 
             List<Dictionary<string, object>> newKeyVals = new List<Dictionary<string, object>>();
             List<Dictionary<string, object>> oldKeyVals = new List<Dictionary<string, object>>();
+            List<DeviceNode> notifyNodes = new List<DeviceNode>();
 
             // undo-redo data 설정
             Dictionary<string, object> undoRedoKey = new Dictionary<string, object>();
@@ -122,31 +123,7 @@ namespace Designer.Diagram
                 oldKeyVal.Add(CDP_DEVICE.DEV_UNIQ_ID, devGUID);
                 oldKeyVal.Add(CDP_DEVICE.DEV_DCP_CONFIG_LIST, oldDcpConfigs);
                 oldKeyVals.Add(oldKeyVal);
-
-                // connect에 notify
-                if(Selection.Primary == node) {
-                    List<Dictionary<string, object>> notifyVals = new List<Dictionary<string, object>>();
-                    Dictionary<string, object> notifyKeyVal = new Dictionary<string, object>();
-                    notifyKeyVal.Add(CDP_DEVICE.DEV_DCP_CONFIG_LIST, newDcpConfigs);
-                    notifyVals.Add(notifyKeyVal);
-
-                    Dictionary<string, object> notifyKey = new Dictionary<string, object>();
-                    if(node.GetNotifyKey(ref notifyKey)) {
-                        ConnectorInterface.notify(REQUEST_CMD.DESIGNER_NOTIFY_SET_DEVICE_DCP_CONFIG, notifyKey, notifyVals);
-                    }
-                }
-
-                // dcp param editor view에 notify
-                Dictionary<string, object> sheetKey = new Dictionary<string, object>();
-                sheetKey.Add(CDP_SHEET.SHEET_UNIQ_ID, devGUID);
-                ViewManager.ViewManager.SetDMEDCPComponents(sheetKey, newDcpConfigs);
-
-
-                // Asks for the device's real config under a fresh request id each time. The answer
-                // comes back as a separate reply.
-                Dictionary<string, object> subKey = new Dictionary<string, object>();
-                subKey.Add("deviceGUID", devGUID);
-                ConnectorInterface.request(UuidMaker.NewUuidString(), REQUEST_CMD.GETDATA_DCP_REAL_CONFIG, subKey, new List<Dictionary<string, object>>());
+                notifyNodes.Add(node);
             }
 
             // undo-redo 이력에 기록등록
@@ -164,6 +141,37 @@ namespace Designer.Diagram
 
             if(result) {
                 FinishTransaction("set device dcp config");
+
+                for(int i = 0; i < notifyNodes.Count; i++) {
+                    DeviceNode node = notifyNodes[i];
+                    string devGUID = newKeyVals[i][CDP_DEVICE.DEV_UNIQ_ID].ToString();
+                    List<Dictionary<string, object>> newDcpConfigs = newKeyVals[i][CDP_DEVICE.DEV_DCP_CONFIG_LIST] as List<Dictionary<string, object>>;
+
+                    // connect에 notify
+                    if(Selection.Primary == node) {
+                        List<Dictionary<string, object>> notifyVals = new List<Dictionary<string, object>>();
+                        Dictionary<string, object> notifyKeyVal = new Dictionary<string, object>();
+                        notifyKeyVal.Add(CDP_DEVICE.DEV_DCP_CONFIG_LIST, newDcpConfigs);
+                        notifyVals.Add(notifyKeyVal);
+
+                        Dictionary<string, object> notifyKey = new Dictionary<string, object>();
+                        if(node.GetNotifyKey(ref notifyKey)) {
+                            ConnectorInterface.notify(REQUEST_CMD.DESIGNER_NOTIFY_SET_DEVICE_DCP_CONFIG, notifyKey, notifyVals);
+                        }
+                    }
+
+                    // dcp param editor view에 notify
+                    Dictionary<string, object> sheetKey = new Dictionary<string, object>();
+                    sheetKey.Add(CDP_SHEET.SHEET_UNIQ_ID, devGUID);
+                    ViewManager.ViewManager.SetDMEDCPComponents(sheetKey, newDcpConfigs);
+
+
+                    // Asks for the device's real config under a fresh request id each time. The answer
+                    // comes back as a separate reply.
+                    Dictionary<string, object> subKey = new Dictionary<string, object>();
+                    subKey.Add("deviceGUID", devGUID);
+                    ConnectorInterface.request(UuidMaker.NewUuidString(), REQUEST_CMD.GETDATA_DCP_REAL_CONFIG, subKey, new List<Dictionary<string, object>>());
+                }
 
                 // The DCP edit is registered only after the transaction is committed, and entries
                 // without a device id are skipped.
@@ -292,8 +300,8 @@ namespace Designer.Diagram
                             if (deviceDetail.ContainsKey(CDP_DEVICE.DEV_UNIQ_ID) && (deviceDetail[CDP_DEVICE.DEV_UNIQ_ID].ToString() == devGUID))
                             {
                                 // From here on, val refers to the matching record from the device
-                                // list. Status, alert and the "obj" entry below use that record
-                                // instead of the reply entry.
+                                // list. Status and alert below use that record instead of the
+                                // reply entry.
                                 val = deviceDetail;
                                 break;
                             }
@@ -325,7 +333,7 @@ namespace Designer.Diagram
 
                         // Keeps the created object with its data so the history entry can reach
                         // it.
-                        val.Add("obj", obj);
+                        vals[i].Add("obj", obj);
                     }
                 }
 
