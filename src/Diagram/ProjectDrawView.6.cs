@@ -283,9 +283,8 @@ namespace Designer.Diagram
                                     {
                                         // When the connector's device list holds an entry with the
                                         // same UID, that live entry replaces val for status and
-                                        // alert. It also becomes the dictionary that later
-                                        // receives "obj". The entry in vals itself is left
-                                        // unchanged.
+                                        // alert. The entry in vals itself still receives
+                                        // "obj".
                                         val = devInfo;
                                         break;
                                     }
@@ -313,7 +312,7 @@ namespace Designer.Diagram
                             #endregion for Device
                             // The DCP config is applied only when the restore data has at least
                             // one setting. The real config is then requested from the device.
-                            if (0 < setting_list.Count)
+                            if (setting_list != null && 0 < setting_list.Count)
                             {
                                 node.SetDeviceDCPConfig(setting_list, this);
                                 {
@@ -330,7 +329,7 @@ namespace Designer.Diagram
                             addedObjs.Add(addObj);
                             // Dictionary.Add throws when "obj" is already present, so each val
                             // dictionary can be processed only once.
-                            val.Add("obj", addObj);
+                            vals[i].Add("obj", addObj);
                         }
                     }
                 }
