@@ -181,10 +181,11 @@ namespace Designer.Diagram
                     System.Drawing.PointF p = System.Drawing.PointF.Empty;
                     p = Common.DesignerPoint.SimpleStringParse(p, val["cursor_point"].ToString());
                     // The absolute position is the stored offset plus the drop point. For example,
-                    // offset (10,5) dropped at (100,200) gives (110,205). This uses the unsnapped
-                    // point, even when the preview was snapped.
-                    p.X += LastInput.DocPoint.X;
-                    p.Y += LastInput.DocPoint.Y;
+                    // offset (10,5) dropped at (100,200) gives (110,205). With snap on, the drop
+                    // point is the nearest grid point, as in the preview.
+                    System.Drawing.PointF dropPos = SheetSnapToGrid ? View.FindNearestGridPoint(LastInput.DocPoint) : LastInput.DocPoint;
+                    p.X += dropPos.X;
+                    p.Y += dropPos.Y;
                     val["cursor_point"] = Common.DesignerPoint.SimpleString(p);
                 }
 
