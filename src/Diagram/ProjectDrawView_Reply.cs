@@ -616,6 +616,14 @@ namespace Designer.Diagram
                                         goo,
                                         vals);
                                 }
+                                else if (goo is DanteDeviceNode)
+                                {
+                                    success = GetPasteToGroupValForDanteDevice(
+                                        ref childvals,
+                                        ref dhIDs,
+                                        goo,
+                                        vals);
+                                }
                                 else if (goo is DeviceGroup)
                                 {//User Definedの場合.
                                     success = GetPasteToGroupValForUserDefinedGroup(
