@@ -876,7 +876,7 @@ namespace Designer.Diagram
       this.Changed( 10001, 0, label_org, RectangleF.Empty, 0, label_new, RectangleF.Empty);
 
       Dictionary<string,object> notify_val = new Dictionary<string,object>();
-      if(GetNotifyKey(ref notify_val)){
+      if(notify && GetNotifyKey(ref notify_val)){
         Dictionary<string,object> v = new Dictionary<string,object>();
         v.Add( "object_form_name", dbTypeInfo.ObjectFormName );
         v.Add( "object_label", label_new );
