@@ -335,7 +335,8 @@ namespace Designer.Diagram
             if (!valItem.ContainsKey("font_color")) return false;
 
             DesignerText labelText = GetLinkLabel();
-            // The label is read without a null check; a link with no label throws here.
+            // A link with no label returns false here.
+            if (labelText == null) return false;
             Color currColor = labelText.TextColor;
             Color changeColor = Color.Empty;
             // Parsing starts from Color.Empty, so text that SimpleStringParse cannot read compares
@@ -516,7 +517,8 @@ namespace Designer.Diagram
             Dictionary<string, object> valItem = vals[0];
 
             DesignerText labelText = GetLinkLabel();
-            // The label is read without a null check; a link with no label throws here.
+            // A link with no label returns false here.
+            if (labelText == null) return false;
             string currLabel = labelText.Text;
 
             string changeLabel = string.Empty;
