@@ -59,6 +59,7 @@ namespace Designer.Diagram
             }
 
             WriteAttrVal(ATTR_LINK_POINTS, l.RealLink.CopyPointsArray());
+            WriteAttrVal(ATTR_MONITOR_PRMADDRS, string.Join(ALIAS_SEP, l.MonitorParameters));
 
             WriteAttrVal(ATTR_LINK_WIDTH, l.PenWidth);
             WriteAttrVal(ATTR_LINK_LABEL, l.LabelText);
@@ -112,10 +113,11 @@ namespace Designer.Diagram
             l.LabelLocation = (LinkLabelLocation)Int32Attr(ATTR_LINK_LABEL_LOCATIOIN, 0);
 
             FontConverter converter = new FontConverter();
-            // With no font attribute the converter is handed null; SetLabelFont receives whatever
-            // that conversion returns.
-            Font font = converter.ConvertFromInvariantString(StringAttr(ATTR_LINK_LABEL_FONT, null)) as Font;
-            l.SetLabelFont(font);
+            // With no font attribute the label keeps the font that Initialize gave it; otherwise
+            // SetLabelFont receives whatever the conversion returns.
+            string fontText = StringAttr(ATTR_LINK_LABEL_FONT, null);
+            if (fontText != null)
+                l.SetLabelFont(converter.ConvertFromInvariantString(fontText) as Font);
 
             l.Orthogonal = BooleanAttr(ATTR_LINK_ORTHOGONAL, true);
             l.LinkRouting = (LinkRouting)Int32Attr(ATTR_LINK_ROUTING, 0);
