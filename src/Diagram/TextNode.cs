@@ -1275,6 +1275,8 @@ namespace Designer.Diagram {
                 newFontColor = (Color)e.OldValue;
             }
 
+            Label.TextColor = oldFontColor;
+
             cmd = "designer_notify_set_object_font_color";
             // Colours are compared by their string form, so two colours that print the same send
             // nothing.
@@ -1296,6 +1298,11 @@ namespace Designer.Diagram {
                 newColor = (Color)e.OldValue;
             }
 
+            var backRect = Background as DesignerRectangle;
+            if (backRect != null) {
+                backRect.BrushColor = oldColor;
+            }
+
             cmd = "designer_notify_set_object_background_color";
             if (DesignerColor.SimpleString(oldColor) != DesignerColor.SimpleString(newColor)) {
                 val.Add("background_color", DesignerColor.SimpleString(oldColor));
@@ -1313,6 +1320,11 @@ namespace Designer.Diagram {
             } else {
                 oldColor = (Color)e.NewValue;
                 newColor = (Color)e.OldValue;
+            }
+
+            var backRect = Background as DesignerRectangle;
+            if (backRect != null) {
+                backRect.PenColor = oldColor;
             }
 
             cmd = "designer_notify_set_object_border_color";
@@ -1334,6 +1346,8 @@ namespace Designer.Diagram {
                 newWidth = (float)e.OldValue;
             }
 
+            Shape.PenWidth = oldWidth;
+
             cmd = "designer_notify_set_object_border_width";
             if (oldWidth != newWidth) {
                 val.Add("object_border_width", oldWidth.ToString());
@@ -1351,6 +1365,11 @@ namespace Designer.Diagram {
             } else {
                 oldBrushStyle = (GoBrushStyle)e.NewValue;
                 newBrushStyle = (GoBrushStyle)e.OldValue;
+            }
+
+            var backRect = Background as DesignerRectangle;
+            if (backRect != null) {
+                backRect.BrushStyle = oldBrushStyle;
             }
 
             cmd = "designer_notify_set_object_brush_style";
