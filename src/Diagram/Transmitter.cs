@@ -818,7 +818,7 @@ namespace Designer.Diagram
 
             // バックエンドへの通知
             Dictionary<string, object> key = new Dictionary<string, object>();
-            if (true == this.GetNotifyKey(ref key))
+            if ((true == notify) && (true == this.GetNotifyKey(ref key)))
             {
                 // 変更を行う対象値
                 Dictionary<string, object> data = new Dictionary<string, object>();
