@@ -176,11 +176,13 @@ namespace Designer.Diagram
 
             if (stream == null) return false;
             bool OK = true;
+            bool inTransaction = false;
 
             try
             {
                 // The paste runs in one transaction so it undoes as a single step.
                 StartTransaction();
+                inTransaction = true;
 
                 var xmlReader = new DesignerDocumentXmlReader(this);
                 xmlReader.IsPaste = true;
@@ -193,6 +195,7 @@ namespace Designer.Diagram
                 xmlReader.Consume(stream);
 
                 FinishTransaction("LoadForPaste");
+                inTransaction = false;
 
                 OK = xmlReader.Result;
 
@@ -206,6 +209,8 @@ namespace Designer.Diagram
             }
             catch (Exception)
             {
+                if (inTransaction)
+                    AbortTransaction();
                 OK = false;
             }
 
@@ -293,7 +298,7 @@ namespace Designer.Diagram
                             // An edit removed at or before the current undo position shifts that
                             // position down by one, so the index keeps pointing at the same
                             // surviving edit; edits after it leave the index unchanged.
-                            if (i < (undoIndex + 1))
+                            if (i <= UndoManager.UndoEditIndex)
                                 undoIndex--;
                         }
                     }
