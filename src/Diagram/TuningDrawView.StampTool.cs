@@ -154,10 +154,11 @@ namespace Designer.Diagram
                 {
                     System.Drawing.PointF p = System.Drawing.PointF.Empty;
                     p = Common.DesignerPoint.SimpleStringParse(p, val["cursor_point"].ToString());
-                    // The stored offset plus the unsnapped drop point gives each zone's absolute
-                    // position. For example, (0,20) dropped at (50,50) gives (50,70).
-                    p.X += LastInput.DocPoint.X;
-                    p.Y += LastInput.DocPoint.Y;
+                    // The stored offset plus the drop point (snapped when the sheet snaps to grid)
+                    // gives each zone's absolute position. For example, (0,20) dropped at (50,50) gives (50,70).
+                    System.Drawing.PointF drop = SheetSnapToGrid ? View.FindNearestGridPoint(LastInput.DocPoint) : LastInput.DocPoint;
+                    p.X += drop.X;
+                    p.Y += drop.Y;
                     val["cursor_point"] = Common.DesignerPoint.SimpleString(p);
                 }
 
