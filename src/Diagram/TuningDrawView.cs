@@ -360,7 +360,7 @@ namespace Designer.Diagram {
                         addZoneItem.Add("dev_uniq_id", dragDevUID);
                         addZoneItem.Add("ch_no", dragDevChNo);
                         addZoneItem.Add("zone_uniq_id", pickedZone.ZoneUID);
-                        if (type == string.Empty) {
+                        if (pickedZoneInfo["zone_type"].ToString() == string.Empty) {
                             addZoneItem.Add("zone_type", type);
                         }
 
@@ -857,6 +857,7 @@ namespace Designer.Diagram {
                     string uid = pair.Key;
                     ZoneNode zone = this.GetTuningZoneNode(uid);
                     if (zone == null) {
+                        this.AbortTransaction();
                         return false;
                     }
                     foreach (Dictionary<string, object> itemDic in pair.Value) {
@@ -875,40 +876,48 @@ namespace Designer.Diagram {
                             // returned entry is used. A missing unit id, label or model stops the
                             // whole reply.
                             if(ConnectorInterface.get("sc_cmd:dev", new Dictionary<string, object>(), ref devices) == false) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             if(devices.Count <= 0) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             zoneDevice = devices.First();
 
                             if (zoneDevice == null) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             if (zoneDevice.ContainsKey("dev_unit_id") == false ||
                                 zoneDevice.ContainsKey("dev_label") == false ||
                                 zoneDevice.ContainsKey("dev_model") == false) {
+                                this.AbortTransaction();
                                 return false;
                             }
 
                             int devUnitID = 0;
                             if(int.TryParse(zoneDevice["dev_unit_id"].ToString(), out devUnitID) == false) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             string devLabel = zoneDevice["dev_label"].ToString();
                             string devModel = zoneDevice["dev_model"].ToString();
                             string devSeries = string.Empty;
                             if(DevDescReaderInstance.instance().GetDevDescForSeries(ref devSeries, devModel) == false) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             DBDevice db = DesignerDatabaseInstance.instance().GetSupportedObject("Device:" + devSeries) as DBDevice;
                             if (db == null) {
+                                this.AbortTransaction();
                                 return false;
                             }
 
                             string chType = "";
                             DeviceTypeInfo typeInfo = db.GetDeviceTypeInfo(devModel);
                             if (typeInfo == null) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             // The channel interface is the first supported interface whose name
@@ -921,6 +930,7 @@ namespace Designer.Diagram {
                                 }
                             }
                             if(chType == string.Empty) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             DeviceTypeInfo chTypeInfo = null;
@@ -936,6 +946,7 @@ namespace Designer.Diagram {
                                 }
                             }
                             if(chTypeInfo == null) {
+                                this.AbortTransaction();
                                 return false;
                             }
                             string chLabel = string.Empty;
@@ -1011,7 +1022,7 @@ namespace Designer.Diagram {
                                 string uid = val["zone_uniq_id"].ToString();
                                 ZoneNode zoneNode = GetTuningZoneNode(uid);
                                 if (zoneNode == null) {
-                                    return true;
+                                    continue;
                                 }
                                 this.Document.Remove(zoneNode);
                             }
@@ -1042,7 +1053,7 @@ namespace Designer.Diagram {
                     string uid = pair.Key;
                     ZoneNode zone = this.GetTuningZoneNode(uid);
                     if (zone == null) {
-                        return false;
+                        continue;
                     }
                     foreach (Dictionary<string, object> itemDic in pair.Value) {
                         if (itemDic.ContainsKey("dev_uniq_id") && itemDic.ContainsKey("ch_no")) {
@@ -1108,6 +1119,7 @@ namespace Designer.Diagram {
                 string uid = pair.Key;
                 ZoneNode zone = this.GetTuningZoneNode(uid);
                 if (zone == null) {
+                    Document.SkipsUndoManager = false;
                     return false;
                 }
                 foreach (Dictionary<string, object> itemDic in pair.Value) {
@@ -1176,8 +1188,8 @@ namespace Designer.Diagram {
                     addVal.Add("zone_label", zone_label);
 
                     if (val.ContainsKey("zone_items")) {
-                        List<object> zoneItemList = val["zone_items"] as List<object>;
-                        if (0 < zoneItemList.Count) {
+                        IEnumerable<object> zoneItemList = val["zone_items"] as IEnumerable<object>;
+                        if (0 < zoneItemList.Count()) {
                             List<Dictionary<string, object>> zoneItems = new List<Dictionary<string, object>>();
                             // The item type is checked only within one zone's item list and is
                             // reset for each zone entry. Zone-item entries compare against the
