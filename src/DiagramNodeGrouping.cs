@@ -97,8 +97,8 @@ namespace Designer
                                                 whichHandle,
                                                 min, max, true);
             // Moves the top down by the label height plus 2 so the frame stays below its label.
-            newbounds.Y = newbounds.Y + this.Label.Height + 2;
-            newbounds.Height = newbounds.Height - this.Label.Height - 2;
+            newbounds.Y = newbounds.Y + m_label.Height + 2;
+            newbounds.Height = newbounds.Height - m_label.Height - 2;
 
             RectangleF border = ComputeBorder();
             // The frame is widened to cover all members, so a resize cannot cut through a member.
