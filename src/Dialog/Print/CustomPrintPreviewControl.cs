@@ -72,6 +72,8 @@ namespace Designer.Dialog.Print
                     m_PrintDocument.PrintController = controller;
                     m_PrintDocument.Print();
                     PreviewPageInfo[] pageInfo = controller.GetPreviewPageInfo();
+                    try
+                    {
                     
                     // Throws if the document printed no pages; the catch below then falls back to
                     // the base painting.
@@ -130,6 +132,12 @@ namespace Designer.Dialog.Print
                         // Width and height are reduced by one because DrawRectangle strokes one
                         // pixel past the given size.
                         g.DrawRectangle(borderPen, new Rectangle(image_in_bounds.Location, new Size(image_in_bounds.Width - 1, image_in_bounds.Height - 1)));
+                    }
+                    }
+                    finally
+                    {
+                        foreach (PreviewPageInfo info in pageInfo)
+                            info.Image.Dispose();
                     }
                 }
             }
