@@ -159,14 +159,19 @@ namespace Designer.Dialog.Print
 			this.tb_marginright.TextChanged -= this.tb_marginright_TextChanged;
 			this.tb_margintop.TextChanged -= this.tb_margintop_TextChanged;
 			this.tb_marginbottom.TextChanged -= this.tb_marginbottom_TextChanged;
-			// Landscape is already applied to the page settings above; only the margin texts are
-			// rotated here. The four TextChanged handlers are detached first so that the rewrites
+			// Landscape is already applied to the page settings above; the margin texts and the
+			// stored margins are rotated here. The four TextChanged handlers are detached first so that the rewrites
 			// below do not re-run GetMargin against a half-rotated set of margins, where an
 			// intermediate text could fail the paper-size check and be undone.
 			string top = this.tb_marginleft.Text;
 			string bottom = this.tb_marginright.Text;
 			string left = this.tb_margintop.Text;
 			string right = this.tb_marginbottom.Text;
+			Margins margins = ppc_preview.Document.DefaultPageSettings.Margins;
+			int marginTop = margins.Left;
+			int marginBottom = margins.Right;
+			int marginLeft = margins.Top;
+			int marginRight = margins.Bottom;
 
 			// Unchecking Landscape rotates the texts one way and checking it rotates them the
 			// other way, so toggling twice brings every margin back to its original box.
@@ -176,6 +181,10 @@ namespace Designer.Dialog.Print
 				this.tb_marginright.Text = right;
 				this.tb_margintop.Text = bottom;
 				this.tb_marginbottom.Text = top;
+				margins.Left = marginLeft;
+				margins.Right = marginRight;
+				margins.Top = marginBottom;
+				margins.Bottom = marginTop;
 			}
 			else
 			{
@@ -183,6 +192,10 @@ namespace Designer.Dialog.Print
 				this.tb_marginright.Text = left;
 				this.tb_margintop.Text = top;
 				this.tb_marginbottom.Text = bottom;
+				margins.Left = marginRight;
+				margins.Right = marginLeft;
+				margins.Top = marginTop;
+				margins.Bottom = marginBottom;
 			}
 			//
 			//	再び有効にする
