@@ -10,7 +10,7 @@ namespace Designer
         private struct tagLParam
         {
             public IntPtr Window;
-            public int ID;
+            public IntPtr ID;
             public int NotifyCode;
             public int itemIndex;
             public eMouseClick mouseClick;
@@ -20,7 +20,7 @@ namespace Designer
             public tagLParam(IntPtr w, int id, int nc, int idx, eMouseClick mc, IntPtr info)
             {
                 this.Window = w;
-                this.ID = id;
+                this.ID = new IntPtr(id);
                 this.NotifyCode = nc;
                 this.itemIndex = idx;
                 this.mouseClick = mc;
