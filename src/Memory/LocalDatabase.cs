@@ -353,7 +353,7 @@ namespace Designer.Memory
 								{
 									// アイテムを考えられるだけコピー
 									sumPrmGrpItem = prmGrpItem.Clone<ParameterGroupItem>(sumPrmGrp);
-									sumPrmGrp.Items.AddInfo(prmGrpItem);
+									sumPrmGrp.Items.AddInfo(sumPrmGrpItem);
 								}
 							}
 							ParameterGroupPreset prmGrpPreset;
