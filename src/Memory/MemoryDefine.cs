@@ -1,5 +1,6 @@
 using Designer.Core;
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Designer.Memory
@@ -204,11 +205,15 @@ namespace Designer.Memory
             get { return (m_state); }
             set
             {
+                bool modified = base.GetModify();
                 m_state = value;
                 CallSetNotify(Utility.GetPropName<string>(() => State));
-                // State changes notify listeners but then clear the modified flag, so a state
-                // update alone never marks the device as unsaved.
-                ResetModify();
+                // State changes notify listeners but leave the modified flag as it was before, so a
+                // state update alone never marks the device as unsaved.
+                if (modified == false)
+                {
+                    ResetModify();
+                }
             }
         }
         public int Cascade
@@ -319,9 +324,10 @@ namespace Designer.Memory
             m_curObjNo++;
             // Once the counter reaches 50000, the value returned is 30000, which keeps the result
             // inside the 30000 to 49999 range.
-            if (50000 <= m_curObjNo)
+            if (50000 <= retNo)
             {
                 retNo = 30000;
+                m_curObjNo = 30001;
             }
 
             foreach (DiagramObject obj in m_objects)
@@ -782,7 +788,7 @@ namespace Designer.Memory
             // Option is written in hexadecimal, for example 255 becomes "ff", and Load reads it
             // back with base 16.
             devElm.SetAttribute("option", Convert.ToString(m_option, 16));
-            devElm.SetAttribute("fadetime", m_fadetime.ToString());
+            devElm.SetAttribute("fadetime", m_fadetime.ToString(CultureInfo.InvariantCulture));
 
             foreach (ParameterGroupItem item in m_items)
             {
@@ -824,7 +830,12 @@ namespace Designer.Memory
             }
             if (elm.HasAttribute("fadetime"))
             {
-                m_fadetime = float.Parse(elm.Attributes["fadetime"].Value);
+                float fadetime;
+                if (!float.TryParse(elm.Attributes["fadetime"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fadetime))
+                {
+                    fadetime = float.Parse(elm.Attributes["fadetime"].Value);
+                }
+                m_fadetime = fadetime;
             }
             SetUniqID(m_id.ToString("B"));
 
@@ -1123,7 +1134,7 @@ namespace Designer.Memory
             XmlElement devElm = parentElm.OwnerDocument.CreateElement("Preset");
             devElm.SetAttribute("no", m_no.ToString());
             devElm.SetAttribute("label", m_label);
-            devElm.SetAttribute("fadetime", m_fadetime.ToString());
+            devElm.SetAttribute("fadetime", m_fadetime.ToString(CultureInfo.InvariantCulture));
             parentElm.AppendChild(devElm);
 
             ResetModify();
@@ -1147,7 +1158,12 @@ namespace Designer.Memory
             
             if (elm.HasAttribute("fadetime"))
             {
-                this.m_fadetime = float.Parse(elm.Attributes["fadetime"].Value);
+                float fadetime;
+                if (!float.TryParse(elm.Attributes["fadetime"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fadetime))
+                {
+                    fadetime = float.Parse(elm.Attributes["fadetime"].Value);
+                }
+                this.m_fadetime = fadetime;
             }
 
             SetUniqID(m_no.ToString());
