@@ -303,13 +303,13 @@ namespace Designer.Memory
 
             if (elm.HasAttribute("height")) {
                 // Only the height changes here and the current width is kept, so a file with only
-                // "height" or only "width" updates just that axis. Int32.Parse means a fractional
-                // value such as "10.5" throws instead of loading.
-                SizeF size = new SizeF(m_grid_size.Width, (float)Int32.Parse(elm.Attributes["height"].Value));
+                // "height" or only "width" updates just that axis. Single.Parse means a fractional
+                // value such as "10.5" loads as written.
+                SizeF size = new SizeF(m_grid_size.Width, Single.Parse(elm.Attributes["height"].Value));
                 m_grid_size = size;
             }
             if (elm.HasAttribute("width")) {
-                SizeF size = new SizeF((float)Int32.Parse(elm.Attributes["width"].Value), m_grid_size.Height);
+                SizeF size = new SizeF(Single.Parse(elm.Attributes["width"].Value), m_grid_size.Height);
                 m_grid_size = size;
             }
             if (elm.HasAttribute("bg_color")) {
