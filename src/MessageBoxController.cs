@@ -24,7 +24,7 @@ namespace Designer
                 List<Dictionary<string, object>> message = new List<Dictionary<string, object>>();
                 Dictionary<string, object> info = new Dictionary<string, object>();
 
-                info.Add("message_type", "information");
+                info.Add("message_type", "question");
                 info.Add("message_text", msg);
                 message.Add(info);
 
