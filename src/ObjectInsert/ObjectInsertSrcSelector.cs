@@ -172,6 +172,11 @@ namespace Designer.ObjectInsert
         {
             String ret = "";
 
+            if (null == this.m_category || null == this.m_category.Components)
+            {
+                return ret;
+            }
+
             foreach (Memory.Component component in this.m_category.Components)
             {
                 Dictionary<String, String> p = component.Ditail;
@@ -200,6 +205,11 @@ namespace Designer.ObjectInsert
         public Memory.Component GetComponent()
         {
             Memory.Component ret = null;
+
+            if (null == this.m_category || null == this.m_category.Components)
+            {
+                return ret;
+            }
 
             foreach (Memory.Component component in this.m_category.Components)
             {
