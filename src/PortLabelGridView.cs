@@ -36,7 +36,7 @@ internal class PortLabelGridView : DataGridView {
 	    // One row per port pair; the shorter side's leftover label cells become read-only, so
 	    // navigation, reset, clear and PortLabels all skip them.
 	    int rows = Math.Max(node.LeftPortsCount, node.RightPortsCount);
-	    Rows.Add(rows);
+	    if (rows > 0) Rows.Add(rows);
 
 	    for (int i = 0; i < rows; i++) {
 		DataGridViewRow row = Rows[i];
