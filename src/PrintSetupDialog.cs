@@ -182,8 +182,9 @@ namespace Designer
                     {
                         printDialog.Document.Print();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
 
                     Close();
@@ -260,12 +261,14 @@ namespace Designer
             string temp2 = this.tb_marginright.Text;
             string temp3 = this.tb_margintop.Text;
             string temp4 = this.tb_marginbottom.Text;
+            var margins = ppc_preview.Document.DefaultPageSettings.Margins;
             if (rb_landscape.Checked)
             {
                 tb_marginleft.Text = temp4;
                 tb_marginright.Text = temp3;
                 tb_margintop.Text = temp;
                 tb_marginbottom.Text = temp2;
+                ppc_preview.Document.DefaultPageSettings.Margins = new Margins(margins.Bottom, margins.Top, margins.Left, margins.Right);
             }
             else
             {
@@ -274,6 +277,7 @@ namespace Designer
                 tb_marginright.Text = temp4;
                 tb_margintop.Text = temp2;
                 tb_marginbottom.Text = temp;
+                ppc_preview.Document.DefaultPageSettings.Margins = new Margins(margins.Top, margins.Bottom, margins.Right, margins.Left);
             }
             tb_marginleft.TextChanged += tb_marginleft_TextChanged;
             tb_marginright.TextChanged += tb_marginright_TextChanged;
