@@ -79,11 +79,14 @@ namespace Designer.Sequence
             if (ExecState == EXEC_STATE.EXEC_STATE_END)
             {
                 // Mirrors the transaction opened in SeqStart: only with "devUID" and without
-                // "undoredo". The changed event is raised before the transaction is finished so it
-                // falls inside it.
+                // "undoredo". On success the changed event is raised before the transaction is
+                // finished so it falls inside it.
                 if (Info.ContainsKey("devUID") == true && Info.ContainsKey("undoredo") == false)
                 {
-                    RaiseChanged();
+                    if (m_seqState == SEQ_STATE.SEQ_STATE_INIT)
+                    {
+                        RaiseChanged();
+                    }
 
                     Guid devUID = Guid.Parse(Info["devUID"].ToString());
                     DiagramDoc doc = LocalDB.GetControllerDiagramDoc(devUID);
