@@ -84,11 +84,17 @@ namespace Designer.Sequence
                 // transaction, so undo and redo runs record nothing new.
                 if (Info.ContainsKey("devUID") == true && Info.ContainsKey("undoredo") == false)
                 {
-                    RaiseChanged();
-
                     Guid devUID = Guid.Parse(Info["devUID"].ToString());
                     DiagramDoc doc = LocalDB.GetControllerDiagramDoc(devUID);
-                    doc.FinishTransaction("");
+                    if (m_seqState == SEQ_STATE.SEQ_STATE_INIT)
+                    {
+                        RaiseChanged();
+                        doc.FinishTransaction("");
+                    }
+                    else
+                    {
+                        doc.AbortTransaction();
+                    }
                 }
             }
             base.Cycle();
