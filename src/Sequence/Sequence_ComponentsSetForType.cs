@@ -506,7 +506,7 @@ namespace Designer.Sequence
                 if (stay)
                 {
                     // リクエスト成功
-                    stay = NextState(SEQ_STATE.SEQ_STATE_ADD_COMPONENT_CONNECTS);
+                    stay = NextState(SEQ_STATE.SEQ_STATE_WAIT_SET_PRMS);
                 }
             }
             else
