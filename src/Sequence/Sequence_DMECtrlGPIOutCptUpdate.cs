@@ -712,8 +712,7 @@ namespace Designer.Sequence
             Dictionary<string, object> key = new Dictionary<string, object>();
             key.Add("deviceGUID",   m_view.DeviceUID);
 
-            // An empty normalized list ends the sequence as failed, so reaching INIT requires at
-            // least one normalized value.
+            // An empty normalized list skips the normalized write and ends the sequence at INIT.
             if (0 < m_setNormalizedPrmVals.Count())
             {
                 seqRes = ConnectorInterface.request(this.RequestID, "setData_prm_to_normalized_val", key, m_setNormalizedPrmVals);
@@ -724,7 +723,7 @@ namespace Designer.Sequence
             }
             else
             {
-                seqRes = false;
+                seqRes = NextState(SEQ_STATE.SEQ_STATE_INIT);
             }
 
             // ----------------------------------------------------------------
