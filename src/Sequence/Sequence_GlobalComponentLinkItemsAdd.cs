@@ -287,6 +287,7 @@ namespace Designer.Sequence
             }
             catch (Exception)
             {
+                ret = false;
             }
 
             return ret;
