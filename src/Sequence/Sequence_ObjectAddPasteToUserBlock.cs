@@ -97,7 +97,10 @@ namespace Designer.Sequence
                     Guid devUID = Guid.Parse(Info["devUID"].ToString());
                     DiagramDoc doc = LocalDB.GetControllerDiagramDoc(devUID);
 
-                    doc.FinishTransaction("");
+                    if (doc != null)
+                    {
+                        doc.FinishTransaction("");
+                    }
                 }
             }
         }
