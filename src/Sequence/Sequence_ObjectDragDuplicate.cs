@@ -367,7 +367,7 @@ namespace Designer.Sequence
                         Dictionary<string, object> dstCpt = new Dictionary<string, object>();
                         // The value request is addressed to the source components, through each
                         // copy's CopyInfo, so their current values can be read.
-                        dstCpt.Add("cptUID", node.CopyInfo);
+                        dstCpt.Add("cptUID", node.CopyInfo.UID.ToString("B"));
                         dstCpt.Add("prmAddr", "512/" + node.CopyInfo.Node.No.ToString());
                         dstCpt.Add("cptName", node.CopyInfo.Node.Name);
 
