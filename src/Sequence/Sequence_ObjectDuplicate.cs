@@ -165,6 +165,10 @@ namespace Designer.Sequence
                     List<DiagramLink> linkList = new List<DiagramLink>();
                     foreach (GoObject goObj in m_objList)
                     {
+                        // Objects inside a selected user block are copied together with that block.
+                        if (goObj.Parent is DiagramUserBlockNode && m_objList.Contains(goObj.Parent))
+                            continue;
+
                         if (goObj is DiagramNode)
                         {
                             DiagramNode diaNode = goObj as DiagramNode;
@@ -533,6 +537,10 @@ namespace Designer.Sequence
 
                     foreach (GoObject goObj in m_objList)
                     {
+                        // Objects inside a selected user block are read together with that block.
+                        if (goObj.Parent is DiagramUserBlockNode && m_objList.Contains(goObj.Parent))
+                            continue;
+
                         if (goObj is DiagramNode)
                         {
                             DiagramNode diaNode = goObj as DiagramNode;
