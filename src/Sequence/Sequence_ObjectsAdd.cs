@@ -211,7 +211,7 @@ namespace Designer.Sequence
 					var ot = val["object_type"].ToString();
 					if (ot == "zone")
 					{
-						if (val.ContainsKey("zone_uniq_id") || val.ContainsKey("zone_label"))
+						if (val.ContainsKey("zone_uniq_id") && val.ContainsKey("zone_label"))
 						{
 							string zoneId = val["zone_uniq_id"].ToString();
 							string zoneLabel = val["zone_label"].ToString();
@@ -225,7 +225,7 @@ namespace Designer.Sequence
 					}
 					else if (ot == "user_defined_group")
 					{
-						if (val.ContainsKey("udgroup_uniq_id") || val.ContainsKey("udgroup_label"))
+						if (val.ContainsKey("udgroup_uniq_id") && val.ContainsKey("udgroup_label"))
 						{
 							string devGrpId = val["udgroup_uniq_id"].ToString();
 							string devGrpLbl = val["udgroup_label"].ToString();
@@ -237,7 +237,7 @@ namespace Designer.Sequence
 					}
 					else if (ot == "external_device")
 					{
-						if (val.ContainsKey("extdev_uniq_id") || val.ContainsKey("extdev_label"))
+						if (val.ContainsKey("extdev_uniq_id") && val.ContainsKey("extdev_label"))
 						{
 							string extDevId = val["extdev_uniq_id"].ToString();
 							string extDevLbl = val["extdev_label"].ToString();
