@@ -51,6 +51,10 @@ namespace Designer.Sequence
         /// several entries.
         /// </summary>
         private List<Dictionary<string, object>> m_vals = new List<Dictionary<string, object>>();
+        /// <summary>
+        /// Devices found inside copied user-defined groups; their sheets are saved before the copy.
+        /// </summary>
+        private List<DeviceNode> m_groupDevs = new List<DeviceNode>();
 
 
         ///////////////////////////////////////////////////////////////////////////////////////////
@@ -185,6 +189,7 @@ namespace Designer.Sequence
                 return false;
             }
 
+            alltargetDevs.AddRange(m_groupDevs);
             if (0 < alltargetDevs.Count)
             {
                 view.SaveFreeConfigDeviceSheet(alltargetDevs);
@@ -642,6 +647,14 @@ namespace Designer.Sequence
                     if (!this.GetCopyValForDevice(ref vals, grpObj, fullPath))
                     {
                         return false;
+                    }
+
+                    DeviceNode dev = (DeviceNode)grpObj;
+                    m_groupDevs.Add(dev);
+                    foreach (var dcp in dev.GetDCPList())
+                    {
+                        m_copyObjs.Add(dcp);
+                        m_copyObjs.Add(dcp.GetLeftPort(0).Links.First as GoObject);
                     }
 
                 }
