@@ -743,8 +743,12 @@ namespace Designer.Sequence
                         // 仮想機器の場合
                         if (objectType == "virtual_device")
                         {
-                            // Each handler's result replaces the previous one.
+                            // A device that cannot be prepared ends the step; other handlers' results replace the previous one.
                             result = GetDuplicateValForDevice(ref replyVals, ref addModelUnitIDs, ref modelUnitIDs, modelAddNums, val);
+                            if (!result)
+                            {
+                                return false;
+                            }
                         }
                         // 外部機器の場合
                         else if (objectType == "external_device" && val.ContainsKey("extdev_type"))
@@ -1389,8 +1393,8 @@ namespace Designer.Sequence
                         if (0 < port.Links.Count())
                         {
                             Port fromPort = view.SearchFromConnectedComponentPort(port.Links.First().FromPort as Port);
-                            // This assumes the link's source always resolves to a port.
-                            ProcessorComponentNode cpt = fromPort.Node as ProcessorComponentNode;
+                            // A link source that does not resolve to a port is skipped.
+                            ProcessorComponentNode cpt = fromPort?.Node as ProcessorComponentNode;
                             if (cpt != null && !rangeObjs.Contains(cpt))
                             {
                                 rangeObjs.Add(cpt);
