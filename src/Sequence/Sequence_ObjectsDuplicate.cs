@@ -675,9 +675,9 @@ namespace Designer.Sequence
 
                         if (objectType == "virtual_device")
                         {
-                            // ret is overwritten on each entry, so the value used for the request
-                            // is the result of the last entry handled.
-                            ret = GetDuplicateValForDevice(ref vals, ref addModelUnitIDs, ref modelUnitIDs, modelAddNums, val);
+                            // A device entry that cannot be built fails the whole duplicate, so no
+                            // request is sent without it.
+                            if (!GetDuplicateValForDevice(ref vals, ref addModelUnitIDs, ref modelUnitIDs, modelAddNums, val)) { return false; }
                         }
                         else if (objectType == "external_device" && val.ContainsKey("extdev_type"))
                         {
@@ -1158,6 +1158,7 @@ namespace Designer.Sequence
             if (view == null) { return false; }
 
             bool ret = true;
+            if (m_cptOldAddrToNewAddrs.ContainsKey(val["memory_addr"].ToString())) { return ret; }
             // Each call takes the next address from the view, so every component in the batch gets
             // its own address.
             string newCptAddr = view.GetNextComponentAddress();
@@ -1272,7 +1273,7 @@ namespace Designer.Sequence
                             {
                                 // 出力されているポート先を辿る
                                 Designer.Diagram.ProcessorComponentNode transmitCptNode =
-                                    view.SearchFromConnectedComponentPort(transmitPort.Links.First().FromPort as Designer.Diagram.Port).Node as Designer.Diagram.ProcessorComponentNode;
+                                    view.SearchFromConnectedComponentPort(transmitPort.Links.First().FromPort as Designer.Diagram.Port)?.Node as Designer.Diagram.ProcessorComponentNode;
                                 if (transmitCptNode != null)
                                 {
                                     if (rangeObjs.Contains(transmitCptNode) == false)
