@@ -113,6 +113,7 @@ namespace Designer.Sequence
 					oldNewUDGroupUIDs.Add(oldUID, newUID);
 
 					if(copyVal.ContainsKey("udgroup_new_uniq_id")) {
+						oldNewUDGroupUIDs.Add(copyVal["udgroup_new_uniq_id"].ToString(), newUID);
 						copyVal["udgroup_new_uniq_id"] = newUID;
 					}
 					else {
@@ -455,6 +456,7 @@ namespace Designer.Sequence
 					else if(objType == "component") {
 						res = GetPasteValForComponent(ref pasteVals, val);
 					}
+					if(!res) return false;
 				}
 			}
 
