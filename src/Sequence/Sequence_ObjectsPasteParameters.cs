@@ -405,9 +405,9 @@ namespace Designer.Sequence
                 }
                 return false;
             }
-            // First() throws if the copy buffer is empty, and a non-processor first object fails
-            // through the null check without a message.
-            if (!this.CanPasteParametersNoParameter(copyObjs.First() as Diagram.ProcessorComponentNode, ref message))
+            // An empty copy buffer or a non-processor first object fails through the null check
+            // without a message.
+            if (!this.CanPasteParametersNoParameter(copyObjs.FirstOrDefault() as Diagram.ProcessorComponentNode, ref message))
             {
                 if (message != "")
                 {
