@@ -788,8 +788,8 @@ namespace Designer.Sequence
                         // device
                         if (objType == "virtual_device")
                         {
-                            // Only the result of the last entry survives in ret, because ret is
-                            // overwritten before the request below.
+                            // Each entry's result is checked at once, so any failure stops the
+                            // paste before the request below.
                             ret = this.GetPasteValForDevice(ref vals, ref addModelUnitIDs, ref modelUnitIDs, modelAddNums, val);
                         }
                         // external_device
@@ -820,6 +820,10 @@ namespace Designer.Sequence
                         else if (objType == "component")
                         {
                             ret = this.GetPasteValForComponent(ref vals, val);
+                        }
+                        if (!ret)
+                        {
+                            return false;
                         }
                     }
                 }
@@ -927,6 +931,10 @@ namespace Designer.Sequence
             List<Dictionary<string, object>> valAddCpt = new List<Dictionary<string, object>>();
             foreach (GoObject group in this.m_pasteToGroups)
             {
+                if (!(group is ComponentBlock))
+                {
+                    continue;
+                }
                 GoGroup groupObj = (GoGroup)group;
                 foreach (GoObject linkObj in this.m_copyObjs)
                 {
