@@ -265,8 +265,8 @@ namespace Designer.Sequence {
                     }
                 }
 
-                // Each device gets a fresh request ID that is added to WaitRequestIDList, but the
-                // state then goes straight to INIT without waiting for the replies.
+                // Each device gets a fresh request ID that is added to WaitRequestIDList, and the
+                // state then waits for the replies to those IDs.
                 requestID = GuidCreator.NewGuid();
                 ret = ConnectorInterface.request(requestID, "setData_prm_val", subVals, prmData);
                 // When a request fails the loop stops, leaving requests already sent in
@@ -274,7 +274,7 @@ namespace Designer.Sequence {
                 if (!ret) { break; }
                 WaitRequestIDList.Add(requestID);
             }
-            if (ret) { ret = NextState(SEQ_STATE.SEQ_STATE_INIT);}
+            if (ret) { ret = NextState(WaitRequestIDList.Count == 0 ? SEQ_STATE.SEQ_STATE_INIT : SEQ_STATE.SEQ_STATE_WAIT_SET_PRMS);}
             return ret;
         }
         private bool SeqWaitSetPrms() {
@@ -283,9 +283,9 @@ namespace Designer.Sequence {
             PopReceiveInfoList(ref cmdInfos);
             if (cmdInfos.Count == 0) { return true; }
             foreach (SequenceCommandInfo cmdInfo in cmdInfos) {
-                // A reply is matched against RequestID, while the parameter requests use IDs of
-                // their own made by GuidCreator.
-                if (cmdInfo.RequestID != RequestID) { continue; }
+                // A reply is matched against the IDs of the parameter requests made by
+                // GuidCreator.
+                if (!WaitRequestIDList.Contains(cmdInfo.RequestID)) { continue; }
                 if (cmdInfo.Cmd != "setData_prm_val") { continue; }
                 if (cmdInfo.Result == Sequence.SEQ_RESULT_FLAG_EXCUTEING) { continue; }
                 if (cmdInfo.Result == Sequence.SEQ_RESULT_FLAG_FAILED) { ret = false; }
