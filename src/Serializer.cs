@@ -361,8 +361,8 @@ namespace Designer
                 }
                 else if (key.IndexOf("int_") == 0)
                 {
-                    // Replace removes every "int_" in the name, not only the prefix.
-                    var key_ = key.Replace("int_", "");
+                    // Only the leading "int_" prefix is removed from the name.
+                    var key_ = key.Remove(0, 4);
                     int val;
                     if (Int32.TryParse(a.Value, out val))
                     {
