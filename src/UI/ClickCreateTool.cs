@@ -30,7 +30,7 @@ namespace Designer.UI
         {
             if (this.Prototype == null) return;
             this.Prototype.Remove();
-            this.Prototype = null;
+            m_Prototype = null;
             this.m_prmList = null;
         }
 
@@ -38,10 +38,13 @@ namespace Designer.UI
         {
             if (this.Prototype == null) return;
 
-            // Assumes the prototype is a DiagramNode; a DiagramTextNode prototype gives a null
-            // here.
+            // A DiagramNode prototype is placed by its offset; any other prototype is moved by its
+            // location.
             DiagramNode node = this.Prototype as DiagramNode;
-            node.RelocationOffset(base.LastInput.DocPoint, this.View, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
+            if (node != null)
+                node.RelocationOffset(base.LastInput.DocPoint, this.View, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
+            else
+                this.Prototype.Location = base.LastInput.DocPoint;
         }
 
         public override void DoMouseUp()
