@@ -2153,9 +2153,10 @@ namespace Designer.UI
                         if (node.Tag is CptLinkGroupItem)
                         {
                             CptLinkGroupItem cptLinkItem = node.Tag as CptLinkGroupItem;
-                            // Items are matched by component number only, over every group. A
-                            // renamed component relabels every item node that has that CptNo.
-                            if (cptLinkItem.CptNo == diagramObject.No)
+                            // Items are matched by device and component number, over every group.
+                            // A renamed component relabels every item node of that component.
+                            if (cptLinkItem.CptNo == diagramObject.No &&
+                                cptLinkItem.DevUID.ToString("B") == device.ID.ToString("B"))
                             {
                                 TreeNode parentNode = node.Parent;
                                 if (parentNode != null)
@@ -2589,8 +2590,8 @@ namespace Designer.UI
         /// <summary>
         /// Recomputes the Parameters list of one component-type node after members were removed.
         /// minCpt is the member with the fewest parameters. prmsCpt starts as the first member and
-        /// then becomes each later member whose count is not below the current minimum. It is not a
-        /// strict maximum: counts 8, 4, 6 give minCpt 4 and prmsCpt 6.
+        /// then becomes each later member whose count is above its own. Counts 8, 4, 6 give minCpt
+        /// 4 and prmsCpt 8.
         /// </summary>
         private bool RebuildParametersTreeNode(TreeNode cptTypeNode)
         {
@@ -2635,7 +2636,7 @@ namespace Designer.UI
                                             {
                                                 minCpt = cpt;
                                             }
-                                            else
+                                            else if (prmsCpt.Parameters.Count < cpt.Parameters.Count)
                                             {
                                                 prmsCpt = cpt;
                                             }
@@ -2880,7 +2881,7 @@ namespace Designer.UI
                                 // without category.
                                 if (expPrm.UniqID == prm.GetStringAddrForNonCategory())
                                 {
-                                    uncheckedNames.Add(prm.Name);
+                                    uncheckedNames.Add(renames.ContainsKey(prm.Name) ? renames[prm.Name] : prm.Name);
                                     break;
                                 }
                             }
