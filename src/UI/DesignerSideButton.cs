@@ -123,8 +123,12 @@ namespace Designer.UI
                 RowStyles.Clear();
             }
             RowStyles.Add(rowStyle);
+            m_buttons.Insert(index, btn);
             Controls.Add(btn, 0, index);
-            m_buttons.Add(btn);
+            for (int i = 0; i < m_buttons.Count; i++)
+            {
+                SetRow(m_buttons[i], i);
+            }
 
             return true;
         }
