@@ -206,7 +206,7 @@ namespace Designer.UI
             m_tabs.Add(tabBtn);
 
             // 默认选中第一个tab
-            if (1 == currentCount)
+            if (0 == currentCount)
             {
                 SelectTab(name);
             }
