@@ -364,7 +364,11 @@ namespace Designer.UI
 				rect.Inflate(1, 1);
 				// The frame is drawn one pixel outside the port's bounds, with its alpha taken
 				// from the current tick.
-				g.DrawRectangle(new Pen(new SolidBrush(Color.FromArgb(m_alphaValue, Color.White)), 2), rect);
+				using(SolidBrush brush = new SolidBrush(Color.FromArgb(m_alphaValue, Color.White)))
+				using(Pen pen = new Pen(brush, 2))
+				{
+					g.DrawRectangle(pen, rect);
+				}
 			}
 		}
 
