@@ -1219,7 +1219,7 @@ namespace Designer.UI
                 if (go is DiagramSnakeNode)
                 {
                     DiagramSnakeNode pSnk = go as DiagramSnakeNode;
-                    if (pSnk.Snake.Name != "SnakeInput")
+                    if (pSnk.Snake == null || pSnk.Snake.Name != "SnakeInput")
                         continue;
 
                     if (pSnk.Info == null)
