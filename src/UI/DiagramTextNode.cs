@@ -312,7 +312,7 @@ namespace Designer.UI
 				}
 				catch (Exception)
 				{
-					return Control.DefaultFont;
+					return (Font)Control.DefaultFont.Clone();
 				}
 			}
 			#endregion
