@@ -132,7 +132,11 @@ namespace Designer.UI
                     KeyValuePair<IGoPort, IGoPort> vEnds = preset_LL_Ends[dl];
 
                     // 始点と終点を移動
-                    PointF vRectPoint = preset_LL_Local[vEnds.Key.Node.GoObject];
+                    PointF vRectPoint = PointF.Empty;
+                    if (vEnds.Key != null && vEnds.Key.Node != null)
+                    {
+                        preset_LL_Local.TryGetValue(vEnds.Key.Node.GoObject.TopLevelObject, out vRectPoint);
+                    }
                     {
                         // Routing is suspended so that reassigning ports does not recompute the
                         // path before the saved stroke points are restored.
@@ -1407,7 +1411,11 @@ namespace Designer.UI
         /// <returns></returns>
         public override bool CanInsertObjects()
         {
-            // m_device is dereferenced without a null check, unlike CanEditObjects below.
+            // Without a device insertion is refused, as in CanEditObjects below.
+            if (this.m_device == null)
+            {
+                return false;
+            }
             LocalDatabase localDB = this.m_device.Parent as LocalDatabase;
 
             // 編集禁止状態の時
@@ -1436,6 +1444,10 @@ namespace Designer.UI
         /// <returns></returns>
         public override bool CanMoveObjects()
         {
+            if (this.m_device == null)
+            {
+                return false;
+            }
             LocalDatabase localDB = this.m_device.Parent as LocalDatabase;
 
             // 編集禁止状態の時
@@ -1466,6 +1478,10 @@ namespace Designer.UI
         {
             // The setup display is checked before the online state here; both give false, so the
             // order does not change the result.
+            if (this.m_device == null)
+            {
+                return false;
+            }
             LocalDatabase localDB = this.m_device.Parent as LocalDatabase;
 
             // メモリ表示の時
@@ -1494,6 +1510,10 @@ namespace Designer.UI
         /// <returns></returns>
         public override bool CanReshapeObjects()
         {
+            if (this.m_device == null)
+            {
+                return false;
+            }
             LocalDatabase localDB = this.m_device.Parent as LocalDatabase;
 
             // メモリ表示の時
