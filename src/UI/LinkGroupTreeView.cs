@@ -3291,15 +3291,15 @@ namespace Designer.UI
                 var parent = node.Parent;
 
                 // The node is detached after its map entries are removed. Then the loop climbs to
-                // the parent while the parent has no children left, which removes empty component,
-                // device and even group nodes.
+                // the parent while the parent has no children left, which removes empty component
+                // and device nodes. Group nodes are kept.
                 node.Remove();
 
                 if (parent != null)
                 {
                     // GetNodeCount(true) counts all descendants, so the walk stops at the first
                     // ancestor that still has any child.
-                    if (parent.GetNodeCount(true) == 0)
+                    if (parent.GetNodeCount(true) == 0 && !m_node2Link.ContainsKey(parent))
                     {
                         node = parent;
                     }
