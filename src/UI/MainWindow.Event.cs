@@ -367,19 +367,19 @@ namespace Designer.UI
             var view = (deviceTabControl.GetCurrentView() as DiagramView);
             // Each edit item asks the current view whether its action applies to the current
             // selection and history, right as the menu opens.
-            undoToolStripMenuItem.Enabled = view.JudgementEnableUndo();
-            redoToolStripMenuItem.Enabled = view.JudgementEnableRedo();
-            cutToolStripMenuItem.Enabled = view.JudgementEnableCut();
-            copyToolStripMenuItem.Enabled = view.JudgementEnableCopy();
-            pasteToolStripMenuItem.Enabled = view.JudgementEnablePaste();
-            pasteParameterToolStripMenuItem.Enabled = view.JudgementEnablePasteParameter();
-            pasteToUserDefinedBlockToolStripMenuItem.Enabled = view.JudgementEnablePasteToUserBlock();
-            duplicateToolStripMenuItem.Enabled = view.JudgementEnableDuplicate();
-            deleteToolStripMenuItem.Enabled = view.JudgementEnableDelete();
-            createUserDefinedBlockToolStripMenuItem.Enabled = view.JudgementEnableCreateUserBlock();
-            unpackUserDefinedBlockToolStripMenuItem.Enabled = view.JudgementEnableUnpackUserBlock();
-            bundleWiresToolStripMenuItem.Enabled = view.JudgementEnableBundleWires();
-            unbundleWiresToolStripMenuItem.Enabled = view.JudgementEnableUnbundleWires();
+            undoToolStripMenuItem.Enabled = view != null && view.JudgementEnableUndo();
+            redoToolStripMenuItem.Enabled = view != null && view.JudgementEnableRedo();
+            cutToolStripMenuItem.Enabled = view != null && view.JudgementEnableCut();
+            copyToolStripMenuItem.Enabled = view != null && view.JudgementEnableCopy();
+            pasteToolStripMenuItem.Enabled = view != null && view.JudgementEnablePaste();
+            pasteParameterToolStripMenuItem.Enabled = view != null && view.JudgementEnablePasteParameter();
+            pasteToUserDefinedBlockToolStripMenuItem.Enabled = view != null && view.JudgementEnablePasteToUserBlock();
+            duplicateToolStripMenuItem.Enabled = view != null && view.JudgementEnableDuplicate();
+            deleteToolStripMenuItem.Enabled = view != null && view.JudgementEnableDelete();
+            createUserDefinedBlockToolStripMenuItem.Enabled = view != null && view.JudgementEnableCreateUserBlock();
+            unpackUserDefinedBlockToolStripMenuItem.Enabled = view != null && view.JudgementEnableUnpackUserBlock();
+            bundleWiresToolStripMenuItem.Enabled = view != null && view.JudgementEnableBundleWires();
+            unbundleWiresToolStripMenuItem.Enabled = view != null && view.JudgementEnableUnbundleWires();
 
             // Online processing blocks only the lock item. Setup being shown blocks it together
             // with both select-all items.
