@@ -546,9 +546,13 @@ namespace Designer.UI
 		protected override void WndProc(ref Message m)
 		{
 			// WndProc can run before InitializeComponent has created the container, and the popup
-			// forms are still null then; returning early keeps the checks below from dereferencing
-			// them.
-			if (this.components == null) return;
+			// forms are still null then; passing the message straight to the base handler keeps
+			// the checks below from dereferencing them.
+			if (this.components == null)
+			{
+				base.WndProc(ref m);
+				return;
+			}
 			
 			// 子ウィンドウ上でマウスボタンが押された場合、サイドポップアップビューの表示を更新する
 			if (m.Msg == 0x210)	// WM_PARENTNOTIFY
