@@ -577,7 +577,7 @@ namespace Designer.UI
         {
             // パラメータグループのメンバーをループ。
             int CheckCount = 0;
-            // Counts members whose Address has no '/'. The break counts each member at most once,
+            // Counts members that match a supported device and whose Address has no '/'. The break counts each member at most once,
             // and only when SupportedDevices is not empty. The result is true only if that count
             // equals SupportedDevices.Count. Example: three supported devices and members "A", "B"
             // and "C/1" give a count of 2, which is not 3, so the result is false and Add Device
@@ -589,7 +589,7 @@ namespace Designer.UI
                 foreach (Memory.Device device in m_localDB.SupportedDevices)
                 {
                     // 同IDの機器を確認したら、
-                    if (mem.DevUID == mem.DevUID)
+                    if (mem.DevUID == device.ID)
                     {
                         // ポート無しならカウントアップとブレーク。
                         if (mem.Address.Split('/').Length == 1)
