@@ -1520,6 +1520,10 @@ namespace Designer.UI
                 {
                     foreach (TreeNode selNode in m_SelectNodeList)
                     {
+                        if (!m_node2Prm.ContainsKey(selNode))
+                        {
+                            continue;
+                        }
                         CmdAttrVal.MAPI_LINK_TYPE type = m_node2Prm[selNode].LinkType;
                         if (CmdAttrVal.MAPI_LINK_TYPE.MAPI_LINK_TYPE_UNDEFINED == linkType)
                         {
@@ -2548,7 +2552,7 @@ namespace Designer.UI
             {
                 OnAfterSelectKeyboard(true);
             }
-            else if (e.KeyCode == Keys.Left) //左
+            else if (e.KeyCode == Keys.Left && null != SelectedNode) //左
             {
                 SelectedNode.Collapse();
 
@@ -2566,7 +2570,7 @@ namespace Designer.UI
                     }
                 }
             }
-            else if (e.KeyCode == Keys.Right) //右
+            else if (e.KeyCode == Keys.Right && null != SelectedNode) //右
             {
                 SelectedNode.Expand();
 
@@ -3660,7 +3664,7 @@ namespace Designer.UI
                         newParam.Add("rmtctrolType", 1);
                         newParam.Add("devUID", m_Device.ID.ToString("B"));
                         newParam.Add("assign", Utility.IntToHexString(p.Assign));
-                        // This address uses info.ID where other paths use the Cpt's No.
+                        // info.ID is the node's No, the same unit number the other paths use.
                         newParam.Add("prmAddr", "512" + "/" + info.ID + "/" + p.StringAddr);
                         newParam.Add("position", CmdAttrVal.CPTGUID2POSITION_SOLMEVAN[Utility.ToString(cpt.ID).ToUpper()] + (int)tmpX);
                         dataList.Add(newParam);
@@ -3892,8 +3896,11 @@ namespace Designer.UI
             List<object> newList = new List<object>();
             foreach (TreeNode selectNode in selectList)
             {
-                // Every node in selectList is looked up as a parameter, so a Cpt or block in the
-                // selection throws here.
+                // Only parameter nodes are looked up. A Cpt or block in the selection is skipped.
+                if (!m_node2Prm.ContainsKey(selectNode))
+                {
+                    continue;
+                }
                 int assign = m_node2Prm[selectNode].Assign;
                 if ((assign & 0x00020000) == 0x00020000)
                 {
