@@ -46,7 +46,7 @@ namespace Designer.UI
                 if (!(this.CurrentObject.Parent is DiagramUserBlockNode))
                 {
                     GoObject obj = this.CurrentObject.Parent;
-                    if (obj.Parent is DiagramUserBlockNode)
+                    if (obj != null && obj.Parent is DiagramUserBlockNode)
                     {
                         DiagramUserBlockNode userBlock = obj.Parent as DiagramUserBlockNode;
                         userBlock.RefreshSize(this.View, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
