@@ -195,14 +195,15 @@ namespace Designer.UI
                     {
                         bool bAdd = true;
                         GoObject parent = null;
-                        // Walks up the parents: objects outside the start block are dropped, and
-                        // so are its inner objects, except the block's own ports.
+                        // Walks up the parents: objects outside the start block are dropped; its
+                        // inner objects and its own ports are kept.
                         for (parent = obj.Parent; parent != null; parent = parent.Parent)
                         {
                             if (parent == node)
                             {
                                 if (node.Contains(obj) && (obj is DiagramPort))
                                 {
+                                    bAdd = false;
                                     break;
                                 }
                                 bAdd = false;
