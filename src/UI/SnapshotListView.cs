@@ -158,9 +158,8 @@ namespace Designer.UI
 		//Label編集モード
 		protected override void OnDoubleClick(EventArgs e)
 		{
-			// SelectedItems[0] throws when nothing is selected, so the null check below never sees
-			// an empty selection.
-			ListViewItem item = this.SelectedItems[ 0 ];
+			// With nothing selected the item is null and the check below returns.
+			ListViewItem item = ( 0 < this.SelectedItems.Count ) ? this.SelectedItems[ 0 ] : null;
 
 			//ラベルとフェイドタイムが選択されている時のみ編集開始
 			if( null == item )
@@ -645,10 +644,9 @@ namespace Designer.UI
 		//廃棄
 		protected override void Dispose(bool disposing)
 		{
-			if(disposing)
+			if(disposing && (this.m_localDB != null))
 			{
-                // m_localDB is set only by Setup, so disposing a view that was never set up throws
-                // here.
+                // m_localDB is set only by Setup, so a view that was never set up skips this.
                 this.m_localDB.Controllers.Remove(this);
 			}
 			if( disposing )
