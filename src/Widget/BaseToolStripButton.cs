@@ -228,9 +228,13 @@ namespace Designer.Widget
 			}
 			// While pressed, the ON picture is shown as a preview before the toggle takes effect.
 			if( m_isOn || m_isPress ) {
-				e.Graphics.DrawImage( OnImage ,  0 , 0 , Width , Height );
+				if( OnImage != null ) {
+					e.Graphics.DrawImage( OnImage ,  0 , 0 , Width , Height );
+				}
 			} else {
-				e.Graphics.DrawImage( OffImage , 0 , 0 , Width , Height );
+				if( OffImage != null ) {
+					e.Graphics.DrawImage( OffImage , 0 , 0 , Width , Height );
+				}
 			}
 		}
 
