@@ -96,11 +96,11 @@ namespace Designer.Widget
 				// belongs to this control and must not be shared with another one.
 				if( OffImage != null ) {
 					OffImage.Dispose();
-					OffImage = null;
+					OFF_IMAGE = null;
 				}
 				if( OffPressImage != null ) {
 					OffPressImage.Dispose();
-					OffPressImage = null;
+					OFF_PRESS_IMAGE = null;
 				}
 				GC.SuppressFinalize( this );
 			}
@@ -122,9 +122,9 @@ namespace Designer.Widget
 		{
 			// The pressed or released picture is stretched to the whole client area; with the
 			// images assigned, AdjustImgSize has already matched that area to them.
-			if( m_press) {
+			if( m_press && OFF_PRESS_IMAGE != null ) {
 				pevent.Graphics.DrawImage( OFF_PRESS_IMAGE , 0,0,Width,Height);
-			} else {
+			} else if( OFF_IMAGE != null ) {
 				pevent.Graphics.DrawImage( OFF_IMAGE, 0,0 , Width , Height );
 			}
 		}
