@@ -338,7 +338,7 @@ namespace Designer.Widget
             if (m_dictCheck.ContainsKey(component) == false) { return null; }
             PropertyDescriptorCollection dc = m_dictPropDescs[component];
             // Components of other types keep the flags set by CustomDesc, where m_readOnly starts
-            // as false, so every property of theirs stays editable.
+            // as false, so every property of theirs that has a setter stays editable.
             if (component is Core.DiagramLinkInfo) { updateStatusLink(component); }
             else if (component is Core.DiagramNodeInfo) { updateStatusNode(component); }
             else if (component is Core.DiagramViewInfo) { updateStatusView(component); }
@@ -576,14 +576,14 @@ namespace Designer.Widget
             return m_innerDesc.GetValue(component);
         }
         /// <summary>
-        /// Comes only from the setReadOnly flag, not from the wrapped descriptor. A property that
-        /// is read-only underneath still shows as editable unless the flag is set.
+        /// Comes from the setReadOnly flag or from the wrapped descriptor. A property that is
+        /// read-only underneath always shows as read-only.
         /// </summary>
         public override bool IsReadOnly
         {
             get
             {
-                return m_readOnly;
+                return m_readOnly || m_innerDesc.IsReadOnly;
             }
         }
         public bool setReadOnly
