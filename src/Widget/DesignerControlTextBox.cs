@@ -102,9 +102,9 @@ namespace Designer.Widget
             // class.
             if (ControllUpdater.IsUpdate(this)) return;
 
-            // Return commits single-line edits. In multiline mode it falls through to the text box
+            // Return commits the edit. When the box accepts Return it falls through to the text box
             // as a newline.
-            if (e.KeyCode == Keys.Return && !Multiline)
+            if (e.KeyCode == Keys.Return && !AcceptsReturn)
             {
                 AcceptText();
             }
