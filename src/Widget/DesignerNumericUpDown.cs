@@ -17,9 +17,9 @@ namespace Designer.Widget
             {
                 // Rounds the wheel delta down to whole notches, then divides by the line count.
                 // For example, 120 with 3 lines gives 40, and a partial 60 gives 0.
-                int WHEEL_INT = (((int)m.WParam) >> 16) / WHEEL_DELTA *	WHEEL_DELTA / SystemInformation.MouseWheelScrollLines;
+                int WHEEL_INT = (unchecked((int)m.WParam.ToInt64()) >> 16) / WHEEL_DELTA *	WHEEL_DELTA / SystemInformation.MouseWheelScrollLines;
                 // The low word holds the key and button state and is kept unchanged.
-                m.WParam = (IntPtr)((WHEEL_INT << 16) | ((int)m.WParam & 0xFFFF));
+                m.WParam = (IntPtr)((WHEEL_INT << 16) | (unchecked((int)m.WParam.ToInt64()) & 0xFFFF));
             }
 
             base.WndProc(ref m);
