@@ -252,7 +252,7 @@ namespace Designer.Widget
             // Multiplying by ValueStep in RatioToParam and dividing here keeps the two conversions
             // inverse; ValueStep and ParamRange must be nonzero. With max 100, min 0, step 1, a
             // value of 50 gives ratio 150.
-            ratio = val / ValueStep() * (CONTROL_RANGE / ParamRange());
+            ratio = (val - ValueMin()) / ValueStep() * (CONTROL_RANGE / ParamRange());
             return ratio;
         }
         /// <summary>
@@ -264,8 +264,8 @@ namespace Designer.Widget
         {
             float val = 0;
             // With max 100, min 0, step 1, a delta of 150 gives 100 * 150 / 300 * 1 = 50. ValueMin
-            // is not added, so the result starts at zero, not at the minimum.
-            val = ParamRange() * ratio / CONTROL_RANGE * ValueStep();
+            // is added, so the result starts at the minimum.
+            val = ParamRange() * ratio / CONTROL_RANGE * ValueStep() + ValueMin();
             return val;
         }
         /// <summary>
