@@ -61,7 +61,9 @@ namespace Designer.Widget
 				m_on = value;
 				// The button is repainted straight away on a graphics object made by
 				// CreateGraphics, not through the normal invalidation.
-				OnPaint( new PaintEventArgs( CreateGraphics() , Bounds ) );
+				using( Graphics g = CreateGraphics() ) {
+					OnPaint( new PaintEventArgs( g , Bounds ) );
+				}
 			}
 		}
 		#endregion -- On --
@@ -374,7 +376,9 @@ namespace Designer.Widget
 			base.OnMouseClick(mevent);
 			// The repaint with the new toggle state happens after subscribers have handled the
 			// click.
-			OnPaint( new PaintEventArgs(CreateGraphics() , new Rectangle( 0 , 0 , Bounds.Width , Bounds.Height ) ) );
+			using( Graphics g = CreateGraphics() ) {
+				OnPaint( new PaintEventArgs( g , new Rectangle( 0 , 0 , Bounds.Width , Bounds.Height ) ) );
+			}
 		}
 		#endregion -- OnMouseClick --
 
