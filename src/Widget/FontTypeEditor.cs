@@ -16,7 +16,7 @@ namespace Designer.Widget
 		}
 
 		/// <summary>
-		/// Returns null on cancel, not the incoming value.
+		/// Returns the incoming value on cancel.
 		/// </summary>
 		public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)
 		{
@@ -52,7 +52,7 @@ namespace Designer.Widget
 				}
 			}
 
-			return ret;
+			return ret ?? value;
 		}
 	}
 }
