@@ -291,6 +291,7 @@ namespace Designer.Widget
         {
             m_crossPoint = INVALID_POINT;
             // Resets the dimming so the fade starts over on the next enter.
+            m_crossPointTimer.Stop();
             m_crossPointAlpha = 0;
 
             Refresh();
