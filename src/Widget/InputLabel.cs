@@ -101,7 +101,7 @@ namespace Designer.Widget
 			{
 				// The unit suffix is removed so only the number is editable; the input filter
 				// would reject unit letters anyway.
-				m_textBox.Text = this.Text.Replace(m_unit, "");
+				m_textBox.Text = string.IsNullOrEmpty(m_unit) ? this.Text : this.Text.Replace(m_unit, "");
 				m_textBox.Size = this.Size;
 				m_textBox.Font = this.Font;
 				m_textBox.Visible = true;
