@@ -54,8 +54,8 @@ namespace Designer.Widget
             }
             else if(e.KeyCode == Keys.Escape)
             {
-                // Escape hides the box without committing, but hiding can trigger focus loss,
-                // which commits.
+                // Escape hides the box without committing; the focus loss of a hidden box
+                // does not commit.
                 Visible = false;
             }
 
@@ -90,8 +90,13 @@ namespace Designer.Widget
         /// <param name="e">イベントデータ</param>
         protected override void OnLostFocus(EventArgs e)
         {
-            // Focus loss commits, so any path that moves focus away applies the current text.
-            Input(Text);
+            // Focus loss commits while the box is shown, so any path that moves focus away from
+            // it applies the current text. A box that is hidden (by Escape, or after a commit) or
+            // disposed commits nothing.
+            if (Visible && Input != null)
+            {
+                Input(Text);
+            }
 
             // 親クラス
             base.OnLostFocus(e);
