@@ -190,7 +190,7 @@ namespace Designer.Widget.PropertyGrid
             Cursor.Current = Cursors.WaitCursor;
 
             DiagramView currentView = m_customTab.LocalDB.GetControllerDiagramView(m_customTab.CurrentDevice);
-            DiagramDoc doc = currentView.Document as DiagramDoc;
+            DiagramDoc doc = currentView == null ? null : currentView.Document as DiagramDoc;
             if (currentView == null || doc == null)
             {
                 return;
@@ -262,6 +262,9 @@ namespace Designer.Widget.PropertyGrid
         private bool CheckSetProperty(PropertyValueChangedEventArgs e)
         {
             DiagramView currentView = m_customTab.LocalDB.GetControllerDiagramView(m_customTab.CurrentDevice);
+            // Without a view there is nothing to apply the edit to.
+            if (currentView == null)
+                return false;
             if (currentView.Selection != null && currentView.Selection.Count > 0)
             {
                 object priObj = currentView.Selection.Primary;
