@@ -522,6 +522,12 @@ namespace Designer.Widget
 
         private void Timer_Elapsed(object sender, EventArgs e)
         {
+            ToolStrip owner = Owner;
+            if (owner != null && owner.InvokeRequired)
+            {
+                owner.BeginInvoke(new MethodInvoker(() => Text = string.Empty));
+                return;
+            }
             Text = string.Empty;
         }
         #endregion
