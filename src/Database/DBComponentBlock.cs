@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Drawing;
+using System.Globalization;
 
 namespace Designer.Database
 {
@@ -317,7 +318,7 @@ namespace Designer.Database
 				m_fontName = fontNameElm.InnerText;
 				// TryParse writes 0 or false into the field when the text does not parse, so a bad
 				// value silently replaces the previous one instead of failing the build.
-				float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+				float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
 				bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
 				bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -331,12 +332,12 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
 				m_brushStyle = brushStyleElm.InnerText;
-				float.TryParse(closeWidthElm.InnerText, out m_closeWidth);
-				float.TryParse(closeHeightElm.InnerText, out m_closeHeight);
-				float.TryParse(openWidthElm.InnerText, out m_openWidth);
-				float.TryParse(openHeightElm.InnerText, out m_openHeight);
-				float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-				float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+				float.TryParse(closeWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_closeWidth);
+				float.TryParse(closeHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_closeHeight);
+				float.TryParse(openWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_openWidth);
+				float.TryParse(openHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_openHeight);
+				float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
 				//  オブジェクトブロック情報を読み込む
 				if (0 < root.GetElementsByTagName(TAG_OBJECT_TYPES).Count)
@@ -755,7 +756,7 @@ namespace Designer.Database
 				// ResetStyle rereads only the appearance fields from the object definition file,
 				// leaving label, sizes, object types and interfaces as Build set them. Any unknown
 				// style entries collected earlier are not cleared here.
-				float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+				float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
 				bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
 				bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -765,8 +766,8 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
 				m_brushStyle = brushStyleElm.InnerText;
-				float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-				float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+				float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 			}
 			catch (Exception)
 			{ return false; }

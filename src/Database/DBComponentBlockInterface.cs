@@ -2,6 +2,7 @@ using Designer.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -553,7 +554,7 @@ namespace Designer.Database
 
                 m_label = labelElement.InnerText;
                 m_fontName = fontNameElement.InnerText;
-                float.TryParse(fontSizeElement.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 Boolean.TryParse(fontBoldElement.InnerText, out m_fontBold);
                 Boolean.TryParse(fontItalicElement.InnerText, out m_fontItalic);
                 Boolean.TryParse(fontStrikeoutElement.InnerText, out m_fontStrikeout);
@@ -563,10 +564,10 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElement.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElement.InnerText, 16));
                 m_brushStyle = brushStyleElement.InnerText;
-                float.TryParse(widthElement.InnerText, out m_width);
-                float.TryParse(heightElement.InnerText, out m_height);
-                float.TryParse(outputWiringStepElement.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElement.InnerText, out m_inputWiringStep);
+                float.TryParse(widthElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(outputWiringStepElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                 //配列内の子要素を取得し保存する
                 if(0 < rootElement.GetElementsByTagName(TAG_OBJECT_TYPES).Count)
@@ -978,7 +979,7 @@ namespace Designer.Database
                 }
 
                 m_fontName = fontNameElement.InnerText;
-                float.TryParse(fontSizeElement.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 Boolean.TryParse(fontBoldElement.InnerText, out m_fontBold);
                 Boolean.TryParse(fontItalicElement.InnerText, out m_fontItalic);
                 Boolean.TryParse(fontStrikeoutElement.InnerText, out m_fontStrikeout);
@@ -988,8 +989,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElement.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElement.InnerText, 16));
                 m_brushStyle = brushStyleElement.InnerText;
-                float.TryParse(outputWiringStepElement.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElement.InnerText, out m_inputWiringStep);
+                float.TryParse(outputWiringStepElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElement.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch(Exception)
             {

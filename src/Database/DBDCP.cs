@@ -172,9 +172,9 @@ namespace Designer.Database
 				m_label = labelElm.InnerText;
 				m_fontName = fontNameElm.InnerText;
 				// When TryParse fails it sets the field to 0 or false. A malformed number or flag
-				// therefore resets the value instead of keeping the old one. Parsing uses the
-				// current culture, the same culture ToString uses when saving.
-				float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+				// therefore resets the value instead of keeping the old one. Numbers are read with
+				// the invariant culture, as the definition file writes them.
+				float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
 				bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
 				bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -188,10 +188,10 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
 				m_brushStyle = brushStyleElm.InnerText;
-				float.TryParse(widthElm.InnerText, out m_width);
-				float.TryParse(heightElm.InnerText, out m_height);
-				float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-				float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+				float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+				float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+				float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
 				// オブジェクトタイプリストの取得
 				if (0 < root.GetElementsByTagName(TAG_OBJECT_TYPES).Count) {
@@ -558,7 +558,7 @@ namespace Designer.Database
 
 				// 値のセット
 				m_fontName = fontNameElm.InnerText;
-				float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+				float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
 				bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
 				bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -568,8 +568,8 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
 				m_brushStyle = brushStyleElm.InnerText;
-				float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-				float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
+				float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 			}
 			// バリデーションエラー
 			catch(Exception )

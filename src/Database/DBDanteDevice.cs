@@ -244,7 +244,7 @@ namespace Designer.Database
                 m_fontName = fontNameElm.InnerText;
                 // When TryParse fails it writes the type's default (0 or false) to the field. A
                 // malformed number therefore becomes zero instead of keeping the previous value.
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -258,12 +258,12 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
-                float.TryParse(hiddenWidthElm.InnerText, out m_hiddenWidth);
-                float.TryParse(hiddenHeightElm.InnerText, out m_hiddenHeight);
+                float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(hiddenWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenWidth);
+                float.TryParse(hiddenHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenHeight);
                 bool.TryParse(expandedElm.InnerText, out m_expanded);
                 // LabelMaxNum and LabelRegExp are read only here. They are neither saved as style
                 // nor restored by ResetStyle.
@@ -972,7 +972,7 @@ namespace Designer.Database
                     return false;
                 }
                 m_fontName = fontNameElm.InnerText;
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -984,12 +984,12 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 m_brushStyle = brushStyleElm.InnerText;
-                float.TryParse(outputWiringStepElm.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElm.InnerText, out m_inputWiringStep);
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
-                float.TryParse(hiddenWidthElm.InnerText, out m_hiddenWidth);
-                float.TryParse(hiddenHeightElm.InnerText, out m_hiddenHeight);
+                float.TryParse(outputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(hiddenWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenWidth);
+                float.TryParse(hiddenHeightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenHeight);
                 bool.TryParse(expandedElm.InnerText, out m_expanded);
             }
             catch (Exception)

@@ -176,7 +176,7 @@ namespace Designer.Database
 				m_fontName = fontname.InnerText;
 				// TryParse writes 0 or false to the field when the text does not parse, so a
 				// malformed value resets it rather than keeping the previous one.
-				float.TryParse(fontsize.InnerText, out m_fontSize);
+				float.TryParse(fontsize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontbold.InnerText, out m_fontBold);
 				bool.TryParse(fontitalic.InnerText, out m_fontItalic);
 				bool.TryParse(fontstrikeout.InnerText, out m_fontStrikeout);
@@ -189,8 +189,8 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(forgroundcolor.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(bordercolor.InnerText, 16));
 				m_brushStyle = brushstyle.InnerText;
-				float.TryParse(width.InnerText, out m_width);
-				float.TryParse(height.InnerText, out m_height);
+				float.TryParse(width.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+				float.TryParse(height.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
 
 				//Editor情報
 				if (0 < root.GetElementsByTagName(TAG_EDITOR).Count)
@@ -554,7 +554,7 @@ namespace Designer.Database
 				}
 
 				m_fontName = fontname.InnerText;
-				float.TryParse(fontsize.InnerText, out m_fontSize);
+				float.TryParse(fontsize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(fontbold.InnerText, out m_fontBold);
 				bool.TryParse(fontitalic.InnerText, out m_fontItalic);
 				bool.TryParse(fontstrikeout.InnerText, out m_fontStrikeout);
@@ -566,8 +566,8 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(forgroundcolor.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(bordercolor.InnerText, 16));
 				m_brushStyle = brushstyle.InnerText;
-				float.TryParse(width.InnerText, out m_width);
-				float.TryParse(height.InnerText, out m_height);
+				float.TryParse(width.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+				float.TryParse(height.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
 			}
 			catch (Exception)
 			{

@@ -5,6 +5,7 @@ namespace Designer.Database
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using System.IO;
     using System.Xml;
 
@@ -303,7 +304,7 @@ namespace Designer.Database
                 m_fontName = xmlFontName.InnerText;
 
                 // フォントサイズ
-                float.TryParse(xmlFontSize.InnerText, out m_fontSize);
+                float.TryParse(xmlFontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 
                 // フォント太字
                 bool.TryParse(xmlFontBold.InnerText, out m_fontBold);
@@ -333,22 +334,22 @@ namespace Designer.Database
                 m_brushStyle = xmlBrushStyle.InnerText;
 
                 // 対向ステップ数出力
-                float.TryParse(xmlOutputWiringStep.InnerText, out m_outputWiringStep);
+                float.TryParse(xmlOutputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
 
                 // 対向ステップ数入力
-                float.TryParse(xmlInputWiringStep.InnerText, out m_inputWiringStep);
+                float.TryParse(xmlInputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                 // 幅
-                float.TryParse(xmlWidth.InnerText, out m_width);
+                float.TryParse(xmlWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
 
                 // 高さ
-                float.TryParse(xmlHeight.InnerText, out m_height);
+                float.TryParse(xmlHeight.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
 
                 // 隠れ幅
-                float.TryParse(xmlHiddenWidth.InnerText, out m_hiddenWidth);
+                float.TryParse(xmlHiddenWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenWidth);
 
                 // 隠れ高さ
-                float.TryParse(xmlHiddenHeight.InnerText, out m_hiddenHeight);
+                float.TryParse(xmlHiddenHeight.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_hiddenHeight);
 
                 // 展開化
                 bool.TryParse(xmlExpanded.InnerText, out m_expanded);
@@ -883,7 +884,7 @@ namespace Designer.Database
                 m_fontName = xmlFontName.InnerText;
 
                 // フォントサイズ
-                float.TryParse(xmlFontSize.InnerText, out m_fontSize);
+                float.TryParse(xmlFontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 
                 // フォント太字
                 bool.TryParse(xmlFontBold.InnerText, out m_fontBold);
@@ -913,10 +914,10 @@ namespace Designer.Database
                 m_brushStyle = xmlBrushStyle.InnerText;
 
                 // 幅
-                float.TryParse(xmlWidth.InnerText, out m_width);
+                float.TryParse(xmlWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
 
                 // 高さ
-                float.TryParse(xmlHeight.InnerText, out m_height);
+                float.TryParse(xmlHeight.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
             }
             catch (Exception)
             {

@@ -316,8 +316,8 @@ namespace Designer.Database
                 m_fontName = fontName.InnerText;
                 // TryParse writes 0 or false to the field when the text does not parse, so bad
                 // text resets the value instead of keeping the old one. Numbers are parsed with
-                // the current culture.
-                Single.TryParse(fontSize.InnerText, out m_fontSize);
+                // the invariant culture.
+                Single.TryParse(fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 Boolean.TryParse(fontBold.InnerText, out m_fontBold);
                 Boolean.TryParse(fontItalic.InnerText, out m_fontItalic);
                 Boolean.TryParse(fontStrikeout.InnerText, out m_fontStrikeout);
@@ -331,10 +331,10 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColor.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
                 m_brushStyle = brushStyle.InnerText;
-                Single.TryParse(width.InnerText, out m_width);
-                Single.TryParse(height.InnerText, out m_height);
-                Single.TryParse(outputWiringStep.InnerText, out m_outputWiringStep);
-                Single.TryParse(inputWiringStep.InnerText, out m_inputWiringStep);
+                Single.TryParse(width.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                Single.TryParse(height.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                Single.TryParse(outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                Single.TryParse(inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (Exception)
             {
@@ -732,7 +732,7 @@ namespace Designer.Database
 
                 // Established Interface Drawing informations
                 m_fontName = fontName.InnerText;
-                Single.TryParse(fontSize.InnerText, out m_fontSize);
+                Single.TryParse(fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 Boolean.TryParse(fontBold.InnerText, out m_fontBold);
                 Boolean.TryParse(fontItalic.InnerText, out m_fontItalic);
                 Boolean.TryParse(fontStrikeout.InnerText, out m_fontStrikeout);
@@ -744,8 +744,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColor.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
                 m_brushStyle = brushStyle.InnerText;
-                Single.TryParse(outputWiringStep.InnerText, out m_outputWiringStep);
-                Single.TryParse(inputWiringStep.InnerText, out m_inputWiringStep);
+                Single.TryParse(outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                Single.TryParse(inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (Exception)
             {

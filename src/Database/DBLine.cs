@@ -165,7 +165,7 @@ namespace Designer.Database
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
                 // Text that does not parse sets the width to 0 instead of keeping the previous
                 // value.
-                Single.TryParse(borderWidth.InnerText, out m_borderWidth);
+                Single.TryParse(borderWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_borderWidth);
                 // Stored as raw text. No parsing or checking of the pattern happens here.
                 m_dashes = dashes.InnerText;
             }
@@ -393,7 +393,7 @@ namespace Designer.Database
                 // A bad hex value throws before width and dashes are reset, and false is returned
                 // with only the earlier fields changed.
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColor.InnerText, 16));
-                Single.TryParse(borderWidth.InnerText, out m_borderWidth);
+                Single.TryParse(borderWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_borderWidth);
                 m_dashes = dashes.InnerText;
             }
             catch (Exception)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using System.Xml;
 
 namespace Designer.Database
@@ -91,14 +92,14 @@ namespace Designer.Database
                     return false;
                 }
                 m_fontName = elmFontName.InnerText;
-                float.TryParse(elmFontSize.InnerText, out m_fontSize);
+                float.TryParse(elmFontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(elmFontBold.InnerText, out m_fontBold);
                 bool.TryParse(elmFontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(elmFontStrikeout.InnerText, out m_fontStrikeout);
                 bool.TryParse(elmFontUnderline.InnerText, out m_fontUnderline);
                 m_fontColor = System.Drawing.Color.FromArgb(Convert.ToInt32(elmFontColor.InnerText, 16));
                 m_backColor = System.Drawing.Color.FromArgb(Convert.ToInt32(elmBackColor.InnerText, 16));
-                float.TryParse(elmWireWidth.InnerText, out m_wireWidth);
+                float.TryParse(elmWireWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_wireWidth);
                 m_wireRouting = elmWireRouting.InnerText;
                 bool.TryParse(elmOrthogonal.InnerText, out m_orthogonal);
                 m_orthogonalLineStyle = elmOrthogonalLineStyle.InnerText;
@@ -365,14 +366,14 @@ namespace Designer.Database
                     return false;
                 }
                 m_fontName = elmFontName.InnerText;
-                float.TryParse(elmFontSize.InnerText, out m_fontSize);
+                float.TryParse(elmFontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(elmFontBold.InnerText, out m_fontBold);
                 bool.TryParse(elmFontItalic.InnerText, out m_fontItalic);
                 bool.TryParse(elmFontStrikeout.InnerText, out m_fontStrikeout);
                 bool.TryParse(elmFontUnderline.InnerText, out m_fontUnderline);
                 m_fontColor = System.Drawing.Color.FromArgb(Convert.ToInt32(elmFontColor.InnerText, 16));
                 m_backColor = System.Drawing.Color.FromArgb(Convert.ToInt32(elmBackColor.InnerText, 16));
-                float.TryParse(elmWireWidth.InnerText, out m_wireWidth);
+                float.TryParse(elmWireWidth.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_wireWidth);
                 m_wireRouting = elmWireRouting.InnerText;
                 bool.TryParse(elmOrthogonal.InnerText, out m_orthogonal);
                 m_orthogonalLineStyle = elmOrthogonalLineStyle.InnerText;

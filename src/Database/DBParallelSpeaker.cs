@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 using Designer.Common;
@@ -170,7 +171,7 @@ namespace Designer.Database
 				// TryParse leaves zero or false in the field when the text does not parse, so a
 				// malformed number or flag silently becomes 0 or false instead of failing the
 				// build.
-				float.TryParse(head_fontSize.InnerText, out m_fontSize);
+				float.TryParse(head_fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(head_fontBold.InnerText, out m_fontBold);
 				bool.TryParse(head_fontItalic.InnerText, out m_fontItalic);
 				bool.TryParse(head_fontStrikeout.InnerText, out m_fontStrikeout);
@@ -183,10 +184,10 @@ namespace Designer.Database
 				m_foreColor =   Color.FromArgb(Convert.ToInt32(head_foreColor.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(head_borderColor.InnerText, 16));
 				m_brushStyle = head_brushStyle.InnerText;
-				float.TryParse(head_width.InnerText, out m_width);
-				float.TryParse(head_height.InnerText, out m_height);
-				float.TryParse(head_outputWiringStep.InnerText, out m_outputWiringStep);
-				float.TryParse(head_inputWiringStep.InnerText, out m_inputWiringStep);
+				float.TryParse(head_width.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+				float.TryParse(head_height.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+				float.TryParse(head_outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(head_inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
 				//オプション情報の取得
 				if (0 < root.GetElementsByTagName(TAG_OBJECT_TYPES).Count)
@@ -604,7 +605,7 @@ namespace Designer.Database
 					return false;
 				}
 				m_fontName = head_fontName.InnerText;
-				float.TryParse(head_fontSize.InnerText, out m_fontSize);
+				float.TryParse(head_fontSize.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
 				bool.TryParse(head_fontBold.InnerText, out m_fontBold);
 				bool.TryParse(head_fontItalic.InnerText, out m_fontItalic);
 				bool.TryParse(head_fontStrikeout.InnerText, out m_fontStrikeout);
@@ -616,8 +617,8 @@ namespace Designer.Database
 				m_foreColor = Color.FromArgb(Convert.ToInt32(head_foreColor.InnerText, 16));
 				m_borderColor = Color.FromArgb(Convert.ToInt32(head_borderColor.InnerText, 16));
 				m_brushStyle = head_brushStyle.InnerText;
-				float.TryParse(head_outputWiringStep.InnerText, out m_outputWiringStep);
-				float.TryParse(head_inputWiringStep.InnerText, out m_inputWiringStep);
+				float.TryParse(head_outputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+				float.TryParse(head_inputWiringStep.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 			}
 			catch (Exception)
 			{

@@ -478,7 +478,7 @@ namespace Designer.Database
                 this.m_fontName     = fontNameElm.InnerText;
                 // On unparsable text, TryParse writes 0 or false into the field. The previous
                 // value is therefore replaced, not kept.
-                float.TryParse(fontSizeElm.InnerText, out this.m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out this.m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out this.m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out this.m_fontStrikeout);
@@ -492,10 +492,10 @@ namespace Designer.Database
                 this.m_foreColor    = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 this.m_borderColor  = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 this.m_brushStyle   = brushStyleElm.InnerText;
-                float.TryParse(widthElm.InnerText, out this.m_width);
-                float.TryParse(heightElm.InnerText, out this.m_height);
-                float.TryParse(outputWiringElm.InnerText, out this.m_outputWiringStep);
-                float.TryParse(inputWiringElm.InnerText, out this.m_inputWiringStep);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_height);
+                float.TryParse(outputWiringElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_outputWiringStep);
+                float.TryParse(inputWiringElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_inputWiringStep);
                 if (assignFlagsElm != null)
                 {
                     // Flags are hex text, with an optional "0x" prefix. Invalid text throws and
@@ -1274,7 +1274,7 @@ namespace Designer.Database
 
                 // 取得した要素から情報取得
                 this.m_fontName     = fontNameElm.InnerText;
-                float.TryParse(fontSizeElm.InnerText, out this.m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out this.m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out this.m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out this.m_fontStrikeout);
@@ -1286,8 +1286,8 @@ namespace Designer.Database
                 this.m_foreColor    = Color.FromArgb(Convert.ToInt32(foreColorElm.InnerText, 16));
                 this.m_borderColor  = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
                 this.m_brushStyle   = brushStyleElm.InnerText;
-                float.TryParse(outputWiringElm.InnerText, out this.m_outputWiringStep);
-                float.TryParse(inputWiringElm.InnerText, out this.m_inputWiringStep);
+                float.TryParse(outputWiringElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_outputWiringStep);
+                float.TryParse(inputWiringElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.m_inputWiringStep);
             }
             catch (Exception)
             {

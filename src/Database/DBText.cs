@@ -1,6 +1,7 @@
 using Designer.Common;
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -312,7 +313,7 @@ namespace Designer.Database
                 // A failed TryParse still writes its out field, which sets the size to 0 or the
                 // flag to false. A bad number therefore resets the value instead of keeping the
                 // old one.
-                float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -323,11 +324,11 @@ namespace Designer.Database
                 m_fontColor = Color.FromArgb(Convert.ToInt32(fontColorElm.InnerText, 16));
                 m_backColor = Color.FromArgb(Convert.ToInt32(backColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
-                float.TryParse(borderWidthElm.InnerText, out m_borderWidth);
+                float.TryParse(borderWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_borderWidth);
                 m_horizontalAlignment = horizontalAlignmentElm.InnerText;
                 m_verticalAlignment = verticalAlignmentElm.InnerText;
-                float.TryParse(widthElm.InnerText, out m_width);
-                float.TryParse(heightElm.InnerText, out m_height);
+                float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
             }
 
             catch (Exception e)
@@ -742,7 +743,7 @@ namespace Designer.Database
                 }
 
                 m_fontName = fontNameElm.InnerText;
-                _ = float.TryParse(fontSizeElm.InnerText, out m_fontSize);
+                _ = float.TryParse(fontSizeElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 _ = bool.TryParse(fontBoldElm.InnerText, out m_fontBold);
                 _ = bool.TryParse(fontItalicElm.InnerText, out m_fontItalic);
                 _ = bool.TryParse(fontStrikeoutElm.InnerText, out m_fontStrikeout);
@@ -752,11 +753,11 @@ namespace Designer.Database
                 m_fontColor = Color.FromArgb(Convert.ToInt32(fontColorElm.InnerText, 16));
                 m_backColor = Color.FromArgb(Convert.ToInt32(backColorElm.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElm.InnerText, 16));
-                _ = float.TryParse(borderWidthElm.InnerText, out m_borderWidth);
+                _ = float.TryParse(borderWidthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_borderWidth);
                 m_horizontalAlignment = horizontalAlignmentElm.InnerText;
                 m_verticalAlignment = verticalAlignmentElm.InnerText;
-                _ = float.TryParse(widthElm.InnerText, out m_width);
-                _ = float.TryParse(heightElm.InnerText, out m_height);
+                _ = float.TryParse(widthElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                _ = float.TryParse(heightElm.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
             }
 
             catch (Exception e)

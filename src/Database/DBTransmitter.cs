@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -361,7 +362,7 @@ namespace Designer.Database
                 m_fontName = fontNameElem.InnerText;
                 // A failed TryParse still writes its out argument, setting the field to 0 or
                 // false. Floats are parsed with the current culture.
-                float.TryParse(fontSizeElem.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElem.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElem.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElem.InnerText, out m_fontStrikeout);
@@ -374,10 +375,10 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElem.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElem.InnerText, 16));
                 m_brushStyle = brushStyleElem.InnerText;
-                float.TryParse(widthElem.InnerText, out m_width);
-                float.TryParse(heightElem.InnerText, out m_height);
-                float.TryParse(outputWiringStepElem.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElem.InnerText, out m_inputWiringStep);
+                float.TryParse(widthElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_width);
+                float.TryParse(heightElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_height);
+                float.TryParse(outputWiringStepElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
 
                 // ObjectTypes is optional. When it is absent the list stays as it is and Build
                 // still succeeds.
@@ -799,7 +800,7 @@ namespace Designer.Database
                 }
 
                 m_fontName = fontNameElem.InnerText;
-                float.TryParse(fontSizeElem.InnerText, out m_fontSize);
+                float.TryParse(fontSizeElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_fontSize);
                 bool.TryParse(fontBoldElem.InnerText, out m_fontBold);
                 bool.TryParse(fontItalicElem.InnerText, out m_fontItalic);
                 bool.TryParse(fontStrikeoutElem.InnerText, out m_fontStrikeout);
@@ -809,8 +810,8 @@ namespace Designer.Database
                 m_foreColor = Color.FromArgb(Convert.ToInt32(foreColorElem.InnerText, 16));
                 m_borderColor = Color.FromArgb(Convert.ToInt32(borderColorElem.InnerText, 16));
                 m_brushStyle = brushStyleElem.InnerText;
-                float.TryParse(outputWiringStepElem.InnerText, out m_outputWiringStep);
-                float.TryParse(inputWiringStepElem.InnerText, out m_inputWiringStep);
+                float.TryParse(outputWiringStepElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_outputWiringStep);
+                float.TryParse(inputWiringStepElem.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_inputWiringStep);
             }
             catch (System.Exception)
             {
