@@ -94,12 +94,12 @@ namespace Designer.Dialog.Print
 					}
 					try
 					{
-						// Exceptions from Print are swallowed, and the dialog closes whether
-						// printing succeeded or not.
+						// A failed print is shown to the user; the dialog closes either way.
 						printDialog.Document.Print();
 					}
-					catch (Exception)
+					catch (Exception ex)
 					{
+						MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 					this.DialogResult = DialogResult.OK;
 					base.Close();
