@@ -143,12 +143,12 @@ namespace Designer
                 foreach (Screen src in scrArray)
                 {
                     Rectangle wa = src.WorkingArea;
-                    Rectangle bounds = src.Bounds;
+                    Rectangle bounds = src.WorkingArea;
                     //マウスカーソルが存在しているモニタの処理を行う
-                    if (bounds.Contains(cursorPos))
+                    if (src.Bounds.Contains(cursorPos))
                     {
-                        // Corners are tested against full monitor bounds, while the new positions
-                        // snap to the working-area edges, so the taskbar area stays clear.
+                        // Corners are tested against the working area and the new positions snap
+                        // to its edges, so the taskbar area stays clear.
                         if (bounds.Contains(pnt_lt))
                         {
                             if (!bounds.Contains(pnt_rt))
@@ -195,14 +195,14 @@ namespace Designer
                         }
                         else
                         {
-                            // When no corner of the dialog is on the cursor's monitor, the corners
-                            // are recomputed as if the dialog's top-left sat at the cursor, but
-                            // only the edges that are moved change ret; the rest keep the original
-                            // coordinates.
+                            // When no corner of the dialog is on the cursor's monitor, the dialog
+                            // is moved to the cursor, and its corners there decide which edges to
+                            // clamp.
                             pnt_lt = cursorPos;
                             pnt_rt = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y);
                             pnt_lb = new Point(cursorPos.X, cursorPos.Y + dlgRect.Height);
                             pnt_rb = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y + dlgRect.Height);
+                            ret.Location = cursorPos;
 
                             if (bounds.Contains(pnt_lt))
                             {

@@ -113,14 +113,13 @@ namespace Designer.Common
                 foreach (var screen in System.Windows.Forms.Screen.AllScreens)
                 {
                     var workingArea = screen.WorkingArea;   // タスクバーを除いた領域
-                    var bounds = screen.Bounds;
+                    var bounds = screen.WorkingArea;
                     // Only the screen under the cursor is used for clamping, so the dialog is
                     // pulled onto the monitor the user is pointing at.
-                    if (bounds.Contains(cursorPos))
+                    if (screen.Bounds.Contains(cursorPos))
                     {
-                        // Corners are tested against the full screen bounds, but clamping targets
-                        // the working area, so a dialog that only overlaps the taskbar is still
-                        // moved off it.
+                        // Corners are tested against the working area, so a dialog that only
+                        // overlaps the taskbar is moved off it.
                         if (bounds.Contains(upperLeft))
                         {
                             if (!bounds.Contains(upperRight))
@@ -174,13 +173,13 @@ namespace Designer.Common
                         }
                         else
                         {
-                            // When no corner lies on the cursor's screen, the corners are rebuilt
-                            // as if the dialog's top-left were at the cursor, and those corners
-                            // decide which edges to clamp.
+                            // When no corner lies on the cursor's screen, the dialog is moved to
+                            // the cursor, and its corners there decide which edges to clamp.
                             upperLeft = cursorPos;
                             upperRight = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y);
                             lowerLeft = new Point(cursorPos.X, cursorPos.Y + dlgRect.Height);
                             lowerRight = new Point(cursorPos.X + dlgRect.Width, cursorPos.Y + dlgRect.Height);
+                            adjustLocation.Location = cursorPos;
 
                             if (bounds.Contains(upperLeft))
                             {
@@ -226,8 +225,7 @@ namespace Designer.Common
                                     adjustLocation.Y = workingArea.Top;
                                 }
                             }
-                            // The first screen holding the cursor always ends the search, even
-                            // when no corner matched and nothing moved.
+                            // The first screen holding the cursor always ends the search.
                             break;
                         }
                     }
