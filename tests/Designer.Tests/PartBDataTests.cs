@@ -132,5 +132,29 @@ namespace Designer.Tests
             Assert.Equal(0, image.GetPixel(0, 0).A);
             Assert.Same(fallback, SvgReaderInstance.instance().FromSVG("no_such_image", fallback, 40, 30));
         }
+
+        [Fact]
+        public void DefinitionDecimalsReadTheSameWhereTheDecimalMarkIsAComma()
+        {
+            // The shipped zone definition with a decimal font size and width, read on a German system.
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Zone-" + System.Guid.NewGuid().ToString("N") + ".xml");
+            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(DesignerDirectory.DesignerDiscDirPath + "/Object/Zone/Zone.xml")
+                .Replace("<FontSize>9</FontSize>", "<FontSize>8.5</FontSize>").Replace("<Width>180</Width>", "<Width>180.5</Width>"));
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                DBZone zone = new DBZone(path, DesignerDatabaseInstance.instance());
+
+                Assert.True(zone.Build());
+                Assert.Equal(8.5f, zone.FontSize);
+                Assert.Equal(180.5f, zone.Width);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.IO.File.Delete(path);
+            }
+        }
     }
 }
