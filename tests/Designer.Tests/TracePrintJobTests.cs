@@ -130,5 +130,52 @@ namespace Designer.Tests
             Assert.Contains(Enumerable.Range(0, preview.Width / 4).SelectMany(x => Enumerable.Range(0, preview.Height / 4).Select(y => preview.GetPixel(x * 4, y * 4))),
                 c => c.ToArgb() == background.ToArgb());
         }
+
+        [Fact]
+        public void TurningThePageKeepsTheMarginsTheBoxesShow()
+        {
+            string[] boxes = { "tb_marginleft", "tb_marginright", "tb_margintop", "tb_marginbottom" };
+            var marginOfText = new Dictionary<string, int>();
+            var shown = new List<KeyValuePair<string, int>>();
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.OfType<Dialog.Print.PrintSetupDialog>().FirstOrDefault(f => f.Visible);
+                if (dialog == null)
+                {
+                    if (++ticks == 100)
+                    {
+                        timer.Stop();
+                        System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().Close();
+                    }
+                    return;
+                }
+                timer.Stop();
+                Func<string, Control> control = name => (Control)typeof(Dialog.Print.PrintSetupDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                System.Drawing.Printing.Margins margins = dialog.Document.DefaultPageSettings.Margins;
+                Func<int[]> sides = () => new[] { margins.Left, margins.Right, margins.Top, margins.Bottom };
+                // A different margin on each side, typed into its box.
+                for (int i = 0; i < boxes.Length; i++)
+                {
+                    control(boxes[i]).Text = (i + 1).ToString();
+                    marginOfText[control(boxes[i]).Text] = sides()[i];
+                }
+                RadioButton landscape = (RadioButton)control("rb_landscape");
+                (landscape.Checked ? (RadioButton)control("rb_portrait") : landscape).Checked = true;
+                for (int i = 0; i < boxes.Length; i++)
+                {
+                    shown.Add(new KeyValuePair<string, int>(control(boxes[i]).Text, sides()[i]));
+                }
+                dialog.Close();
+            };
+            timer.Start();
+            Field<ToolStripMenuItem>(m_started.MainWindow, "printToolStripMenuItem").PerformClick();
+
+            // Each box shows a margin that moved with the page, and the document prints with it.
+            Assert.Equal(boxes.Length, shown.Count);
+            Assert.NotEqual("1", shown[0].Key);
+            Assert.All(shown, box => Assert.Equal(marginOfText[box.Key], box.Value));
+        }
     }
 }
