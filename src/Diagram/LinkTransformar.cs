@@ -111,6 +111,7 @@ namespace Designer.Diagram {
                 WriteAttrVal(ATTR_LINK_ROUTING, (int)link.LinkRouting);
             if (link.AvoidsNodes != def.AutoBlockAvoidance)             // リンク線の回避設定
                 WriteAttrVal(ATTR_LINK_AUTO_BLOCK_AVOIDANCE, link.AvoidsNodes);
+            WriteAttrVal(ATTR_MONITOR_PRMADDRS, string.Join(",", link.MonitorParameters));     // リンク先パラメーターアドレス
         }
 
         /// <summary>
