@@ -280,7 +280,7 @@ namespace Designer.Diagram
 				foreach (GoObject child in GetTypeMatchObjects(this, typeof(ComponentNode)))
 				{
 					var node = child as ComponentNode;
-					if (node != null)
+					if (node != null && node.Memories != null)
 						memories.AddRange(node.Memories);
 				}
 			}
