@@ -71,9 +71,8 @@ namespace Designer.Diagram
                 return;
             }
 
-            // The start port must allow linking both from and to. Either direction may be chosen
-            // below, so a port that fails one check starts no link.
-            if (dPort.CanLinkFrom() == false || dPort.CanLinkTo() == false)
+            // The start port must allow linking from or to it; the direction is chosen below.
+            if (dPort.CanLinkFrom() == false && dPort.CanLinkTo() == false)
             {
                 return;
             }
