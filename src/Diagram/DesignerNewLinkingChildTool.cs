@@ -429,7 +429,7 @@ namespace Designer.Diagram
             }
             else
             {
-                objs = this.View.PickObjectsInRectangle(true, true, rf, GoPickInRectangleStyle.SelectableOnlyContained, new GoCollection(), this.View.MaximumSelectionCount);
+                objs = this.View.PickObjectsInRectangle(true, true, rf, GoPickInRectangleStyle.SelectableOnlyIntersectsBounds, new GoCollection(), this.View.MaximumSelectionCount);
             }
 
             // The primary end port's own node is left out here, because getPortFromSameNode has
