@@ -203,7 +203,7 @@ namespace Designer.Diagram
                 childLinkTool.DoCancelMouse();
             }
 
-            Stop();
+            StopTool();
         }
 
         /// <summary>
