@@ -257,7 +257,7 @@ namespace Designer.UI
             {
                 tool.DoCancelMouse();
             }
-            this.Stop();
+            this.StopTool();
         }
         #endregion
 
