@@ -133,10 +133,11 @@ namespace Designer.Diagram
             DesignerContextMenu menu = null;
             // This walk stops at the first parent that is a DesignerContextMenu. The paste goes to
             // the point where the menu opened, converted to document coordinates.
-            while (null != ms.GetCurrentParent())
+            while (null != ms && null != ms.GetCurrentParent())
             {
                 menu = ms.GetCurrentParent() as DesignerContextMenu;
                 if (null != menu) { break; }
+                ms = ms.OwnerItem as ToolStripMenuItem;
             }
 
             if (null != menu)
