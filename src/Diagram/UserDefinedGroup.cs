@@ -649,11 +649,12 @@ namespace Designer.Diagram {
       }
 
       DesignerContextMenu parent = null;
-      while (null != item.GetCurrentParent()) {
+      while (null != item && null != item.GetCurrentParent()) {
         parent = item.GetCurrentParent() as DesignerContextMenu;
         if (null != parent) {
           break;
         }
+        item = item.OwnerItem as ToolStripMenuItem;
       }
       if (null != parent) {
         // The menu's screen position is converted to document coordinates, so pasting lands where
