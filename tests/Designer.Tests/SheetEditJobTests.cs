@@ -108,5 +108,26 @@ namespace Designer.Tests
             Settle();
             Assert.Equal(2, Nodes<ProcessorComponentNode>(dme).Count);
         }
+
+        [Fact]
+        public void UndoOfADanteDeviceRenameGivesTheHostsDanteRecordTheOldLabelBack()
+        {
+            Program.Started started = Start();
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            Drop(Host(started), project, "DanteDevice", new System.Drawing.Point(100, 100));
+            Assert.True(Until(() => Nodes<DanteDeviceNode>(project).Count == 1));
+            Settle();
+            DanteDeviceNode dante = Nodes<DanteDeviceNode>(project)[0];
+            string label = dante.DanteLabel;
+            project.Selection.Select(dante);
+
+            Assert.True(Send(started, "designer_dante_device_label", project.UniqueID, new Dictionary<string, object> { { "object_label", "Stage" } }));
+            Assert.Equal("Stage", dante.DanteLabel);
+            Assert.True(Send(started, "designer_sheet_undo", project.UniqueID));
+            Assert.True(Until(() => dante.DanteLabel == label));
+
+            Dictionary<string, object> record = Host(started).Store.All("dante_external_device").Single(r => r["extdev_uniq_id"].ToString() == dante.DeviceUID);
+            Assert.Equal(label, record["extdev_label"].ToString());
+        }
     }
 }
