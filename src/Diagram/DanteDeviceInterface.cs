@@ -556,13 +556,12 @@ namespace Designer.Diagram
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param.Add("deviceGUID", Device.DeviceUID);
 
-                // The request's result goes into result, but the method returns true after sending
-                // either way.
+                // The request's result goes into result and is returned.
                 result = ConnectorInterface.request(Common.GuidCreator.NewGuid(),
                                                              "setData_prm_val",
                                                              param, labels);
             }
-            return true;
+            return result;
         }
     }
 }
