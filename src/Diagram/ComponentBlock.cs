@@ -1746,7 +1746,7 @@ namespace Designer.Diagram
             this.Changed((int)ComponentBlockSubHint.ObjectType, 0, oldName, RectangleF.Empty, 0, newName, RectangleF.Empty);
 
             var key = new Dictionary<string, object>();
-            if (this.GetNotifyKey(ref key))
+            if (notify && this.GetNotifyKey(ref key))
             {
                 var valNew = new Dictionary<string, object>();
                 valNew.Add("object_form_name", newType.ObjectFormName);

@@ -855,7 +855,7 @@ namespace Designer.Diagram
 
 			// Notify Connector
 			Dictionary<String, Object> notifyKey = new Dictionary<String, Object>();
-			if (GetNotifyKey(ref notifyKey))
+			if (notify && GetNotifyKey(ref notifyKey))
 			{
 				Dictionary<String, Object> valObjectTypeInfo = new Dictionary<String, Object>();
 				valObjectTypeInfo.Add("object_form_name", info.ObjectFormName);
