@@ -113,10 +113,11 @@ namespace Designer.UI
             link.Info.SetBackColor(ColorAttr(ATTR_KEY_COLOR, new System.Drawing.Color()));
             
             FontConverter fontCvt = new FontConverter();
-            // A missing font attribute passes null to the converter, so the font comes from
-            // whatever the converter returns for null.
-            System.Drawing.Font font = fontCvt.ConvertFromInvariantString(StringAttr(ATTR_KEY_FONT, null)) as System.Drawing.Font;
-            link.Info.SetFont(font);           
+            // With no font attribute the link keeps the font it was given; otherwise SetFont
+            // receives whatever the converter returns.
+            string fontText = StringAttr(ATTR_KEY_FONT, null);
+            if (fontText != null)
+                link.Info.SetFont(fontCvt.ConvertFromInvariantString(fontText) as System.Drawing.Font);           
            
             // Enums are stored as their integer values, so reordering Alignment, LineRouting or
             // GoStrokeStyle members changes how saved files read back.
