@@ -395,10 +395,9 @@ namespace Designer.Diagram
                 return false;
             }
 
-            // Width and height must parse as whole numbers; fractional or non-numeric text makes
-            // int.Parse throw.
-            SizeF size = new SizeF((float)(int.Parse(parameter["width"].ToString())),
-                (float)(int.Parse(parameter["height"].ToString())));
+            // Width and height may be fractional; non-numeric text makes float.Parse throw.
+            SizeF size = new SizeF(float.Parse(parameter["width"].ToString()),
+                float.Parse(parameter["height"].ToString()));
 
             this.Size = size;
 
@@ -447,12 +446,12 @@ namespace Designer.Diagram
 
             if (parameter.ContainsKey("x"))
             {
-                newLocation.X = (float)(int.Parse(parameter["x"].ToString()));
+                newLocation.X = float.Parse(parameter["x"].ToString());
             }
 
             if (parameter.ContainsKey("y"))
             {
-                newLocation.Y = (float)(int.Parse(parameter["y"].ToString()));
+                newLocation.Y = float.Parse(parameter["y"].ToString());
             }
 
             // シートからはみ出さないように座標を調整

@@ -244,12 +244,12 @@ namespace Designer.Diagram
 
             if (val.ContainsKey("height"))
             {
-                newsz.Height = int.Parse(val["height"].ToString());
+                newsz.Height = float.Parse(val["height"].ToString());
             }
 
             if (val.ContainsKey("width"))
             {
-                newsz.Width = int.Parse(val["width"].ToString());
+                newsz.Width = float.Parse(val["width"].ToString());
             }
 
             if (newsz.Equals(origsz) == false)
@@ -271,12 +271,12 @@ namespace Designer.Diagram
 
             if (val.ContainsKey("x"))
             {
-                newloc.X = int.Parse(val["x"].ToString());
+                newloc.X = float.Parse(val["x"].ToString());
             }
 
             if (val.ContainsKey("y"))
             {
-                newloc.Y = int.Parse(val["y"].ToString());
+                newloc.Y = float.Parse(val["y"].ToString());
             }
 
             if (newloc.X < view.DocumentTopLeft.X)

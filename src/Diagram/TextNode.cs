@@ -477,8 +477,8 @@ namespace Designer.Diagram {
         }
 
         /// <summary>
-        /// Only the first dictionary is read, and absent keys keep the current value. Values must
-        /// be integer strings: int.Parse throws on input like "10.5". Nothing records an undo entry
+        /// Only the first dictionary is read, and absent keys keep the current value. Values may
+        /// be fractional, such as "10.5". Nothing records an undo entry
         /// and notify is not used here. The method returns false when the size is unchanged.
         /// </summary>
         public virtual bool SetSize(List<Dictionary<string, object>> vals, bool notify, GoView view) {
@@ -490,10 +490,10 @@ namespace Designer.Diagram {
             SizeF orgSize = Size;
             SizeF newSize = Size;
             if (val.ContainsKey("height")) {
-                newSize.Height = int.Parse(val["height"].ToString());
+                newSize.Height = float.Parse(val["height"].ToString());
             }
             if (val.ContainsKey("width")) {
-                newSize.Width = int.Parse(val["width"].ToString());
+                newSize.Width = float.Parse(val["width"].ToString());
             }
             if (!newSize.Equals(orgSize)) {
                 Background.Size = newSize;
@@ -514,10 +514,10 @@ namespace Designer.Diagram {
             PointF newLoc = Location;
 
             if (val.ContainsKey("x")) {
-                newLoc.X = int.Parse(val["x"].ToString());
+                newLoc.X = float.Parse(val["x"].ToString());
             }
             if (val.ContainsKey("y")) {
-                newLoc.Y = int.Parse(val["y"].ToString());
+                newLoc.Y = float.Parse(val["y"].ToString());
             }
             // This is the same document clamp as DoMove, applied before the equality test so that
             // a request clamped back to the current spot returns false.
