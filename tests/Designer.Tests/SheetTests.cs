@@ -187,5 +187,50 @@ namespace Designer.Tests
                 .Invoke(project, new object[] { new KeyEventArgs(Keys.Escape) });
             Assert.Equal("selecting", project.Mode);
         }
+        /// <summary>A line drawn with the line tool; it is left selected.</summary>
+        private static Line DrawLine(ViewManager viewManager, ProjectDrawView project)
+        {
+            SetMode(viewManager, project, "drawing_line");
+            Mouse(project, "OnMouseDown", MouseButtons.Left, new Point(40, 50));
+            Mouse(project, "OnMouseMove", MouseButtons.Left, new Point(200, 130));
+            Mouse(project, "OnMouseUp", MouseButtons.Left, new Point(200, 130));
+            return project.Document.OfType<Line>().Single();
+        }
+
+        private static bool SetLineInfo(ViewManager viewManager, ProjectDrawView project, Line line, string cmd, string name, object value)
+        {
+            return viewManager.SetObjectInfo(cmd,
+                new Dictionary<string, object> { { "sheet_uniq_id", project.UniqueID }, { "object_uniq_id", line.UniqueID } },
+                new List<Dictionary<string, object>> { new Dictionary<string, object> { { name, value } } });
+        }
+
+        [Fact]
+        public void LineTakesBackTheFractionalLocationItReported()
+        {
+            ViewManager viewManager = Start(out DesignerHost host);
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Line line = DrawLine(viewManager, project);
+
+            // The host's property panel sends the x the line reported (a float), moved by 10.5.
+            float x = line.Location.X + 10.5f;
+            Assert.True(SetLineInfo(viewManager, project, line, "designer_object_location", "x", x.ToString()));
+            Assert.Equal(x, line.Location.X);
+        }
+
+        [Fact]
+        public void UndoOfALineWidthChangePutsTheOldWidthBack()
+        {
+            ViewManager viewManager = Start(out DesignerHost host);
+            ProjectDrawView project = host.Frame.Sheets.OfType<ProjectDrawView>().Single();
+            Line line = DrawLine(viewManager, project);
+            float width = line.LineWidth;
+
+            Assert.True(SetLineInfo(viewManager, project, line, "designer_object_border_width", "object_border_width", (width + 4).ToString()));
+            Assert.Equal(width + 4, line.LineWidth);
+            project.Undo();
+            Assert.Equal(width, line.LineWidth);
+            project.Redo();
+            Assert.Equal(width + 4, line.LineWidth);
+        }
     }
 }
