@@ -155,5 +155,15 @@ namespace Designer.Tests
             Click("saveToolStripMenuItem");
             Assert.Contains("set cmd_RequestSaveToView {\"type\":0}", m_tap.Sent);
         }
+
+        [Fact]
+        public void ControlDraggingTheSelectionCopiesTheValuesToTheCopy()
+        {
+            m_view.Selection.Select(m_b);
+            m_view.CopySelection(m_view.Selection, new SizeF(100, 0), false);
+            Assert.True(Until(() => Nodes().Count == 3 && !Manager().IsExecuting()));
+            DiagramNode copy = Nodes().Single(n => n != m_a && n != m_b);
+            Assert.Contains(m_tap.Sent, s => s.StartsWith("set cmd_CptVals ") && s.Contains(copy.UID.ToString()));
+        }
     }
 }
