@@ -106,5 +106,26 @@ namespace Designer.Tests
             Field<ToolStripMenuItem>(started.MainWindow, "importStyleToolStripMenuItem").PerformClick();
             Assert.Equal(Color.Khaki.ToArgb(), gdb.Sheet.BackgroundColor.ToArgb());
         }
+
+        [Fact]
+        public void AFractionalGridSavedInTheStyleComesBackAtTheNextStart()
+        {
+            Restart();
+            GlobalDatabase gdb = GlobalDatabaseInstance.instance();
+            SizeF before = gdb.Sheet.Grid;
+            try
+            {
+                gdb.Sheet.Grid = new SizeF(12.5f, 7.5f);
+                Assert.True(gdb.StyleSave(gdb.Application.StylePath));
+                gdb.Sheet.Grid = before;
+
+                Restart();
+                Assert.Equal(new SizeF(12.5f, 7.5f), GlobalDatabaseInstance.instance().Sheet.Grid);
+            }
+            finally
+            {
+                gdb.Sheet.Grid = before;
+            }
+        }
     }
 }
