@@ -717,9 +717,7 @@ namespace Designer.Sequence
 
 				if (ret)
 				{
-					// After the request is sent, the flow moves straight on to connections, and
-					// WAIT_SET_PRMS is not entered from here.
-					ret = NextState(SEQ_STATE.SEQ_STATE_ADD_COMPONENT_CONNECTS);
+					ret = NextState(SEQ_STATE.SEQ_STATE_WAIT_SET_PRMS);
 				}
 			}
 			else
