@@ -92,7 +92,10 @@ namespace Designer.Sequence
 
 					DiagramDoc controllerview = LocalDB.GetControllerDiagramDoc(uid);
 
-					controllerview.FinishTransaction("");
+					if (controllerview != null)
+					{
+						controllerview.FinishTransaction("");
+					}
 				}
 			}
 
