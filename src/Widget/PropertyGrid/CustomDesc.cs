@@ -17,8 +17,8 @@ namespace Designer.Widget.PropertyGrid
 
         private PropertyDescriptor m_innerDesc;
         /// <summary>
-        /// Starts false and is never taken from the wrapped descriptor, so a wrapped read-only
-        /// property shows as editable until setReadOnly is set.
+        /// Starts false; a property that is read-only underneath shows as read-only whatever
+        /// setReadOnly sets.
         /// </summary>
         private bool               m_readOnly;
         private bool m_isEditByDialog;
@@ -97,7 +97,7 @@ namespace Designer.Widget.PropertyGrid
         }
         public override bool IsReadOnly
         {
-            get { return m_readOnly; }
+            get { return m_readOnly || m_innerDesc.IsReadOnly; }
         }
         public bool setReadOnly
         {
