@@ -148,5 +148,16 @@ namespace Designer.Tests
                 .Invoke(grid, new object[] { new PropertyValueChangedEventArgs(opacity, (byte)255) });
             Assert.Equal(100, m_a.Info.BackColor.A);
         }
+
+        [Fact]
+        public void MovingTheMouseWithATextStampFollowsTheMouse()
+        {
+            ComponentPanel components = Field<ComponentPanel>(m_started.MainWindow, "m_componentPanel");
+            Assert.True((bool)typeof(ComponentPanel).GetMethod("StartStamp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(components, new object[] { "Text" }));
+            Mouse(m_view, "OnMouseMove", new PointF(400, 300));
+            GoObject preview = Field<ClickCreateTool>(m_view, "m_clickCreateTool").Prototype;
+            Assert.IsType<DiagramTextNode>(preview);
+            Assert.Equal(new PointF(400, 300), preview.Location);
+        }
     }
 }
