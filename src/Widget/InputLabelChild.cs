@@ -46,8 +46,7 @@ namespace Designer.Widget
 			}
 			else if (e.KeyCode == Keys.Escape)
 			{
-				// Escape only hides the box; the resulting focus loss still commits the current
-				// text through OnLostFocus.
+				// Escape only hides the box; the focus loss of a hidden box commits nothing.
 				this.Visible = false;
 			}
 
@@ -71,7 +70,11 @@ namespace Designer.Widget
 
 		protected override void OnLostFocus(EventArgs e)
 		{
-			this.Input(this.Text);
+			// Only a shown box commits; one hidden by Escape or disposed does not.
+			if (this.Visible && this.Input != null)
+			{
+				this.Input(this.Text);
+			}
 
 			base.OnLostFocus(e);
 		}
