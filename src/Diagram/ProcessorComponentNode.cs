@@ -1779,8 +1779,7 @@ namespace Designer.Diagram
                 result = ConnectorInterface.request(GuidCreator.NewGuid(), "setData_prm_val", key, curLabelVals);
             }
 
-            // This returns true even when the request fails.
-            return true;
+            return result;
         } //SetPortLabels()
 
         public bool SetPortLabelFromGetPrm(string addr, string label)
