@@ -296,9 +296,9 @@ namespace Designer.Diagram
           newPrmSet.ContainsKey("label"))
         {
           string prmSetUID = UuidMaker.ByteToString(newPrmSet["d:prmSetBundle"] as byte[]);
-          // Dictionary.Add throws if this UID is already stored; ReplyGetDataParameterSet uses an
-          // upsert for the same data instead.
-          PrmSets.Add(prmSetUID, newPrmSet);
+          // A UID already stored is overwritten, as ReplyGetDataParameterSet does for the same
+          // data.
+          PrmSets[prmSetUID] = newPrmSet;
 
           View.OnUpdateParamterSet(prmSetUID);
 
