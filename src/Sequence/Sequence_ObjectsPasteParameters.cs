@@ -288,7 +288,8 @@ namespace Designer.Sequence
             // (表示シート側からみた)ペースト可否判定
             foreach (var obj in view.Selection)
             {
-                if (obj is Diagram.ComponentNode)
+                // Memories is null for a component with no database entry, which takes no values.
+                if (obj is Diagram.ComponentNode && (obj as Diagram.ComponentNode).Memories != null)
                 {
                     foreach (var memory in (obj as Diagram.ComponentNode).Memories)
                     {
