@@ -110,7 +110,7 @@ namespace Designer.Diagram
 		}
 	}
 
-	// ---- host protocol names of the project sheet's replies (ProjectDrawView.5.cs) ----
+	// ---- host protocol names of the project sheet's replies (ProjectDrawView.ReplyConfigAndGroup.cs) ----
 
 	static class CONNECTOR_STATUS
 	{
