@@ -18,7 +18,7 @@ namespace Designer.UI
     /// </summary>
     public class ComponentPanel : UserControl
     {
-        // Names the view takes besides the category display names (DiagramView.7.cs,
+        // Names the view takes besides the category display names (DiagramView.SoundFlowAndSelection.cs,
         // DROP_ACCEPTABLE_NAME_LIST). The slot in/out categories are placed together as SLOT.
         private const string NAME_TEXT = "Text";
         private const string NAME_USER_BLOCK = "User Defined Block";
