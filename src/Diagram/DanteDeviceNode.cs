@@ -115,9 +115,9 @@ namespace Designer.Diagram
 
             if (false == Loading)
             {
-                foreach (var foo in CreateInterfaces())
+                foreach (var inf in CreateInterfaces())
                 {
-                    Add(foo);
+                    Add(inf);
                 }
             }
 
@@ -159,9 +159,9 @@ namespace Designer.Diagram
             if (null == Document)
                 return false;
 
-            foreach (var foo in GetTypeMatchObjects(this, typeof(DanteDeviceInterface)))
+            foreach (var obj in GetTypeMatchObjects(this, typeof(DanteDeviceInterface)))
             {
-                var i = foo as DanteDeviceInterface;
+                var i = obj as DanteDeviceInterface;
                 if (null != i)
                 {
                     i.Location = new PointF(Icon.Location.X + i.OffsetLocation.X, Icon.Location.Y + i.OffsetLocation.Y);
@@ -332,15 +332,15 @@ namespace Designer.Diagram
 
         public virtual DeviceStatusRectangle CreateStatusRect()
         {
-            var foo = new DeviceStatusRectangle { };
+            var statusRect = new DeviceStatusRectangle { };
 
             DBDanteDevice dbInfo = DatabaseInfo as DBDanteDevice;
             if (null != dbInfo)
             {
-                foo.Size = new SizeF(dbInfo.Width, dbInfo.Height);
+                statusRect.Size = new SizeF(dbInfo.Width, dbInfo.Height);
             }
 
-            return foo;
+            return statusRect;
         }
 
 
@@ -352,13 +352,13 @@ namespace Designer.Diagram
         /// </summary>
         protected virtual List<DanteDeviceInterface> CreateInterfaces()
         {
-            var foo = new List<DanteDeviceInterface>();
+            var interfaces = new List<DanteDeviceInterface>();
             
             DBDanteDevice dbInfo = DatabaseInfo as DBDanteDevice;
-            if (null == dbInfo) return foo;
+            if (null == dbInfo) return interfaces;
 
             DeviceTypeInfo devCategory = dbInfo.GetDeviceTypeInfo(DeviceTypeName);
-            if (null == devCategory) return foo;
+            if (null == devCategory) return interfaces;
 
             foreach (var objType in dbInfo.InterfaceInfoList)
             {
@@ -384,13 +384,13 @@ namespace Designer.Diagram
                         {
                             inf.Initialize(GuidCreator.NewGuid());
                             inf.OffsetLocation = new PointF(objType.OffsetX, objType.OffsetY);
-                            foo.Add(inf);
+                            interfaces.Add(inf);
                         }
                     }
                 }
             }
 
-            return foo;
+            return interfaces;
         }
 
         public override void LayoutChildren(GoObject childchanged)
@@ -433,9 +433,9 @@ namespace Designer.Diagram
             if (false == Collapsible) return;
             if (true == IsExpanded) return;
 
-            foreach (var foo in GetTypeMatchObjects(this, typeof(DesignerNode)))
+            foreach (var obj in GetTypeMatchObjects(this, typeof(DesignerNode)))
             {
-                var node = foo as DesignerNode;
+                var node = obj as DesignerNode;
                 if (null != node)
                 {
                     for (int i = 0; i < node.LeftPortsCount; ++i)
@@ -482,9 +482,9 @@ namespace Designer.Diagram
             if (null == Document)
                 return;
 
-            foreach (var foo in GetTypeMatchObjects(this, typeof(DanteDeviceInterface)))
+            foreach (var obj in GetTypeMatchObjects(this, typeof(DanteDeviceInterface)))
             {
-                var i = foo as DanteDeviceInterface;
+                var i = obj as DanteDeviceInterface;
                 if (null != i)
                 {
                     i.LayoutChildren(null);
@@ -830,10 +830,10 @@ namespace Designer.Diagram
                 Dictionary<string, object> key = new Dictionary<string, object>();
                 if (GetNotifyKey(ref key))
                 {
-                    Dictionary<string, object> foo = new Dictionary<string, object>();
-                    foo.Add("object_label", actLabel);
+                    Dictionary<string, object> changeVal = new Dictionary<string, object>();
+                    changeVal.Add("object_label", actLabel);
                     List<Dictionary<string, object>> vs = new List<Dictionary<string, object>>();
-                    vs.Add(foo);
+                    vs.Add(changeVal);
                     ConnectorInterface.notify("designer_notify_set_dante_device_label", key, vs);
                 }
             }
@@ -896,11 +896,11 @@ namespace Designer.Diagram
                 Dictionary<string, object> key = new Dictionary<string, object>();
                 if (GetNotifyKey(ref key))
                 {
-                    Dictionary<string, object> foo = new Dictionary<string, object>();
-                    foo.Add("object_type_name", actTypeName);
-                    foo.Add("object_form_name", typeInfo.Form);
+                    Dictionary<string, object> changeVal = new Dictionary<string, object>();
+                    changeVal.Add("object_type_name", actTypeName);
+                    changeVal.Add("object_form_name", typeInfo.Form);
                     List<Dictionary<string, object>> vs = new List<Dictionary<string, object>>();
-                    vs.Add(foo);
+                    vs.Add(changeVal);
                     ConnectorInterface.notify("designer_notify_set_dante_device_form", key, vs);
                 }
             }
@@ -935,13 +935,13 @@ namespace Designer.Diagram
                                     0, newFont, RectangleF.Empty);
 
                 List<Dictionary<string, object>> vs = new List<Dictionary<string, object>>();
-                Dictionary<string, object> foo = new Dictionary<string, object>();
-                bool setVal = GetFontValue(ref foo);
+                Dictionary<string, object> changeVal = new Dictionary<string, object>();
+                bool setVal = GetFontValue(ref changeVal);
                 if (notify)
                 {
                     if (setVal)
                     {
-                        vs.Add(foo);
+                        vs.Add(changeVal);
                         Dictionary<string, object> key = new Dictionary<string, object>();
                         if (GetNotifyKey(ref key))
                         {
@@ -982,11 +982,11 @@ namespace Designer.Diagram
 
                 List<Dictionary<string, object>> vs = new List<Dictionary<string, object>>();
 
-                Dictionary<string, object> foo = new Dictionary<string, object>();
-                foo.Add("object_font_color", DesignerColor.SimpleString(newFontClr));
+                Dictionary<string, object> changeVal = new Dictionary<string, object>();
+                changeVal.Add("object_font_color", DesignerColor.SimpleString(newFontClr));
                 if (notify)
                 {
-                    vs.Add(foo);
+                    vs.Add(changeVal);
                     Dictionary<string, object> key = new Dictionary<string, object>();
                     if (GetNotifyKey(ref key))
                     {
@@ -1049,11 +1049,11 @@ namespace Designer.Diagram
         public List<DesignerNode> GetInternalNodes()
         {
             var list = new List<DesignerNode>();
-            foreach (var foo in this)
+            foreach (var obj in this)
             {
-                if (foo is DanteDeviceInterface)
+                if (obj is DanteDeviceInterface)
                 {
-                    list.Add(foo as DanteDeviceInterface);
+                    list.Add(obj as DanteDeviceInterface);
                 }
             }
             return list;
@@ -1073,9 +1073,9 @@ namespace Designer.Diagram
             var internals = GetInternalNodes();
             if (null == internals) return null;
 
-            foreach (var foo in internals)
+            foreach (var node in internals)
             {
-                var inf = foo as DanteDeviceInterface;
+                var inf = node as DanteDeviceInterface;
                 if(null != inf)
                 {
                     if (inf.ObjectTypeName.Contains("DanteIn") && 0 != inf.LeftPortsCount)
@@ -1097,9 +1097,9 @@ namespace Designer.Diagram
             var internals = GetInternalNodes();
             if (null == internals) return null;
 
-            foreach (var foo in internals)
+            foreach (var node in internals)
             {
-                var inf = foo as DanteDeviceInterface;
+                var inf = node as DanteDeviceInterface;
                 if (null != inf)
                 {
                     if (inf.ObjectTypeName.Contains("DanteOut") && 0 != inf.RightPortsCount)
