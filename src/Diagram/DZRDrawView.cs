@@ -207,8 +207,8 @@ namespace Designer.Diagram
                 return false;
             }
 
-            int foo = 0;
-            if (!int.TryParse( val[ "prmValue" ].ToString() , out foo ))
+            int prmValue = 0;
+            if (!int.TryParse( val[ "prmValue" ].ToString() , out prmValue ))
             {
                 return false;
             }
@@ -218,7 +218,7 @@ namespace Designer.Diagram
                 IMonitorParameter cptObj = checkObj as IMonitorParameter;
                 if (cptObj != null && cptObj.MonitorParameters.Contains( addr ))
                 {
-                    bool visible = (foo == 0);
+                    bool visible = (prmValue == 0);
                     SetVisibleObject( checkObj , visible );
                     continue;
                 }

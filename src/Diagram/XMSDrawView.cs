@@ -156,8 +156,8 @@ namespace Designer.Diagram
 
         bool ChengedPrmValForVisibleObject(string addr, Dictionary<string, object> val)
         {
-            int visible = 0;
-            if (!int.TryParse(val["prmValue"].ToString(), out visible))
+            int prmValue = 0;
+            if (!int.TryParse(val["prmValue"].ToString(), out prmValue))
                 return false;
 
             foreach(GoObject obj in this.Document)
@@ -168,7 +168,7 @@ namespace Designer.Diagram
 
                 // A parameter value of 0 means visible, and any other number hides the object. A
                 // value that is not a number leaves everything unchanged.
-                bool visibleDeviceObj = visible == 0 ? true : false;
+                bool visibleDeviceObj = prmValue == 0 ? true : false;
                 SetVisibleObject(obj, visibleDeviceObj);
             }
 
