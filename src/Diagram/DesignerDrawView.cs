@@ -3212,9 +3212,9 @@ namespace Designer.Diagram
 				node.SetFromEndSegmentLengthStep( new List<Dictionary<string, object>>() { info }, true );
 				node.SetToEndSegmentLengthStep( new List<Dictionary<string, object>>() { info }, true );
 
-				for( int num1 = 0 ; num1 < node.TopPortsCount ; num1++ )
+				for( int i = 0 ; i < node.TopPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetTopPort( num1 );
+					DesignerPort port												= node.GetTopPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3228,9 +3228,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.BottomPortsCount ; num1++ )
+				for( int i = 0 ; i < node.BottomPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetBottomPort( num1 );
+					DesignerPort port												= node.GetBottomPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3244,9 +3244,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.LeftPortsCount ; num1++ )
+				for( int i = 0 ; i < node.LeftPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetLeftPort( num1 );
+					DesignerPort port												= node.GetLeftPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3260,9 +3260,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.RightPortsCount ; num1++ )
+				for( int i = 0 ; i < node.RightPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetRightPort( num1 );
+					DesignerPort port												= node.GetRightPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3313,9 +3313,9 @@ namespace Designer.Diagram
 				node.SetFromEndSegmentLengthStep( new List<Dictionary<string, object>>() { info }, true );
 				node.SetToEndSegmentLengthStep( new List<Dictionary<string, object>>() { info }, true );
 
-				for( int num1 = 0 ; num1 < node.TopPortsCount ; num1++ )
+				for( int i = 0 ; i < node.TopPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetTopPort( num1 );
+					DesignerPort port												= node.GetTopPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3329,9 +3329,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.BottomPortsCount ; num1++ )
+				for( int i = 0 ; i < node.BottomPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetBottomPort( num1 );
+					DesignerPort port												= node.GetBottomPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3345,9 +3345,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.LeftPortsCount ; num1++ )
+				for( int i = 0 ; i < node.LeftPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetLeftPort( num1 );
+					DesignerPort port												= node.GetLeftPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3361,9 +3361,9 @@ namespace Designer.Diagram
 					}
 				}
 
-				for( int num1 = 0 ; num1 < node.RightPortsCount ; num1++ )
+				for( int i = 0 ; i < node.RightPortsCount ; i++ )
 				{
-					DesignerPort port												= node.GetRightPort( num1 );
+					DesignerPort port												= node.GetRightPort( i );
 					if( port == null )
 					{
 						continue;
@@ -3838,15 +3838,15 @@ namespace Designer.Diagram
 							link.Remove();
 						}
 
-						foreach( KeyValuePair< GoPort, GoPort > temp2 in linkPorts )
+						foreach( KeyValuePair< GoPort, GoPort > portPair in linkPorts )
 						{
 							// Each pair is stored as (transmitter port, old source port), so
 							// DoNewLink gets the old source first.
-							DoNewLink( temp2.Value, temp2.Key );
+							DoNewLink( portPair.Value, portPair.Key );
 						}
-						foreach( KeyValuePair< GoPort, GoPort > temp2 in new2OldPorts )
+						foreach( KeyValuePair< GoPort, GoPort > portPair in new2OldPorts )
 						{
-							DoNewLink( temp2.Value, temp2.Key );
+							DoNewLink( portPair.Value, portPair.Key );
 						}
 					}
 				}

@@ -785,11 +785,11 @@ namespace Designer.Diagram {
                                     zone.Initialize(zone_uid, zone_label);
 
                                     if (val.ContainsKey("cursor_point")) {
-                                        PointF temp = new PointF();
-                                        temp = DesignerPoint.SimpleStringParse(temp, val["cursor_point"].ToString());
-                                        zone.Location = FindPoint(temp);
+                                        PointF loc = new PointF();
+                                        loc = DesignerPoint.SimpleStringParse(loc, val["cursor_point"].ToString());
+                                        zone.Location = FindPoint(loc);
                                     } else {
-                                        PointF temp;
+                                        PointF loc;
                                         RectangleF rect = (RectangleF)DisplayRectangle;
                                         // If no zone has been placed yet in this view, the new
                                         // zone goes to the centre of the visible area. Otherwise
@@ -798,22 +798,22 @@ namespace Designer.Diagram {
                                         // height of 10 and a last point of (100, 200), the new
                                         // location is (100, 220).
                                         if (m_lastAddObjectPoint.IsEmpty) {
-                                            temp = GetCenterObjectPoint(new GoCollection { zone }, rect);
+                                            loc = GetCenterObjectPoint(new GoCollection { zone }, rect);
                                         } else {
 
                                             // ゾーン追加時にオブジェクト同士が離れていると、過去に追加したゾーンが見えにくくなるため微弱に配置をずらして追加している
-                                            temp = new PointF(m_lastAddObjectPoint.X, m_lastAddObjectPoint.Y + (int)DNVAL.SHEET_GRID_SIZE.Height * 2);
+                                            loc = new PointF(m_lastAddObjectPoint.X, m_lastAddObjectPoint.Y + (int)DNVAL.SHEET_GRID_SIZE.Height * 2);
                                             // Only the top-right corner of the stacked position is
                                             // tested. If it falls outside the visible rectangle,
                                             // the zone is centred instead, so stacking never
                                             // pushes a zone off screen to the right or below.
-                                            PointF temp2 = new PointF(temp.X + zone.Width, temp.Y);
-                                            if (!rect.Contains(temp2)) {
-                                                temp = GetCenterObjectPoint(new GoCollection { zone }, rect);
+                                            PointF topRight = new PointF(loc.X + zone.Width, loc.Y);
+                                            if (!rect.Contains(topRight)) {
+                                                loc = GetCenterObjectPoint(new GoCollection { zone }, rect);
                                             }
 
                                         }
-                                        zone.Location = FindPoint(temp);
+                                        zone.Location = FindPoint(loc);
                                     }
                                     selZoneUID = zone_uid;
 
@@ -1030,14 +1030,14 @@ namespace Designer.Diagram {
                             // ゾーンアイテムの削除
                             if (val.ContainsKey("zone_uniq_id")) {
                                 string uid = val["zone_uniq_id"].ToString();
-                                List<Dictionary<string, object>> temp = null;
+                                List<Dictionary<string, object>> itemList = null;
                                 if (zoneItems.ContainsKey(uid)) {
-                                    temp = zoneItems[uid];
+                                    itemList = zoneItems[uid];
                                 } else {
-                                    temp = new List<Dictionary<string, object>>();
+                                    itemList = new List<Dictionary<string, object>>();
                                 }
-                                temp.Add(val);
-                                zoneItems[uid] = temp;
+                                itemList.Add(val);
+                                zoneItems[uid] = itemList;
                             }
                         } else if (val.ContainsKey("obj")) {
                             GoObject delObject = val["obj"] as GoObject;
@@ -1101,14 +1101,14 @@ namespace Designer.Diagram {
                     // プロジェクトから参照して機器を削除した場合、ゾーンアイテムのみ変更が発生する。
                     if (val.ContainsKey("zone_uniq_id")) {
                         string uid = val["zone_uniq_id"].ToString();
-                        List<Dictionary<string, object>> temp = null;
+                        List<Dictionary<string, object>> itemList = null;
                         if (zoneItems.ContainsKey(uid)) {
-                            temp = zoneItems[uid];
+                            itemList = zoneItems[uid];
                         } else {
-                            temp = new List<Dictionary<string, object>>();
+                            itemList = new List<Dictionary<string, object>>();
                         }
-                        temp.Add(val);
-                        zoneItems[uid] = temp;
+                        itemList.Add(val);
+                        zoneItems[uid] = itemList;
                     }
                 }
             }
@@ -1610,18 +1610,18 @@ namespace Designer.Diagram {
                 if(node != null) {
                     // 機器に変更の結果、ZoneDevice が生成/削除される場合があるが、通知時のUUIDが参照元/新規雑707に置いて一致しないため、
                     // 変更後の値取得をUIDユニークとせずに、現在の値を元に変更を行う。
-                    Dictionary<string, object> temp = new Dictionary<string, object>();
-                    temp.Add("obj", node);
-                    temp.Add("zone_uniq_id", node.ZoneUID);
-                    temp.Add("zone_label", val["zone_label"]);
-                    reqList.Add(temp);
+                    Dictionary<string, object> reqVal = new Dictionary<string, object>();
+                    reqVal.Add("obj", node);
+                    reqVal.Add("zone_uniq_id", node.ZoneUID);
+                    reqVal.Add("zone_label", val["zone_label"]);
+                    reqList.Add(reqVal);
 
                     // 処理正常終了後に、更新前の情報を制御開始/終了時の通知に渡すための情報を保持する
-                    Dictionary<string, object> temp2 = new Dictionary<string, object>();
-                    temp2.Add("obj", node);
-                    temp2.Add("zone_uniq_id", node.ZoneUID);
-                    temp2.Add("zone_label", node.TopLabel.Text);
-                    redoList.Add(temp2);
+                    Dictionary<string, object> redoVal = new Dictionary<string, object>();
+                    redoVal.Add("obj", node);
+                    redoVal.Add("zone_uniq_id", node.ZoneUID);
+                    redoVal.Add("zone_label", node.TopLabel.Text);
+                    redoList.Add(redoVal);
                 }
             }
 
@@ -1829,12 +1829,12 @@ namespace Designer.Diagram {
                     if (dic.ContainsKey(itm.Device.DeviceUID) == false) {
                         dic.Add(itm.Device.DeviceUID, new List<int> { itm.ChannelIndex });
                     } else {
-                        List<int> temp = dic[itm.Device.DeviceUID];
-                        if(temp != null) {
-                            if(temp.Contains(itm.ChannelIndex) == false) {
-                                temp.Add(itm.ChannelIndex);
+                        List<int> channels = dic[itm.Device.DeviceUID];
+                        if(channels != null) {
+                            if(channels.Contains(itm.ChannelIndex) == false) {
+                                channels.Add(itm.ChannelIndex);
                             }
-                            dic[itm.Device.DeviceUID] = temp;
+                            dic[itm.Device.DeviceUID] = channels;
                         }
                     }
                 }
@@ -2280,9 +2280,9 @@ namespace Designer.Diagram {
                             selectedDev.Add(objectUID);
                             zones.Add(zone, selectedDev);
                         } else {
-                            List<string> temp = zones[zone];
-                            if (temp.Contains(objectUID) == false) {
-                                temp.Add(objectUID);
+                            List<string> selectedDev = zones[zone];
+                            if (selectedDev.Contains(objectUID) == false) {
+                                selectedDev.Add(objectUID);
                             }
                         }
                     }
