@@ -1237,9 +1237,7 @@ namespace Designer.Core
             // directory.
             string appPath = System.Windows.Forms.Application.StartupPath;
 
-            string outputXmlPath = Path.Combine(appPath, "descriptor", "Cards.dev");
-
-            return outputXmlPath;
+            return Path.Combine(appPath, "descriptor", "Cards.dev");
         }
 
         /// <summary>
@@ -1250,9 +1248,7 @@ namespace Designer.Core
         {
             string appPath = System.Windows.Forms.Application.StartupPath;
 
-            string outputXmlPath = Path.Combine(appPath, "descriptor", "designer");
-
-            return outputXmlPath;
+            return Path.Combine(appPath, "descriptor", "designer");
         }
 
         /// <summary>

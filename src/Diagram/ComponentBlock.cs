@@ -624,9 +624,7 @@ namespace Designer.Diagram
         {
             if (this.Collapsible == false) { return null; }
 
-            var btn = new ComponentBlockCollapsibleButton();
-
-            return btn;
+            return new ComponentBlockCollapsibleButton();
         }
 
         protected override List<DesignerPort> CreateLeftPorts()

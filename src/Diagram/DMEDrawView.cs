@@ -377,9 +377,7 @@ namespace Designer.Diagram
 		/// <returns>created new tool bar.</returns>
 		public override DesignerToolBar CreateToolBar()
 		{
-			DMEToolBar tb = new DMEToolBar(this);
-
-			return tb;
+			return new DMEToolBar(this);
 		}
 
 		#endregion

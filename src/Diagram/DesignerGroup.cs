@@ -2094,9 +2094,7 @@ namespace Designer.Diagram {
       var size = GetMinimumIconSize();
 
       var bounds = this.GetBounds();
-      var ret = new SizeF(Math.Max(size.Width, bounds.Width), Math.Max(size.Height, bounds.Height));
-
-      return ret;
+      return new SizeF(Math.Max(size.Width, bounds.Width), Math.Max(size.Height, bounds.Height));
     }
 
     /// <summary>

@@ -981,8 +981,7 @@ namespace Designer.Diagram {
 				return null;
 			}
 
-			DesignerPort port = m_leftPorts[index];
-			return port;
+			return m_leftPorts[index];
 		}
 
 		/// <summary>
@@ -996,8 +995,7 @@ namespace Designer.Diagram {
 				return null;
 			}
 
-			DesignerPort port = m_topPorts[index];
-			return port;
+			return m_topPorts[index];
 		}
 
 		/// <summary>
@@ -1011,8 +1009,7 @@ namespace Designer.Diagram {
 				return null;
 			}
 
-			DesignerPort port = m_rightPorts[index];
-			return port;
+			return m_rightPorts[index];
 		}
 
 		/// <summary>
@@ -1026,8 +1023,7 @@ namespace Designer.Diagram {
 				return null;
 			}
 
-			DesignerPort port = m_bottomPorts[index];
-			return port;
+			return m_bottomPorts[index];
 		}
 
 		/// <summary>

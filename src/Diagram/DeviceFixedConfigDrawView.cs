@@ -704,9 +704,7 @@ namespace Designer.Diagram
         /// </summary>
         public bool CanCloseAllEditorWindows()
         {
-            bool ret = true;
-
-            return ret;
+            return true;
         }
         #endregion
 

@@ -705,9 +705,7 @@ namespace Designer.Diagram
         /// <returns>ステータス表示</returns>
         public virtual DeviceStatusIndicator CreateStatusIndicator()
         {
-            DeviceStatusIndicator indicator = new DeviceStatusIndicator();
-
-            return indicator;
+            return new DeviceStatusIndicator();
         }
 
         /// <summary>

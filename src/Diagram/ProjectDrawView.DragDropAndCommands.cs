@@ -259,8 +259,7 @@ namespace Designer.Diagram
 		#region Operation
 		public override bool CanPaste()
 		{
-			bool retB = base.CanPaste();
-			return retB;
+			return base.CanPaste();
 		}
 
 		public override bool CanPasteParameters()
@@ -394,8 +393,7 @@ namespace Designer.Diagram
 
 		public override bool CanProtectGroup()
 		{
-			var retB = false;
-			return retB;
+			return false;
 		}
 
 		/// <summary>

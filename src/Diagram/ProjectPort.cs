@@ -107,8 +107,7 @@ namespace Designer.Diagram
         public override bool CanLinkFrom() { return !IsAutoLink ? base.CanLinkFrom() : false; }
         public override string GetCursorName(GoView view)
         {
-            var ret = IsAutoLink ? "Default" : base.GetCursorName(view);
-            return ret;
+            return IsAutoLink ? "Default" : base.GetCursorName(view);
         }
 
         public override string GetDeviceUID()

@@ -167,8 +167,7 @@ namespace Designer.Diagram
         }
         private DesignerText CreateLinkLabel()
         {
-            LabelText textLabel = new LabelText();
-            return textLabel;
+            return new LabelText();
         }
 
         /// <summary>

@@ -2497,8 +2497,7 @@ namespace Designer.Diagram {
             y = y - objRect.Height / 2;
 
             // 新規に算出した位置をオブジェクトに適用する
-            var temp = new PointF(objPosX, y);
-            return temp;
+            return new PointF(objPosX, y);
         }
         #endregion
     }
