@@ -3202,8 +3202,8 @@ namespace Designer.Diagram
 			Dictionary<string, object> info										= new Dictionary<string, object>();
 			// Bundling sets both end-segment steps to zero and turns on node avoidance for every
 			// link on every side. This lets the router gather the wires.
-			info.Add( "object_input_wiring_step",   ( int )0 );
-			info.Add( "object_output_wiring_step",  ( int )0 );
+			info.Add( "object_input_wiring_step",   0 );
+			info.Add( "object_output_wiring_step",  0 );
 			foreach( IDesignerNode node in nodeList )
 			{
 				//--------

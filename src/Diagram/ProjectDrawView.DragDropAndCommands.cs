@@ -514,7 +514,7 @@ namespace Designer.Diagram
 			}
 			// The primary device's current state decides one value for every selected device: if
 			// the primary is muted, all are unmuted, and otherwise all are muted.
-			var newMute = (device.DeviceMute == true) ? (int)0 : (int)1;
+			var newMute = (device.DeviceMute == true) ? 0 : 1;
 			foreach (var o in this.Selection)
 			{
 				DeviceNode node = o as DeviceNode;

@@ -235,7 +235,7 @@ namespace Designer.Diagram
             if (vals == null) return false;
 
             //値情報が不正
-            if (vals.Count <= (int)0) return false;
+            if (vals.Count <= 0) return false;
             // Only the first map in vals is used, and it must hold "sheet_mode".
             Dictionary<string, object> val = vals.First();
             if (val.ContainsKey("sheet_mode") == false) return false;
