@@ -612,8 +612,8 @@ namespace Designer.Core
                 size = newSize.ToSize();
             }
 
-            var tmp = m_node.Icon.Size;
-            if (tmp.ToSize() == size)
+            var iconSize = m_node.Icon.Size;
+            if (iconSize.ToSize() == size)
                 return;
 
             // Undo対象とする
@@ -627,16 +627,16 @@ namespace Designer.Core
 
         public void SetSizeWidth(int width)
         {
-            Size tmp = m_node.Icon.Size.ToSize();
-            tmp.Width = width;
-            this.SetSize(tmp);
+            Size newSize = m_node.Icon.Size.ToSize();
+            newSize.Width = width;
+            this.SetSize(newSize);
         }
 
         public void SetSizeHeight(int height)
         {
-            Size tmp = m_node.Icon.Size.ToSize();
-            tmp.Height = height;
-            this.SetSize(tmp);
+            Size newSize = m_node.Icon.Size.ToSize();
+            newSize.Height = height;
+            this.SetSize(newSize);
         }
 
         [Category("Display")]

@@ -414,11 +414,11 @@ namespace Designer.Database
 							// Black is the fallback that SimpleStringParse receives when the text
 							// is neither hex nor a colour it recognises.
 							var tmpDefaultColor = Color.Black;
-							int tmp;
+							int dummy;
 							// The hex check strips "0x" because int.TryParse with HexNumber
 							// rejects the prefix. Only text that passes this check is sent to
 							// Convert.ToInt32, which accepts the prefix.
-							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out tmp))
+							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out dummy))
 							{
 								m_fontColor = Color.FromArgb(Convert.ToInt32(elem.InnerText, 16));
 							}
@@ -432,8 +432,8 @@ namespace Designer.Database
 						else if (elem.Name == TAG_BACK_COLOR)
 						{
 							var tmpDefaultColor = Color.Black;
-							int tmp;
-							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out tmp))
+							int dummy;
+							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out dummy))
 							{
 								m_backColor = Color.FromArgb(Convert.ToInt32(elem.InnerText, 16));
 							}
@@ -445,8 +445,8 @@ namespace Designer.Database
 						else if (elem.Name == TAG_FORE_COLOR)
 						{
 							var tmpDefaultColor = Color.Black;
-							int tmp;
-							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out tmp))
+							int dummy;
+							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out dummy))
 							{
 								m_foreColor = Color.FromArgb(Convert.ToInt32(elem.InnerText, 16));
 							}
@@ -458,8 +458,8 @@ namespace Designer.Database
 						else if (elem.Name == TAG_BORDER_COLOR)
 						{
 							var tmpDefaultColor = Color.Black;
-							int tmp;
-							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out tmp))
+							int dummy;
+							if (int.TryParse(elem.InnerText.Replace("0x", ""), NumberStyles.HexNumber, null, out dummy))
 							{
 								m_borderColor = Color.FromArgb(Convert.ToInt32(elem.InnerText, 16));
 							}

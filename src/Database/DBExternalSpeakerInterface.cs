@@ -509,11 +509,11 @@ namespace Designer.Database
                     // Entries kept by LoadStyle's else branch are written back unchanged after the
                     // known tags. Each key must be a valid XML element name, or CreateElement
                     // throws and the save returns false.
-                    XmlElement tmp = styleDocument.CreateElement(kvp.Key);
-                    if (tmp == null)
+                    XmlElement elm = styleDocument.CreateElement(kvp.Key);
+                    if (elm == null)
                         return false;
-                    tmp.InnerText = kvp.Value;
-                    styleRoot.AppendChild(tmp);
+                    elm.InnerText = kvp.Value;
+                    styleRoot.AppendChild(elm);
                 }
 
                 // The root is attached only after all children are built. A failure part way
@@ -591,11 +591,11 @@ namespace Designer.Database
                             // S37k converts colors to editable. If this file has been edited to be editable, it will be in
                             // Web colors format instead of R, G, B format
                             Color black = Color.Black;
-                            int tmp;
+                            int dummy;
                             // This is a test parse only, with every "0x" removed from the text. If
                             // it succeeds, the original text is converted, which keeps the prefix.
                             // Eight digits such as "FF00FF00" also pass as a negative int.
-                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out tmp))
+                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out dummy))
                                 m_fontColor = Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                             else
                             {
@@ -609,8 +609,8 @@ namespace Designer.Database
                             // S37k converts colors to editable. If this file has been edited to be editable, it will be in
                             // Web colors format instead of R, G, B format
                             Color black = Color.Black;
-                            int tmp;
-                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out tmp))
+                            int dummy;
+                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out dummy))
                                 m_backColor = Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                             else
                             {
@@ -622,8 +622,8 @@ namespace Designer.Database
                             // S37k converts colors to editable. If this file has been edited to be editable, it will be in
                             // Web colors format instead of R, G, B format
                             Color black = Color.Black;
-                            int tmp;
-                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out tmp))
+                            int dummy;
+                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out dummy))
                                 m_foreColor = Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                             else
                             {
@@ -635,8 +635,8 @@ namespace Designer.Database
                             // S37k converts colors to editable. If this file has been edited to be editable, it will be in
                             // Web colors format instead of R, G, B format
                             Color black = Color.Black;
-                            int tmp;
-                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out tmp))
+                            int dummy;
+                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out dummy))
                                 m_borderColor = Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                             else
                             {

@@ -240,11 +240,11 @@ namespace Designer.Database
                 {
                     // Unknown entries read by LoadStyle are written back as is. An invalid element
                     // name throws, and the save returns false.
-                    XmlElement tmp = styleDocument.CreateElement(kvp.Key);
-                    if (tmp == null)
+                    XmlElement elm = styleDocument.CreateElement(kvp.Key);
+                    if (elm == null)
                         return false;
-                    tmp.InnerText = kvp.Value;
-                    styleRoot.AppendChild(tmp);
+                    elm.InnerText = kvp.Value;
+                    styleRoot.AppendChild(elm);
                 }
 
                 styleDocument.AppendChild(styleRoot);
@@ -317,10 +317,10 @@ namespace Designer.Database
                             // S37k converts colors to editable. If this file has been edited to be editable, it will be in
                             // Web colors format instead of R, G, B format
                             Color black = Color.Black;
-                            int tmp;
+                            int dummy;
                             // Test parse with "0x" removed. The conversion below uses the original
                             // text, and Convert.ToInt32 with base 16 accepts the prefix.
-                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out tmp))
+                            if (int.TryParse(element.InnerText.Replace("0x", string.Empty), NumberStyles.HexNumber, null, out dummy))
                                 m_borderColor = Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                             else
                             {

@@ -670,12 +670,12 @@ namespace Designer.Diagram {
           // Children of an inserted group are recorded as well, since they do not raise their own
           // insert hint.
           var objs = addedGroup.GetTypeMatchObjects(addedGroup, typeof(IDesignerObject));
-          foreach (IDesignerObject obj2 in objs)
+          foreach (IDesignerObject child in objs)
           {
-            if (obj2.IsSelfContained && !this.Loading && !this.IsDummyDocument)
+            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
             {
-              this.m_addedObjectInfos.Add(this.GetObjectInfo(obj2));
-              this.m_addedObjects.Add(obj2);
+              this.m_addedObjectInfos.Add(this.GetObjectInfo(child));
+              this.m_addedObjects.Add(child);
             }
           }
         }
@@ -697,12 +697,12 @@ namespace Designer.Diagram {
         if (addOldGrp != null)
         {
           var objs = addOldGrp.GetTypeMatchObjects(addOldGrp, typeof(IDesignerObject));
-          foreach (IDesignerObject obj2 in objs)
+          foreach (IDesignerObject child in objs)
           {
-            if (obj2.IsSelfContained && !this.Loading && !this.IsDummyDocument)
+            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
             {
-              this.m_addedObjectInfos.Add(this.GetObjectInfo(obj2));
-              this.m_addedObjects.Add(obj2);
+              this.m_addedObjectInfos.Add(this.GetObjectInfo(child));
+              this.m_addedObjects.Add(child);
             }
           }
         }
@@ -740,16 +740,16 @@ namespace Designer.Diagram {
         // Deletions are reported before additions, and buffers are cleared afterwards so each
         // batch is sent only once.
         if (!this.Loading) {
-          foreach (IDesignerObject obj2 in m_deletedObjects) {
-            this.m_viewManager.DeletedObject(this.SheetUniqueID, obj2);
+          foreach (IDesignerObject deletedObj in m_deletedObjects) {
+            this.m_viewManager.DeletedObject(this.SheetUniqueID, deletedObj);
           }
           this.NotifyDelObjects(m_deletedObjectInfos);
 
           m_deletedObjects.Clear();
           m_deletedObjectInfos.Clear();
 
-          foreach (IDesignerObject obj2 in m_addedObjects) {
-            this.m_viewManager.AddedObject(this.SheetUniqueID, obj2);
+          foreach (IDesignerObject addedObj in m_addedObjects) {
+            this.m_viewManager.AddedObject(this.SheetUniqueID, addedObj);
           }
           this.NotifyAddObjects(m_addedObjects, m_addedObjectInfos);
 

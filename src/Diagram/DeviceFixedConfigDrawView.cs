@@ -952,13 +952,13 @@ namespace Designer.Diagram
                     // component with an editor is sent.
                     if (cpt.ContainsKey("editor_type"))
                     {
-                        var tmp = new Dictionary<string, object>();
-                        tmp.Add("dev_uniq_id", this.DeviceUID);
-                        tmp.Add("dev_unit_id", unitNo);
-                        tmp.Add("dev_model", this.ModelName);
-                        tmp.Add("editor_info", cpt);
+                        var cptInfo = new Dictionary<string, object>();
+                        cptInfo.Add("dev_uniq_id", this.DeviceUID);
+                        cptInfo.Add("dev_unit_id", unitNo);
+                        cptInfo.Add("dev_model", this.ModelName);
+                        cptInfo.Add("editor_info", cpt);
 
-                        cptsInfo.Add(tmp);
+                        cptsInfo.Add(cptInfo);
                     }
                 }
             }

@@ -489,8 +489,8 @@ namespace Designer.Diagram
                 blockChildren.AddRange(parentBlock);
                 foreach (GoObject child in blockChildren)
                 {
-                    IDesignerObject tmp = child as IDesignerObject;
-                    if (null != tmp && tmp.IsTopObject && false == child.CanDelete())
+                    IDesignerObject designerObj = child as IDesignerObject;
+                    if (null != designerObj && designerObj.IsTopObject && false == child.CanDelete())
                     {
                         child.Remove();
                         this.Document.Add(child);

@@ -150,12 +150,12 @@ namespace Designer.Diagram
                             {
                                 if (val.ContainsKey("from_cpt") && val.ContainsKey("from_cpt_port") && val.ContainsKey("to_cpt") && val.ContainsKey("to_cpt_port"))
                                 {
-                                    Dictionary<string, object> tmp = new Dictionary<string, object>();
-                                    tmp.Add("from_cpt", val["from_cpt"]);
-                                    tmp.Add("from_cpt_port", val["from_cpt_port"]);
-                                    tmp.Add("to_cpt", val["to_cpt"]);
-                                    tmp.Add("to_cpt_port", val["to_cpt_port"]);
-                                    newvals.Add(tmp);
+                                    Dictionary<string, object> newval = new Dictionary<string, object>();
+                                    newval.Add("from_cpt", val["from_cpt"]);
+                                    newval.Add("from_cpt_port", val["from_cpt_port"]);
+                                    newval.Add("to_cpt", val["to_cpt"]);
+                                    newval.Add("to_cpt_port", val["to_cpt_port"]);
+                                    newvals.Add(newval);
                                 }
                             }
                         }
@@ -240,12 +240,12 @@ namespace Designer.Diagram
                         {
                             if (val.ContainsKey("from_cpt") && val.ContainsKey("from_cpt_port") && val.ContainsKey("to_cpt") && val.ContainsKey("to_cpt_port"))
                             {
-                                Dictionary<string, object> tmp = new Dictionary<string, object>();
-                                tmp.Add("from_cpt", val["from_cpt"]);
-                                tmp.Add("from_cpt_port", val["from_cpt_port"]);
-                                tmp.Add("to_cpt", val["to_cpt"]);
-                                tmp.Add("to_cpt_port", val["to_cpt_port"]);
-                                newvals.Add(tmp);
+                                Dictionary<string, object> newval = new Dictionary<string, object>();
+                                newval.Add("from_cpt", val["from_cpt"]);
+                                newval.Add("from_cpt_port", val["from_cpt_port"]);
+                                newval.Add("to_cpt", val["to_cpt"]);
+                                newval.Add("to_cpt_port", val["to_cpt_port"]);
+                                newvals.Add(newval);
                             }
                         }
                     }

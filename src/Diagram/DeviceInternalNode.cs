@@ -305,9 +305,9 @@ namespace Designer.Diagram
         protected List<DesignerPort> CreatePorts(List<object> portList)
         {
             var ports = new List<DesignerPort>();
-            foreach (var tmp in portList)
+            foreach (var entry in portList)
             {
-                if (tmp is Dictionary<string, object> port)
+                if (entry is Dictionary<string, object> port)
                 {
                     if (port.ContainsKey("port_type"))
                     {

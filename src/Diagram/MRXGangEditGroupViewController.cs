@@ -72,23 +72,23 @@ namespace Designer.Diagram
             // One component whose type cannot be resolved cancels the whole assignment.
             return false;
           }
-          string tmp = "";
+          string itemType = "";
           // The group item type prefers the link type, then the alias, then the name.
           if (compType.ComponentLinkType != "")
           {
-            tmp = compType.ComponentLinkType;
+            itemType = compType.ComponentLinkType;
           }
           else if (comp.Alias != "")
           {
-            tmp = comp.Alias;
+            itemType = comp.Alias;
           }
           else
           {
-            tmp = comp.Name;
+            itemType = comp.Name;
           }
 
           Dictionary<string, Object> addInfo = new Dictionary<string, Object>();
-          addInfo.Add("type", tmp);
+          addInfo.Add("type", itemType);
           addInfo.Add("prmAddr", procCptNode.ComponentAddress);
           vals.Add(addInfo);
         }
@@ -117,12 +117,12 @@ namespace Designer.Diagram
         Dictionary<string, Object> vals_value = vals[cnt];
         if (vals_value.ContainsKey("prmAddr"))
         {
-          string tmp = vals_value["prmAddr"].ToString();
+          string prmAddr = vals_value["prmAddr"].ToString();
           // Addresses already in the group do not count toward the limit. The check runs before
           // anything is sent, so going over the limit sends nothing.
-          if (!gang_group_cpt_list.Contains(tmp))
+          if (!gang_group_cpt_list.Contains(prmAddr))
           {
-            gang_group_cpt_list.Add(tmp);
+            gang_group_cpt_list.Add(prmAddr);
             if (gang_group_cpt_list.Count > m_cptMaxNum)
             {
               MessageBoxController.ShowWarning(localizer.GetMessage(localizer.TR_KEY_WARNING_COMPONET_MAX_LIMIT)

@@ -348,12 +348,12 @@ namespace Designer.Diagram
             // Unit and character set come from the default label font; only name, size and style
             // come from the database.
             Font adjust = new Font(info.FontName, info.FontSize, style, DNVAL.OBJECT_DEFAULT_LABEL_FONT.Unit, DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiCharSet, DNVAL.OBJECT_DEFAULT_LABEL_FONT.GdiVerticalFont);
-            Font tmp;
+            Font gdiFont;
             // The pixel font is used for drawing, while the point font is kept so that
             // SetStyleForDatabase can save point sizes.
-            FontConvertion.ConvertUnitPt2Pix(adjust, out tmp);
+            FontConvertion.ConvertUnitPt2Pix(adjust, out gdiFont);
             label.PointFont = adjust;
-            label.Font = tmp;
+            label.Font = gdiFont;
             label.TextColor = info.FontColor;
             return label;
         }
