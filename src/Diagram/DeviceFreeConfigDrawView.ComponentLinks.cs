@@ -810,9 +810,9 @@ namespace Designer.Diagram
                     ProcessorComponentNode fromCpt = frPort.ParentNode as ProcessorComponentNode;
                     if (fromCpt != null)
                     {
-                        foreach (var obj1 in objList)
+                        foreach (var obj in objList)
                         {
-                            var recv = obj1 as Receiver;
+                            var recv = obj as Receiver;
                             if (recv != null)
                             {
                                 foreach (var linkInfo in recv.Links)
@@ -870,9 +870,9 @@ namespace Designer.Diagram
                     var toCpt = componentToPort.ParentNode as ProcessorComponentNode;
                     if (toCpt != null)
                     {
-                        foreach (var obj1 in objList)
+                        foreach (var obj in objList)
                         {
-                            var trans = obj1 as Transmitter;
+                            var trans = obj as Transmitter;
                             if (trans != null)
                             {
                                 foreach (var linkInfo in trans.Links)
