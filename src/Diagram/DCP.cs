@@ -694,15 +694,15 @@ namespace Designer.Diagram
 
 				// notify new value to others.
 				List<Dictionary<string, object>> vals1 = new List<Dictionary<string, object>>();
-				Dictionary<string, object> val1 = new Dictionary<string, object>();
+				Dictionary<string, object> changeVal = new Dictionary<string, object>();
 				// The font values are read back from the label after the change, so the host
 				// receives the font actually applied and not the raw request.
-				bool rtn = GetFontValue(ref val1);
+				bool rtn = GetFontValue(ref changeVal);
 				if (notify)
 				{
 					if (rtn)
 					{
-						vals1.Add(val1);
+						vals1.Add(changeVal);
 
 						Dictionary<string, object> key = new Dictionary<string, object>();
 						if (GetNotifyKey(ref key))

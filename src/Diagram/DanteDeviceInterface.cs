@@ -544,8 +544,8 @@ namespace Designer.Diagram
                 // Dispポートで送信保留中のラベル値がある場合は、リストに格納する
                 if (0 < toPort.SendPendingLabelVal.Count)
                 {
-                    Dictionary<string, object> val2 = new Dictionary<string, object>(toPort.SendPendingLabelVal);
-                    labels.Add(val2);
+                    Dictionary<string, object> pendingLabel = new Dictionary<string, object>(toPort.SendPendingLabelVal);
+                    labels.Add(pendingLabel);
                     toPort.ClearSendPendingLabelVal();
                 }
             }

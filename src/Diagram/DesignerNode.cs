@@ -1677,12 +1677,12 @@ namespace Designer.Diagram {
 				// サーバへ通知が必要
 				var valDicList = new List<Dictionary<string, object>>();
 
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 				// The notification carries the full font as now held by the top label, not only
 				// the changed fields.
-				if(GetFontValue(ref val2)) {
+				if(GetFontValue(ref changeVal)) {
 					if(notify) {
-						valDicList.Add(val2);
+						valDicList.Add(changeVal);
 						var key = new Dictionary<string, object>();
 						if(GetNotifyKey(ref key)) {
 							ConnectorInterface.notify("designer_notify_set_object_font", key, valDicList);
@@ -1725,13 +1725,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_font_color", DesignerColor.SimpleString(newVal));
+				changeVal.Add("object_font_color", DesignerColor.SimpleString(newVal));
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
@@ -1775,13 +1775,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("background_color", DesignerColor.SimpleString(newVal));
+				changeVal.Add("background_color", DesignerColor.SimpleString(newVal));
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
@@ -1823,13 +1823,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_foreground_color", DesignerColor.SimpleString(newVal));
+				changeVal.Add("object_foreground_color", DesignerColor.SimpleString(newVal));
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
@@ -1871,13 +1871,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_border_color", DesignerColor.SimpleString(newVal));
+				changeVal.Add("object_border_color", DesignerColor.SimpleString(newVal));
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
@@ -1921,13 +1921,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_brush_style", newVal.ToString());
+				changeVal.Add("object_brush_style", newVal.ToString());
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
@@ -1967,13 +1967,13 @@ namespace Designer.Diagram {
 							 newVal, RectangleF.Empty);
 
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_output_wiring_step", newVal);
+				changeVal.Add("object_output_wiring_step", newVal);
 
 				// サーバへ通知が必要
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
 						ConnectorInterface.notify("designer_notify_set_object_output_wiring_step", key, valDicList);
@@ -2019,12 +2019,12 @@ namespace Designer.Diagram {
 
 				// サーバへ通知が必要
 				var valDicList = new List<Dictionary<string, object>>();
-				var val2 = new Dictionary<string, object>();
+				var changeVal = new Dictionary<string, object>();
 
-				val2.Add("object_input_wiring_step", newVal);
+				changeVal.Add("object_input_wiring_step", newVal);
 
 				if(notify) {
-					valDicList.Add(val2);
+					valDicList.Add(changeVal);
 					var key = new Dictionary<string, object>();
 					if(GetNotifyKey(ref key)) {
 						ConnectorInterface.notify("designer_notify_set_object_input_wiring_step", key, valDicList);

@@ -428,10 +428,10 @@ internal class Link : DesignerLink, IMonitorParameter
 				  {
 					  vlist.Add(vparam);
 
-					  System.Collections.Generic.Dictionary<string, object> val2 = new System.Collections.Generic.Dictionary<string, object>();
-					  if(this.GetNotifyKey(ref val2))
+					  System.Collections.Generic.Dictionary<string, object> key = new System.Collections.Generic.Dictionary<string, object>();
+					  if(this.GetNotifyKey(ref key))
 					  {
-						Designer.Connector.ConnectorInterface.notify("designer_notify_set_object_font", val2, vlist);
+						Designer.Connector.ConnectorInterface.notify("designer_notify_set_object_font", key, vlist);
 					  }
 				  }
 			  }
@@ -474,10 +474,10 @@ internal class Link : DesignerLink, IMonitorParameter
 			  if(notify)
 			  {
 				  vlist.Add(vparam);
-				  System.Collections.Generic.Dictionary<string, object> val2 = new System.Collections.Generic.Dictionary<string, object>();
-				  if(this.GetNotifyKey(ref val2))
+				  System.Collections.Generic.Dictionary<string, object> key = new System.Collections.Generic.Dictionary<string, object>();
+				  if(this.GetNotifyKey(ref key))
 				  {
-					Designer.Connector.ConnectorInterface.notify("designer_notify_set_object_font_color", val2, vlist);
+					Designer.Connector.ConnectorInterface.notify("designer_notify_set_object_font_color", key, vlist);
 				  }
 			  }
 		  }
@@ -611,10 +611,10 @@ internal class Link : DesignerLink, IMonitorParameter
 				{
 					vlist.Add(vparam);
 
-					System.Collections.Generic.Dictionary<string, object> val2 = new System.Collections.Generic.Dictionary<string, object>();
-					if(this.GetNotifyKey(ref val2))
+					System.Collections.Generic.Dictionary<string, object> key = new System.Collections.Generic.Dictionary<string, object>();
+					if(this.GetNotifyKey(ref key))
 					{
-						Designer.Connector.ConnectorInterface.notify("designer_notify_set_link_label", val2, vlist);
+						Designer.Connector.ConnectorInterface.notify("designer_notify_set_link_label", key, vlist);
 					}
 				}
 		  }
@@ -653,10 +653,10 @@ internal class Link : DesignerLink, IMonitorParameter
 			if(notify)
 			{
 				vlist.Add(vparam);
-				System.Collections.Generic.Dictionary<string, object> val2 = new System.Collections.Generic.Dictionary<string, object>();
-				if(this.GetNotifyKey(ref val2))
+				System.Collections.Generic.Dictionary<string, object> key = new System.Collections.Generic.Dictionary<string, object>();
+				if(this.GetNotifyKey(ref key))
 				{
-					Designer.Connector.ConnectorInterface.notify("designer_notify_set_link_alignment", val2, vlist);
+					Designer.Connector.ConnectorInterface.notify("designer_notify_set_link_alignment", key, vlist);
 				}
 			}
 		 }
@@ -696,10 +696,10 @@ internal class Link : DesignerLink, IMonitorParameter
 			 if((0 < val.Count))
 			 {
 			 	vals.Add(val);
-				System.Collections.Generic.Dictionary<string, object> val2 = new System.Collections.Generic.Dictionary<string, object>();
-				if(this.GetNotifyKey( ref val2))
+				System.Collections.Generic.Dictionary<string, object> key = new System.Collections.Generic.Dictionary<string, object>();
+				if(this.GetNotifyKey( ref key))
 				{
-					Designer.Connector.ConnectorInterface.notify(cmd, val2, vals);
+					Designer.Connector.ConnectorInterface.notify(cmd, key, vals);
 				} 
 			 }
 		 } 

@@ -447,9 +447,9 @@ namespace Designer.Diagram
                                 string newLabel = val["zone_label"].ToString();
 
                                 var valsForNotify = new List<Dictionary<string, object>>();
-                                var val2 = new Dictionary<string, object>();
-                                val2.Add("zone_label", newLabel);
-                                valsForNotify.Add(val2);
+                                var notifyVal = new Dictionary<string, object>();
+                                notifyVal.Add("zone_label", newLabel);
+                                valsForNotify.Add(notifyVal);
 
                                 var notifyKey = new Dictionary<string, object>();
                                 // A notification is sent only for zones that can supply a notify
