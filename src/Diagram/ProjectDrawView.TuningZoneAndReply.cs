@@ -603,23 +603,23 @@ namespace Designer.Diagram
 
                 for (int i = 0; i < vals.Count; i++)
                 {
-                    Dictionary<string, object> val2 = vals[i];
-                    if (val2 != null && val2.ContainsKey("object_db_key") && val2.ContainsKey("cursor_point"))
+                    Dictionary<string, object> val = vals[i];
+                    if (val != null && val.ContainsKey("object_db_key") && val.ContainsKey("cursor_point"))
                     {
-                        string db_key = val2["object_db_key"].ToString();
+                        string db_key = val["object_db_key"].ToString();
                         string obj_type = "";
-                        if (val2.ContainsKey("object_type"))
+                        if (val.ContainsKey("object_type"))
                         {
-                            obj_type = val2["object_type"].ToString();
+                            obj_type = val["object_type"].ToString();
                         }
                         // ※ cursor_point で示されている stringlizePointF はシートビュー上での位置 (Scale済み)
                         PointF new_loc = new PointF();
-                        new_loc = DesignerPoint.SimpleStringParse(new_loc, val2["cursor_point"].ToString());
+                        new_loc = DesignerPoint.SimpleStringParse(new_loc, val["cursor_point"].ToString());
 
                         // チューニングではなくプロジェクト設計∩上でのみ使用する。putToObjectsにオブジェクトが含まれているか否かを判定するためにputToGroupが入る。
-                        if (val2.ContainsKey("parent_obj"))
+                        if (val.ContainsKey("parent_obj"))
                         {
-                            putToGroup = val2["parent_obj"] as DeviceGroup;
+                            putToGroup = val["parent_obj"] as DeviceGroup;
                         }
 
                         GoObject node = null;
@@ -628,18 +628,18 @@ namespace Designer.Diagram
                             // An entry is skipped, not failed, when a key is missing or when it
                             // belongs to another sheet, so a mixed batch adds only this sheet's
                             // objects.
-                            if (!val2.ContainsKey("dev_model") || !val2.ContainsKey("dev_uniq_id") || !val2.ContainsKey("dev_unit_id") ||
-                                !val2.ContainsKey("dev_label") || !val2.ContainsKey("sheet_uniq_id") || val2["sheet_uniq_id"].ToString() != UniqueID)
+                            if (!val.ContainsKey("dev_model") || !val.ContainsKey("dev_uniq_id") || !val.ContainsKey("dev_unit_id") ||
+                                !val.ContainsKey("dev_label") || !val.ContainsKey("sheet_uniq_id") || val["sheet_uniq_id"].ToString() != UniqueID)
                             {
                                 continue;
                             }
 
-                            string uniq_id = val2["dev_uniq_id"].ToString();
+                            string uniq_id = val["dev_uniq_id"].ToString();
                             int unit_id = 0;
                             // If the unit id cannot be parsed, TryParse leaves it at 0.
-                            int.TryParse(val2["dev_unit_id"].ToString(), out unit_id);
-                            string label = val2["dev_label"].ToString();
-                            string model = val2["dev_model"].ToString();
+                            int.TryParse(val["dev_unit_id"].ToString(), out unit_id);
+                            string label = val["dev_label"].ToString();
+                            string model = val["dev_model"].ToString();
 
                             // The full device list is fetched at most once per batch, and only
                             // when the batch contains a virtual device. Later devices reuse it.
@@ -652,34 +652,34 @@ namespace Designer.Diagram
                             {
                                 if (dev_info.ContainsKey("dev_uniq_id") && dev_info["dev_uniq_id"].ToString() == uniq_id)
                                 {
-                                    // val2 is switched to the stored device row so status and
+                                    // val is switched to the stored device row so status and
                                     // alert come from the database. The "obj" key added below
                                     // still goes onto the entry in vals. If no row
                                     // matches, the incoming entry is used.
-                                    val2 = dev_info;
+                                    val = dev_info;
                                     break;
                                 }
                             }
                             DeviceNode device_node = new DeviceNode(uniq_id, unit_id, model, label);
                             device_node.Initialize(uniq_id);
-                            device_node.SetDeviceStatus(val2);
-                            device_node.SetDeviceAlert(val2);
+                            device_node.SetDeviceStatus(val);
+                            device_node.SetDeviceAlert(val);
                             node = device_node;
                         }
                         else if (db_key == ExternalSpeakerNode.DatabaseKey)
                         {
-                            if (!val2.ContainsKey("extdev_model") || !val2.ContainsKey("extdev_speaker_way") || !val2.ContainsKey("extdev_uniq_id")
-                              || !val2.ContainsKey("extdev_label") || !val2.ContainsKey("sheet_uniq_id") || val2["sheet_uniq_id"].ToString() != UniqueID)
+                            if (!val.ContainsKey("extdev_model") || !val.ContainsKey("extdev_speaker_way") || !val.ContainsKey("extdev_uniq_id")
+                              || !val.ContainsKey("extdev_label") || !val.ContainsKey("sheet_uniq_id") || val["sheet_uniq_id"].ToString() != UniqueID)
                             {
                                 continue;
                             }
 
-                            string uniq_id = val2["extdev_uniq_id"].ToString();
-                            string model = val2["extdev_model"].ToString();
-                            string label = val2["extdev_label"].ToString();
+                            string uniq_id = val["extdev_uniq_id"].ToString();
+                            string model = val["extdev_model"].ToString();
+                            string label = val["extdev_label"].ToString();
                             // Unlike the unit id, the speaker way is parsed with int.Parse, so a
                             // value that is not a number throws and aborts the whole batch.
-                            int speaker_way = int.Parse(val2["extdev_speaker_way"].ToString());
+                            int speaker_way = int.Parse(val["extdev_speaker_way"].ToString());
 
                             ExternalSpeakerNode external_device_node = new ExternalSpeakerNode(uniq_id, model, speaker_way, label);
                             external_device_node.Initialize(uniq_id);
@@ -687,15 +687,15 @@ namespace Designer.Diagram
                         }
                         else if (db_key == DanteDeviceNode.DatabaseKey)
                         {
-                            if (!val2.ContainsKey("extdev_uniq_id") || !val2.ContainsKey("extdev_label") || !val2.ContainsKey("object_type_name")
-                              || !val2.ContainsKey("sheet_uniq_id") || val2["sheet_uniq_id"].ToString() != UniqueID)
+                            if (!val.ContainsKey("extdev_uniq_id") || !val.ContainsKey("extdev_label") || !val.ContainsKey("object_type_name")
+                              || !val.ContainsKey("sheet_uniq_id") || val["sheet_uniq_id"].ToString() != UniqueID)
                             {
                                 continue;
                             }
 
-                            string uniq_id = val2["extdev_uniq_id"].ToString();
-                            string label = val2["extdev_label"].ToString();
-                            string model = val2["object_type_name"].ToString();
+                            string uniq_id = val["extdev_uniq_id"].ToString();
+                            string label = val["extdev_label"].ToString();
+                            string model = val["object_type_name"].ToString();
 
                             DanteDeviceNode external_device_node = new DanteDeviceNode(uniq_id, model, label);
                             external_device_node.Initialize(uniq_id);
@@ -711,12 +711,12 @@ namespace Designer.Diagram
                         }
                         else if (db_key == DeviceGroup.DatabaseKey)
                         {
-                            if (!val2.ContainsKey("udgroup_uniq_id") || !val2.ContainsKey("udgroup_label") || !val2.ContainsKey("sheet_uniq_id") || val2["sheet_uniq_id"].ToString() != UniqueID)
+                            if (!val.ContainsKey("udgroup_uniq_id") || !val.ContainsKey("udgroup_label") || !val.ContainsKey("sheet_uniq_id") || val["sheet_uniq_id"].ToString() != UniqueID)
                             {
                                 continue;
                             }
-                            string uniq_id = val2["udgroup_uniq_id"].ToString();
-                            string label = val2["udgroup_label"].ToString();
+                            string uniq_id = val["udgroup_uniq_id"].ToString();
+                            string label = val["udgroup_label"].ToString();
 
                             DeviceGroup user_defined_group = new DeviceGroup(uniq_id, label);
                             user_defined_group.Initialize(uniq_id);
