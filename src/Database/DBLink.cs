@@ -263,8 +263,8 @@ namespace Designer.Database
                     else if (element.Name == TAG_FONT_COLOR)
                     {
                         System.Drawing.Color defaultVal = System.Drawing.Color.Black;
-                        int num32;
-                        if (int.TryParse(element.InnerText.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, null, out num32)) // sp11 以降でカラーの指定フォーマットを変更
+                        int dummy;
+                        if (int.TryParse(element.InnerText.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, null, out dummy)) // sp11 以降でカラーの指定フォーマットを変更
                         {
                             m_fontColor = System.Drawing.Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                         }
@@ -276,8 +276,8 @@ namespace Designer.Database
                     else if(element.Name == TAG_BACK_COLOR)
                     {
                         System.Drawing.Color defaultVal = System.Drawing.Color.Black;
-                        int num32;
-                        if (int.TryParse(element.InnerText.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, null, out num32)) // sp11 以降でカラーの指定フォーマットを変更
+                        int dummy;
+                        if (int.TryParse(element.InnerText.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, null, out dummy)) // sp11 以降でカラーの指定フォーマットを変更
                         {
                             m_backColor = System.Drawing.Color.FromArgb(Convert.ToInt32(element.InnerText, 16));
                         }
