@@ -1100,8 +1100,7 @@ namespace Designer.Diagram {
 
                 if (obj is DesignerGroup) {
                     DesignerGroup group = obj as DesignerGroup;
-                    GoCollection wk = GetTypeMatchObjects(group, type);
-                    col.AddRange(wk);
+                    col.AddRange(GetTypeMatchObjects(group, type));
                 }
             }
 
