@@ -85,22 +85,22 @@ namespace Designer.Diagram
             bool result = true;
             try
             {
-                var t = new DesignerDocumentXmlWriter(this);
-                t.RootElementName = "Sheet";
+                var writer = new DesignerDocumentXmlWriter(this);
+                writer.RootElementName = "Sheet";
 
                 // xml file　key add..important
-                t.AddTransformer(new DeviceFreeConfigDocumentTransformar());
-                t.AddTransformer(new ImageTransformar());
+                writer.AddTransformer(new DeviceFreeConfigDocumentTransformar());
+                writer.AddTransformer(new ImageTransformar());
                 foreach (var type in SupportedTransformarTypes)
                 {
-                    t.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
+                    writer.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
                 }
 
                 //Create connector　for value of <object>　must be created first if create relation line
-                t.NodesGeneratedFirst = true;
+                writer.NodesGeneratedFirst = true;
 
-                t.Objects = this;
-                t.Generate(stream);
+                writer.Objects = this;
+                writer.Generate(stream);
 
 
             }
@@ -124,20 +124,20 @@ namespace Designer.Diagram
             {
                 Clear();
 
-                var t = new DeviceFreeConfigDocumentXmlReader(this);
-                t.AddTransformer(new DeviceFreeConfigDocumentTransformar());
-                t.AddTransformer(new ImageTransformar());
+                var reader = new DeviceFreeConfigDocumentXmlReader(this);
+                reader.AddTransformer(new DeviceFreeConfigDocumentTransformar());
+                reader.AddTransformer(new ImageTransformar());
                 foreach (var type in SupportedTransformarTypes)
                 {
-                    t.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
+                    reader.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
                 }
 
-                t.RootObject = this;
-                t.UseDOM = false;
-                t.Consume(stream);
+                reader.RootObject = this;
+                reader.UseDOM = false;
+                reader.Consume(stream);
 
                 UndoManager.Clear();
-                result = t.Result;
+                result = reader.Result;
             }
             catch (Exception ex)
             {
@@ -156,18 +156,18 @@ namespace Designer.Diagram
             bool result = true;
             try
             {
-                var t = new DesignerDocumentXmlWriter(this);
-                t.RootElementName = "Sheet";
+                var writer = new DesignerDocumentXmlWriter(this);
+                writer.RootElementName = "Sheet";
 
                 foreach (var type in SupportedTransformarTypes)
                 {
-                    t.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
+                    writer.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
                 }
                 //Create connector　for value of <object>　must be created first if create relation line
-                t.NodesGeneratedFirst = true;
+                writer.NodesGeneratedFirst = true;
 
-                t.Objects = this;
-                t.Generate(stream);
+                writer.Objects = this;
+                writer.Generate(stream);
 
 
             }
@@ -193,32 +193,32 @@ namespace Designer.Diagram
             try
             {
                 StartTransaction();
-                var t = new DeviceFreeConfigDocumentXmlReader(this);
-                t.IsPaste = true;
+                var reader = new DeviceFreeConfigDocumentXmlReader(this);
+                reader.IsPaste = true;
                 //オフセットを設定する
-                t.OffsetPoint = offset;
+                reader.OffsetPoint = offset;
 
-                t.ReplaceInfoList = vals;
+                reader.ReplaceInfoList = vals;
 
                 foreach (var type in SupportedTransformarTypes)
                 {
-                    t.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
+                    reader.AddTransformer((DesignerTransformer)Activator.CreateInstance(type));
                 }
 
 
-                t.RootObject = rootObject == null ? this : rootObject;
-                t.UseDOM = false;
-                t.Consume(stream);
+                reader.RootObject = rootObject == null ? this : rootObject;
+                reader.UseDOM = false;
+                reader.Consume(stream);
 
 
-                result = t.Result;
+                result = reader.Result;
                 
 
                 if (result)
                 {
-                    addObjs = t.ConsumeObjects;
+                    addObjs = reader.ConsumeObjects;
 
-                    addObjUniqIDs = t.ReplaceUniqIDs;
+                    addObjUniqIDs = reader.ReplaceUniqIDs;
                 }
 
             }
