@@ -342,10 +342,10 @@ namespace Designer.Diagram
                 if (notify)
                 {
                     notify_val.Add(data);
-                    var t1 = new Dictionary<string, Object>();
-                    if (GetNotifyKey(ref t1))
+                    var key = new Dictionary<string, Object>();
+                    if (GetNotifyKey(ref key))
                     {
-                        ConnectorInterface.notify("designer_notify_set_object_background_color", t1, notify_val);
+                        ConnectorInterface.notify("designer_notify_set_object_background_color", key, notify_val);
                     }
                 }
             }
@@ -376,10 +376,10 @@ namespace Designer.Diagram
                 if (notify)
                 {
                     notify_val.Add(data);
-                    var t1 = new Dictionary<string, Object>();
-                    if (GetNotifyKey(ref t1))
+                    var key = new Dictionary<string, Object>();
+                    if (GetNotifyKey(ref key))
                     {
-                        ConnectorInterface.notify("designer_notify_set_object_foreground_color", t1, notify_val);
+                        ConnectorInterface.notify("designer_notify_set_object_foreground_color", key, notify_val);
                     }
                 }
             }
@@ -410,10 +410,10 @@ namespace Designer.Diagram
                 if (notify)
                 {
                     notify_val.Add(data);
-                    var t1 = new Dictionary<string, Object>();
-                    if (GetNotifyKey(ref t1))
+                    var key = new Dictionary<string, Object>();
+                    if (GetNotifyKey(ref key))
                     {
-                        ConnectorInterface.notify("designer_notify_set_object_border_color", t1, notify_val);
+                        ConnectorInterface.notify("designer_notify_set_object_border_color", key, notify_val);
                     }
                 }
             }
@@ -449,10 +449,10 @@ namespace Designer.Diagram
                 if (notify)
                 {
                     notify_val.Add(data);
-                    var t1 = new Dictionary<string, Object>();
-                    if (GetNotifyKey(ref t1))
+                    var key = new Dictionary<string, Object>();
+                    if (GetNotifyKey(ref key))
                     {
-                        ConnectorInterface.notify("designer_notify_set_object_brush_style", t1, notify_val);
+                        ConnectorInterface.notify("designer_notify_set_object_brush_style", key, notify_val);
                     }
                 }
             }
@@ -488,10 +488,10 @@ namespace Designer.Diagram
                 if (notify)
                 {
                     notify_val.Add(data);
-                    var t1 = new Dictionary<string, Object>();
-                    if (GetNotifyKey(ref t1))
+                    var key = new Dictionary<string, Object>();
+                    if (GetNotifyKey(ref key))
                     {
-                        ConnectorInterface.notify("designer_notify_set_polygon_style", t1, notify_val);
+                        ConnectorInterface.notify("designer_notify_set_polygon_style", key, notify_val);
                     }
                 }
             }
