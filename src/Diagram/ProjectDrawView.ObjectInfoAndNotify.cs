@@ -191,8 +191,8 @@ namespace Designer.Diagram
                     Dictionary<string, Object> main_redo_data = new Dictionary<string, Object>();
                     main_redo_data.Add(DesignerDocument.UNDO_DATA_KEY, notify_key);
                     main_redo_data.Add(DesignerDocument.UNDO_DATA_VALS, set_end);
-                    this.Document.RaiseChanged(10510
-                                                , 10007
+                    this.Document.RaiseChanged((int)ProjectDocument.Hint.EXTERNAL_DEVICE_SET
+                                                , (int)ProjectDocument.SubHint.EXTERNAL_DEVICE_SET
                                                 , this
                                                 , 0
                                                 , main_redo_data

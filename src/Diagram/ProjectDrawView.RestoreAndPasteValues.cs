@@ -129,8 +129,8 @@ namespace Designer.Diagram
                                 // the first slot and the undo data (the new config list) in the
                                 // second, each keyed by this sheet's ID, so undo and redo can
                                 // replay the config change for this device.
-                                this.Document.RaiseChanged(10509,
-                                                        10006,
+                                this.Document.RaiseChanged((int)ProjectDocument.Hint.DEVICE_DCP_CONFIG_SET,
+                                                        (int)ProjectDocument.SubHint.DEVICE_DCP_CONFIG_SET,
                                                         this,
                                                         0,
                                                         setRedoData,
@@ -352,8 +352,8 @@ namespace Designer.Diagram
                 // recorded.
                 setUndoData.Add(DesignerDocument.UNDO_DATA_KEY, key);
                 setUndoData.Add(DesignerDocument.UNDO_DATA_VALS, vals);
-                this.Document.RaiseChanged(10504,
-                                        10001,
+                this.Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                                        (int)ProjectDocument.SubHint.OBJECT_ADD,
                                         this,
                                         0,
                                         null,

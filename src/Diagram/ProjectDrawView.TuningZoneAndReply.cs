@@ -765,7 +765,7 @@ namespace Designer.Diagram
                 key2.Add(DesignerDocument.UNDO_DATA_VALS, vals);
                 // The undo record holds both the original key and vals, which now carry the
                 // created nodes.
-                Document.RaiseChanged(10504, 10001, this, 0, null, RectangleF.Empty, 0, key2, RectangleF.Empty);
+                Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD, (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, key2, RectangleF.Empty);
 
                 // State のアップデート
                 foreach (GoObject new_obj in Selection)
@@ -1040,7 +1040,7 @@ namespace Designer.Diagram
                 // The undo record holds the original key and only the normal entries, which
                 // include removed objects and their saved DCP lists, with groups last. Zone items
                 // are left out because the tuning view removes them on its own.
-                Document.RaiseChanged(10505, 10002, this, 0, null, RectangleF.Empty, 0, key3, RectangleF.Empty);
+                Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_DELETE, (int)ProjectDocument.SubHint.OBJECT_DELETE, this, 0, null, RectangleF.Empty, 0, key3, RectangleF.Empty);
 
                 FinishTransaction("del object node");
             }

@@ -161,8 +161,8 @@ namespace Designer.Diagram
                     Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
                     addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
                     addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
-                    Document.RaiseChanged(10504,
-                        10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
+                    Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                        (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                 }
 
                 if (success == true)
@@ -324,8 +324,8 @@ namespace Designer.Diagram
                         Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
                         addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
                         addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
-                        Document.RaiseChanged(10504,
-                            10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
+                        Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                            (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                     }
                     #endregion
                 }
@@ -501,8 +501,8 @@ namespace Designer.Diagram
                     Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
                     addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
                     addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
-                    Document.RaiseChanged(10504,
-                        10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
+                    Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                        (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                 }
 
                 if (success == true)
@@ -647,8 +647,8 @@ namespace Designer.Diagram
                             Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
                             addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
                             addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
-                            Document.RaiseChanged(10504,
-                                10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
+                            Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                                (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                         }
                         #endregion
                     }
@@ -742,8 +742,8 @@ namespace Designer.Diagram
                         Dictionary<string, object> addedresultdata = new Dictionary<string, object>();
                         addedresultdata.Add(DesignerDocument.UNDO_DATA_KEY, added_val);
                         addedresultdata.Add(DesignerDocument.UNDO_DATA_VALS, childvals);
-                        Document.RaiseChanged(10504,
-                            10001, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
+                        Document.RaiseChanged((int)ProjectDocument.Hint.OBJECT_ADD,
+                            (int)ProjectDocument.SubHint.OBJECT_ADD, this, 0, null, RectangleF.Empty, 0, addedresultdata, RectangleF.Empty);
                     }
                 }
             }
@@ -895,8 +895,8 @@ namespace Designer.Diagram
 
             // This change is raised even when no device matched, in which case both lists are
             // empty.
-            this.Document.RaiseChanged(10507, 
-                10004, 
+            this.Document.RaiseChanged((int)ProjectDocument.Hint.DEVICE_LABEL_SET, 
+                (int)ProjectDocument.SubHint.DEVICE_LABEL_SET, 
                 this, 
                 0, 
                 redokey, 
