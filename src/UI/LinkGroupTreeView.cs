@@ -2490,15 +2490,15 @@ namespace Designer.UI
             TreeDataClear();
 
             TreeNode node;
-            TreeNode node2;
+            TreeNode deviceNode;
             string[] splitArry;
             DiagramObject obj = null;
             int nodeNo;
             Core.DiagramNodeInfo dInfo;
             Parameter prm;
-            TreeNode node3;
+            TreeNode componentNode;
             int objNo;
-            TreeNode node4;
+            TreeNode paramNode;
             foreach (SumLinkGroup linkGroup in m_localDB.LinkGroups)
             {
                 node = new CustomNode(linkGroup.Label);
@@ -2524,21 +2524,21 @@ namespace Designer.UI
                             continue;
                         }
 
-                        node2 = null;
+                        deviceNode = null;
                         foreach (KeyValuePair<TreeNode, Device> pair in m_node2Dev)
                         {
                             if ((pair.Value == device) && (pair.Key.Parent == node))
                             {
-                                node2 = pair.Key;
+                                deviceNode = pair.Key;
                                 break;
                             }
                         }
 
-                        if (node2 == null)
+                        if (deviceNode == null)
                         {
-                            node2 = new CustomNode(device.GetDisplayLabel());
-                            m_node2Dev.Add(node2, device);
-                            node.Nodes.Add(node2);
+                            deviceNode = new CustomNode(device.GetDisplayLabel());
+                            m_node2Dev.Add(deviceNode, device);
+                            node.Nodes.Add(deviceNode);
                         }
 
                         splitArry = item.Address.Split('/');
@@ -2575,33 +2575,33 @@ namespace Designer.UI
                             }
                         }
 
-                        node3 = null;
+                        componentNode = null;
                         foreach (KeyValuePair<TreeNode, DiagramObject> pair in m_node2DiaObj)
                         {
                             objNo = int.Parse(splitArry[1]);
                             if (pair.Value.No == objNo)
                             {
-                                if (pair.Key.Parent == node2)
+                                if (pair.Key.Parent == deviceNode)
                                 {
-                                    node3 = pair.Key;
+                                    componentNode = pair.Key;
                                     break;
                                 }
                             }
                         }
-                        if (node3 == null)
+                        if (componentNode == null)
                         {
-                            node3 = new CustomNode(obj.GetDisplayLabel());
+                            componentNode = new CustomNode(obj.GetDisplayLabel());
                             obj.SetNotify -= new Core.SetEventHandler(Objects_SetNotify);
                             obj.SetNotify += new Core.SetEventHandler(Objects_SetNotify);
-                            m_node2DiaObj.Add(node3, obj);
-                            node2.Nodes.Add(node3);
+                            m_node2DiaObj.Add(componentNode, obj);
+                            deviceNode.Nodes.Add(componentNode);
                         }
                         if (prm != null)
                         {
-                            node4 = new CustomNode(prm.Name);
-                            node3.Nodes.Add(node4);
-                            m_node2LinkItem.Add(node4, item);
-                            m_node2Prm.Add(node4, prm);
+                            paramNode = new CustomNode(prm.Name);
+                            componentNode.Nodes.Add(paramNode);
+                            m_node2LinkItem.Add(paramNode, item);
+                            m_node2Prm.Add(paramNode, prm);
                         }
                     }
                 }
@@ -3160,17 +3160,17 @@ namespace Designer.UI
 
                         // The owning group number is read from the item's Parent, which may be a
                         // SumLinkGroup or a LinkGroup. Anything else gives -1 and never matches.
-                        var test = node.Value.Parent as SumLinkGroup;
-                        if (test != null)
+                        var parentSumGroup = node.Value.Parent as SumLinkGroup;
+                        if (parentSumGroup != null)
                         {
-                            no = test.No;
+                            no = parentSumGroup.No;
                         }
                         else
                         {
-                            var test1 = node.Value.Parent as LinkGroup;
-                            if (test1 != null)
+                            var parentGroup = node.Value.Parent as LinkGroup;
+                            if (parentGroup != null)
                             {
-                                no = test1.No;
+                                no = parentGroup.No;
                             }
                         }
 
@@ -3199,17 +3199,17 @@ namespace Designer.UI
 
                         int no = -1;
 
-                        var test = node.Value.Parent as SumLinkGroup;
-                        if (test != null)
+                        var parentSumGroup = node.Value.Parent as SumLinkGroup;
+                        if (parentSumGroup != null)
                         {
-                            no = test.No;
+                            no = parentSumGroup.No;
                         }
                         else
                         {
-                            var test1 = node.Value.Parent as LinkGroup;
-                            if (test1 != null)
+                            var parentGroup = node.Value.Parent as LinkGroup;
+                            if (parentGroup != null)
                             {
-                                no = test1.No;
+                                no = parentGroup.No;
                             }
                         }
 
