@@ -110,7 +110,7 @@ namespace Designer
 			float min_value = 0.0f;
 			float hour_value = 0.0f;
 			float sec_value = 0.0f;
-			// Example: 3725.5 splits into 1 h, 2 m, 5.5 s. For 14000, h = 3, temp = 3200, m = 53
+			// Example: 3725.5 splits into 1 h, 2 m, 5.5 s. For 14000, h = 3, secondsAfterHours = 3200, m = 53
 			// and s = 20.
 			ConvertFadeTimeToHMS(out hour_value,out min_value,out sec_value,fadeTime);
 			// Seconds and minutes are applied while m_fadeTimeHour still holds its default 0, so
@@ -217,12 +217,12 @@ namespace Designer
 			// Whole hours are not capped here. The hour action later clamps anything above 3 down
 			// to 3.
 			h = (float)Math.Floor(fadetime / 3600);
-			float temp = fadetime - (h * 3600);
+			float secondsAfterHours = fadetime - (h * 3600);
 
-			m = (float)Math.Floor(temp / 60);
+			m = (float)Math.Floor(secondsAfterHours / 60);
 			// s keeps the fraction and any float error from the subtraction. The seconds action
 			// clamps it to 0..59.9 and rounds it to tenths.
-			s = temp - (m * 60);
+			s = secondsAfterHours - (m * 60);
 
 			return true;
 		}
