@@ -116,9 +116,9 @@ namespace Designer
 			// Seconds and minutes are applied while m_fadeTimeHour still holds its default 0, so
 			// they are only clamped. The hour action runs last, and for 3 hours or more it clears
 			// them. The 14000 example therefore becomes 3:00:00.0 (10800).
-			sec_action((float)sec_value);
-			min_action((float)min_value);
-			hour_action((float)hour_value);
+			sec_action(sec_value);
+			min_action(min_value);
+			hour_action(hour_value);
 
 			// ダブルバッファを有効にする
 			SetStyle(ControlStyles.OptimizedDoubleBuffer
