@@ -257,26 +257,26 @@ namespace Designer
             tb_marginright.TextChanged -= tb_marginright_TextChanged;
             tb_margintop.TextChanged -= tb_margintop_TextChanged;
             tb_marginbottom.TextChanged -= tb_marginbottom_TextChanged;
-            string temp = this.tb_marginleft.Text;
-            string temp2 = this.tb_marginright.Text;
-            string temp3 = this.tb_margintop.Text;
-            string temp4 = this.tb_marginbottom.Text;
+            string leftText = this.tb_marginleft.Text;
+            string rightText = this.tb_marginright.Text;
+            string topText = this.tb_margintop.Text;
+            string bottomText = this.tb_marginbottom.Text;
             var margins = ppc_preview.Document.DefaultPageSettings.Margins;
             if (rb_landscape.Checked)
             {
-                tb_marginleft.Text = temp4;
-                tb_marginright.Text = temp3;
-                tb_margintop.Text = temp;
-                tb_marginbottom.Text = temp2;
+                tb_marginleft.Text = bottomText;
+                tb_marginright.Text = topText;
+                tb_margintop.Text = leftText;
+                tb_marginbottom.Text = rightText;
                 ppc_preview.Document.DefaultPageSettings.Margins = new Margins(margins.Bottom, margins.Top, margins.Left, margins.Right);
             }
             else
             {
 
-                tb_marginleft.Text = temp3;
-                tb_marginright.Text = temp4;
-                tb_margintop.Text = temp2;
-                tb_marginbottom.Text = temp;
+                tb_marginleft.Text = topText;
+                tb_marginright.Text = bottomText;
+                tb_margintop.Text = rightText;
+                tb_marginbottom.Text = leftText;
                 ppc_preview.Document.DefaultPageSettings.Margins = new Margins(margins.Top, margins.Bottom, margins.Right, margins.Left);
             }
             tb_marginleft.TextChanged += tb_marginleft_TextChanged;
