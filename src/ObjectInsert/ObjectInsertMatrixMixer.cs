@@ -134,15 +134,15 @@ namespace Designer.ObjectInsert
             if (current.Ditail.ContainsKey("input"))
             {
                 string strA = current.Ditail["input"];
-                if (strA.CompareTo("2") == 0)
+                if (strA.CompareTo(CH_2) == 0)
                 {
                     this.radio_in2.Checked = true;
                 }
-                else if (strA.CompareTo("4") == 0)
+                else if (strA.CompareTo(CH_4) == 0)
                 {
                     this.radio_in4.Checked = true;
                 }
-                else if (strA.CompareTo("8") == 0)
+                else if (strA.CompareTo(CH_8) == 0)
                 {
                     this.radio_in8.Checked = true;
                 }
@@ -178,15 +178,15 @@ namespace Designer.ObjectInsert
             if (current.Ditail.ContainsKey("output"))
             {
                 string str2 = current.Ditail["output"];
-                if (str2.CompareTo("2") == 0)
+                if (str2.CompareTo(CH_2) == 0)
                 {
                     this.radio_out2.Checked = true;
                 }
-                else if (str2.CompareTo("4") == 0)
+                else if (str2.CompareTo(CH_4) == 0)
                 {
                     this.radio_out4.Checked = true;
                 }
-                else if (str2.CompareTo("8") == 0)
+                else if (str2.CompareTo(CH_8) == 0)
                 {
                     this.radio_out8.Checked = true;
                 }
@@ -230,15 +230,15 @@ namespace Designer.ObjectInsert
         {
             if (this.radio_in2.Checked)
             {
-                return "2";
+                return CH_2;
             }
             if (this.radio_in4.Checked)
             {
-                return "4";
+                return CH_4;
             }
             if (this.radio_in8.Checked)
             {
-                return "8";
+                return CH_8;
             }
             if (this.radio_in16.Checked)
             {
@@ -279,15 +279,15 @@ namespace Designer.ObjectInsert
         {
             if (this.radio_out2.Checked)
             {
-                return "2";
+                return CH_2;
             }
             if (this.radio_out4.Checked)
             {
-                return "4";
+                return CH_4;
             }
             if (this.radio_out8.Checked)
             {
-                return "8";
+                return CH_8;
             }
             if (this.radio_out16.Checked)
             {
