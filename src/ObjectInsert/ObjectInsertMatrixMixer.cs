@@ -133,88 +133,88 @@ namespace Designer.ObjectInsert
             // while "016" or " 16" matches nothing and the default of 2 stays checked.
             if (current.Ditail.ContainsKey("input"))
             {
-                string strA = current.Ditail["input"];
-                if (strA.CompareTo(CH_2) == 0)
+                string inputChannels = current.Ditail["input"];
+                if (inputChannels.CompareTo(CH_2) == 0)
                 {
                     this.radio_in2.Checked = true;
                 }
-                else if (strA.CompareTo(CH_4) == 0)
+                else if (inputChannels.CompareTo(CH_4) == 0)
                 {
                     this.radio_in4.Checked = true;
                 }
-                else if (strA.CompareTo(CH_8) == 0)
+                else if (inputChannels.CompareTo(CH_8) == 0)
                 {
                     this.radio_in8.Checked = true;
                 }
-                else if (strA.CompareTo(CH_16) == 0)
+                else if (inputChannels.CompareTo(CH_16) == 0)
                 {
                     this.radio_in16.Checked = true;
                 }
-                else if (strA.CompareTo(CH_24) == 0)
+                else if (inputChannels.CompareTo(CH_24) == 0)
                 {
                     this.radio_in24.Checked = true;
                 }
-                else if (strA.CompareTo(CH_32) == 0)
+                else if (inputChannels.CompareTo(CH_32) == 0)
                 {
                     this.radio_in32.Checked = true;
                 }
-                else if (strA.CompareTo(CH_40) == 0)
+                else if (inputChannels.CompareTo(CH_40) == 0)
                 {
                     this.radio_in40.Checked = true;
                 }
-                else if (strA.CompareTo(CH_48) == 0)
+                else if (inputChannels.CompareTo(CH_48) == 0)
                 {
                     this.radio_in48.Checked = true;
                 }
-                else if (strA.CompareTo(CH_56) == 0)
+                else if (inputChannels.CompareTo(CH_56) == 0)
                 {
                     this.radio_in56.Checked = true;
                 }
-                else if (strA.CompareTo(CH_64) == 0)
+                else if (inputChannels.CompareTo(CH_64) == 0)
                 {
                     this.radio_in64.Checked = true;
                 }
             }
             if (current.Ditail.ContainsKey("output"))
             {
-                string str2 = current.Ditail["output"];
-                if (str2.CompareTo(CH_2) == 0)
+                string outputChannels = current.Ditail["output"];
+                if (outputChannels.CompareTo(CH_2) == 0)
                 {
                     this.radio_out2.Checked = true;
                 }
-                else if (str2.CompareTo(CH_4) == 0)
+                else if (outputChannels.CompareTo(CH_4) == 0)
                 {
                     this.radio_out4.Checked = true;
                 }
-                else if (str2.CompareTo(CH_8) == 0)
+                else if (outputChannels.CompareTo(CH_8) == 0)
                 {
                     this.radio_out8.Checked = true;
                 }
-                else if (str2.CompareTo(CH_16) == 0)
+                else if (outputChannels.CompareTo(CH_16) == 0)
                 {
                     this.radio_out16.Checked = true;
                 }
-                else if (str2.CompareTo(CH_24) == 0)
+                else if (outputChannels.CompareTo(CH_24) == 0)
                 {
                     this.radio_out24.Checked = true;
                 }
-                else if (str2.CompareTo(CH_32) == 0)
+                else if (outputChannels.CompareTo(CH_32) == 0)
                 {
                     this.radio_out32.Checked = true;
                 }
-                else if (str2.CompareTo(CH_40) == 0)
+                else if (outputChannels.CompareTo(CH_40) == 0)
                 {
                     this.radio_out40.Checked = true;
                 }
-                else if (str2.CompareTo(CH_48) == 0)
+                else if (outputChannels.CompareTo(CH_48) == 0)
                 {
                     this.radio_out48.Checked = true;
                 }
-                else if (str2.CompareTo(CH_56) == 0)
+                else if (outputChannels.CompareTo(CH_56) == 0)
                 {
                     this.radio_out56.Checked = true;
                 }
-                else if (str2.CompareTo(CH_64) == 0)
+                else if (outputChannels.CompareTo(CH_64) == 0)
                 {
                     this.radio_out64.Checked = true;
                 }
