@@ -320,15 +320,15 @@ namespace Designer.ObjectInsert
                 if(component.Ditail.ContainsKey("channel"))
                 {
                     // If the value does not parse, no button is disabled.
-                    int temp = 0;
+                    int sourceChannels = 0;
 
                     // 変更元より小さいChannelのボタンを無効化
-                    if(int.TryParse(component.Ditail["channel"], out temp))
+                    if(int.TryParse(component.Ditail["channel"], out sourceChannels))
                     {
                         // List index is channel minus 2, so the list must stay in order from ch2
                         // to ch24. For a current value of 8, i runs 0 to 5 and disables ch2 to
                         // ch7, while ch8 stays enabled. A value of 2 or less disables nothing.
-                        for(int i = 0; i < temp - 2; ++i)
+                        for(int i = 0; i < sourceChannels - 2; ++i)
                         {
                             m_radioList[i].Enabled = false;
                         }
