@@ -349,10 +349,10 @@ namespace Designer.Sequence
                     val.Add("prmValue", "No Assign");
                     m_setPrmVals.Add(val);
 
-                    Dictionary<string, object> val2 = new Dictionary<string, object>();
-                    val2.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, x));
-                    val2.Add("prmValue", 0);
-                    m_setPrmVals.Add(val2);
+                    Dictionary<string, object> thresholdVal = new Dictionary<string, object>();
+                    thresholdVal.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, x));
+                    thresholdVal.Add("prmValue", 0);
+                    m_setPrmVals.Add(thresholdVal);
                 }
             }
 
@@ -584,53 +584,53 @@ namespace Designer.Sequence
                             // with index 0 (OnValue) taken as max and index 1 (OffValue) as min.
                             // For example, On 1000000 and Off 0 give 500000, while On 7 and Off 0
                             // give 3. A value that fails to parse counts as 0.
-                            int val_ = ((max - min) / 2) + min;
+                            int threshold = ((max - min) / 2) + min;
                             kind = prmMax.Kind;
 
-                            Dictionary<string, object> val2 = new Dictionary<string, object>();
-                            val2.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
-                            val2.Add("prmValue", val_);
-                            val2.Add("prmAddr2", prmAddr);
-                            m_setNormalizedPrmVals.Add(val2);
+                            Dictionary<string, object> thresholdVal = new Dictionary<string, object>();
+                            thresholdVal.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
+                            thresholdVal.Add("prmValue", threshold);
+                            thresholdVal.Add("prmAddr2", prmAddr);
+                            m_setNormalizedPrmVals.Add(thresholdVal);
                         }
                     }
                 }
                 else if( kind == "OnOff")
                 {
-                    Dictionary<string, object> val2 = new Dictionary<string, object>();
-                    val2.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
+                    Dictionary<string, object> thresholdVal = new Dictionary<string, object>();
+                    thresholdVal.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
                     // A fixed threshold for OnOff sources that are not normalized buttons. These
                     // go through the plain write, not the normalized one.
-                    val2.Add("prmValue", 500000);
-                    m_setPrmVals.Add(val2);
+                    thresholdVal.Add("prmValue", 500000);
+                    m_setPrmVals.Add(thresholdVal);
                 }
                 else
                 {
-                    Dictionary<string, object> val2 = new Dictionary<string, object>();
-                    val2.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
+                    Dictionary<string, object> thresholdVal = new Dictionary<string, object>();
+                    thresholdVal.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_THRESHOLD, kv.Key));
                     int n;
                     // A numeric current value is sent as an int. Anything else is passed on as the
                     // raw prmValue from the device info.
                     if (Int32.TryParse(prm.Value.ToString(), out n) == true)
                     {
-                        val2.Add("prmValue", n);
+                        thresholdVal.Add("prmValue", n);
                     }
                     else
                     {
-                        val2.Add("prmValue", prm.Info["prmValue"]);
+                        thresholdVal.Add("prmValue", prm.Info["prmValue"]);
                     }
-                    val2.Add("prmAddr2", prmAddr);
-                    m_setNormalizedPrmVals.Add(val2);
+                    thresholdVal.Add("prmAddr2", prmAddr);
+                    m_setNormalizedPrmVals.Add(thresholdVal);
                 }
 
                 // An OnOff source also sets the pin's ParamType to 1. This applies whichever
                 // threshold branch ran above.
                 if( kind == "OnOff")
                 {
-                    Dictionary<string, object> val2 = new Dictionary<string, object>();
-                    val2.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_PRMTYPE, kv.Key));
-                    val2.Add("prmValue", 1);
-                    m_setPrmVals.Add(val2);
+                    Dictionary<string, object> prmTypeVal = new Dictionary<string, object>();
+                    prmTypeVal.Add("prmAddr",  address(PRM_ADDR_CTRL_GPIOUT_PRMTYPE, kv.Key));
+                    prmTypeVal.Add("prmValue", 1);
+                    m_setPrmVals.Add(prmTypeVal);
                 }
             }
 
