@@ -344,12 +344,12 @@ namespace Designer.Sequence
                                         // A channel-based target accepts a source with the same or
                                         // fewer channels; only a source with more channels is
                                         // refused.
-                                        int num2 = int.Parse(diagramNode.Component.Ditail["channel"]);
-                                        int num3 = int.Parse(diagramNode3.Component.Ditail["channel"]);
-                                        if (num2 > num3)
+                                        int sourceChannels = int.Parse(diagramNode.Component.Ditail["channel"]);
+                                        int targetChannels = int.Parse(diagramNode3.Component.Ditail["channel"]);
+                                        if (sourceChannels > targetChannels)
                                         {
                                             s = Properties.Resources.PASTEPRMS_NOT_UNDER_DUGAN;
-                                            s = s.Replace("xxx", diagramNode.Category.DispName + " " + num2.ToString() + "ch");
+                                            s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceChannels.ToString() + "ch");
                                         }
                                     }
                                 }
@@ -357,24 +357,24 @@ namespace Designer.Sequence
                                 {
                                     // Way count must match exactly, unlike the band and channel
                                     // checks that allow a larger target.
-                                    int num4 = int.Parse(diagramNode.Component.Ditail["way"]);
-                                    int num5 = int.Parse(diagramNode3.Component.Ditail["way"]);
-                                    if (num4 != num5)
+                                    int sourceWays = int.Parse(diagramNode.Component.Ditail["way"]);
+                                    int targetWays = int.Parse(diagramNode3.Component.Ditail["way"]);
+                                    if (sourceWays != targetWays)
                                     {
                                         s = Properties.Resources.PASTEPRMS_NOT_TYPE;
-                                        s = s.Replace("xxx", diagramNode.Category.DispName + " " + num4.ToString() + "Way");
+                                        s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceWays.ToString() + "Way");
                                     }
                                 }
                             }
                             else
                             {
                                 // Band count must match exactly for this category.
-                                int num6 = int.Parse(diagramNode.Component.Ditail["band"]);
-                                int num7 = int.Parse(diagramNode3.Component.Ditail["band"]);
-                                if (num6 != num7)
+                                int sourceBands = int.Parse(diagramNode.Component.Ditail["band"]);
+                                int targetBands = int.Parse(diagramNode3.Component.Ditail["band"]);
+                                if (sourceBands != targetBands)
                                 {
                                     s = Properties.Resources.PASTEPRMS_NOT_TYPE;
-                                    s = s.Replace("xxx", diagramNode.Category.DispName + " " + num6.ToString() + "Band");
+                                    s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceBands.ToString() + "Band");
                                 }
                             }
                         }
@@ -382,12 +382,12 @@ namespace Designer.Sequence
                         {
                             // A source with more bands than the target is refused; a target with
                             // the same or more bands is accepted.
-                            int num8 = int.Parse(diagramNode.Component.Ditail["band"]);
-                            int num9 = int.Parse(diagramNode3.Component.Ditail["band"]);
-                            if (num8 > num9)
+                            int sourceBands = int.Parse(diagramNode.Component.Ditail["band"]);
+                            int targetBands = int.Parse(diagramNode3.Component.Ditail["band"]);
+                            if (sourceBands > targetBands)
                             {
                                 s = Properties.Resources.PASTEPRMS_NOT_UNDER_PEQ;
-                                s = s.Replace("xxx", diagramNode.Category.DispName + " " + num8.ToString() + "Band");
+                                s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceBands.ToString() + "Band");
                             }
                         }
                     }
