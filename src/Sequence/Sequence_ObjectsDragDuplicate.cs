@@ -1073,8 +1073,8 @@ namespace Designer.Sequence
                 }
                 // IDs already taken in this batch are passed in, so they are not handed out again.
                 // Only the range start is used here; stop is read but not passed.
-                UnitIDSearcher.SearchResult rlret = UnitIDSearcher.GetAvailableUnitIDs(model, start, addNum, out modelAvailableUnitIDs, addModelExistUnitIDs);
-                if (rlret != UnitIDSearcher.SearchResult.SUCCESS)
+                UnitIDSearcher.SearchResult searchResult = UnitIDSearcher.GetAvailableUnitIDs(model, start, addNum, out modelAvailableUnitIDs, addModelExistUnitIDs);
+                if (searchResult != UnitIDSearcher.SearchResult.SUCCESS)
                 {
                     string message = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_NOT_EXIST_FREE_UNIT_ID);
                     ShowMessageBox("warning", message);

@@ -1007,10 +1007,10 @@ namespace Designer.Sequence
                     return false;
                 }
 
-                Designer.Common.UnitIDSearcher.SearchResult ret2 =
+                Designer.Common.UnitIDSearcher.SearchResult searchResult =
                     Designer.Common.UnitIDSearcher.GetAvailableUnitIDs(
                         devModel, rangeStart, addNum, out unitIDs, addUnitIDs);
-                if (ret2 != Designer.Common.UnitIDSearcher.SearchResult.SUCCESS)
+                if (searchResult != Designer.Common.UnitIDSearcher.SearchResult.SUCCESS)
                 {
                     // ユニットIDの空きが無い/不明エラー
                     string message = Designer.Common.localizer.GetMessage(
