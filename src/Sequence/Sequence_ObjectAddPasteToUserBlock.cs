@@ -477,13 +477,13 @@ namespace Designer.Sequence
             List<object> list = new List<object>();
             foreach (string str in m_zoneGroups)
             {
-                Dictionary<string, object> tmp = new Dictionary<string, object>();
+                Dictionary<string, object> zoneGroup = new Dictionary<string, object>();
                 // Zone groups are numbered from 0 in list order. For example, ["A","B"] becomes no
                 // "0" = A and no "1" = B.
-                tmp.Add("no", list.Count.ToString());
-                tmp.Add("name", str);
+                zoneGroup.Add("no", list.Count.ToString());
+                zoneGroup.Add("name", str);
 
-                list.Add(tmp);
+                list.Add(zoneGroup);
             }
             tmpInfo.Add("list", list);
 
