@@ -338,10 +338,10 @@ namespace Designer
                 else if (a.Value == XML_MAP)
                 {
                     IEnumerable < XElement > lists = elm.Elements(a.Name);
-                    Dictionary<string, object> tmp = new Dictionary<string, object>();
+                    Dictionary<string, object> mapInfo = new Dictionary<string, object>();
                     // Only the first child with this name is read.
-                    getAttrs(lists.FirstOrDefault(), ref tmp);
-                    info.Add(key, tmp);
+                    getAttrs(lists.FirstOrDefault(), ref mapInfo);
+                    info.Add(key, mapInfo);
 
                 }
                 else if (a.Value == XML_STR_LIST)
