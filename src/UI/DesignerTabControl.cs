@@ -39,13 +39,13 @@ namespace Designer.UI
         {
             add
             {
-                SetEventHandler tmp = dd;
+                SetEventHandler current = dd;
                 for (; ; )
                 {
-                    SetEventHandler comparand = tmp;
-                    SetEventHandler value2 = (SetEventHandler)Delegate.Combine(comparand, value);
-                    tmp = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, value2, comparand);
-                    if (object.ReferenceEquals(tmp, comparand))
+                    SetEventHandler comparand = current;
+                    SetEventHandler updated = (SetEventHandler)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, updated, comparand);
+                    if (object.ReferenceEquals(current, comparand))
                     {
                         return;
                     }
@@ -53,13 +53,13 @@ namespace Designer.UI
             }
             remove
             {
-                SetEventHandler tmp = dd;
+                SetEventHandler current = dd;
                 for (; ; )
                 {
-                    SetEventHandler comparand = tmp;
-                    SetEventHandler value2 = (SetEventHandler)Delegate.Remove(comparand, value);
-                    tmp = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, value2, comparand);
-                    if (object.ReferenceEquals(tmp, comparand))
+                    SetEventHandler comparand = current;
+                    SetEventHandler updated = (SetEventHandler)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, updated, comparand);
+                    if (object.ReferenceEquals(current, comparand))
                     {
                         return;
                     }
