@@ -12,7 +12,7 @@ namespace Designer.UI
     {
         public const string EVENT_KEY_SELECTED_TAB = "selected_tab";
 
-        private SetEventHandler dd;
+        private SetEventHandler m_setNotify;
 
         // tab组TButton--TButton, 分页组TButton--UserControl
         private Dictionary<DesignerTabButton, UserControl> m_tabPanels;
@@ -39,12 +39,12 @@ namespace Designer.UI
         {
             add
             {
-                SetEventHandler current = dd;
+                SetEventHandler current = m_setNotify;
                 for (; ; )
                 {
                     SetEventHandler comparand = current;
                     SetEventHandler updated = (SetEventHandler)Delegate.Combine(comparand, value);
-                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, updated, comparand);
+                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref m_setNotify, updated, comparand);
                     if (object.ReferenceEquals(current, comparand))
                     {
                         return;
@@ -53,12 +53,12 @@ namespace Designer.UI
             }
             remove
             {
-                SetEventHandler current = dd;
+                SetEventHandler current = m_setNotify;
                 for (; ; )
                 {
                     SetEventHandler comparand = current;
                     SetEventHandler updated = (SetEventHandler)Delegate.Remove(comparand, value);
-                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref dd, updated, comparand);
+                    current = System.Threading.Interlocked.CompareExchange<SetEventHandler>(ref m_setNotify, updated, comparand);
                     if (object.ReferenceEquals(current, comparand))
                     {
                         return;
@@ -517,9 +517,9 @@ namespace Designer.UI
             args.Info = this;
             args.Key = key;
 
-            if (null != dd)
+            if (null != m_setNotify)
             {
-                dd(this, args);
+                m_setNotify(this, args);
             }
 
             return result;
