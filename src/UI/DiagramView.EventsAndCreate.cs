@@ -173,9 +173,9 @@ namespace Designer.UI
         /// </returns>
         public virtual float ZoomIn()
         {
-            float tmp = DocScale;
-            tmp += 0.25f;
-            DocScale = tmp;
+            float scale = DocScale;
+            scale += 0.25f;
+            DocScale = scale;
             return DocScale;
         }
         /// <summary>
@@ -185,9 +185,9 @@ namespace Designer.UI
         /// </returns>
         public virtual float ZoomOut()
         {
-            float tmp = DocScale;
-            tmp -= 0.25f;
-            DocScale = tmp;
+            float scale = DocScale;
+            scale -= 0.25f;
+            DocScale = scale;
             return DocScale;
         }
         /// <summary>
