@@ -94,23 +94,23 @@ namespace Designer.UI
             GoSelection objects = (this.EffectiveSelection != null) ? this.EffectiveSelection : this.Selection;
             foreach (GoObject obj in objects)
             {
-                DiagramDragRectangle tmp = null;
+                DiagramDragRectangle outline = null;
                 if (obj is IDiagramNode)
                 {
                     IDiagramNode node = obj as IDiagramNode;
                     // Only the node shapes are outlined, not their labels or ports, and objects
                     // that are neither diagram nodes nor text nodes get no outline.
-                    tmp = new DiagramDragRectangle((this.View as DiagramView).GetObjectLocation(node.Shape.Location), node.Shape.Size);
+                    outline = new DiagramDragRectangle((this.View as DiagramView).GetObjectLocation(node.Shape.Location), node.Shape.Size);
                 }
                 else if (obj is GoTextNode)
                 {
                     GoTextNode node = obj as GoTextNode;
-                    tmp = new DiagramDragRectangle((this.View as DiagramView).GetObjectLocation(node.Shape.Location), node.Shape.Size);
+                    outline = new DiagramDragRectangle((this.View as DiagramView).GetObjectLocation(node.Shape.Location), node.Shape.Size);
                 }
-                if (tmp != null)
+                if (outline != null)
                 {
-                    this.View.Layers.Default.Add(tmp);
-                    dragSelection.Add(tmp);
+                    this.View.Layers.Default.Add(outline);
+                    dragSelection.Add(outline);
                 }
             }
 
