@@ -45,8 +45,8 @@ namespace Designer.UI
                         DiagramUserBlockNode node = obj as DiagramUserBlockNode;
                         if (!node.IsMove)
                         {
-                            GoObject tmp = this.View.PickObject(true, false, FirstInput.DocPoint, false);
-                            if (!(tmp is DiagramPort))
+                            GoObject pickedObj = this.View.PickObject(true, false, FirstInput.DocPoint, false);
+                            if (!(pickedObj is DiagramPort))
                             {
                                 result = true;
                             }
