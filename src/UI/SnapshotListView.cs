@@ -404,9 +404,9 @@ namespace Designer.UI
 			//Snapshot管理構造体削除(インスタンス参照の解除)
 			this.m_snapshotListViewItems.Clear();
             //コンテナ内から参照を削除する
-            foreach (KeyValuePair<SumParameterGroupPreset, SetEventHandler> tmp in this.m_snapshotSetEvents)
+            foreach (KeyValuePair<SumParameterGroupPreset, SetEventHandler> pair in this.m_snapshotSetEvents)
             {
-                tmp.Key.SetNotify -= tmp.Value;
+                pair.Key.SetNotify -= pair.Value;
             }
             //Snapshot管理用テーブル削除(インスタンス参照の解除)
             this.m_snapshotSetEvents.Clear();
@@ -479,11 +479,11 @@ namespace Designer.UI
 		{
 			ListViewItem item = null;
 			// A linear reverse lookup over the item map; the list holds one group's presets.
-			foreach( KeyValuePair<ListViewItem, SumParameterGroupPreset> tmp in this.m_snapshotListViewItems )
+			foreach( KeyValuePair<ListViewItem, SumParameterGroupPreset> pair in this.m_snapshotListViewItems )
 			{
-				if( tmp.Value == snapshot )
+				if( pair.Value == snapshot )
 				{
-					item = tmp.Key;
+					item = pair.Key;
 					break;
 				}
 			}
@@ -660,9 +660,9 @@ namespace Designer.UI
 				}
                 
                 //コンテナ内から参照を削除する
-                foreach (KeyValuePair<SumParameterGroupPreset, SetEventHandler> tmp in this.m_snapshotSetEvents)
+                foreach (KeyValuePair<SumParameterGroupPreset, SetEventHandler> pair in this.m_snapshotSetEvents)
                 {
-                    tmp.Key.SetNotify -= tmp.Value;
+                    pair.Key.SetNotify -= pair.Value;
                 }
 			}
 			if( disposing && (components != null) )
