@@ -1715,9 +1715,7 @@ namespace Designer
             float height = objSize.Height + hpadding;
             float widht = objSize.Width + wpadding;
 
-            SizeF tmp = new SizeF((float)Math.Ceiling(widht), (float)Math.Ceiling(height));
-
-            return tmp;
+            return new SizeF((float)Math.Ceiling(widht), (float)Math.Ceiling(height));
         }
 
         /// <summary>
