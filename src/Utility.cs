@@ -1746,12 +1746,12 @@ namespace Designer
         public static bool isProtectedSelection(GoCollection objs, bool ublock = true)
         {
             bool ret = false;
-            foreach (GoObject tmp in objs)
+            foreach (GoObject obj in objs)
             {
                 // With ublock false, user blocks themselves are skipped, but objects inside them
                 // are still checked.
-                if (!ublock && tmp is DiagramUserBlockNode) continue;
-                ret = isProtectedObject(tmp);
+                if (!ublock && obj is DiagramUserBlockNode) continue;
+                ret = isProtectedObject(obj);
                 if (ret) break;
             }
             return ret;
@@ -2178,42 +2178,42 @@ namespace Designer
 
         public static string ConvertStringListToBase64String(List<string> strs)
         {
-            string temp = string.Empty;
+            string joined = string.Empty;
 
             if (0 < strs.Count)
             {
-                foreach (string tmp in strs)
+                foreach (string item in strs)
                 {
                     // An empty item leaves the text empty, so the next item gets no comma before
                     // it and the empty item is lost; items that contain commas split into extra
                     // items when read back.
-                    if (temp != "")
+                    if (joined != "")
                     {
-                        temp += ",";
+                        joined += ",";
                     }
-                    temp += tmp;
+                    joined += item;
                 }
             }
 
-            return temp;
+            return joined;
         }
 
         public static List<string> ConvertBase64StringToStringList(string str)
         {
-            List<string> tmp = new List<string>();
+            List<string> list = new List<string>();
 
             if (0 < str.Length)
             {
                 // An empty string gives an empty list rather than one empty item.
                 string[] orgStr = str.Split(new char[] { ',' });
 
-                foreach (string tmp2 in orgStr)
+                foreach (string item in orgStr)
                 {
-                    tmp.Add(tmp2);
+                    list.Add(item);
                 }
             }
 
-            return tmp;
+            return list;
         }
 
         /// <summary>
