@@ -18,9 +18,9 @@ namespace Designer.Widget.PropertyGrid
         public override void PaintValue(System.Drawing.Design.PaintValueEventArgs e)
         {
             // Assumes the value is a Color; any other type makes this cast throw.
-            Color temp = (Color)e.Value;
+            Color color = (Color)e.Value;
 
-            using (SolidBrush sb = new SolidBrush(temp))
+            using (SolidBrush sb = new SolidBrush(color))
             {
                 e.Graphics.FillRectangle(sb, e.Bounds);
             }
