@@ -171,10 +171,10 @@ namespace Designer.Widget.PropertyGrid
             bool bRet = true;
             using (ObjectInsertMultiDialog dlgObjectInsertMulti = new ObjectInsertMultiDialog(cates, cmp, ObjectInsertMultiDialog.CALL_TYPE.NORMAL))
             {
-                System.Windows.Forms.DialogResult ret2 = DialogResult.Cancel;
+                System.Windows.Forms.DialogResult dialogResult = DialogResult.Cancel;
                 Utility.SetDlgStartPositionCursorNear(dlgObjectInsertMulti, Cursor.Position, true, 0);
-                ret2 = dlgObjectInsertMulti.ShowDialog();
-                if (ret2 == DialogResult.OK)
+                dialogResult = dlgObjectInsertMulti.ShowDialog();
+                if (dialogResult == DialogResult.OK)
                 {
                     if (cmp.Name == dlgObjectInsertMulti.GetComponentName())
                     {
@@ -258,8 +258,8 @@ namespace Designer.Widget.PropertyGrid
             using (ObjectInsertSlot dlg = new ObjectInsertSlot(info.Type.Replace("(IN)", "").Replace("(OUT)", "")))
             {
                 Utility.SetDlgStartPositionCursorNear(dlg, Cursor.Position, true, 0);
-                System.Windows.Forms.DialogResult ret2 = dlg.ShowDialog();
-                if (ret2 == DialogResult.OK)
+                System.Windows.Forms.DialogResult dialogResult = dlg.ShowDialog();
+                if (dialogResult == DialogResult.OK)
                 {
                     Card cardAsigned = dlg.GetCard();
                     SequenceManager sequenceManager = localDB.GetControllerObject(typeof(SequenceManager)) as SequenceManager;
@@ -294,10 +294,10 @@ namespace Designer.Widget.PropertyGrid
             Utility.GetComponentTotalCount(out dicTotalComponents, view.DiagramDoc, info.Node);
             using (ObjectInsertDialog dlgObjectInsert = new ObjectInsertDialog(info.Node.Category, info.Node.Component, ObjectInsertDialog.CALL_TYPE.CHANGE_TYPE, dicTotalComponents))
             {
-                System.Windows.Forms.DialogResult ret2 = DialogResult.Cancel;
+                System.Windows.Forms.DialogResult dialogResult = DialogResult.Cancel;
                 Utility.SetDlgStartPositionCursorNear(dlgObjectInsert, Cursor.Position, true, 0);
-                ret2 = dlgObjectInsert.ShowDialog();
-                if (ret2 == DialogResult.OK)
+                dialogResult = dlgObjectInsert.ShowDialog();
+                if (dialogResult == DialogResult.OK)
                 {
                     if (info.Node.Component.Name == dlgObjectInsert.GetComponentName())
                     {
