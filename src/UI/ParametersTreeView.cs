@@ -3307,10 +3307,10 @@ namespace Designer.UI
         private void DeselectAllNode()
         {
             //コレクションが列挙処理中に変更されたエラー回避
-            TreeNode[] tmp = new TreeNode[m_SelectNodeList.Count];
-            m_SelectNodeList.CopyTo(tmp, 0);
+            TreeNode[] selectedNodes = new TreeNode[m_SelectNodeList.Count];
+            m_SelectNodeList.CopyTo(selectedNodes, 0);
 
-            foreach (TreeNode node in tmp)
+            foreach (TreeNode node in selectedNodes)
             {
                 m_SelectNodeList.Remove(node);
 
@@ -3321,7 +3321,7 @@ namespace Designer.UI
                 }
             }
 
-            tmp = null;
+            selectedNodes = null;
         }
 
         /// <summary>
@@ -3996,7 +3996,7 @@ namespace Designer.UI
             // This counts current items plus selected parameters whose "512/No/StringAddr" address
             // on this device is not in the group yet. Example: 60 items plus 5 selected, 2 of them
             // present, gives 63.
-            int wk = items.Count;
+            int totalCount = items.Count;
             //追加しようとしているパラメータの確認
             foreach (TreeNode selNode in m_SelectNodeList)
             {
@@ -4019,11 +4019,11 @@ namespace Designer.UI
                     if (false == isExist)
                     {
                         //この時点では登録されていないので、現在の数に加える
-                        wk++;
+                        totalCount++;
                     }
                 }
             }
-            return wk;
+            return totalCount;
         }
 
         /// <summary>
