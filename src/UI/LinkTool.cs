@@ -390,11 +390,11 @@ namespace Designer.UI
                 {
                     for (int index = 0; index < node.LeftPortsCount; ++index)
                     {
-                        DiagramPort tmp = node.GetLeftPort(index) as DiagramPort;
+                        DiagramPort candidate = node.GetLeftPort(index) as DiagramPort;
                         bool isAdded = false;
                         foreach (DiagramPort tmpPort in m_multiLinkTool.TmpEndPort)
                         {
-                            if (tmp == tmpPort)
+                            if (candidate == tmpPort)
                             {
                                 isAdded = true;
                                 break;
@@ -403,19 +403,19 @@ namespace Designer.UI
 
                         if (isAdded == false)
                         {
-                            if (tmp.CanLinkTo() && dc.X <= tmp.Right + (this.View.GridCellSizeWidth / 2) / this.View.DocScale && tmp.LeftSide == true)
+                            if (candidate.CanLinkTo() && dc.X <= candidate.Right + (this.View.GridCellSizeWidth / 2) / this.View.DocScale && candidate.LeftSide == true)
                             {
                                 if (port == null)
                                 {
-                                    port = tmp;
+                                    port = candidate;
                                 }
                                 else
                                 {
                                     // Among several matching ports on one node, the one with the
                                     // smallest Y wins.
-                                    if (port.Location.Y > tmp.Location.Y)
+                                    if (port.Location.Y > candidate.Location.Y)
                                     {
-                                        port = tmp;
+                                        port = candidate;
                                     }
                                 }
                             }
@@ -436,11 +436,11 @@ namespace Designer.UI
                 {
                     for (int index = 0; index < node.RightPortsCount; ++index)
                     {
-                        DiagramPort tmp = node.GetRightPort(index) as DiagramPort;
+                        DiagramPort candidate = node.GetRightPort(index) as DiagramPort;
                         bool isAdded = false;
                         foreach (DiagramPort tmpPort in m_multiLinkTool.TmpEndPort)
                         {
-                            if (tmp == tmpPort)
+                            if (candidate == tmpPort)
                             {
                                 isAdded = true;
                                 break;
@@ -449,17 +449,17 @@ namespace Designer.UI
 
                         if (isAdded == false)
                         {
-                            if (tmp.CanLinkFrom() && dc.X >= tmp.Left - (this.View.GridCellSizeWidth / 2) / this.View.DocScale && tmp.LeftSide == false)
+                            if (candidate.CanLinkFrom() && dc.X >= candidate.Left - (this.View.GridCellSizeWidth / 2) / this.View.DocScale && candidate.LeftSide == false)
                             {
                                 if (port == null)
                                 {
-                                    port = tmp;
+                                    port = candidate;
                                 }
                                 else
                                 {
-                                    if (port.Location.Y > tmp.Location.Y)
+                                    if (port.Location.Y > candidate.Location.Y)
                                     {
-                                        port = tmp;
+                                        port = candidate;
                                     }
                                 }
                             }
