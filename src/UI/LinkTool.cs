@@ -156,8 +156,8 @@ namespace Designer.UI
                 port = base.PickNearestPort(dc);
                 if (port is DiagramPort)
                 {
-                    DiagramPort tmpPort = port as DiagramPort;
-                    if (tmpPort != null)
+                    DiagramPort pickedPort = port as DiagramPort;
+                    if (pickedPort != null)
                     {
                         // Only the wire started from the primary port may pick the first target;
                         // other wires get a port only from the follow-up searches.
@@ -169,14 +169,14 @@ namespace Designer.UI
                                 // Tolerance is half a grid cell scaled by DocScale, e.g. grid
                                 // width 20 at scale 1 lets the pointer sit 10 units left of the
                                 // port's edge. The port must also face the opposite side.
-                                if (dc.X >= (tmpPort.Left - this.View.GridCellSizeWidth / 2 * this.View.DocScale) && tmpPort.LeftSide == false)
+                                if (dc.X >= (pickedPort.Left - this.View.GridCellSizeWidth / 2 * this.View.DocScale) && pickedPort.LeftSide == false)
                                 {
                                     isCheck = true;
                                 }
                             }
                             else
                             {
-                                if (dc.X <= (tmpPort.Right + this.View.GridCellSizeWidth / 2 * this.View.DocScale) && tmpPort.LeftSide == true)
+                                if (dc.X <= (pickedPort.Right + this.View.GridCellSizeWidth / 2 * this.View.DocScale) && pickedPort.LeftSide == true)
                                 {
                                     isCheck = true;
                                 }
@@ -186,8 +186,8 @@ namespace Designer.UI
                             {
                                 // The first accepted port becomes the anchor (Flont) and its point
                                 // is reused as the reference for all following wires.
-                                m_multiLinkTool.TmpEndPort.Add(tmpPort);
-                                m_multiLinkTool.Flont = tmpPort;
+                                m_multiLinkTool.TmpEndPort.Add(pickedPort);
+                                m_multiLinkTool.Flont = pickedPort;
                                 m_multiLinkTool.PrimaryDC = dc;
                             }
                             else
@@ -320,10 +320,10 @@ namespace Designer.UI
             // reference point.
             if (m_multiLinkTool.IsInUserBlock)  //유저블록 내에서만.
             {
-                DiagramPort tmpPort = this.OriginalStartPort as DiagramPort;
-                if (tmpPort != null && tmpPort.Parent != null)
+                DiagramPort startPort = this.OriginalStartPort as DiagramPort;
+                if (startPort != null && startPort.Parent != null)
                 {
-                    DiagramUserBlockNode userBlock = tmpPort.Parent.Parent as DiagramUserBlockNode;
+                    DiagramUserBlockNode userBlock = startPort.Parent.Parent as DiagramUserBlockNode;
                     if (userBlock != null)
                     {
                         foreach (GoObject go in userBlock)
