@@ -196,15 +196,15 @@ namespace Designer.UI
             {
                 if (go is DiagramPort)
                 {
-                    DiagramPort tmp = go as DiagramPort;
+                    DiagramPort selPort = go as DiagramPort;
 
-                    if (diaPort.Parent != null && tmp.Parent != null)
+                    if (diaPort.Parent != null && selPort.Parent != null)
                     {
                         // Only ports on the same block and on the same side as the clicked port
                         // join the drag, so every wire in one gesture runs in the same direction.
-                        if (diaPort.Parent.Parent == tmp.Parent.Parent && tmp.LeftSide == m_isLeft)
+                        if (diaPort.Parent.Parent == selPort.Parent.Parent && selPort.LeftSide == m_isLeft)
                         {
-                            LinkTool linkTool = new LinkTool(this.View, tmp, this);
+                            LinkTool linkTool = new LinkTool(this.View, selPort, this);
                             m_ToolList.Add(linkTool);
 
                             // The primary port is the selected port with the smallest Y, i.e. the
@@ -212,14 +212,14 @@ namespace Designer.UI
                             // offsets are measured from it.
                             if (m_PrimaryPort == null)
                             {
-                                m_PrimaryPort = tmp;
+                                m_PrimaryPort = selPort;
                             }
                             else
                             {
-                                PointF tmpLoc = m_PrimaryPort.Location;
-                                if (tmpLoc.Y > go.Location.Y)
+                                PointF prLoc = m_PrimaryPort.Location;
+                                if (prLoc.Y > go.Location.Y)
                                 {
-                                    m_PrimaryPort = tmp;
+                                    m_PrimaryPort = selPort;
                                 }
                             }
                         }
@@ -323,13 +323,13 @@ namespace Designer.UI
 
             for (int i = 0; i < m_ToolList.Count; i++)
             {
-                DiagramPort tmp = m_ToolList[i].OriginalStartPort as DiagramPort;
-                PointF tmpLoc = tmp.Location;
+                DiagramPort startPort = m_ToolList[i].OriginalStartPort as DiagramPort;
+                PointF startLoc = startPort.Location;
                 PointF prLoc = m_PrimaryPort.Location;
                 // Each sibling port keeps its offset from the primary port. Example: primary at
                 // (100,40), sibling at (100,70) gives offset (0,-30), so a cursor at (300,50)
                 // drives that sibling to (300,80).
-                SizeF offset = new SizeF(prLoc.X - tmpLoc.X, prLoc.Y - tmpLoc.Y);
+                SizeF offset = new SizeF(prLoc.X - startLoc.X, prLoc.Y - startLoc.Y);
                 PointF newPoint = new PointF(dc.X - offset.Width, dc.Y - offset.Height);
                 m_ToolList[i].DoLinking(newPoint);
 
@@ -392,13 +392,13 @@ namespace Designer.UI
 
             for (int i = 0; i < m_ToolList.Count; i++)
             {
-                DiagramPort tmp = m_ToolList[i].OriginalStartPort as DiagramPort;
-                if (tmp != null)
+                DiagramPort startPort = m_ToolList[i].OriginalStartPort as DiagramPort;
+                if (startPort != null)
                 {
-                    PointF tmpLoc = tmp.Location;
+                    PointF startLoc = startPort.Location;
                     PointF prLoc = m_PrimaryPort.Location;
 
-                    SizeF offset = new SizeF(prLoc.X - tmpLoc.X, prLoc.Y - tmpLoc.Y);
+                    SizeF offset = new SizeF(prLoc.X - startLoc.X, prLoc.Y - startLoc.Y);
                     PointF newPoint = new PointF(newLoc.X - offset.Width, newLoc.Y - offset.Height);
                     DiagramPort newPort = m_ToolList[i].PickNearestPort(newPoint) as DiagramPort;
 
@@ -461,13 +461,13 @@ namespace Designer.UI
 
             for (int i = 0; i < m_ToolList.Count; i++)
             {
-                DiagramPort tmp = m_ToolList[i].OriginalStartPort as DiagramPort;
-                if (tmp != null)
+                DiagramPort startPort = m_ToolList[i].OriginalStartPort as DiagramPort;
+                if (startPort != null)
                 {
-                    PointF tmpLoc = tmp.Location;
+                    PointF startLoc = startPort.Location;
                     PointF prLoc = m_PrimaryPort.Location;
 
-                    SizeF offset = new SizeF(prLoc.X - tmpLoc.X, prLoc.Y - tmpLoc.Y);
+                    SizeF offset = new SizeF(prLoc.X - startLoc.X, prLoc.Y - startLoc.Y);
                     PointF newPoint = new PointF(newLoc.X - offset.Width, newLoc.Y - offset.Height);
                     DiagramPort newPort = m_ToolList[i].PickNearestPort(newPoint) as DiagramPort;
 
