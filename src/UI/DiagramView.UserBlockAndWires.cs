@@ -29,7 +29,7 @@ namespace Designer.UI {
             var objs = new GoCollection();
             foreach (GoObject obj in Selection)
             {
-                var tmp = RectangleF.Empty;
+                var objBounds = RectangleF.Empty;
                 if (obj.Parent == null)
                 {
                     // Nested user blocks are not collected, so a new user block never wraps
@@ -40,19 +40,19 @@ namespace Designer.UI {
                         objs.Add(obj);
                         // For diagram nodes only the icon bounds count toward the enclosing area,
                         // not the whole node with its labels.
-                        tmp = dmNode.Icon.Bounds;
+                        objBounds = dmNode.Icon.Bounds;
                     }
                     else if(obj is DiagramTextNode)
                     {
                         objs.Add(obj);
-                        tmp = obj.Bounds;
+                        objBounds = obj.Bounds;
                     }
-                    if (!tmp.IsEmpty)
+                    if (!objBounds.IsEmpty)
                     {
                         if (bounds.IsEmpty)  {
-                            bounds = tmp;
+                            bounds = objBounds;
                         } else {
-                            bounds = RectangleF.Union(bounds, tmp);
+                            bounds = RectangleF.Union(bounds, objBounds);
                         }
                     }
                 }
@@ -248,23 +248,23 @@ namespace Designer.UI {
                 // IO nodes and any link touching an IO node or hanging loose are deleted; every
                 // other inner object is moved to the document top level so it survives when the
                 // user block is removed.
-                var tmps = obj.GetInObjects();
-                foreach (GoObject tmp in tmps) {
-                    if (tmp is DiagramIOBlockNode) {
-                        tmp.Remove();
-                    } else if (tmp is DiagramLink) {
-                        var link = tmp as DiagramLink;
+                var innerObjs = obj.GetInObjects();
+                foreach (GoObject innerObj in innerObjs) {
+                    if (innerObj is DiagramIOBlockNode) {
+                        innerObj.Remove();
+                    } else if (innerObj is DiagramLink) {
+                        var link = innerObj as DiagramLink;
                         if (link.ToNode is DiagramIOBlockNode || link.ToNode == null) {
-                            tmp.Remove();
+                            innerObj.Remove();
                         } else if (link.FromNode is DiagramIOBlockNode || link.FromNode == null) {
-                            tmp.Remove();
+                            innerObj.Remove();
                         } else {
-                            obj.Remove(tmp);
-                            Document.Add(tmp);
+                            obj.Remove(innerObj);
+                            Document.Add(innerObj);
                         }
                     } else {
-                        obj.Remove(tmp);
-                        Document.Add(tmp);
+                        obj.Remove(innerObj);
+                        Document.Add(innerObj);
                     }
                 }
                 // The user block is removed before the new links are made, because those links
@@ -356,12 +356,12 @@ namespace Designer.UI {
             // The name is made unique against the labels of all existing diagram nodes in the
             // document.
             string newName = Utility.GetNameNoDup(userLabel, nameList);
-            var node2 = new DiagramNode(instanceID, no, category, component, m_device.ID, newName, GridCellSize);
+            var newNode = new DiagramNode(instanceID, no, category, component, m_device.ID, newName, GridCellSize);
            
             category.Current = component.ID;
 
-            node2.RelocationOffset(ConvertViewToDoc(m_tmpCursorPos), this, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
-            return node2;
+            newNode.RelocationOffset(ConvertViewToDoc(m_tmpCursorPos), this, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
+            return newNode;
         }
 
         //entry for dragdrop, in case of 'point' argument, the point is in view coordinated
@@ -448,7 +448,7 @@ namespace Designer.UI {
                         }
                     }
                     string newName = Utility.GetNameNoDup(cate.DispName, nameList);
-                    var node2 = new DiagramNode(Guid.NewGuid(), no, cate, cmp, m_device.ID, newName, GridCellSize);
+                    var newNode = new DiagramNode(Guid.NewGuid(), no, cate, cmp, m_device.ID, newName, GridCellSize);
                     cate.Current = cmp.ID;
 
                     //他のカテゴリーは変更前のコンポーネントを使用するよう。
@@ -460,9 +460,9 @@ namespace Designer.UI {
                         }
                     }
 
-                    node2.RelocationOffset(ConvertViewToDoc(m_tmpCursorPos), this, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
+                    newNode.RelocationOffset(ConvertViewToDoc(m_tmpCursorPos), this, DiagramDefine.RELOCATION_OFFSET_TYPE.NEAR);
                     Focus();
-                    return node2;
+                    return newNode;
                 }
                 else
                 {
@@ -587,17 +587,17 @@ namespace Designer.UI {
                 foreach (IDiagramNode node in nodes)
                 {
                     var userObject = node.UserObject;
-                    var tmp = userObject.GetType();
+                    var userObjectType = userObject.GetType();
                     // The end-segment setters are found by reflection since the user object type
                     // differs between nodes; types without them are skipped.
-                    var mi = tmp.GetMethod("SetFromEndSegmentLengthStep");
+                    var mi = userObjectType.GetMethod("SetFromEndSegmentLengthStep");
                     if (mi != null)
                     {
                         // An end segment step of 10 spreads the wires out; BundleWires uses 0 to
                         // let them overlap.
                         mi.Invoke(userObject, new object[] { 10f/*to step*/ });
                     }
-                    mi = tmp.GetMethod("SetToEndSegmentLengthStep");
+                    mi = userObjectType.GetMethod("SetToEndSegmentLengthStep");
                     if (mi != null)
                     {
                         mi.Invoke(userObject, new object[] { 10f/*to step*/ });
@@ -637,12 +637,12 @@ namespace Designer.UI {
                 var links = new List<DiagramLink>();
                 foreach (IDiagramNode node in nodes) {
                     var userObject = node.UserObject;
-                    var tmp = userObject.GetType();
-                    var mi = tmp.GetMethod("SetFromEndSegmentLengthStep");
+                    var userObjectType = userObject.GetType();
+                    var mi = userObjectType.GetMethod("SetFromEndSegmentLengthStep");
                     if (mi != null) {
                         mi.Invoke(userObject, new object[] { 0f/*to step*/ });
                     }
-                    mi = tmp.GetMethod("SetToEndSegmentLengthStep");
+                    mi = userObjectType.GetMethod("SetToEndSegmentLengthStep");
                     if (mi != null) {
                         mi.Invoke(userObject, new object[] { 0f/*to step*/ });
                     }
