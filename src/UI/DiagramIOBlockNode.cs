@@ -219,11 +219,11 @@ namespace Designer.UI
                 var label = TopLabel as DiagramTextBase;
                 if (label != null)
                 {
-                    Font work;
-                    if (Utility.ConvertFontUnitPt2Pix(font, out work))
+                    Font pixFont;
+                    if (Utility.ConvertFontUnitPt2Pix(font, out pixFont))
                     {
                         label.PointFont = font;
-                        label.Font = work;
+                        label.Font = pixFont;
                     }
                     else { ret = false; }
                 }
@@ -401,10 +401,10 @@ namespace Designer.UI
                 // returns this value.
                 label.PointFont = label.Font;
 
-                Font work;
-                if (Utility.ConvertFontUnitPt2Pix(label.Font, out work))
+                Font pixFont;
+                if (Utility.ConvertFontUnitPt2Pix(label.Font, out pixFont))
                 {
-                    label.Font = work;
+                    label.Font = pixFont;
                 }
             }
 
@@ -1105,11 +1105,11 @@ namespace Designer.UI
         {
             if (uid == string.Empty || uid == "") { return false; }
 
-            var work = uid.Split('/');
-            if (work.Length < 2) { return false; }
+            var uidParts = uid.Split('/');
+            if (uidParts.Length < 2) { return false; }
 
             // Only the part after '/' is compared, so the parent part is not checked.
-            if (work[1] != Utility.ToString(this.UID)) { return false; }
+            if (uidParts[1] != Utility.ToString(this.UID)) { return false; }
 
             int no = 0;
             var ret = int.TryParse(portNo, out no);
@@ -1130,10 +1130,10 @@ namespace Designer.UI
         {
             if (uid == string.Empty || uid == "") { return null; }
 
-            var work = uid.Split('/');
-            if (work.Length < 2) { return null; }
+            var uidParts = uid.Split('/');
+            if (uidParts.Length < 2) { return null; }
 
-            if (work[1] != Utility.ToString(this.UID)) { return null; }
+            if (uidParts[1] != Utility.ToString(this.UID)) { return null; }
 
             int num = 0;
             var ret = int.TryParse(no, out num);
