@@ -924,9 +924,9 @@ namespace Designer.UI
 
         public override GoObject Select(GoObject obj)
         {
-            GoObject obj2 = base.Select(obj);
+            GoObject selected = base.Select(obj);
             View.RaiseSelectionFinished();
-            return obj2;
+            return selected;
         }
 
         //Selectionの追記
