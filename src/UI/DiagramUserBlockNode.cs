@@ -492,50 +492,50 @@ namespace Designer.UI
                 int blockMath = (input / 16) + ((input % 16 > 0) ? 1 : 0);
                 for (int i = 0; i < blockMath; ++i)
                 {
-                    int v = 16;
-                    int k = i + 1;
-                    if (k == blockMath)
+                    int portCount = 16;
+                    int groupNo = i + 1;
+                    if (groupNo == blockMath)
                     {
                         int remain = input % 16;
                         // Only the last group can be short. When the count is an exact multiple of
                         // 16, the last group is also full.
-                        v = (remain == 0) ? v : remain;
+                        portCount = (remain == 0) ? portCount : remain;
                     }
 
                     int fromNum = 0 + (16 * i) + 1;
-                    int toNum = 0 + (16 * i) + v;
+                    int toNum = 0 + (16 * i) + portCount;
                     string ioName = "IN " + fromNum.ToString();
                     if (fromNum != toNum)
                     {
                         ioName += "-" + toNum.ToString();
                     }
-                    // Input groups are built with outputs only (0 in, v out) because they feed the
+                    // Input groups are built with outputs only (0 in, portCount out) because they feed the
                     // inside of the block. The output groups below are the mirror image.
                     // GetInputBlockNode and GetOutputBlockNode rely on this split to tell the two
                     // apart.
-                    DiagramIOBlockNode inNode = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, 0, v, ioName, gridSize);
+                    DiagramIOBlockNode inNode = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, 0, portCount, ioName, gridSize);
                     Add(inNode);
                 }
                 // OUTPUTブロック生成
                 int outNodeCnt = (output / 16) + ((output % 16 > 0) ? 1 : 0);
                 for (int j = 0; j < outNodeCnt; ++j)
                 {
-                    int v = 16;
-                    int k = j + 1;
-                    if (k == outNodeCnt)
+                    int portCount = 16;
+                    int groupNo = j + 1;
+                    if (groupNo == outNodeCnt)
                     {
                         int remain = output % 16;
-                        v = (remain == 0) ? v : remain;
+                        portCount = (remain == 0) ? portCount : remain;
                     }
 
                     int fromNum = 0 + (16 * j) + 1;
-                    int toNum = 0 + (16 * j) + v;
+                    int toNum = 0 + (16 * j) + portCount;
                     string ioName = "OUT " + fromNum.ToString();
                     if (fromNum != toNum)
                     {
                         ioName += "-" + toNum.ToString();
                     }
-                    DiagramIOBlockNode outNode = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, v, 0, ioName, gridSize);
+                    DiagramIOBlockNode outNode = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, portCount, 0, ioName, gridSize);
                     Add(outNode);
                 }
             }
@@ -1166,16 +1166,16 @@ namespace Designer.UI
             remIOnode.AddRange(inputList);
             for (int i = 0; i < num; ++i)
             {
-                int v = 16;
-                int k = i + 1;
-                if (k == num)
+                int portCount = 16;
+                int groupNo = i + 1;
+                if (groupNo == num)
                 {
                     int remain = inputCount % 16;
-                    v = (remain == 0) ? v : remain;
+                    portCount = (remain == 0) ? portCount : remain;
                 }
 
                 int fromNum = 0 + (16 * i) + 1;
-                int toNum = 0 + (16 * i) + v;
+                int toNum = 0 + (16 * i) + portCount;
                 string name = "IN " + fromNum.ToString();
                 if (fromNum != toNum)
                 {
@@ -1184,7 +1184,7 @@ namespace Designer.UI
                 if (i < inputList.Count)
                 {
                     DiagramIOBlockNode node = inputList[i];
-                    node.UpdateCptInfo(0, v);
+                    node.UpdateCptInfo(0, portCount);
                     // A group is relabelled only while its label still equals its old type string.
                     // A label the user has changed is kept, while the type always follows the new
                     // range.
@@ -1202,7 +1202,7 @@ namespace Designer.UI
                 {
                     // 新規にノード生成
                     GlobalDatabase db = GlobalDatabaseInstance.instance();
-                    DiagramIOBlockNode node = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, 0, v, name, m_gridSize);
+                    DiagramIOBlockNode node = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, 0, portCount, name, m_gridSize);
                     // A new group is placed 20 units below the previous one. The first group goes
                     // 20 in and 30 down from the block's top-left corner.
                     if (prev != null)
@@ -1242,16 +1242,16 @@ namespace Designer.UI
             remIOnode2.AddRange(outputList);
             for (int i = 0; i < num; ++i)
             {
-                int v = 16;
-                int k = i + 1;
-                if (k == num)
+                int portCount = 16;
+                int groupNo = i + 1;
+                if (groupNo == num)
                 {
                     int remain = outputCount % 16;
-                    v = (remain == 0) ? v : remain;
+                    portCount = (remain == 0) ? portCount : remain;
                 }
 
                 int fromNum = 0 + (16 * i) + 1;
-                int toNum = 0 + (16 * i) + v;
+                int toNum = 0 + (16 * i) + portCount;
                 string name = "OUT " + fromNum.ToString();
                 if (fromNum != toNum)
                 {
@@ -1260,7 +1260,7 @@ namespace Designer.UI
                 if (i < outputList.Count)
                 {
                     DiagramIOBlockNode node = outputList[i];
-                    node.UpdateCptInfo(v, 0);
+                    node.UpdateCptInfo(portCount, 0);
                     if (node.Info.Label == node.Type)
                     {
                         node.Info.SetLabel(name);
@@ -1273,7 +1273,7 @@ namespace Designer.UI
                 {
                     // 新規にノード生成
                     GlobalDatabase db = GlobalDatabaseInstance.instance();
-                    DiagramIOBlockNode node = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, v, 0, name, m_gridSize);
+                    DiagramIOBlockNode node = new DiagramIOBlockNode(Guid.NewGuid(), db.IOBlock, portCount, 0, name, m_gridSize);
                     if (prev != null)
                     {
                         float x = prev.Icon.Location.X;
