@@ -46,13 +46,13 @@ namespace Designer
                         {
                             if ((prm.Assign & (int)Core.CmdAttrVal.PRM_ASSIGN.PRM_ASSIGN_REMOTE_SETUP) == (int)Core.CmdAttrVal.PRM_ASSIGN.PRM_ASSIGN_REMOTE_SETUP)
                             {
-                                Dictionary<string, Object> dic2 = new Dictionary<string, object>();
+                                Dictionary<string, Object> dicPrm = new Dictionary<string, object>();
                                 // String addresses have no trailing "/0"; numeric ones do.
-                                dic2.Add("stringAddr", "512/" + item.ID + "/" + prm.StringAddr);
-                                dic2.Add("numberAddr", "512/" + item.ID + "/" + prm.NumberAddr + "/0"); 
-                                dic2.Add("assign", Utility.IntToHexString(prm.Assign));
+                                dicPrm.Add("stringAddr", "512/" + item.ID + "/" + prm.StringAddr);
+                                dicPrm.Add("numberAddr", "512/" + item.ID + "/" + prm.NumberAddr + "/0"); 
+                                dicPrm.Add("assign", Utility.IntToHexString(prm.Assign));
 
-                                cptPrms.Add(dic2);
+                                cptPrms.Add(dicPrm);
                             }
                         }
                         //cpt
@@ -73,7 +73,7 @@ namespace Designer
                 //★PRM
                 {             
                     //prms初期設定
-                    List<Object> prms2 = new List<Object>();
+                    List<Object> ls_widget = new List<Object>();
 
                     // Every item needs the cptId, parameter and cptLabel keys. A missing key, a
                     // non-numeric cptId, or a parameter without a Component parent throws, and
@@ -94,12 +94,12 @@ namespace Designer
 
                             if ((prm.Assign & (int)Core.CmdAttrVal.PRM_ASSIGN.PRM_ASSIGN_REMOTE_SETUP) == (int)Core.CmdAttrVal.PRM_ASSIGN.PRM_ASSIGN_REMOTE_SETUP)
                             {
-                                Dictionary<string, Object> dic2 = new Dictionary<string, object>();
-                                dic2.Add("stringAddr", "512/" + cptId + "/" + prm.StringAddr);
-                                dic2.Add("numberAddr", "512/" + cptId + "/" + prm.NumberAddr + "/0"); 
-                                dic2.Add("assign", Utility.IntToHexString(prm.Assign));
+                                Dictionary<string, Object> dicPrm = new Dictionary<string, object>();
+                                dicPrm.Add("stringAddr", "512/" + cptId + "/" + prm.StringAddr);
+                                dicPrm.Add("numberAddr", "512/" + cptId + "/" + prm.NumberAddr + "/0"); 
+                                dicPrm.Add("assign", Utility.IntToHexString(prm.Assign));
 
-                                prms.Add(dic2);
+                                prms.Add(dicPrm);
                             }
 
                             // A widget entry is added for every parameter, even one without the
@@ -126,9 +126,9 @@ namespace Designer
                             dicDev.Add(PRM_LIST_KEY_PRM, cptPrms);
                             dev.Add(dicDev);
 
-                            Dictionary<string, Object> dic3 = new Dictionary<string, object>();
-                            dic3.Add("device", dev);
-                            prms2.Add(dic3);
+                            Dictionary<string, Object> dicWidget = new Dictionary<string, object>();
+                            dicWidget.Add("device", dev);
+                            ls_widget.Add(dicWidget);
 
                         }
 
@@ -156,7 +156,7 @@ namespace Designer
                                 dicParent.Add("version", PVCDef.SOURCE_VERSION);
                                 dicParent.Add("application", PVCDef.APPLICATION_NAME);
                                 dicParent.Add("type", PVCDef.DRAG_TYPE);
-                                dicParent.Add("widget", prms2);
+                                dicParent.Add("widget", ls_widget);
 
                                 dicPrmSetCmd.Add("source", dicParent);
 
@@ -211,7 +211,7 @@ namespace Designer
                 //Linkmaster
                 //子設定リスト処理
                 List<Object> ls_linkmaster = new List<Object>();
-                Dictionary<string, object> dicElm0 = new Dictionary<string, object>();
+                Dictionary<string, object> dicLinkmaster = new Dictionary<string, object>();
 
                 CmdAttrVal.MAPI_LINK_TYPE linktype = CmdAttrVal.MAPI_LINK_TYPE.MAPI_LINK_TYPE_UNDEFINED;
 
@@ -226,12 +226,12 @@ namespace Designer
                     }
 
                     //親設定
-                    dicElm0.Add("name", linkgroup.Label);
-                    dicElm0.Add("memno","512");
-                    dicElm0.Add("linkid", linkgroup.No.ToString());
-                    dicElm0.Add("linktype", slinktype);
+                    dicLinkmaster.Add("name", linkgroup.Label);
+                    dicLinkmaster.Add("memno","512");
+                    dicLinkmaster.Add("linkid", linkgroup.No.ToString());
+                    dicLinkmaster.Add("linktype", slinktype);
 
-                    ls_linkmaster.Add(dicElm0);
+                    ls_linkmaster.Add(dicLinkmaster);
                 }
 
                 {
@@ -242,17 +242,17 @@ namespace Designer
                     dicDev.Add("linkmaster", ls_linkmaster);
                     dev.Add(dicDev);
 
-                    List<Object> dev2 = new List<Object>();
-                    Dictionary<string, Object> dic3 = new Dictionary<string, object>();
-                    dic3.Add("device", dev);
-                    dev2.Add(dic3);
+                    List<Object> ls_widget = new List<Object>();
+                    Dictionary<string, Object> dicWidget = new Dictionary<string, object>();
+                    dicWidget.Add("device", dev);
+                    ls_widget.Add(dicWidget);
 
 
                     Dictionary<string, Object> dicParent = new Dictionary<string, object>();
                     dicParent.Add("version", PVCDef.SOURCE_VERSION);
                     dicParent.Add("application", PVCDef.APPLICATION_NAME);
                     dicParent.Add("type", PVCDef.DRAG_TYPE);
-                    dicParent.Add("widget", dev2);
+                    dicParent.Add("widget", ls_widget);
 
                     dicLinkmasterCmd.Add("source", dicParent);
 
@@ -310,17 +310,17 @@ namespace Designer
                 dicDev.Add("snapshot", ls_snapshot);
                 dev.Add(dicDev);
 
-                List<Object> dev2 = new List<Object>();
-                Dictionary<string, Object> dic3 = new Dictionary<string, object>();
-                dic3.Add("device", dev);
-                dev2.Add(dic3);
+                List<Object> ls_widget = new List<Object>();
+                Dictionary<string, Object> dicWidget = new Dictionary<string, object>();
+                dicWidget.Add("device", dev);
+                ls_widget.Add(dicWidget);
 
 
                  Dictionary<string, Object> dicParent = new Dictionary<string, object>();
                 dicParent.Add("version", PVCDef.SOURCE_VERSION);
                 dicParent.Add("application", PVCDef.APPLICATION_NAME);
                 dicParent.Add("type", PVCDef.DRAG_TYPE);
-                dicParent.Add("widget", dev2);
+                dicParent.Add("widget", ls_widget);
 
                 dicWid.Add("source", dicParent);
 
