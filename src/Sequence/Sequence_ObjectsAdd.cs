@@ -1028,12 +1028,12 @@ namespace Designer.Sequence
 			{
 				if (!Designer.Common.ObjectNumCounter.IsAddDevice(addDeviceNums))
 				{
-					var langmsg5 = Common.localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM;
+					var langKey = Common.localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM;
 					// The number shown in the message is fixed here. It is not read from the
 					// counter that decides the limit.
-					var params4 = new List<string>() { 254.ToString() };
-					var msg4 = Common.localizer.GetMessage(langmsg5, params4);
-					ShowMessageBox("error", msg4);
+					var msgParams = new List<string>() { 254.ToString() };
+					var msg = Common.localizer.GetMessage(langKey, msgParams);
+					ShowMessageBox("error", msg);
 					return false;
 				}
 			}
@@ -1041,10 +1041,10 @@ namespace Designer.Sequence
 			{
 				if (!Designer.Common.ObjectNumCounter.IsAddZone(addZoneNums))
 				{
-					var langmsg5 = Common.localizer.TR_KEY_ADD_ZONE_LIMIT_NUM;
-					var params4 = new List<string>() { 64.ToString() };
-					var msg4 = Common.localizer.GetMessage(langmsg5, params4);
-					ShowMessageBox("error", msg4);
+					var langKey = Common.localizer.TR_KEY_ADD_ZONE_LIMIT_NUM;
+					var msgParams = new List<string>() { 64.ToString() };
+					var msg = Common.localizer.GetMessage(langKey, msgParams);
+					ShowMessageBox("error", msg);
 					return false;
 				}
 			}
@@ -1056,10 +1056,10 @@ namespace Designer.Sequence
                     // Later zones are not reported.
                     if (!Designer.Common.ObjectNumCounter.IsAddZoneItem(pair.Key, pair.Value))
                     {
-						var langmsg5 = Common.localizer.TR_KEY_ADD_ZONEITEM_LIMIT_NUM;
-						var params4 = new List<string>() { 64.ToString() };
-						var msg4 = Common.localizer.GetMessage(langmsg5, params4);
-						ShowMessageBox("error", msg4);
+						var langKey = Common.localizer.TR_KEY_ADD_ZONEITEM_LIMIT_NUM;
+						var msgParams = new List<string>() { 64.ToString() };
+						var msg = Common.localizer.GetMessage(langKey, msgParams);
+						ShowMessageBox("error", msg);
 						return false;
 					}
 				}
