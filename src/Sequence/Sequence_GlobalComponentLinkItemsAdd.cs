@@ -230,7 +230,7 @@ namespace Designer.Sequence
                                         // entry. For example, 30 existing plus 3 requested makes
                                         // 33, which is over 32 and rejected. 30 plus 2 makes
                                         // exactly 32, which is allowed.
-                                        if (32 < objectList.Count + group.Items.Count)
+                                        if (DesignerDefVal.CPTLINK_CPT_MAX < objectList.Count + group.Items.Count)
                                         {
                                             // 失敗時はダイアログ表示
                                             String text = Properties.Resources.CPTLINK_MAX_ADD_CPT;

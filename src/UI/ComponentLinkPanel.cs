@@ -384,7 +384,7 @@ namespace Designer.UI
                     MessageBox.Show(Designer.Properties.Resources.MTXEDITOR_DLG_SHOW, "Gang Edit Group", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                     bret = false;
                 }
-                if (64 <= m_localDB.CptLinkGroups.Count)
+                if (DesignerDefVal.CPTLINK_MAX <= m_localDB.CptLinkGroups.Count)
                 {
                     MessageBox.Show(Designer.Properties.Resources.CPTLINK_MAX_ADD, "Gang Edit Group", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                     bret = false;

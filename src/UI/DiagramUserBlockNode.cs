@@ -2829,7 +2829,7 @@ namespace Designer.UI
             LocalDatabase localDB = dv.Device.Parent as LocalDatabase;
 
             // シーンチェンジ値グループ最大数を超えていたら厳禁
-            if (64 <= localDB.CptLinkGroups.Count)
+            if (DesignerDefVal.CPTLINK_MAX <= localDB.CptLinkGroups.Count)
             {
                 MessageBox.Show(Designer.Properties.Resources.CPTLINK_MAX_ADD
                     , "Gang Edit Group"

@@ -152,7 +152,7 @@ namespace Designer.UI
 
 			// Caps the panel at 64 groups; the check runs before the name dialog so the user is
 			// not asked for a name that cannot be used.
-			if (m_localDB.LinkGroups.Count >= 64)
+			if (m_localDB.LinkGroups.Count >= DesignerDefVal.LINK_GROUP_MAX)
 			{ 
 				MessageBox.Show(Properties.Resources.LINKGRP_MAX_ADD, "Parameter Link Group", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                 return;

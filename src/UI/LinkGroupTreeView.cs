@@ -864,7 +864,7 @@ namespace Designer.UI
             Device srcDevice = GetDevice(srcDeviceID);
 
             // 1グループ 最大64 パラメータ(個別追加)
-            if (RegistPrmTotalCount(dstLinkGroup.Items, prmsList, srcDeviceID) > 64)
+            if (RegistPrmTotalCount(dstLinkGroup.Items, prmsList, srcDeviceID) > DesignerDefVal.LINK_GROUP_PRM_MAX)
             {
                 return;
             }
@@ -1052,7 +1052,7 @@ namespace Designer.UI
             }
 
             // 1グループ 最大64 パラメータ(個別追加)
-            if (RegistPrmTotalCount(dstLinkGroup.Items, prmsList, srcDeviceID) > 64)
+            if (RegistPrmTotalCount(dstLinkGroup.Items, prmsList, srcDeviceID) > DesignerDefVal.LINK_GROUP_PRM_MAX)
             {
                 MessageBox.Show(Resources.LINKGRP_MAX_ADD_PRM, "Parameter Link Group", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;

@@ -433,7 +433,7 @@ namespace Designer.UI
             if (true == bResult)
             {
                 //64登録可能のチェック
-                if (64 < RegistPrmTotalCount(group.Items))
+                if (DesignerDefVal.LINK_GROUP_PRM_MAX < RegistPrmTotalCount(group.Items))
                 {
                     bResult = false;
                 }
@@ -1223,7 +1223,7 @@ namespace Designer.UI
             }
 
             //リンクグループ数の確認
-            if (64 <= localDB.LinkGroups.Count)
+            if (DesignerDefVal.LINK_GROUP_MAX <= localDB.LinkGroups.Count)
             {
                 //リンクグループの追加は64以下にしてください。
                 MessageBox.Show(Resources.LINKGRP_MAX_ADD, "Parameter Link Group", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1316,7 +1316,7 @@ namespace Designer.UI
             {
                 // A new group can take at most 64 parameters, so a larger multi-selection is
                 // refused before the dialog.
-                if (64 < m_SelectNodeList.Count)
+                if (DesignerDefVal.LINK_GROUP_PRM_MAX < m_SelectNodeList.Count)
                 {
                     //'リンクグループに追加できるパラメータ数は最大64までです。'
                     MessageBox.Show(Resources.LINKGRP_MAX_ADD_PRM, "Parameter Link Group", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1469,7 +1469,7 @@ namespace Designer.UI
             }
 
             //64登録可能のチェック
-            if (64 < RegistPrmTotalCount(link.Items))
+            if (DesignerDefVal.LINK_GROUP_PRM_MAX < RegistPrmTotalCount(link.Items))
             {
                 //'リンクグループに追加できるパラメータ数は最大64までです。'
                 MessageBox.Show(Resources.LINKGRP_MAX_ADD_PRM, "Parameter Link Group", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1637,7 +1637,7 @@ namespace Designer.UI
                 if (bResult)
                 {
                     // At most 64 gang edit groups may exist.
-                    if (64 <= localDB.CptLinkGroups.Count)
+                    if (DesignerDefVal.CPTLINK_MAX <= localDB.CptLinkGroups.Count)
                     {
                         MessageBox.Show(Resources.CPTLINK_MAX_ADD, "Gang Edit Group", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
                         bResult = false;
