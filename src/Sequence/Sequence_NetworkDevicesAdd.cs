@@ -68,7 +68,7 @@ namespace Designer.Sequence
             {
                 // The limit number shown in the message is fixed at 254 here, independent of what
                 // the counter checks.
-                string errMsg = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { 254.ToString() });
+                string errMsg = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { DNVAL.DEVICE_ADD_NUM_MAX.ToString() });
                 ShowMessageBox("error", errMsg);
                 return false;
             }

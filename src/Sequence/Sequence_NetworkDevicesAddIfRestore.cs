@@ -68,7 +68,7 @@ namespace Designer.Sequence
             {
                 // The limit number in the message is fixed here and is not read from
                 // ObjectNumCounter.
-                var paramValList = new List<string> { 254.ToString() };
+                var paramValList = new List<string> { DNVAL.DEVICE_ADD_NUM_MAX.ToString() };
                 string message = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, paramValList);
                 ShowMessageBox("error", message);
 

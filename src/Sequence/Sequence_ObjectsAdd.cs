@@ -1031,7 +1031,7 @@ namespace Designer.Sequence
 					var langKey = Common.localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM;
 					// The number shown in the message is fixed here. It is not read from the
 					// counter that decides the limit.
-					var msgParams = new List<string>() { 254.ToString() };
+					var msgParams = new List<string>() { DNVAL.DEVICE_ADD_NUM_MAX.ToString() };
 					var msg = Common.localizer.GetMessage(langKey, msgParams);
 					ShowMessageBox("error", msg);
 					return false;
@@ -1042,7 +1042,7 @@ namespace Designer.Sequence
 				if (!Designer.Common.ObjectNumCounter.IsAddZone(addZoneNums))
 				{
 					var langKey = Common.localizer.TR_KEY_ADD_ZONE_LIMIT_NUM;
-					var msgParams = new List<string>() { 64.ToString() };
+					var msgParams = new List<string>() { DNVAL.ZONE_ADD_NUM_MAX.ToString() };
 					var msg = Common.localizer.GetMessage(langKey, msgParams);
 					ShowMessageBox("error", msg);
 					return false;
@@ -1057,7 +1057,7 @@ namespace Designer.Sequence
                     if (!Designer.Common.ObjectNumCounter.IsAddZoneItem(pair.Key, pair.Value))
                     {
 						var langKey = Common.localizer.TR_KEY_ADD_ZONEITEM_LIMIT_NUM;
-						var msgParams = new List<string>() { 64.ToString() };
+						var msgParams = new List<string>() { DNVAL.ZONEITEM_ADD_NUM_MAX.ToString() };
 						var msg = Common.localizer.GetMessage(langKey, msgParams);
 						ShowMessageBox("error", msg);
 						return false;

@@ -251,7 +251,7 @@ namespace Designer.Sequence
             // limit shown in the message text.
             if (0 < numObjectForCount && ObjectNumCounter.IsAddDevice(numObjectForCount) == false)
             {
-                string message = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { 254.ToString() });
+                string message = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { DNVAL.DEVICE_ADD_NUM_MAX.ToString() });
                 ShowMessageBox("error", message);
                 return false;
             }

@@ -227,7 +227,7 @@ namespace Designer.Sequence
             if ((0 < iAddDeviceNum) && (Designer.Common.ObjectNumCounter.IsAddDevice(iAddDeviceNum) == false))
             {
                 string message = Common.localizer.GetMessage(
-                    Common.localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string>() { 254.ToString() });
+                    Common.localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string>() { DNVAL.DEVICE_ADD_NUM_MAX.ToString() });
                 ShowMessageBox("error", message);
                 return false;
             }

@@ -87,7 +87,7 @@ namespace Designer.Sequence
 				if(!canAdd) {
 					// The limit shown in the message is the literal 254 passed here. It is not
 					// read back from ObjectNumCounter.
-					string mes = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string>() { 254.ToString() });
+					string mes = localizer.GetMessage(localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string>() { DNVAL.DEVICE_ADD_NUM_MAX.ToString() });
 					ShowMessageBox("error", mes);
 					return false;
 				}

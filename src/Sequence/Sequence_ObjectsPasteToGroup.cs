@@ -154,7 +154,7 @@ namespace Designer.Sequence
                 {
                     string messageId = localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM;
                     List<string> messageParams = new List<string>();
-                    messageParams.Add(254.ToString());
+                    messageParams.Add(DNVAL.DEVICE_ADD_NUM_MAX.ToString());
                     message = localizer.GetMessage(messageId, messageParams);
                     ShowMessageBox("error", message);
                     return false;

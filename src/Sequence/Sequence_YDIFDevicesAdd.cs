@@ -324,7 +324,7 @@ namespace Designer.Sequence {
                 if (!ObjectNumCounter.IsAddDevice(addNum)) {
                     // The limit quoted in the message is 254, whatever
                     // ObjectNumCounter.IsAddDevice checks against.
-                    string message = Localizer.GetMessage(Localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { 254.ToString() });
+                    string message = Localizer.GetMessage(Localizer.TR_KEY_ADD_DEVICE_LIMIT_NUM, new List<string> { DNVAL.DEVICE_ADD_NUM_MAX.ToString() });
                     ShowMessageBox("error", message);
                     return false;
                 }
