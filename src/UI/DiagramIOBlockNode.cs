@@ -579,7 +579,7 @@ namespace Designer.UI
                 m_width = gridSize.Width - m_width;
             }
 
-            float height = (float)objSize.Height + m_height;
+            float height = objSize.Height + m_height;
             float width = objSize.Width + m_width;
 
             SizeF size = new SizeF((float)Math.Ceiling(width), (float)Math.Ceiling(height));
