@@ -582,9 +582,7 @@ namespace Designer.UI
             float height = objSize.Height + m_height;
             float width = objSize.Width + m_width;
 
-            SizeF size = new SizeF((float)Math.Ceiling(width), (float)Math.Ceiling(height));
-
-            return size;
+            return new SizeF((float)Math.Ceiling(width), (float)Math.Ceiling(height));
         }
         #endregion
 
