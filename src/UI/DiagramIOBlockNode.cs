@@ -565,22 +565,22 @@ namespace Designer.UI
         // 大きさを取得
         public SizeF GetSizeOffset(SizeF objSize, SizeF gridSize)
         {
-            float m_height, m_width;
+            float hpadding, wpadding;
 
-            m_height = objSize.Height % gridSize.Height;
-            m_width = objSize.Width % gridSize.Width;
+            hpadding = objSize.Height % gridSize.Height;
+            wpadding = objSize.Width % gridSize.Width;
 
-            if (m_height != 0)
+            if (hpadding != 0)
             {
-                m_height = gridSize.Height - m_height;
+                hpadding = gridSize.Height - hpadding;
             }
-            if (m_width != 0)
+            if (wpadding != 0)
             {
-                m_width = gridSize.Width - m_width;
+                wpadding = gridSize.Width - wpadding;
             }
 
-            float height = objSize.Height + m_height;
-            float width = objSize.Width + m_width;
+            float height = objSize.Height + hpadding;
+            float width = objSize.Width + wpadding;
 
             return new SizeF((float)Math.Ceiling(width), (float)Math.Ceiling(height));
         }
