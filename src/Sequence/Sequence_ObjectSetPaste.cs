@@ -255,11 +255,11 @@ namespace Designer.Sequence
                 base.ShowMessageBox(Properties.Resources.MTXEDITOR_DLG_SHOW, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                 return false;
             }
-            GoCollection goCollection = base.Info["goSelection"] as GoCollection;
-            GoCollection goCollection2 = base.Info["objects"] as GoCollection;
+            GoCollection selection = base.Info["goSelection"] as GoCollection;
+            GoCollection copiedObjects = base.Info["objects"] as GoCollection;
             // A selected item inside a protected user block blocks the whole paste before any
             // value is checked.
-            foreach (GoObject current in goCollection)
+            foreach (GoObject current in selection)
             {
                 if (current.Parent is DiagramUserBlockNode)
                 {
@@ -271,66 +271,66 @@ namespace Designer.Sequence
                     }
                 }
             }
-            int num = 0;
-            DiagramNode diagramNode = null;
-            foreach (object current2 in goCollection2)
+            int copiedNodeCount = 0;
+            DiagramNode sourceNode = null;
+            foreach (object current2 in copiedObjects)
             {
                 if (current2 is DiagramNode)
                 {
-                    if (diagramNode == null)
+                    if (sourceNode == null)
                     {
-                        diagramNode = (current2 as DiagramNode);
+                        sourceNode = (current2 as DiagramNode);
                     }
-                    num++;
+                    copiedNodeCount++;
                 }
             }
             // Parameters can be taken from one copied block only; copying several blocks at once
             // cannot be pasted.
-            if (num > 1)
+            if (copiedNodeCount > 1)
             {
                 base.ShowMessageBox(Properties.Resources.PASTEPRMS_NOT_MULTI_COPY, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
-            if (diagramNode == null || diagramNode.Component.Parameters.Count == 0)
+            if (sourceNode == null || sourceNode.Component.Parameters.Count == 0)
             {
                 base.ShowMessageBox(Properties.Resources.PASTEPRMS_NOT_PRM, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
             // The "B" format gives the braced form, and ToUpper makes it comparable with the
             // uppercase literals below.
-            string categoryId = diagramNode.Category.ID.ToString("B").ToUpper();
+            string categoryId = sourceNode.Category.ID.ToString("B").ToUpper();
             if (categoryId != null)
             {
                 if (categoryId == "{C244EF90-6098-4A72-9132-7910D5F57623}" || categoryId == "{BEE763E0-B291-4A21-AAC3-BA54B3C4B155}")
                 {
                     s = Properties.Resources.PASTEPRMS_NOT_CMP;
-                    s = s.Replace("xxx", diagramNode.Category.DispName);
+                    s = s.Replace("xxx", sourceNode.Category.DispName);
                     base.ShowMessageBox(s, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     return false;
                 }
             }
-            foreach (GoObject current3 in goCollection)
+            foreach (GoObject current3 in selection)
             {
                 if (current3 is DiagramNode)
                 {
-                    DiagramNode diagramNode2 = current3 as DiagramNode;
+                    DiagramNode targetNode = current3 as DiagramNode;
                     // A target passes if either its Name or its DispName matches the source; it is
                     // refused only when both differ.
-                    if (diagramNode2.Category.Name != diagramNode.Category.Name && diagramNode2.Category.DispName != diagramNode.Category.DispName)
+                    if (targetNode.Category.Name != sourceNode.Category.Name && targetNode.Category.DispName != sourceNode.Category.DispName)
                     {
                         s = Properties.Resources.PASTEPRMS_NOT_TYPE;
-                        s = s.Replace("xxx", diagramNode.Category.DispName);
+                        s = s.Replace("xxx", sourceNode.Category.DispName);
                         base.ShowMessageBox(s, "MRX Designer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         return false;
                     }
                 }
             }
-            foreach (GoObject current4 in goCollection)
+            foreach (GoObject current4 in selection)
             {
                 if (current4 is DiagramNode)
                 {
-                    DiagramNode diagramNode3 = current4 as DiagramNode;
-                    string targetCategoryId = diagramNode3.Category.ID.ToString("B").ToUpper();
+                    DiagramNode targetNode = current4 as DiagramNode;
+                    string targetCategoryId = targetNode.Category.ID.ToString("B").ToUpper();
                     if (targetCategoryId != null)
                     {
                         if (!(targetCategoryId == "{37E6BC25-1636-4E81-8550-081A68CF7D8F}"))
@@ -344,12 +344,12 @@ namespace Designer.Sequence
                                         // A channel-based target accepts a source with the same or
                                         // fewer channels; only a source with more channels is
                                         // refused.
-                                        int sourceChannels = int.Parse(diagramNode.Component.Ditail["channel"]);
-                                        int targetChannels = int.Parse(diagramNode3.Component.Ditail["channel"]);
+                                        int sourceChannels = int.Parse(sourceNode.Component.Ditail["channel"]);
+                                        int targetChannels = int.Parse(targetNode.Component.Ditail["channel"]);
                                         if (sourceChannels > targetChannels)
                                         {
                                             s = Properties.Resources.PASTEPRMS_NOT_UNDER_DUGAN;
-                                            s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceChannels.ToString() + "ch");
+                                            s = s.Replace("xxx", sourceNode.Category.DispName + " " + sourceChannels.ToString() + "ch");
                                         }
                                     }
                                 }
@@ -357,24 +357,24 @@ namespace Designer.Sequence
                                 {
                                     // Way count must match exactly, unlike the band and channel
                                     // checks that allow a larger target.
-                                    int sourceWays = int.Parse(diagramNode.Component.Ditail["way"]);
-                                    int targetWays = int.Parse(diagramNode3.Component.Ditail["way"]);
+                                    int sourceWays = int.Parse(sourceNode.Component.Ditail["way"]);
+                                    int targetWays = int.Parse(targetNode.Component.Ditail["way"]);
                                     if (sourceWays != targetWays)
                                     {
                                         s = Properties.Resources.PASTEPRMS_NOT_TYPE;
-                                        s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceWays.ToString() + "Way");
+                                        s = s.Replace("xxx", sourceNode.Category.DispName + " " + sourceWays.ToString() + "Way");
                                     }
                                 }
                             }
                             else
                             {
                                 // Band count must match exactly for this category.
-                                int sourceBands = int.Parse(diagramNode.Component.Ditail["band"]);
-                                int targetBands = int.Parse(diagramNode3.Component.Ditail["band"]);
+                                int sourceBands = int.Parse(sourceNode.Component.Ditail["band"]);
+                                int targetBands = int.Parse(targetNode.Component.Ditail["band"]);
                                 if (sourceBands != targetBands)
                                 {
                                     s = Properties.Resources.PASTEPRMS_NOT_TYPE;
-                                    s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceBands.ToString() + "Band");
+                                    s = s.Replace("xxx", sourceNode.Category.DispName + " " + sourceBands.ToString() + "Band");
                                 }
                             }
                         }
@@ -382,12 +382,12 @@ namespace Designer.Sequence
                         {
                             // A source with more bands than the target is refused; a target with
                             // the same or more bands is accepted.
-                            int sourceBands = int.Parse(diagramNode.Component.Ditail["band"]);
-                            int targetBands = int.Parse(diagramNode3.Component.Ditail["band"]);
+                            int sourceBands = int.Parse(sourceNode.Component.Ditail["band"]);
+                            int targetBands = int.Parse(targetNode.Component.Ditail["band"]);
                             if (sourceBands > targetBands)
                             {
                                 s = Properties.Resources.PASTEPRMS_NOT_UNDER_PEQ;
-                                s = s.Replace("xxx", diagramNode.Category.DispName + " " + sourceBands.ToString() + "Band");
+                                s = s.Replace("xxx", sourceNode.Category.DispName + " " + sourceBands.ToString() + "Band");
                             }
                         }
                     }
@@ -398,20 +398,20 @@ namespace Designer.Sequence
                         break;
                     }
                     Dictionary<string, object> dictionary = new Dictionary<string, object>();
-                    dictionary.Add("cptUID", diagramNode3.UID.ToString("B"));
+                    dictionary.Add("cptUID", targetNode.UID.ToString("B"));
                     // The parameter address is built from the target's own number, while name,
                     // category and data always come from the source block.
-                    dictionary.Add("prmAddr", "512/" + diagramNode3.No.ToString());
-                    dictionary.Add("cptName", diagramNode.Name);
-                    dictionary.Add("category", diagramNode.Category.Name);
-                    dictionary.Add("data", diagramNode.CopyInfo.Data);
+                    dictionary.Add("prmAddr", "512/" + targetNode.No.ToString());
+                    dictionary.Add("cptName", sourceNode.Name);
+                    dictionary.Add("category", sourceNode.Category.Name);
+                    dictionary.Add("data", sourceNode.CopyInfo.Data);
                     cptList.Add(dictionary);
-                    if (diagramNode.CopyInfo.Option != "")
+                    if (sourceNode.CopyInfo.Option != "")
                     {
                         // Each target overwrites this with the same decoded list from the single
                         // source block; an empty Option leaves the list from the constructor as it
                         // is, so no zone groups are recreated.
-                        this.m_zoneGroups = Utility.ConvertBase64StringToStringList(diagramNode.CopyInfo.Option);
+                        this.m_zoneGroups = Utility.ConvertBase64StringToStringList(sourceNode.CopyInfo.Option);
                     }
                 }
             }
