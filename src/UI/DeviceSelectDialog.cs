@@ -21,12 +21,12 @@ namespace Designer.UI
         {
             public int Compare(Device x, Device y)
             {
-                int t1 = Convert.ToInt32(x.GetDisplayLabel().Substring(0, 2), 16);
-                int t2 = Convert.ToInt32(y.GetDisplayLabel().Substring(0, 2), 16);
+                int xPrefix = Convert.ToInt32(x.GetDisplayLabel().Substring(0, 2), 16);
+                int yPrefix = Convert.ToInt32(y.GetDisplayLabel().Substring(0, 2), 16);
                 // The difference can't overflow because both values lie in 0 to 255. Labels with
                 // the same first two characters compare equal, so their order after the sort is
                 // not fixed.
-                return t1 - t2;
+                return xPrefix - yPrefix;
             }
         }
 
