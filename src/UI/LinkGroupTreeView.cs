@@ -215,20 +215,20 @@ namespace Designer.UI
 
 
             ContextMenuStrip = new ContextMenuStrip(components);
-            ToolStripMenuItem m1 = new ToolStripMenuItem("Open Link Master", null, OpenLinkMaster);
-            ContextMenuStrip.Items.Add(m1);
+            ToolStripMenuItem openLinkMasterItem = new ToolStripMenuItem("Open Link Master", null, OpenLinkMaster);
+            ContextMenuStrip.Items.Add(openLinkMasterItem);
             ContextMenuStrip.Items.Add(new ToolStripSeparator());
-            ToolStripMenuItem m2 = new ToolStripMenuItem("Find", null, Find);
-            m2.ShortcutKeyDisplayString = "Ctrl+F";
-            ContextMenuStrip.Items.Add(m2);
-            ToolStripMenuItem m3 = new ToolStripMenuItem("Delete", null, Delete);
-            m3.ShortcutKeyDisplayString = "Del";
-            ContextMenuStrip.Items.Add(m3);
+            ToolStripMenuItem findItem = new ToolStripMenuItem("Find", null, Find);
+            findItem.ShortcutKeyDisplayString = "Ctrl+F";
+            ContextMenuStrip.Items.Add(findItem);
+            ToolStripMenuItem deleteItem = new ToolStripMenuItem("Delete", null, Delete);
+            deleteItem.ShortcutKeyDisplayString = "Del";
+            ContextMenuStrip.Items.Add(deleteItem);
             ContextMenuStrip.Items.Add(new ToolStripSeparator());
-            ToolStripMenuItem m4 = new ToolStripMenuItem("Add to Parameter Set");
-            ContextMenuStrip.Items.Add(m4);
-            ToolStripMenuItem m5 = new ToolStripMenuItem("Add to Remote Control List");
-            ContextMenuStrip.Items.Add(m5);
+            ToolStripMenuItem addToParameterSetItem = new ToolStripMenuItem("Add to Parameter Set");
+            ContextMenuStrip.Items.Add(addToParameterSetItem);
+            ToolStripMenuItem addToRemoteControlListItem = new ToolStripMenuItem("Add to Remote Control List");
+            ContextMenuStrip.Items.Add(addToRemoteControlListItem);
             ContextMenuStrip.Opened += new EventHandler(contextMenuStrip_Opened);
 
             return ret;
