@@ -80,14 +80,14 @@ namespace Designer.UI
             bool result = true;
 
 			//ColumnHeaderセットアップ
-			ColumnHeader header1 = new System.Windows.Forms.ColumnHeader();
-			ColumnHeader header2 = new System.Windows.Forms.ColumnHeader();
-			ColumnHeader header3 = new System.Windows.Forms.ColumnHeader();
-			ColumnHeader[] colHeaderRegValue = { header1, header2, header3 };
+			ColumnHeader noHeader = new System.Windows.Forms.ColumnHeader();
+			ColumnHeader labelHeader = new System.Windows.Forms.ColumnHeader();
+			ColumnHeader fadeHeader = new System.Windows.Forms.ColumnHeader();
+			ColumnHeader[] colHeaderRegValue = { noHeader, labelHeader, fadeHeader };
 			this.Columns.AddRange( colHeaderRegValue );
 
-            header1.Width = COL_NO_WIDTH;
-            header3.Width = COL_FADE_WIDTH;
+            noHeader.Width = COL_NO_WIDTH;
+            fadeHeader.Width = COL_FADE_WIDTH;
 
             // The client width can still be the default here, so the label width set now is
             // provisional until OnClientSizeChanged runs AdjustColumnSize.
@@ -100,7 +100,7 @@ namespace Designer.UI
                     tempWidth -= this.Columns[i].Width;
                 }
             }
-            header2.Width = tempWidth;
+            labelHeader.Width = tempWidth;
             this.AutoResizeColumns(ColumnHeaderAutoResizeStyle.None);
 
 			//パラメータセットのスナップショットリスト
