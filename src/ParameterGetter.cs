@@ -100,11 +100,10 @@ namespace Designer
                                     // 取得したいパラメータだったら
                                     if (prmName == paramName)
                                     {
-                                        string param1 = prmAddr1;
                                         // The address uses the zero-based index, while the name
                                         // uses x+1: the name "Ch 01" resolves to the address with
                                         // "{x}" set to "0".
-                                        string param2 = param1.Replace("{x}", x.ToString());
+                                        string param2 = prmAddr1.Replace("{x}", x.ToString());
                                         prmAddr = param2.Replace("{y}", y.ToString());
                                         break;
                                     }
@@ -145,8 +144,7 @@ namespace Designer
                                 // 取得したいパラメータだったら
                                 if (prmName == paramName)
                                 {
-                                    string param1 = prmAddr1;
-                                    prmAddr = param1.Replace("{x}", x.ToString());
+                                    prmAddr = prmAddr1.Replace("{x}", x.ToString());
                                     break;
                                 }
                             }
@@ -179,8 +177,7 @@ namespace Designer
                                 // 取得したいパラメータだったら
                                 if (prmName == paramName)
                                 {
-                                    string param1 = prmAddr1;
-                                    prmAddr = param1.Replace("{y}", y.ToString());
+                                    prmAddr = prmAddr1.Replace("{y}", y.ToString());
                                     break;
                                 }
                             }
