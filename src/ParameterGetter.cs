@@ -35,8 +35,8 @@ namespace Designer
                     // Entries missing any of these four keys are skipped.
                     if (prm.ContainsKey("prm_name") && prm.ContainsKey("prm_address") && prm.ContainsKey("prm_x_num") && prm.ContainsKey("prm_y_num"))
                     {
-                        string prmName1 = (prm["prm_name"]).ToString();
-                        string prmAddr1 = cptAddr + "/" + (prm["prm_address"]).ToString();
+                        string prmNameTemplate = (prm["prm_name"]).ToString();
+                        string prmAddrTemplate = cptAddr + "/" + (prm["prm_address"]).ToString();
                         int xNum = int.Parse((prm["prm_x_num"]).ToString());
                         int yNum = int.Parse((prm["prm_y_num"]).ToString());
                         // The offset keys are read without a check, so they must exist whenever
@@ -45,7 +45,7 @@ namespace Designer
                         int offsetYNum = int.Parse((prm["prm_y_offset"]).ToString());
 
                         // ChannelComponentのように、x,y座標を持つ
-                        if (prmAddr1.Contains("{x}") && prmAddr1.Contains("{y}"))
+                        if (prmAddrTemplate.Contains("{x}") && prmAddrTemplate.Contains("{y}"))
                         {
                             // Padding width comes from the count's digit count: xNum 16 gives 2
                             // digits, so index 0 is named "01" and index 15 is named "16".
@@ -58,7 +58,7 @@ namespace Designer
                                 {
                                     // '/' in the template name is turned into a space, so callers
                                     // must pass names with spaces.
-                                    string paramName = prmName1.Replace("/", " ");
+                                    string paramName = prmNameTemplate.Replace("/", " ");
                                     // Only the first x label form found is replaced; a name
                                     // holding two different forms keeps the second as literal
                                     // text.
@@ -103,8 +103,8 @@ namespace Designer
                                         // The address uses the zero-based index, while the name
                                         // uses x+1: the name "Ch 01" resolves to the address with
                                         // "{x}" set to "0".
-                                        string param2 = prmAddr1.Replace("{x}", x.ToString());
-                                        prmAddr = param2.Replace("{y}", y.ToString());
+                                        string addrWithX = prmAddrTemplate.Replace("{x}", x.ToString());
+                                        prmAddr = addrWithX.Replace("{y}", y.ToString());
                                         break;
                                     }
                                 }
@@ -117,13 +117,13 @@ namespace Designer
                             }
                         }
                         // ChannelComponentのようにx座標だけ持つ
-                        else if (prmAddr1.Contains("{x}") && !prmAddr1.Contains("{y}"))
+                        else if (prmAddrTemplate.Contains("{x}") && !prmAddrTemplate.Contains("{y}"))
                         {
                             int xFigure = xNum.ToString().Length;
 
                             for (int x = 0; x < xNum; x++)
                             {
-                                string paramName = prmName1.Replace("/", " ");
+                                string paramName = prmNameTemplate.Replace("/", " ");
                                 if (paramName.Contains("{x+1}"))
                                 {
                                     paramName = paramName.Replace("{x+1}", (x + 1).ToString().PadLeft(xFigure, '0').ToUpper());
@@ -144,19 +144,19 @@ namespace Designer
                                 // 取得したいパラメータだったら
                                 if (prmName == paramName)
                                 {
-                                    prmAddr = prmAddr1.Replace("{x}", x.ToString());
+                                    prmAddr = prmAddrTemplate.Replace("{x}", x.ToString());
                                     break;
                                 }
                             }
                         }
                         // y座標だけ持つ
-                        else if (!prmAddr1.Contains("{x}") && prmAddr1.Contains("{y}"))
+                        else if (!prmAddrTemplate.Contains("{x}") && prmAddrTemplate.Contains("{y}"))
                         {
                             int yFigure = yNum.ToString().Length;
 
                             for (int y = 0; y < yNum; y++)
                             {
-                                string paramName = prmName1.Replace("/", " ");
+                                string paramName = prmNameTemplate.Replace("/", " ");
                                 if (paramName.Contains("{y+1}"))
                                 {
                                     paramName = paramName.Replace("{y+1}", (y + 1).ToString().PadLeft(yFigure, '0').ToUpper());
@@ -177,7 +177,7 @@ namespace Designer
                                 // 取得したいパラメータだったら
                                 if (prmName == paramName)
                                 {
-                                    prmAddr = prmAddr1.Replace("{y}", y.ToString());
+                                    prmAddr = prmAddrTemplate.Replace("{y}", y.ToString());
                                     break;
                                 }
                             }
@@ -185,14 +185,14 @@ namespace Designer
                         // 座標情報を持っていない
                         else
                         {
-                            string paramName = prmName1.Replace("/", " ");
+                            string paramName = prmNameTemplate.Replace("/", " ");
 
                             // 取得したいパラメータだったら
                             if (prmName == paramName)
                             {
                                 // With no placeholders, the address is the component address plus
                                 // "/" plus prm_address.
-                                prmAddr = prmAddr1;
+                                prmAddr = prmAddrTemplate;
                             }
                         }
 
