@@ -6,8 +6,8 @@ using Xunit;
 namespace Designer.Tests
 {
     /// <summary>
-    /// Hosted-sheet parts brought into the build late: the signal ports of a device's internal
-    /// nodes and the tool bar's toggle button group.
+    /// Hosted-sheet parts: the signal ports of a device's internal nodes and the tool bar's toggle
+    /// button group.
     /// </summary>
     [Collection("Host link")]
     public class DiagramRestTests

@@ -12,8 +12,8 @@ using Xunit;
 namespace Designer.Tests
 {
     /// <summary>
-    /// Device sheet jobs whose code had gaps (issue 21 B): relink, DCP, parameter sets, the
-    /// routes of host commands and zoom, driven as the host drives them.
+    /// Device sheet jobs: relink, DCP, parameter sets, the routes of host commands and zoom,
+    /// driven as the host drives them.
     /// </summary>
     public class SheetCodeFaultTests : TestHost
     {

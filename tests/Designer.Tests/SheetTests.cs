@@ -1,10 +1,3 @@
-// Needs the hosted sheets in the build: ViewManager, the Project/Tuning views and the Sequencer
-// (issues 9, 11). They wait for five Sequence files (issue 9: Sequence_ObjectsCut and
-// Sequence_DMECtrlGPIOutCptUpdate import the missing namespace Designer.Control,
-// Sequence_ObjectsDragDuplicate:1373, Sequence_ParameterPaste:63, Sequence_YDIFDevicesAdd:248);
-// the zone test also needs the stand-in's default layer to have Identifier 0 (the sheets' saves
-// read it) and, under Mono, a printer queue (DNVAL/DesignerDefine read the default printer's
-// paper sizes when first used). Remove this #if once they compile.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
