@@ -161,8 +161,8 @@ namespace Designer.Tests
         [Fact]
         public void DrawingFromAnOutputToAnInputMakesAWire()
         {
-            GoObject from = (GoObject)m_a.GetRightPort(0);
-            GoObject to = (GoObject)m_b.GetLeftPort(0);
+            GoObject from = m_a.GetRightPort(0);
+            GoObject to = m_b.GetLeftPort(0);
             Drag(from.Center, to.Center);
             DiagramLink link = Assert.Single(m_view.DiagramDoc.GetTypeMatchObjects<DiagramLink>());
             Assert.Same(from, link.FromPort);

@@ -138,8 +138,7 @@ namespace Northwoods.Go
             if (evt == null || evt.Data == null) return null;
             GoObject single = evt.Data.GetData(typeof(GoObject)) as GoObject;
             if (single == null) return null;
-            GoObject copy = single.Copy();
-            return copy;
+            return single.Copy();
         }
 
         private void ShowExternalDragImage(DragEventArgs evt)
