@@ -173,7 +173,7 @@ namespace Designer.Sequence
             NextStep();
             if (seqState != SEQ_STATE.SEQ_STATE_INIT)
             {
-                int percentage = (int)((float)100 / (int)SEQ_STATE.SEQ_STATE_NUM * (int)seqState);
+                int percentage = (int)((float)DeviceTreatment.DeviceCommon.PROGRESS_PER_MAX / (int)SEQ_STATE.SEQ_STATE_NUM * (int)seqState);
                 SendResult(Sequence.SEQ_RESULT_FLAG_EXCUTEING, Key, Vals, percentage);
             }
             return true;

@@ -211,7 +211,7 @@ namespace Host
                 default: AnswerDeviceRequest(command, k, v, ref answerKey); break;
             }
             string answerText = Encode(answer);
-            Later(() => m_designer.reply(reqUID, command, answerKey, answerText, result, 100));
+            Later(() => m_designer.reply(reqUID, command, answerKey, answerText, result, Designer.DeviceTreatment.DeviceCommon.PROGRESS_PER_MAX));
             return true;
         }
 
