@@ -10,7 +10,7 @@ namespace Designer.Tests
     /// button group.
     /// </summary>
     [Collection("Host link")]
-    public class DiagramRestTests
+    public class SheetPartTests
     {
         /// <summary>The host end: knows nothing the sheets ask about.</summary>
         class NoAnswers : Designer.Connector.IObject

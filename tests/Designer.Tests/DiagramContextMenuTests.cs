@@ -10,13 +10,13 @@ using Xunit;
 namespace Designer.Tests
 {
     /// <summary>The device diagram's context menus and what they send to the host.</summary>
-    public class UiClusterTests : IDisposable
+    public class DiagramContextMenuTests : IDisposable
     {
         private readonly LocalDatabase m_local;
         private readonly Device m_device;
         private readonly List<Category> m_categories = new List<Category>();
 
-        public UiClusterTests()
+        public DiagramContextMenuTests()
         {
             m_local = new LocalDatabase(null, 1);
             m_device = new Device(m_local, Guid.NewGuid(), "MRX7-D", "Test", 1, 0);

@@ -10,7 +10,7 @@ namespace Designer.Tests
 {
     /// <summary>The MRX slot component's context menu and what it sends to the host.</summary>
     [Collection("Host link")]
-    public class DiagramRestMRXTests
+    public class MRXSlotMenuTests
     {
         /// <summary>The host end: keeps each set and notify the UI sent, with its key.</summary>
         class Recorder : Designer.Connector.IObject
