@@ -83,7 +83,6 @@ namespace Designer.Diagram
 
             List<Dictionary<string, object>> objectList = new List<Dictionary<string, object>>();
 
-            // [#120055] 동일 문제 - UserDefinedGroup 과도 연관
             string UDID = (tempGroup != null) ? tempGroup.GroupUID : "";
             string dirPath = (tempGroup != null) ? tempGroup.DirectoryPath : "";
             string upperDirPath = "";

@@ -113,17 +113,16 @@ namespace Designer.Memory
 		public const string ATTR_KEY_ROUTING = "routing";
 		public const string ATTR_KEY_ORTHGONAL = "orthgonal";
 		public const string ATTR_KEY_ORTHGONAL_STYLE = "orthgonal_style";
-		public const string ATTR_KEY_WINDOW_STATE_CPTS = "wnd_cpts"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_WINDOW_STATE_PRMGRP = "wnd_prmgrp"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_WINDOW_STATE_LINKGRP = "wnd_linkgrp"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_WINDOW_STATE_CPTLINK = "wnd_cptlink"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_WINDOW_STATE_PROP = "wnd_prop"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_WINDOW_STATE_PRMS = "wnd_prms"; // FR109[0110] メインウィンドウ修正
-		// #22607 デバッグパネル追加
+		public const string ATTR_KEY_WINDOW_STATE_CPTS = "wnd_cpts";
+		public const string ATTR_KEY_WINDOW_STATE_PRMGRP = "wnd_prmgrp";
+		public const string ATTR_KEY_WINDOW_STATE_LINKGRP = "wnd_linkgrp";
+		public const string ATTR_KEY_WINDOW_STATE_CPTLINK = "wnd_cptlink";
+		public const string ATTR_KEY_WINDOW_STATE_PROP = "wnd_prop";
+		public const string ATTR_KEY_WINDOW_STATE_PRMS = "wnd_prms";
 		public const string ATTR_KEY_WINDOW_STATE_DEBUG = "wnd_debug";
 
-		public const string ATTR_KEY_LEFT_TAB_WIDTH = "left_tab_width"; // FR109[0110] メインウィンドウ修正
-		public const string ATTR_KEY_RIGHT_TAB_WIDTH = "right_tab_width"; // FR109[0110] メインウィンドウ修正
+		public const string ATTR_KEY_LEFT_TAB_WIDTH = "left_tab_width";
+		public const string ATTR_KEY_RIGHT_TAB_WIDTH = "right_tab_width";
 		public const string ATTR_KEY_IMPORT_LASTTIME = "import_lasttime";
 		public const string ATTR_KEY_EXPORT_LASTTIME = "export_lasttime";
 		/// <summary>

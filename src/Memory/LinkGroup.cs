@@ -424,7 +424,7 @@ namespace Designer.Memory
 			if (local != null)
 			{
 				int sameCnt = 0; // 含まれている種別の数
-				LinkGroup linkGroup = null; // FR#26631
+				LinkGroup linkGroup = null;
 				foreach (Device dev in local.SupportedDevices)
 				{
 					if (linkGroup == null)

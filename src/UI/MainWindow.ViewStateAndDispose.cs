@@ -15,7 +15,7 @@ using Designer.Widget.PropertyGrid;
 
 namespace Designer.UI
 {
-	/// <summary>* #81 Code Analysisへの対応
+	/// <summary>
 	/// メインウィンドウクラス
 	/// </summary>
 	public partial class MainWindow : System.Windows.Forms.Form
@@ -24,7 +24,7 @@ namespace Designer.UI
 
         #region Shown Event
 
-		/// <summary>* #81 Code Analysisへの対応
+		/// <summary>
 		/// 表示サイド判定
 		/// </summary>
 		private void showRightSideJudgement()

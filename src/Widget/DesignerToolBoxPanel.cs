@@ -242,7 +242,6 @@ namespace Designer.Widget {
 				return m_button.ButtonText;
 			}
 		}
-		//　isu #1531
 		/// <summary>
 		/// 外部からボタンの setNotify イベントをハンドリングするイベント
 		/// </summary>
