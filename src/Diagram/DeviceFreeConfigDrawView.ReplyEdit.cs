@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Northwoods.Go;
 using Designer.Common;
@@ -949,12 +950,7 @@ namespace Designer.Diagram
                     GoNode node = obj as GoNode;
                     if (null != node)
                     {
-                        List<IGoLink> nodeLinks = new List<IGoLink>();
-                        foreach (IGoLink tmpLk0 in node.Links)
-                        {
-                            nodeLinks.Add(tmpLk0);
-                        }
-                        foreach (IGoLink tmpLk in nodeLinks)
+                        foreach (IGoLink tmpLk in node.Links.ToList())
                         {
                             DesignerLink link = (DesignerLink)tmpLk;
                             // Links that cross the boundary of the moved set are removed, so only
@@ -1045,12 +1041,7 @@ namespace Designer.Diagram
                     GoNode node = tmpObj as GoNode;
                     if (null != node)
                     {
-                        List<IGoLink> nodeLinks = new List<IGoLink>();
-                        foreach (IGoLink tmpLk0 in node.Links)
-                        {
-                            nodeLinks.Add(tmpLk0);
-                        }
-                        foreach (IGoLink tmpLk in nodeLinks)
+                        foreach (IGoLink tmpLk in node.Links.ToList())
                         {
                             DesignerLink link = (DesignerLink)tmpLk;
                             if (!objs.Contains(link.ToNode as GoNode) || !objs.Contains(link.FromNode as GoNode))
