@@ -170,7 +170,17 @@ namespace Designer.Tests
                 dialog.Close();
             };
             timer.Start();
-            Field<ToolStripMenuItem>(m_started.MainWindow, "printToolStripMenuItem").PerformClick();
+            // The dialog edits the margins the sheet's print settings hold: later tests get them back.
+            Memory.Sheet sheet = GlobalDatabaseInstance.instance().Sheet;
+            var sheetMargins = (System.Drawing.Printing.Margins)sheet.PaperMargins.Clone();
+            try
+            {
+                Field<ToolStripMenuItem>(m_started.MainWindow, "printToolStripMenuItem").PerformClick();
+            }
+            finally
+            {
+                sheet.PaperMargins = sheetMargins;
+            }
 
             // Each box shows a margin that moved with the page, and the document prints with it.
             Assert.Equal(boxes.Length, shown.Count);
