@@ -102,7 +102,10 @@ namespace Designer.Sequence
                 {
                     Guid deviceUID = Guid.Parse(Info["devUID"].ToString());
                     DiagramDoc doc = LocalDB.GetControllerDiagramDoc(deviceUID);
-                    doc.FinishTransaction("");
+                    if (doc != null)
+                    {
+                        doc.FinishTransaction("");
+                    }
                 }
 
             }
