@@ -763,6 +763,9 @@ namespace Designer.Diagram
 
 			string currentPortType = document.GetCurrentPortType();
 
+			// SetPort numbers the new ports from the type named here, so it is the new one.
+			m_typeName = newValue;
+
 			// Ports to remove are collected first because removing them inside the index loop
 			// would shift later indices.
 			List<Port> deletePorts = new List<Port>();
@@ -849,7 +852,6 @@ namespace Designer.Diagram
 				TopLabel.Text = info.ObjectFormName;
 			}
 
-			m_typeName = newValue;
 			// The Changed record is what lets undo and redo go through ChangedValueForObjectType.
 			this.Changed((int)ComponentBlockInterfaceSubHint.ObjectType, 0, oldValue, RectangleF.Empty, 0, newValue, RectangleF.Empty);
 

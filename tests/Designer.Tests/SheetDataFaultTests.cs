@@ -93,6 +93,35 @@ namespace Designer.Tests
         }
 
         [Fact]
+        public void BlockInterfaceTurnedToATypeWithAnOffsetNumbersItsNewPortsFromThatOffset()
+        {
+            Program.Started started = Start();
+            DMEDrawView dme = DeviceSheet<DMEDrawView>(started);
+            Drop(dme, "DME:Component:Delay", new Point(100, 100));
+            Assert.True(Until(() => Nodes<ProcessorComponentNode>(dme).Count == 1));
+            dme.Selection.Select(Nodes<ProcessorComponentNode>(dme).Single());
+            Assert.True(Send(started, "designer_create_user_defined_group", dme.UniqueID));
+            Assert.True(Until(() => Nodes<ComponentBlock>(dme).Count == 1 && !Sequence.SequencerInstance.instance().IsExecuting()));
+            ComponentBlockInterface inputs = Nodes<ComponentBlockInterface>(dme).First(i => i.RightPortsCount == 1);
+
+            // A type whose two inputs are numbered from 9 on.
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<ObjectType name=\"IN9_{num}\" form=\"{num}\" offset=\"8\"><RightPorts num=\"{num}\" type=\"audio\"/></ObjectType>");
+            var types = ((Database.DBComponentBlockInterface)inputs.DatabaseInfo).ObjectTypeInfoList;
+            var type = new Database.ObjectTypeInfo(doc.DocumentElement, 2);
+            types.Add(type);
+            try
+            {
+                Assert.True(inputs.SetType(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "object_type_name", "IN9_2" } } }, false));
+                Assert.Equal("10", ((Port)inputs.GetRightPort(1)).ToolTipName);
+            }
+            finally
+            {
+                types.Remove(type);
+            }
+        }
+
+        [Fact]
         public void AddToLinkGroupOffersEachSpeakerOutputAndItsNewGroupMakesAZone()
         {
             Program.Started started = Start();
