@@ -821,6 +821,7 @@ namespace Designer.Diagram {
             HorizontalAlignment newAlignment = (HorizontalAlignment)Enum.Parse(typeof(HorizontalAlignment), val["text_horizontal_alignment"].ToString());
             if (!newAlignment.Equals(orgAlignment)) {
                 TextHorizontalAlignment = newAlignment;
+                LayoutChildren(null);
                 Changed((int)SubHint.HORIZONTAL_ALIGNMENT, 0, orgAlignment, RectangleF.Empty, 0, newAlignment, RectangleF.Empty);
 
                 var params_list = new List<Dictionary<string, object>>();

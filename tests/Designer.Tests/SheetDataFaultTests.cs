@@ -54,6 +54,25 @@ namespace Designer.Tests
         }
 
         [Fact]
+        public void TextAlignedRightShowsItsLabelOnTheRightAndUndoPutsItBack()
+        {
+            Program.Started started = Start();
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            Drop(project, TextNode.DatabaseKey, new Point(100, 100));
+            Assert.True(Until(() => Nodes<TextNode>(project).Count == 1));
+            TextNode text = Nodes<TextNode>(project).Single();
+            PointF at = text.Label.Location;
+
+            Assert.True(project.SetObjectInfo("designer_text_horizontal_alignment", new Dictionary<string, object> { { "sheet_uniq_id", project.UniqueID }, { "object_uniq_id", text.UniqueID } },
+                new List<Dictionary<string, object>> { new Dictionary<string, object> { { "text_horizontal_alignment", "Right" } } }));
+            Assert.Equal(text.Background.Right - text.BottomRightMargin.Width, text.Label.Right, 1);
+
+            project.Undo();
+            Assert.Equal(TextNode.HorizontalAlignment.Left, text.TextHorizontalAlignment);
+            Assert.Equal(at, text.Label.Location);
+        }
+
+        [Fact]
         public void LinksOfAFixedConfigSheetAreDrawnFromPortToPort()
         {
             Program.Started started = Start();
