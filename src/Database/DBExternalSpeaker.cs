@@ -233,12 +233,12 @@ namespace Designer.Database
         }
 
         /// <summary>
-        /// This folder is shared by every external speaker object; it is not keyed by DatabaseKey.
+        /// Each external speaker object has its own folder, keyed by DatabaseKey.
         /// </summary>
-        public String StyleDirPath { get { return Database.StyleDirPath + "/" + "Object/ExternalDevice/Speaker"; } }
+        public String StyleDirPath { get { return Database.StyleDirPath + "/" + "Object/ExternalDevice/Speaker/" + this.DatabaseKey; } }
         /// <summary>
         /// This is the older location, one file per DatabaseKey. LoadStyle reads it only when the
-        /// shared file is absent.
+        /// object's own file is absent.
         /// </summary>
         public String LegacyStyleFilePath { get { return Database.StyleDirPath + "/" + this.DatabaseKey + "/" + "Object.xml"; } }
         #endregion
@@ -654,7 +654,7 @@ namespace Designer.Database
                 // ChildNodes[0] as the root.
                 xmlDoc.AppendChild(xmlRoot);
 
-                // Saving always goes to the shared path, never to the older per-key file. After
+                // Saving always goes to the object's own folder, never to the older per-key file. After
                 // the first save, the older file is no longer read.
                 xmlDoc.Save(styleDirPath + "/" + "Object.xml");
             }
@@ -678,7 +678,7 @@ namespace Designer.Database
         {
             try
             {
-                // The shared style folder is tried first, then the older per-key file. If neither
+                // The object's own style folder is tried first, then the older per-key file. If neither
                 // exists, the values read by Build stay in place and this still counts as success.
                 var styleFilePath = this.StyleDirPath + "/" + "Object.xml";
                 if (!File.Exists(styleFilePath))

@@ -134,6 +134,38 @@ namespace Designer.Tests
         }
 
         [Fact]
+        public void EachExternalSpeakerKeepsItsOwnSavedStyle()
+        {
+            // Two speaker definitions (the shipped one and a copy with its own key), styles saved in a folder of the test.
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Speakers-" + System.Guid.NewGuid().ToString("N"));
+            string shipped = DesignerDirectory.DesignerDiscDirPath + "/Object/";
+            System.IO.Directory.CreateDirectory(dir + "/ExternalSpeaker");
+            System.IO.Directory.CreateDirectory(dir + "/ExternalSpeakerInterface");
+            System.IO.File.Copy(shipped + "ExternalSpeakerInterface/ExternalSpeakerInterface.xml", dir + "/ExternalSpeakerInterface/ExternalSpeakerInterface.xml");
+            string text = System.IO.File.ReadAllText(shipped + "ExternalSpeaker/ExternalSpeaker.xml");
+            System.IO.File.WriteAllText(dir + "/ExternalSpeaker/A.xml", text);
+            System.IO.File.WriteAllText(dir + "/ExternalSpeaker/B.xml", text.Replace("<DatabaseKey>ExternalSpeaker<", "<DatabaseKey>ExternalSpeakerB<"));
+            try
+            {
+                DesignerDatabase db = new DesignerDatabase(dir, DesignerDirectory.AppDiscDirPath, dir + "/Style");
+                DBExternalSpeaker a = new DBExternalSpeaker(dir + "/ExternalSpeaker/A.xml", db);
+                DBExternalSpeaker b = new DBExternalSpeaker(dir + "/ExternalSpeaker/B.xml", db);
+                Assert.True(a.Build() && b.Build());
+                a.BackColor = Color.Red;
+                b.BackColor = Color.Blue;
+                Assert.True(a.SaveStyle() && b.SaveStyle());
+
+                DBExternalSpeaker again = new DBExternalSpeaker(dir + "/ExternalSpeaker/A.xml", db);
+                Assert.True(again.Build() && again.LoadStyle());
+                Assert.Equal(Color.Red.ToArgb(), again.BackColor.ToArgb());
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void DefinitionDecimalsReadTheSameWhereTheDecimalMarkIsAComma()
         {
             // The shipped zone definition with a decimal font size and width, read on a German system.
