@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using System.Xml;
 using System.Runtime.Serialization.Json;
@@ -86,9 +87,9 @@ namespace Designer
 
         protected static string encodeString( object item )
         {
-            // Quotes, backslashes and control characters inside the text are not escaped.
+            // Quotes and backslashes inside the text are escaped, control characters written as \u escapes.
             string reVal = "\"";
-            reVal += item.ToString();
+            reVal += Regex.Replace(item.ToString(), @"[""\\\x00-\x1F]", m => m.Value[0] < ' ' ? string.Format("\\u{0:x4}", (int)m.Value[0]) : "\\" + m.Value);
             reVal += "\"";
 
             return reVal;

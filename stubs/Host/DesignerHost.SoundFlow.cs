@@ -88,7 +88,6 @@ namespace Host
                 }
             }
 
-            // Attributes in single quotes: the designer's JSON writer and reader keep text as is.
             StringWriter text = new StringWriter();
             using (XmlTextWriter writer = new XmlTextWriter(text) { QuoteChar = '\'' })
             {

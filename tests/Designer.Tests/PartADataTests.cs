@@ -221,6 +221,23 @@ namespace Designer.Tests
             Assert.False(ConnecterInterface.set("cmd_Venue", new Dictionary<string, object>()));
         }
 
+        [Fact]
+        public void HostLinkSendsQuotesBackslashesAndLineBreaksInTextAsValidJson()
+        {
+            var host = new Recorder();
+            ConnecterInterface.setInstance(host);
+            try
+            {
+                string label = "Say \"hi\"\tC:\\Data\\x\nnext";
+                Assert.True(ConnecterInterface.set("cmd_venueLinkGroup", new Dictionary<string, object> { { "label", label } }));
+                Assert.Equal(label, JsonConverter.fromJson(host.Info)["label"]);
+            }
+            finally
+            {
+                ConnecterInterface.setInstance(null);
+            }
+        }
+
         /// <summary>Keeps the last command the UI sent; a get is answered with Answer.</summary>
         private class Recorder : IObject
         {
