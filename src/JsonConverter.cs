@@ -18,6 +18,8 @@ namespace Designer
         protected const string ATTRIBUTE_VALUE_TYPE_OBJECT = "object";
         protected const string ATTRIBUTE_VALUE_TYPE_STRING = "string";
         protected const string ATTRIBUTE_VALUE_TYPE_ARRAY = "array";
+        protected const string ATTRIBUTE_VALUE_TYPE_NUMBER = "number";
+        protected const string ATTRIBUTE_VALUE_TYPE_BOOLEAN = "boolean";
 
         /// <summary>
         /// Writes a dictionary of whole numbers, strings, nested dictionaries and
@@ -30,7 +32,7 @@ namespace Designer
 
         /// <summary>
         /// Reads JSON whose root is an object into nested dictionaries; list items are always
-        /// dictionaries.
+        /// dictionaries, numbers and booleans are read as their text and null members are left out.
         /// </summary>
         public static Dictionary<string, object> fromJson( string json)
         {
@@ -39,11 +41,9 @@ namespace Designer
 
         protected static string valueToString( object item )
         {
-            // A null value yields empty text, so a null member is written as "key": with no value,
-            // which is not valid JSON.
             if( null == item)
             {
-                return string.Empty;
+                return "null";
             }
 
             string retValue = "";
@@ -196,9 +196,10 @@ namespace Designer
                             }
                         }
                         break;
+                    case ATTRIBUTE_VALUE_TYPE_NUMBER:
+                    case ATTRIBUTE_VALUE_TYPE_BOOLEAN:
                     case ATTRIBUTE_VALUE_TYPE_STRING:
-                        // For a repeated key the first string value is kept and later ones are
-                        // skipped.
+                        // For a repeated key the first value is kept and later ones are skipped.
                         if( resultDict.ContainsKey( keyName ) )
                         {
                             continue;
@@ -237,8 +238,7 @@ namespace Designer
                             }
                         }
                         break;
-                    // Numbers, booleans and nulls are not stored; the method only reports false,
-                    // and callers of fromJson never see that result.
+                    // A null member is left out, as a member that is not there.
                     default:
                         bRetValue = false;
                         break;

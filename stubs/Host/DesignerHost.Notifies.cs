@@ -277,8 +277,7 @@ namespace Host
         }
 
         /// <summary>
-        /// A main-window command's values with every number and flag as text (the designer's own
-        /// JSON reader drops numbers, and so would its sets' ids, snapshot numbers and link ids).
+        /// A main-window command's values with every number and flag as text.
         /// </summary>
         internal static Dictionary<string, object> Values(string info)
         {

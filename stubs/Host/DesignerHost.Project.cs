@@ -47,7 +47,7 @@ namespace Host
             switch (command)
             {
                 case "cmd_RequestSaveToView":
-                    // The save option is a number, which the designer's JSON reader does not keep.
+                    // The save option is a number.
                     Match type = Regex.Match(info, "\"type\"\\s*:\\s*(\\d+)");
                     SaveProject(type.Success && int.Parse(type.Groups[1].Value) == (int)CmdAttrVal.SAVE_OPTION.SAVE_OPTION_CUR_STYLE);
                     break;

@@ -44,7 +44,7 @@ namespace Host
         /// <summary>cmd_SoundFlow: the path from the request's start ports, replied as rep_SoundFlow.</summary>
         private void SoundFlow(string info)
         {
-            // Read with the numbers (no, terminalType, type), which the designer's JSON reader drops.
+            // Read with the numbers (no, terminalType, type) as text.
             Dictionary<string, object> request = Values(info);
             string dev = request["devUID"].ToString();
             int type = int.Parse(request["type"].ToString());

@@ -480,8 +480,7 @@ namespace Host
             }
             else if (command == "cmd_venuePrmGroup")
             {
-                // The venue reports the set it added, a user set (option 0); its numbers are
-                // written as text, as the designer's JSON reader keeps only text values.
+                // The venue reports the set it added, a user set (option 0).
                 Dictionary<string, object> set = JsonConverter.fromJson(info);
                 set["prmGroupOption"] = "0";
                 string text = JsonConverter.toJson(set);

@@ -238,6 +238,27 @@ namespace Designer.Tests
             }
         }
 
+        [Fact]
+        public void HostLinkReadsNumbersAndFlagsOfTheGetAnswer()
+        {
+            var host = new Recorder { Answer = "{\"venuePeakHold\":1, \"enabled\":true}" };
+            ConnecterInterface.setInstance(host);
+            try
+            {
+                var prms = new Dictionary<string, object>();
+                Assert.True(ConnecterInterface.get("cmd_DevSlot", ref prms));
+                Assert.Equal("1", prms["venuePeakHold"]);
+                Assert.True(bool.Parse(prms["enabled"].ToString()));
+                // The answer sent on as it was read, as the card set does.
+                Assert.True(ConnecterInterface.set("cmd_DevSlot", prms));
+                Assert.Equal(prms, JsonConverter.fromJson(host.Info));
+            }
+            finally
+            {
+                ConnecterInterface.setInstance(null);
+            }
+        }
+
         /// <summary>Keeps the last command the UI sent; a get is answered with Answer.</summary>
         private class Recorder : IObject
         {
