@@ -289,8 +289,9 @@ namespace Designer
             }
             else
             {
-                // Every other value is stored as text and decodes as a string.
-                elm.SetAttributeValue(key, val);
+                // Every other value is stored as text and decodes as a string; a key beginning
+                // with d_ gets the leading '_' getAttrs drops, so it is not read as base64.
+                elm.SetAttributeValue(key.IndexOf("d_") == 0 ? "_" + key : key, val);
             }
 
 
@@ -354,7 +355,7 @@ namespace Designer
                     }
                     info.Add(key, valList);
                 }
-                else if (key.IndexOf("d_") == 0)
+                else if (a.Name.ToString().IndexOf("d_") == 0)
                 {
                     var key_ = key.Replace("d_", "d:");
                     info.Add(key_, System.Convert.FromBase64String(a.Value));      // base64を解除してbyte[]に変換

@@ -70,5 +70,16 @@ namespace Designer.Tests
             Assert.Single(vals);
             Assert.Equal(0, vals[0]["valid"]);
         }
+
+        [Fact]
+        public void TextUnderAKeyBeginningWithDUnderscoreDecodesBackAsText()
+        {
+            var text = "";
+            Assert.True(Serializer.encode(ref text, new Dictionary<string, object> { { "d_note", "plain" }, { "d:blob", new byte[] { 1, 2 } } }));
+            var back = new Dictionary<string, object>();
+            Assert.True(Serializer.decode(ref back, text));
+            Assert.Equal("plain", back["d_note"]);
+            Assert.Equal(new byte[] { 1, 2 }, (byte[])back["d:blob"]);
+        }
     }
 }
