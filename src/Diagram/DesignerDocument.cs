@@ -185,8 +185,9 @@ namespace Designer.Diagram {
       bool ret = true;
 
       try {
-        // FileMode.Create truncates an existing file before anything is written.
-        System.IO.FileStream stream = System.IO.File.Open(path, System.IO.FileMode.Create);
+        // The data is made in memory and written over the file only once it is ready, so a failed
+        // save leaves an existing file as it was.
+        MemoryStream stream = new MemoryStream();
         if (stream != null) {
           MemoryStream buff = new MemoryStream();
           ret = this.Save(buff);
@@ -200,7 +201,6 @@ namespace Designer.Diagram {
               Stream encodeBuffer = new MemoryStream();
               if (!EncodeStream(buff, ref encodeBuffer))
               {
-                // Returns without closing the file stream when scrambling fails.
                 return false;
               }
               stream.Write(((MemoryStream)encodeBuffer).ToArray(), 0, (int)encodeBuffer.Length);
@@ -210,6 +210,7 @@ namespace Designer.Diagram {
               // 通常ファイルの保存
               stream.Write(buff.ToArray(), 0, (int)buff.Length);
             }
+            System.IO.File.WriteAllBytes(path, stream.ToArray());
           }
           stream.Close();
           buff.Close();

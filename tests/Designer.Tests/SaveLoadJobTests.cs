@@ -127,5 +127,27 @@ namespace Designer.Tests
                 gdb.Sheet.Grid = before;
             }
         }
+
+        /// <summary>A sheet whose data cannot be made, as when one of its objects fails to write.</summary>
+        private class UnwritableDocument : DesignerDocument
+        {
+            public override bool Save(Stream stream) { return false; }
+        }
+
+        [Fact]
+        public void ASheetThatFailsToSaveLeavesTheFileItWouldReplace()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bin");
+            File.WriteAllText(file, "<Sheet/>");
+            try
+            {
+                Assert.False(new UnwritableDocument().Save(file, true));
+                Assert.Equal("<Sheet/>", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
