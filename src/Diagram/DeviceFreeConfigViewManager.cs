@@ -250,9 +250,9 @@ namespace Designer.Diagram
                     }
                     string _outPath = _dirpath + @"/" + DNVAL.DEVICE_CONFIG_SHEET_FILENAME;
 
-                    // FileMode.Create already truncates an existing file, so SetLength(0) below
-                    // changes nothing on a new stream.
-                    FileStream _fs = System.IO.File.Open( _outPath, System.IO.FileMode.Create );
+                    // The data is made in memory and written over the file only once it is
+                    // ready, so a failed export leaves an existing file as it was.
+                    MemoryStream _fs = new MemoryStream();
                     if ( _fs != null )
                     {
                         _fs.SetLength( 0 );
@@ -268,8 +268,6 @@ namespace Designer.Diagram
                             Stream _dstStream = new MemoryStream();
                             if ( !EncodeStream( _srcStream, ref _dstStream ) )
                             {
-                                // Returning here leaves _fs and _srcStream open, and the file
-                                // created above stays empty.
                                 return false;
                             }
                             _fs.Write( ( _dstStream as MemoryStream ).ToArray(), 0, (int)( _dstStream.Length ) );
@@ -278,6 +276,7 @@ namespace Designer.Diagram
                         {
                             _fs.Write( _srcStream.ToArray(), 0, (int)( _srcStream.Length ) );
                         }
+                        System.IO.File.WriteAllBytes( _outPath, _fs.ToArray() );
 
                         _fs.Close();
                         _srcStream.Close();
