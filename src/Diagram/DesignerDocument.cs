@@ -271,12 +271,12 @@ namespace Designer.Diagram {
         }
         RestoreImageNode();
         m_sheetModified = false;
-        // Loading is cleared only on success; after an exception it stays true and change tracking
-        // stays off.
-        this.Loading = false;
       }
       catch (Exception) {
         ret = false;
+      }
+      finally {
+        this.Loading = false;
       }
 
       return ret;
@@ -320,10 +320,12 @@ namespace Designer.Diagram {
         if (ret) {
           m_sheetModified = false;
         }
-        this.Loading = false;
       }
       catch (Exception) {
         ret = false;
+      }
+      finally {
+        this.Loading = false;
       }
 
       return ret;

@@ -128,6 +128,18 @@ namespace Designer.Tests
             }
         }
 
+        [Fact]
+        public void ASheetFileThatDoesNotDecodeEndsTheLoad()
+        {
+            Program.Started started = Start();
+            ProjectDocument doc = (ProjectDocument)Sheet<ProjectDrawView>(started).Document;
+            string file = Path.Combine(Host(started).Store.Root, "Config.bin");
+            File.WriteAllBytes(file, new byte[] { 0xC3, 0x28, 0xFF });
+
+            Assert.False(doc.Load(file));
+            Assert.False(doc.Loading);
+        }
+
         /// <summary>A sheet whose data cannot be made, as when one of its objects fails to write.</summary>
         private class UnwritableDocument : DesignerDocument
         {
