@@ -283,14 +283,15 @@ namespace Designer.Diagram {
     }
     public virtual bool Load(string path) {
       bool ret = true;
+      System.IO.Stream file = null;
 
       try {
         this.Loading = true;
 
-        System.IO.Stream stream = System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+        System.IO.Stream stream = file = System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
         if (stream != null) {
-          // The stream variable is replaced by the descrambled stream; on failure the opened file
-          // is not closed.
+          // The stream variable is replaced by the descrambled stream; the opened file is closed
+          // at the end in either case.
           if ((Path.GetExtension(path) == ".bin") && !DecodeStream(stream, ref stream))
           {
             return false;
@@ -325,6 +326,7 @@ namespace Designer.Diagram {
         ret = false;
       }
       finally {
+        if (file != null) file.Close();
         this.Loading = false;
       }
 

@@ -140,6 +140,21 @@ namespace Designer.Tests
             Assert.False(doc.Loading);
         }
 
+        [Fact]
+        public void ASheetFileIsClosedOnceReadOrFoundNotToDecode()
+        {
+            Program.Started started = Start();
+            ProjectDocument doc = (ProjectDocument)Sheet<ProjectDrawView>(started).Document;
+            string file = Path.Combine(Host(started).Store.Root, "Config.bin");
+            Assert.True(doc.Save(file, false));
+            Assert.True(doc.Load(file));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+
+            File.WriteAllBytes(file, new byte[] { 0xC3, 0x28, 0xFF });
+            Assert.False(doc.Load(file));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+        }
+
         /// <summary>A sheet whose data cannot be made, as when one of its objects fails to write.</summary>
         private class UnwritableDocument : DesignerDocument
         {
