@@ -721,6 +721,21 @@ namespace Designer.Diagram {
           this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(delObj));
           this.m_deletedObjects.Add(delObj);
         }
+        DesignerGroup delGroup = obj as DesignerGroup;
+        if (delGroup != null)
+        {
+          // Children of a removed group are recorded as well, as on insertion, since they do not
+          // raise their own remove hint.
+          var objs = delGroup.GetTypeMatchObjects(delGroup, typeof(IDesignerObject));
+          foreach (IDesignerObject child in objs)
+          {
+            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
+            {
+              this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(child));
+              this.m_deletedObjects.Add(child);
+            }
+          }
+        }
       }
       else if (hint == HINT_CHANGED_OBJECT &&
               subhint == HINT_GROUP_REMOVED_OBJECT)
@@ -733,6 +748,19 @@ namespace Designer.Diagram {
           {
             this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(delOldObj));
             this.m_deletedObjects.Add(delOldObj);
+          }
+        }
+        DesignerGroup delOldGrp = oldVal as DesignerGroup;
+        if (delOldGrp != null)
+        {
+          var objs = delOldGrp.GetTypeMatchObjects(delOldGrp, typeof(IDesignerObject));
+          foreach (IDesignerObject child in objs)
+          {
+            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
+            {
+              this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(child));
+              this.m_deletedObjects.Add(child);
+            }
           }
         }
       }

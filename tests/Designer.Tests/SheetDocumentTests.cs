@@ -133,5 +133,22 @@ namespace Designer.Tests
             Assert.True(Until(() => Nodes<DeviceNode>(project).Count == 1));
             Assert.Contains(tap.Deleted, o => o["object_uniq_id"].Equals(devices[1].UniqueID));
         }
+
+        [Fact]
+        public void DeletingAnExternalSpeakerTellsTheHostOfItsInputsToo()
+        {
+            Program.Started started = Start();
+            ProjectDrawView project = Sheet<ProjectDrawView>(started);
+            Drop(Host(started), project, ExternalSpeakerNode.DatabaseKey, new Point(100, 100));
+            Assert.True(Until(() => Nodes<ExternalSpeakerNode>(project).Count == 1));
+            Tap tap = new Tap(started.Host);
+            Connector.ConnectorInterface.setInstance(tap);
+
+            project.Selection.Select(Nodes<ExternalSpeakerNode>(project).Single());
+            string inputs = Nodes<ExternalSpeakerInterface>(project).Single().UniqueID;
+            Assert.True(Send(started, "designer_object_delete", project.UniqueID));
+            Assert.True(Until(() => Nodes<ExternalSpeakerNode>(project).Count == 0 && tap.Deleted.Count > 0));
+            Assert.Contains(tap.Deleted, o => o["object_uniq_id"].Equals(inputs));
+        }
     }
 }
