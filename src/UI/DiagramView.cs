@@ -411,12 +411,12 @@ namespace Designer.UI {
                     BinaryReader reader = new BinaryReader(fs);
                     byte[] buffer = reader.ReadBytes((int)fs.Length);
                     ret = Scramble.decode(ref message, buffer);
+                    fs.Close();
                 } else {
                     ret = false;
                 }
                 // save designer.xml
                 if (ret) {
-                    fs.Close();
                     fs = new FileStream(xml, FileMode.Create);
                     StreamWriter writer = new StreamWriter(fs);
                     writer.Write(message);
