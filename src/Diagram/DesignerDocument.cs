@@ -652,6 +652,22 @@ namespace Designer.Diagram {
     #region ユーティリティ
 
     /// <summary>
+    /// Records the self-contained objects inside a removed group as deleted, as insertion records
+    /// them as added, since they do not raise their own remove hint.
+    /// </summary>
+    private void AddDeletedChildren(DesignerGroup group) {
+      if (group == null) {
+        return;
+      }
+      foreach (IDesignerObject child in group.GetTypeMatchObjects(group, typeof(IDesignerObject))) {
+        if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument) {
+          this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(child));
+          this.m_deletedObjects.Add(child);
+        }
+      }
+    }
+
+    /// <summary>
     /// Buffers added and removed self-contained objects per transaction; nothing is collected while
     /// loading or in a dummy document.
     /// </summary>
@@ -721,21 +737,7 @@ namespace Designer.Diagram {
           this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(delObj));
           this.m_deletedObjects.Add(delObj);
         }
-        DesignerGroup delGroup = obj as DesignerGroup;
-        if (delGroup != null)
-        {
-          // Children of a removed group are recorded as well, as on insertion, since they do not
-          // raise their own remove hint.
-          var objs = delGroup.GetTypeMatchObjects(delGroup, typeof(IDesignerObject));
-          foreach (IDesignerObject child in objs)
-          {
-            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
-            {
-              this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(child));
-              this.m_deletedObjects.Add(child);
-            }
-          }
-        }
+        AddDeletedChildren(obj as DesignerGroup);
       }
       else if (hint == HINT_CHANGED_OBJECT &&
               subhint == HINT_GROUP_REMOVED_OBJECT)
@@ -750,19 +752,7 @@ namespace Designer.Diagram {
             this.m_deletedObjects.Add(delOldObj);
           }
         }
-        DesignerGroup delOldGrp = oldVal as DesignerGroup;
-        if (delOldGrp != null)
-        {
-          var objs = delOldGrp.GetTypeMatchObjects(delOldGrp, typeof(IDesignerObject));
-          foreach (IDesignerObject child in objs)
-          {
-            if (child.IsSelfContained && !this.Loading && !this.IsDummyDocument)
-            {
-              this.m_deletedObjectInfos.Add(this.GetDeletedObjectInfo(child));
-              this.m_deletedObjects.Add(child);
-            }
-          }
-        }
+        AddDeletedChildren(oldVal as DesignerGroup);
       }
 
       // ドキュメントに登録し終わったタイミングでイベントを通知する。

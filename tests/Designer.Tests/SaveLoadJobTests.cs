@@ -129,19 +129,7 @@ namespace Designer.Tests
         }
 
         [Fact]
-        public void ASheetFileThatDoesNotDecodeEndsTheLoad()
-        {
-            Program.Started started = Start();
-            ProjectDocument doc = (ProjectDocument)Sheet<ProjectDrawView>(started).Document;
-            string file = Path.Combine(Host(started).Store.Root, "Config.bin");
-            File.WriteAllBytes(file, new byte[] { 0xC3, 0x28, 0xFF });
-
-            Assert.False(doc.Load(file));
-            Assert.False(doc.Loading);
-        }
-
-        [Fact]
-        public void ASheetFileIsClosedOnceReadOrFoundNotToDecode()
+        public void ASheetFileIsClosedAndTheLoadEndedOnceReadOrFoundNotToDecode()
         {
             Program.Started started = Start();
             ProjectDocument doc = (ProjectDocument)Sheet<ProjectDrawView>(started).Document;
@@ -152,6 +140,7 @@ namespace Designer.Tests
 
             File.WriteAllBytes(file, new byte[] { 0xC3, 0x28, 0xFF });
             Assert.False(doc.Load(file));
+            Assert.False(doc.Loading);
             File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
 
